@@ -1,0 +1,14 @@
+namespace Evnovik.HallScheme
+{
+    public enum ElementType
+    {
+        Table,
+        Rectangle,
+        /// <summary>
+        /// The member name is used as spelled.
+        /// </summary>
+        Circe,
+        Text,
+        Image
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelviDor.WPF.Services
+{
+    /// <summary>
+    /// Navigates to a fixed target that needs no parameter.
+    /// </summary>
+    public interface INavigationService
+    {
+        void Navigate();
+    }
+}

@@ -1,0 +1,34 @@
+using TelviDor.WPF.ViewModels;
+using ModernWpf.Controls;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TelviDor.WPF.Views
+{
+    /// <summary>
+    /// Interaction logic for FoodPointReturnReadyProductView.xaml
+    /// </summary>
+    public partial class FoodPointReturnReadyProductView : UserControl
+    {
+        public FoodPointReturnReadyProductView()
+        {
+            InitializeComponent();
+        }
+        private void AutoSuggestBox_TextChanged(AutoSuggestBox sender, AutoSuggestBoxTextChangedEventArgs args)
+        {
+            // Only typing by the user triggers a search; text set programmatically, as when a
+            // suggestion is chosen, is ignored so it does not start a new query.
+            if (args.Reason == AutoSuggestionBoxTextChangeReason.UserInput)
+                (this.DataContext as FoodPointReturnReadyProductViewModel).ExecuteTextChangedCommand(sender.Text);
+        }
+
+        /// <summary>
+        /// The DataContext must be a FoodPointReturnReadyProductViewModel; otherwise the cast
+        /// yields null and the call throws.
+        /// </summary>
+        private void AutoSuggestBox_SuggestionChosen(AutoSuggestBox sender, AutoSuggestBoxSuggestionChosenEventArgs args)
+        {
+            (this.DataContext as FoodPointReturnReadyProductViewModel).ExecuteSuggestionChosenCommand(args);
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace TelviDor.Modules.Loyalty.Domain
+{
+}

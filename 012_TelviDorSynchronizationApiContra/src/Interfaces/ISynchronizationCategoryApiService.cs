@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using TelviDor.Shared.Websocket;
+
+namespace TelviDor.Synchronization.Api.Contracts.Interfaces
+{
+    public interface ISynchronizationCategoryApiService
+    {
+        /// <summary>
+        /// Fetches categories from the server in websocket format.
+        /// </summary>
+        Task<List<WebsocketCategory>> LoadSynchronizationCategories();
+    }
+}

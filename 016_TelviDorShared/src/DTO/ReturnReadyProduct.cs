@@ -1,0 +1,11 @@
+namespace TelviDor.Shared.DTO
+{
+    public class ReturnReadyProduct
+    {
+        /// <summary>
+        /// Count is a decimal, so fractional quantities are allowed.
+        /// </summary>
+        public decimal Count { get; set; }
+        public int ProductId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelviDor.Shared.DTO
+{
+    /// <summary>
+    /// Whether the integration is on.
+    /// </summary>
+    public class TillaSettingsResponseDto
+    {
+        public bool IsEnabled { get; set; }
+    }
+}

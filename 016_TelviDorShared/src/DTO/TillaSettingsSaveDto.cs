@@ -1,0 +1,10 @@
+namespace TelviDor.Shared.DTO
+{
+    /// <summary>
+    /// Saves the on/off switch for the integration.
+    /// </summary>
+    public class TillaSettingsSaveDto
+    {
+        public bool IsEnabled { get; set; }
+    }
+}

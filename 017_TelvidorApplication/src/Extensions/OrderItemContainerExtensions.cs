@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using Evnovik.Integration.Extensions;
+using TelviDor.Domain.Entities;
+using Telvidor.Application.Contract.Models;
+using Telvidor.Application.Contract.Models.Common;
+
+namespace Telvidor.Application.Extensions
+{
+    public static class OrderItemContainerExtensions
+    {
+        /// <summary>
+        /// Builds a container from two item sets; each entity maps field for field to a
+        /// representer, and a missing product yields a null title.
+        /// </summary>
+        public static OrderItemContainer Create(IEnumerable<WorkerPersonalOrderItem> newCreated,
+            IEnumerable<WorkerPersonalOrderItem> updated = default)
+        {
+            // An omitted updated set becomes empty, so callers may pass only new items.
+            if (updated == null)
+            {
+                updated = Enumerable.Empty<WorkerPersonalOrderItem>();
+            }
+
+            // Select is deferred, so mapping runs when the container enumerates these sequences,
+            // not here.
+            var newItems = newCreated.Select(x =>
+                new OrderItemCustomRepresenter(x.Count, x.Price, x.ProductId, x.Total, title: x.Product?.Title,
+                    created: x.Created, groupNumber: x.GroupNumber,
+                    workerOrderPersonalId: x.WorkerPersonalOrderId, workerId: x.WorkerId,
+                    orderItemState: x.OrderItemState, id: x.Id));
+
+            var updatedItems = updated.Select(x => new OrderItemCustomRepresenter(x.Count, x.Price, x.ProductId,
+                x.Total, title: x.Product?.Title,
+                created: x.Created, groupNumber: x.GroupNumber,
+                workerOrderPersonalId: x.WorkerPersonalOrderId, workerId: x.WorkerId,
+                orderItemState: x.OrderItemState, id: x.Id));
+
+            return OrderItemContainer.Create(newItems, updatedItems);
+        }
+    }
+}

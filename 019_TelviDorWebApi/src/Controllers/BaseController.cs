@@ -1,0 +1,21 @@
+using TelviDor.WebApi.Extenstions;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+
+namespace TelviDor.WebApi.Controllers
+{
+    [ApiController]
+    [Route("/api/v1/[controller]")]
+    public class BaseController : ControllerBase
+    {
+        protected int GetWorkerIdFromRequestHeader()
+        {
+            return Request.GetWorkerId();
+        }
+
+        protected string GetTerminalToken()
+        {
+            return Request.GetTerminalToken();
+        }
+    }
+}

@@ -1,0 +1,456 @@
+using Telvidor.Application.Contract.Services;
+using Telvidor.Application.Services;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Infrastructure.Context;
+using TelviDor.Shared;
+using TelviDor.Shared.DTO;
+using TelviDor.Shared.Request;
+using TelviDor.Shared.Responses;
+using TelviDor.VCR.Models;
+using TelviDor.WebApi.Extenstions;
+using TelviDor.WebApi.Hubs;
+using TelviDor.WebApi.Services;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Telvidor.Application.Extensions;
+using TelviDor.Domain.Entities.Common;
+using Microsoft.AspNetCore.Http.Features;
+
+namespace TelviDor.WebApi.Controllers
+{
+    public class ShiftController : BaseController
+    {
+        private readonly IPaymentTransactionMigrationService _paymentTransactionMigrationService;
+        private readonly TelviDorDbContext _dbContext;
+        private readonly ILogger<ShiftController> _logger;
+        private readonly IShiftService _shiftService;
+        private readonly IShiftQueryService _shiftQueryService;
+        private readonly IVCRZReportManager _vCRZReportManager;
+        private readonly IFireAndForgetSynchronizationSender _fireAndForgetSynchronizationSender;
+        private readonly IHubContext<CommonHub> _hubContext;
+
+        public ShiftController(IPaymentTransactionMigrationService paymentTransactionMigrationService,
+            TelviDorDbContext dbContext,
+            ILogger<ShiftController> logger,
+            IShiftService shiftService,
+            IShiftQueryService shiftQueryService,
+            IVCRZReportManager vCRZReportManager,
+            IFireAndForgetSynchronizationSender fireAndForgetSynchronizationSender,
+            IHubContext<CommonHub> hubContext)
+        {
+            _paymentTransactionMigrationService = paymentTransactionMigrationService;
+            _dbContext = dbContext;
+            _logger = logger;
+            _shiftService = shiftService;
+            _shiftQueryService = shiftQueryService;
+            _vCRZReportManager = vCRZReportManager;
+            _fireAndForgetSynchronizationSender = fireAndForgetSynchronizationSender;
+            _hubContext = hubContext;
+        }
+
+
+        [HttpGet("appropriate2")]
+        public async Task<IActionResult> GetAppropriateWorkerShift2([FromHeader(Name = "worker-id")] int workerId, [FromQuery] bool checkVCR)
+        {
+            Result<ActiveShiftDto> result = await _shiftQueryService.GetAppropriateShift(workerId);
+            var shiftDto = new ActiveShiftExDto
+            {
+                Shift = result.Value
+            };
+
+            if (checkVCR)
+            {
+                var vcrSetting = await _dbContext.VCRSettings.FirstOrDefaultAsync();
+                var zReportResult = await GetZReportInfo();
+
+                shiftDto.IsZReportOpen = zReportResult.Value != null && (zReportResult.Value.IsOpen && !zReportResult.Value.IsClosed);
+                shiftDto.IsZReportClosed = zReportResult.Value != null && zReportResult.Value.IsClosed;
+                shiftDto.IsVCRConfigured = await _dbContext.IsVCRConfigured();
+                shiftDto.VCRErrorCode = zReportResult.ErrorCode;
+
+                shiftDto.VCRType = (vcrSetting == null || !vcrSetting.IsActive) ? null : vcrSetting.VCR;
+            }
+
+            return result.IsSuccess
+                ? Ok(Result<ActiveShiftExDto>.CreateSuccess(shiftDto))
+                : (IActionResult)BadRequest(Result<ActiveShiftExDto>.CreateFail(shiftDto, result.ErrorCode, result.Message));
+        }
+        [HttpGet("appropriate")]
+        public async Task<IActionResult> GetAppropriateWorkerShift([FromHeader(Name = "worker-id")] int workerId)
+        {
+            Result<ActiveShiftDto> result = await _shiftQueryService.GetAppropriateShift(workerId);
+            return result.IsSuccess ? Ok(result) : BadRequest(result);
+        }
+
+        [HttpGet("all-active")]
+        public Task<System.Collections.Generic.List<ActiveShiftDto>> GetAllActiveShifts()
+        {
+            return _shiftQueryService.GetAllActiveWorkerShifts();
+        }
+
+        [HttpGet("current/worker")]
+        public async Task<IActionResult> GetCurrentWorkerShift()
+        {
+            int workerId = Request.GetWorkerId();
+
+            WorkerShift shift = await _dbContext.WorkerShifts
+                .OrderByDescending(x => x.Id)
+                .FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue && x.WorkerId == workerId);
+
+            return shift is null ? (IActionResult)NotFound() : Ok(shift);
+        }
+
+        [HttpPost("open")]
+        public async Task<IActionResult> OpenWorkerShift(WorkerShiftRequest workerShiftRequest)
+        {
+            int workerId = Request.GetWorkerId();
+            string terminalToken = Request.GetTerminalToken();
+
+            Result<ActiveShiftDto> result =
+                await _shiftService.OpenWorkerShift(workerId, terminalToken, workerShiftRequest.AmountInCash);
+
+            if (!result.IsSuccess)
+            {
+                return BadRequest(result);
+            }
+
+            var isVCRConfigured = await _dbContext.IsVCRConfigured() && await AutoOpenOrCloseZReport();
+            var shiftDto = new ActiveShiftExDto
+            {
+                Shift = result.Value,
+                IsVCRConfigured = isVCRConfigured,
+            };
+
+            if (shiftDto.IsVCRConfigured)
+            {
+                Result<VCRDevice> vcrDeviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+                if (vcrDeviceResult.IsSuccess)
+                {
+                    var zReportResult = await _vCRZReportManager.TryOpenZReport(vcrDeviceResult.Value, result.Value.Id, workerId);
+                    shiftDto.VCRErrorCode = zReportResult.ErrorCode;
+                }
+                else
+                    shiftDto.VCRErrorCode = vcrDeviceResult.ErrorCode;
+            }
+            
+            await _hubContext.Clients.All.SendAsync("WorkerShiftChanged");
+            return Ok(Result<ActiveShiftExDto>.CreateSuccess(shiftDto));
+        }
+
+        [HttpPut("worker/{id}/terminal")]
+        public async Task<IActionResult> UpdateWorkerShiftTerminalId(int id, UpdateWorkerShiftTerminalDto updateWorkerShiftTerminalDto)
+        {
+            WorkerShift shift = await _dbContext.WorkerShifts.FirstOrDefaultAsync(t => t.Id == id);
+            if (shift is null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
+            if (shift.IsClosed)
+            {
+                return BadRequest(Result.CreateFail(Constants.ShiftClosed));
+            }
+
+            TelviDor.Domain.Entities.Terminal terminal = await _dbContext.Terminals.FirstOrDefaultAsync(t=> t.Id == updateWorkerShiftTerminalDto.TerminalId);
+
+            if (terminal is null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
+            var prevBalance = await _dbContext.Terminals.Where(t=> t.Id == shift.TerminalId).Select(t=> t.Balance).FirstOrDefaultAsync();
+
+            shift.TerminalId = updateWorkerShiftTerminalDto.TerminalId;
+
+            terminal.Balance = prevBalance + terminal.Balance;
+            
+            await _dbContext.SaveChangesAsync();
+
+            return Ok(Result.Success);
+        }
+
+        [HttpPost("worker")]
+        public async Task<IActionResult> OpenWorkerShiftOld(WorkerShiftRequest workerShiftRequest)
+        {
+            int workerId = Request.GetWorkerId();
+            string terminalToken = Request.GetTerminalToken();
+
+            Result<ActiveShiftDto> result =
+                await _shiftService.OpenWorkerShift(workerId, terminalToken, workerShiftRequest.AmountInCash);
+
+            if (!result.IsSuccess)
+            {
+                return BadRequest(result);
+            }
+
+            Result<VCRDevice> vcrDeviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+            if (vcrDeviceResult.IsSuccess)
+            {
+                await _vCRZReportManager.TryOpenZReport(vcrDeviceResult.Value, result.Value.Id, workerId);
+            }
+            await _hubContext.Clients.All.SendAsync("WorkerShiftChanged");
+            return Ok(result);
+        }
+
+        [HttpGet("current/validate")]
+        public async Task<IActionResult> CanCompleteCurrentWorkerShift()
+        {
+            string terminalToken = Request.GetTerminalToken();
+            Result<WorkerShift> result = await _shiftService.ValidateCompletingWorkerShift(GetWorkerIdFromRequestHeader(), terminalToken);
+
+            return !result.IsSuccess ? BadRequest(result) : Ok(result);
+        }
+
+        [HttpPut("close/worker")]
+        public async Task<IActionResult> CloseWorkerShift(WorkerShiftRequest workerShiftRequest)
+        {
+            string terminalToken = Request.GetTerminalToken();
+            var workerId = Request.GetWorkerId();
+
+            Result<WorkerShift> result =
+                await _shiftService.CompleteWorkerShift(workerId, terminalToken, workerShiftRequest.AmountInCash, workerShiftRequest.Comment);
+
+            if (!result.IsSuccess)
+            {
+                return BadRequest(result);
+            }
+
+            var isVCRConfigured = await _dbContext.IsVCRConfigured() && await AutoOpenOrCloseZReport();
+
+            var closeShiftDto = new CloseShiftDto
+            {
+                ShiftId = result.Value.Id,
+                IsVCRConfigured = isVCRConfigured
+            };
+
+            if (closeShiftDto.IsVCRConfigured)
+            {
+                Result<VCRDevice> vcrDeviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+                if (vcrDeviceResult.IsSuccess)
+                {
+                    var zReportResult = await _vCRZReportManager.TryCloseZReport(vcrDeviceResult.Value, workerId);
+                    closeShiftDto.VCRErrorCode = zReportResult.ErrorCode;
+                    closeShiftDto.ZReportAlsoClosed = zReportResult.IsSuccess; 
+                }
+                else
+                    closeShiftDto.VCRErrorCode = vcrDeviceResult.ErrorCode;
+            }
+
+            _fireAndForgetSynchronizationSender.Execute();
+            return Ok(Result<CloseShiftDto>.CreateSuccess(closeShiftDto));
+        }
+
+        [HttpGet("overall/worker/{id}")]
+        public async Task<IActionResult> GenerateOverallWorkerShfit(int id)
+        {
+            var result = await _shiftQueryService.GetDetailedWorkerShiftData(id, false,  GetWorkerIdFromRequestHeader());
+            return !result.IsSuccess ? (IActionResult)BadRequest(result) : Ok(result);
+        }
+
+        [HttpGet("overall/worker/{id}/detailed")]
+        public async Task<IActionResult> GenerateWorkerShiftOverallResponseDetailed(int id)
+        {
+            Result<ShiftOverallResponse> result = await _shiftQueryService.GetDetailedWorkerShiftData(id, true, GetWorkerIdFromRequestHeader());
+
+            return !result.IsSuccess ? (IActionResult)BadRequest(result) : Ok(result);
+        }
+        [HttpPut("close/ZReport")]
+        public async Task<IActionResult> CloseCurrentZReport()
+        {
+            int workerId = GetWorkerIdFromRequestHeader();
+            Result<VCRDevice> deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+            if (deviceResult is null)
+            {
+                return BadRequest(Result.CreateFail(Constants.TerminalWasNotConfiguredForTheFiscalModule));
+            }
+
+            _logger.LogInformation($"Try closing z report {workerId} from {deviceResult.Value.IpAddress}-{deviceResult.Value.Token}");
+            Result<IZReportInfo> currentZReportInfo = await _vCRZReportManager.GetZReportInfo(deviceResult.Value, 0, workerId);
+            if (!currentZReportInfo.IsSuccess)
+            {
+                return BadRequest(currentZReportInfo);
+            }
+
+            Result zReportResult = await _vCRZReportManager.TryCloseZReport(deviceResult.Value, workerId);
+            if (!zReportResult.IsSuccess)
+            {
+                return BadRequest(zReportResult);
+            }
+
+            var closedZReportResult = await _vCRZReportManager.GetZReportInfo(deviceResult.Value, currentZReportInfo.Value.Number, workerId);
+            if (!closedZReportResult.IsSuccess)
+            {
+                return BadRequest(closedZReportResult);
+            }
+
+            var zReportInfoDto = new ZReportInfoDto
+            {
+                AppletVersion = closedZReportResult.Value.AppletVersion,
+                CloseTime = closedZReportResult.Value.CloseTime,
+                Count = closedZReportResult.Value.Count,
+                FirstReceiptSeq = closedZReportResult.Value.FirstReceiptSeq,
+                LastReceiptSeq = closedZReportResult.Value.LastReceiptSeq,
+                Number = closedZReportResult.Value.Number,
+                OpenTime = closedZReportResult.Value.OpenTime,
+                TerminalID = closedZReportResult.Value.TerminalID,
+                TotalRefundCard = closedZReportResult.Value.TotalRefundCard / 100,
+                TotalRefundCash = closedZReportResult.Value.TotalRefundCash / 100,
+                TotalRefundCount = closedZReportResult.Value.TotalRefundCount,
+                TotalRefundVAT = closedZReportResult.Value.TotalRefundVAT / 100,
+                TotalSaleCard = closedZReportResult.Value.TotalSaleCard / 100,
+                TotalSaleCash = closedZReportResult.Value.TotalSaleCash / 100,
+                TotalSaleCount = closedZReportResult.Value.TotalSaleCount,
+                TotalSaleVAT = closedZReportResult.Value.TotalSaleVAT / 100,
+            };
+            return Ok(Result<ZReportInfoDto>.CreateSuccess(zReportInfoDto));
+        }
+        [HttpPut("open/ZReport")]
+        public async Task<IActionResult> OpenZReport()
+        {
+            int workerId = GetWorkerIdFromRequestHeader();
+            Result<VCRDevice> deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+            if (!deviceResult.IsSuccess)
+            {
+                return BadRequest(deviceResult);
+            }
+            Result<ActiveShiftDto> shiftResult = await _shiftQueryService.GetAppropriateShift(workerId);
+            if (!shiftResult.IsSuccess)
+            {
+                return BadRequest(Result.CreateFail(Constants.ActiveShiftDoesntExist));
+            }
+            _logger.LogInformation($"Try open z report {workerId} from {deviceResult.Value.IpAddress}-{deviceResult.Value.Token}");
+            Result result = await _vCRZReportManager.TryOpenZReport(deviceResult.Value, shiftResult.Value.Id, workerId);
+            return !result.IsSuccess ? (IActionResult)BadRequest(result) : Ok(result);
+        }
+        [HttpGet("{shiftId}/ZReport/current")]
+        public async Task<IActionResult> GetCurrentZReportInfo(int shiftId)
+        {
+            var workerId = GetWorkerIdFromRequestHeader();
+            Result<VCRDevice> deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+            if (!deviceResult.IsSuccess)
+            {
+                return BadRequest(deviceResult);
+            }
+            if (await _dbContext.VCRSettings.AnyAsync(t=> t.VCR == VCRType.Sunmi))
+            {
+                return BadRequest(Result.CreateFail(Constants.SmartOne_XReportNotImplemented));
+            }
+            WorkerShift shift = await _dbContext.WorkerShifts.FirstOrDefaultAsync(t => t.Id == shiftId);
+            if (shift is null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+            if (!shift.FiskalZReportId.HasValue)
+            {
+                return BadRequest(Result.CreateFail(Constants.CurrentShiftDoesntContainsFiskalId));
+            }
+            Result<IZReportInfo> zReportResult = await _vCRZReportManager.GetZReportInfo(deviceResult.Value, shift.FiskalZReportId.Value, workerId);
+        
+            if (!zReportResult.IsSuccess)
+            {
+                return BadRequest(zReportResult);
+            }
+        
+            var dto = new ZReportInfoDto
+            {
+                AppletVersion = zReportResult.Value.AppletVersion,
+                CloseTime = zReportResult.Value.CloseTime,
+                Count = zReportResult.Value.Count,
+                FirstReceiptSeq = zReportResult.Value.FirstReceiptSeq,
+                LastReceiptSeq = zReportResult.Value.LastReceiptSeq,
+                Number = zReportResult.Value.Number,
+                OpenTime = zReportResult.Value.OpenTime,
+                TerminalID = zReportResult.Value.TerminalID,
+                TotalRefundCard = zReportResult.Value.TotalRefundCard / 100,
+                TotalRefundCash = zReportResult.Value.TotalRefundCash / 100,
+                TotalRefundCount = zReportResult.Value.TotalRefundCount,
+                TotalRefundVAT = zReportResult.Value.TotalRefundVAT / 100,
+                TotalSaleCard = zReportResult.Value.TotalSaleCard / 100,
+                TotalSaleCash = zReportResult.Value.TotalSaleCash / 100,
+                TotalSaleCount = zReportResult.Value.TotalSaleCount,
+                TotalSaleVAT = zReportResult.Value.TotalSaleVAT / 100,
+            };
+            return Ok(Result<ZReportInfoDto>.CreateSuccess(dto));
+        }
+        [HttpPost("{shiftId}/ZReport/configure")]
+        public async Task<IActionResult> ConfigureShift(int shiftId)
+        {
+            var workerId = GetWorkerIdFromRequestHeader();
+            var shift = await _dbContext.WorkerShifts.FirstOrDefaultAsync(t => t.Id == shiftId);
+            if (shift is null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+            if (shift.FiskalZReportId > 0)
+            {
+                return BadRequest(Result.CreateFail(Constants.CurrentShiftAlreadyContainsFiskalId));
+            }
+
+            var deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+            if (!deviceResult.IsSuccess)
+            {
+                return BadRequest(deviceResult);
+            }
+            var currentZReportResult = await _vCRZReportManager.GetZReportCount(deviceResult.Value, workerId);
+            if (!currentZReportResult.IsSuccess)
+            {
+                return BadRequest(currentZReportResult);
+            }
+            shift.FiskalZReportId = currentZReportResult.Value.Count;
+            await _dbContext.SaveChangesAsync();
+            return Ok(Result.Success);
+        }
+        private async Task<Result<IZReportInfo>> GetZReportInfo()
+        {
+            int workerId = GetWorkerIdFromRequestHeader();
+
+            Result<VCRDevice> deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
+
+            if (!deviceResult.IsSuccess)
+                return Result<IZReportInfo>.CreateFail(deviceResult.ErrorCode, deviceResult.Message);
+
+            Result<IZReportInfo> zReportResult =
+                await _vCRZReportManager.GetZReportInfo(deviceResult.Value, 0, workerId);
+
+            if (!zReportResult.IsSuccess)
+                return Result<IZReportInfo>.CreateFail(zReportResult.ErrorCode, zReportResult.Message);
+
+            return Result<IZReportInfo>.CreateSuccess(zReportResult.Value);
+        }
+
+        private async Task<bool> AutoOpenOrCloseZReport()
+        {
+            return await _dbContext.ApplicationSetting
+                .Select(t => t.CloseAndOpenZReportInFiskal)
+                .FirstOrDefaultAsync();
+        }
+
+        [HttpPost("migrate")]
+        public async Task<IActionResult> MigrateOld()
+        {
+            Result result = await _paymentTransactionMigrationService.MigrateHistoricalData();
+            return Ok(result);
+        }
+
+        [HttpGet("migration-count")]
+        public async Task<IActionResult> GetLeftMigrationCount()
+        {
+            var fromDate = _paymentTransactionMigrationService.GetMigrationDate();
+            var leftToMigrate = await _dbContext.WorkerShifts
+                .Where(t => t.Closed != default && !t.IsMigrated && t.Created.Date >= fromDate.Date)
+                .CountAsync();
+
+            return Ok(new ShiftMigrationDto
+            {
+                LeftToMigrate = leftToMigrate
+            });
+        }
+    }
+}

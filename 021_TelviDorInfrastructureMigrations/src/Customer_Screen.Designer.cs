@@ -1,0 +1,16 @@
+using TelviDor.Infrastructure.Context;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    public partial class Customer_Screen : Migration
+    {
+        public Customer_Screen()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace TelviDor.Infrastructure.Migrations;
+
+/// <inheritdoc />
+public partial class Customer_Screen2 : Migration
+{
+}

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    public partial class KitchenAndDistributtionUiSetting_Table : Migration
+    {
+    }
+}

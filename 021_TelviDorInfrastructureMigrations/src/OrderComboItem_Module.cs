@@ -1,0 +1,11 @@
+#nullable disable
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    public partial class OrderComboItem_Module : Migration
+    {
+
+    }
+}

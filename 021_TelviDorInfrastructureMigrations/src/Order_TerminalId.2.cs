@@ -1,0 +1,10 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+#nullable disable
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    public partial class Order_TerminalId : Migration
+    {
+    }
+}

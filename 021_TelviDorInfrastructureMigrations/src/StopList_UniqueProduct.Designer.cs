@@ -1,0 +1,17 @@
+using TelviDor.Infrastructure.Context;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    [DbContext(typeof(TelviDorDbContext))]
+    [Migration("20250909121216_StopList_UniqueProduct")]
+    public partial class StopList_UniqueProduct : Migration
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.Text.Json;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    public partial class Transaction_AddJsonFiled : Migration
+    {
+    }
+}

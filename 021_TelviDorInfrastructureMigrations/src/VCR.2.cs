@@ -1,0 +1,13 @@
+using TelviDor.Domain.Converter;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    public partial class VCR : Migration
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using TelviDor.Infrastructure.Context;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    [DbContext(typeof(TelviDorDbContext))]
+    [Migration("20260327043653_VCRResponse_DataJson")]
+    public partial class VCRResponse_DataJson : Migration
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    public partial class WebPrinting : Migration
+    {
+        
+    }
+}

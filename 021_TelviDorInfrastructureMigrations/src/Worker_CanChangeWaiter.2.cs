@@ -1,0 +1,28 @@
+#pragma warning disable CA1814 // Prefer jagged arrays over multidimensional
+using TelviDor.Infrastructure.Context;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    [DbContext(typeof(TelviDorDbContext))]
+    [Migration("20250407095433_Worker_CanChangeWaiter")]
+    public partial class Worker_CanChangeWaiter : Migration
+    {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+           
+        }
+    }
+}

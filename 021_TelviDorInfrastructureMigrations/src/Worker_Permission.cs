@@ -1,0 +1,25 @@
+using TelviDor.Infrastructure.Context;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace TelviDor.Infrastructure.Migrations
+{
+    /// <inheritdoc />
+    [DbContext(typeof(TelviDorDbContext))]
+    [Migration("20260420060255_Worker_Permission")]
+    public partial class Worker_Permission : Migration
+    {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+        }
+    }
+}
