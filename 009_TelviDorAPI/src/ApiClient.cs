@@ -404,6 +404,11 @@ namespace TelviDor.API
             return GetRequestAsync<PaginationObject<Hall>>($"Hall/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
         }
 
+        Task<bool> IDeleteApiService<Hall>.Delete(Hall hall)
+        {
+            return base.DeleteRequestAsync($"hall/{hall.Id}");
+        }
+
         public Task<Result> CreateHall(Hall hall)
         {
             return MakePostRequestAsync<Result, Hall>("hall", hall);

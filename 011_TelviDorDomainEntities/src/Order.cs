@@ -241,6 +241,11 @@ public class Order : BaseEntity, INeedSync, ISyncable, IArticul, ITrackTerminal
     return Closed != DateTime.MinValue;
   }
 
+  /// <summary>
+  /// True when the worker opened the order; an order nobody opened belongs to everyone.
+  /// </summary>
+  public bool MyOrder(int workerId) => WorkerCreateId == null || WorkerCreateId == workerId;
+
   public void UpsertDeliveryDetail(
     DeliveryAggregatorType aggregatorType,
     int onlineOrderId,

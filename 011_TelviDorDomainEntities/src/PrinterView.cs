@@ -13,5 +13,8 @@ public enum PrinterView
     TakeAway = 1,
     Deliver = 2,
     Hall = 4,
-    CallCenter = 8
+    CallCenter = 8,
+    QrCode = 32,
+    Delivery = Deliver,
+    CallCenterDelivery = CallCenter | Deliver
 }

@@ -17,7 +17,6 @@ namespace TelviDor.Synchronization.Api.Contracts
                                             ISynchronizationPrinterApiService,
                                             ISynchronizationOrderApiServiceEx,
                                             INoorApiService,
-                                            IMapApiService,
                                             ICallCenterOrderService
     {
         /// <summary>
@@ -33,5 +32,8 @@ namespace TelviDor.Synchronization.Api.Contracts
         Task SipuniEventAck(System.Guid idempotencyId);
         Task<MxikContainerDto> LoadMxikCodes();
         Task<IEnumerable<WsCancelReason>> GetAllCancelReasons();
+        Task<QrchikSettingSyncDto> GetQrchikSetting();
+        Task<KioskSettingSyncDto> GetKioskSetting();
+        Task<KioskMenuSyncDto> GetKioskMenu();
     }
 }

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace TelviDor.Synchronization.Api
 {
-    class SynchronizationApiClient : GenericApiClient, ISynchronizationApiClient, ISynchronizationCategoryApiService,
+    class SynchronizationApiClient : GenericApiClient, ISynchronizationApiClient, Contracts.ISynchronizationCategoryApiService,
         ISynchronizationPaymentMethodApiService, ISynchronizationWorkerApiService, ISynchronizationTransactionApiService,
         ISynchronizationPrinterApiService, ISynchronizationOrderApiServiceEx, INoorApiService, ICallCenterOrderService
     {

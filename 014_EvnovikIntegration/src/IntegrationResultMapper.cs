@@ -25,6 +25,18 @@ namespace Evnovik.Integration
             return Result<T>.CreateFail(errorCode);
         }
 
+        /// <summary>
+        /// For a call whose value type differs from T: only the outcome and error code are carried
+        /// over.
+        /// </summary>
+        public static Result<T> FromApiResult<T>(this ApiResult apiResult)
+        {
+            if (apiResult == null) throw new ArgumentNullException("api result is null");
+            if (apiResult.IsSuccess) return Result<T>.CreateSuccess(default);
+
+            return Result<T>.CreateFail(ErrorCodeFromApiErrorCode(apiResult));
+        }
+
         public static Result<T> ToErrorResult<T>(ApiResult apiResult)
         {
             int errorCode = ErrorCodeFromApiErrorCode(apiResult);

@@ -3,13 +3,11 @@ using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Contract.Services.Inventory;
 using Telvidor.Application.Contract.Services.Loyalty;
 using Telvidor.Application.Contract.Services.Price;
-using Telvidor.Application.Contract.Services.User;
 using Telvidor.Application.Services;
 using Telvidor.Application.Services.Inventory;
 using Telvidor.Application.Services.Loyalty;
 using Telvidor.Application.Services.Price;
 using TelviDor.Shared.Licensing;
-using TelviDor.Shared.Settings;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Telvidor.Application
@@ -101,6 +99,8 @@ namespace Telvidor.Application
             services.AddScoped<IAccountBalanceService, AccountBalanceService>();
             services.AddScoped<IPaymentTransactionMigrationService, PaymentTransactionMigrationService>();
             services.AddScoped<ICancelReasonService, CancelReasonService>();
+            services.AddScoped<IIntegratorOrderHandler, IntegratorOrderHandler>();
+            services.AddScoped<IOrderItemMapper, OrderItemMapper>();
             // Registered as singletons, so one instance serves every request for the lifetime of
             // the container. They must not take scoped services such as the per-request services
             // above as constructor dependencies, since a singleton would hold the first scope's

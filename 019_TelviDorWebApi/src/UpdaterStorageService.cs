@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using System.IO;
+using TelviDor.WebApi.Services;
 
 /// <summary>
 /// Same layout as UpdateStorageService but for the updater package, with its own root and its own

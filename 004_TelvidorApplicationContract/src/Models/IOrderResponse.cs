@@ -21,6 +21,7 @@ namespace Telvidor.Application.Contract.Models
         decimal Total { get; set; }
         decimal ItemTotal { get; set; }
         decimal TotalDiscount { get; set; }
+        decimal LoyaltyDiscount { get; set; }
         decimal ServicePercentage { get; set; }
         decimal DeliverPrice { get; set; }
         /// <summary>

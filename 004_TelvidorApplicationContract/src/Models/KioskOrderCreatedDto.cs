@@ -1,6 +1,7 @@
 using Telvidor.Application.Contract.Models.Common;
 
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
 
 using System;
 using System.Collections.Generic;
@@ -23,5 +24,11 @@ namespace Telvidor.Application.Contract.Models
         public decimal Total { get; set; }
 
         public IEnumerable<IAmOrderItem> OrderItems { get; set; }
+
+        public KioskOrderState State { get; set; }
+
+        public bool PaymentUncertain { get; set; }
+
+        public bool HasQuavonoOrder { get; set; }
     }
 }

@@ -55,6 +55,8 @@ namespace Telvidor.Application.Contract.Models
 
         public decimal TotalDiscount { get; set; }
 
+        public decimal LoyaltyDiscount { get; set; }
+
         public decimal ServicePercentage { get; set; }
 
         public decimal DeliverPrice { get; set; }

@@ -58,7 +58,7 @@ namespace Telvidor.Application.Contract.Models
             set;
         }
 
-        public CallCenterOrderDto CallCenterOrder {
+        public CallCenterOrderDTO CallCenterOrder {
             get; 
             set;
         }

@@ -1,5 +1,4 @@
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.EmailModel;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using System.Net.Http;

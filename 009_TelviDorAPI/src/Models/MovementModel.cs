@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.Enumerations;
 using Newtonsoft.Json;
 

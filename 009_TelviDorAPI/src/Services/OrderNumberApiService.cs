@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using static TelviDor.API.Extensions.WebApiExtensions;
 using Newtonsoft.Json;
-using TelviDor.API.Extensions;
 
 namespace TelviDor.API.Services
 {

@@ -1,4 +1,3 @@
-using TelviDor.API.Extensions;
 using TelviDor.API.Interfaces;
 using TelviDor.Domain.Entities;
 using Newtonsoft.Json;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using static TelviDor.API.Extensions.WebApiExtensions;
 
 namespace TelviDor.API.Services
 {

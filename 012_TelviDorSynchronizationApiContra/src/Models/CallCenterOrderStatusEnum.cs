@@ -8,6 +8,9 @@ namespace TelviDor.Synchronization.Api.Contracts.Models
         Pending = 0,
         Accepted = 1,
         Rejected = 2,
-        Expired = 3
+        Expired = 3,
+        OK = 4,
+        Queue = 5,
+        InProcess = 6
     }
 }

@@ -99,15 +99,15 @@ namespace TelviDor.Synchronization.Api.Services
         }
 
         /// <summary>
-        /// The error side is typed as QuavonoErrorDetail, so the provider's error payload is read
-        /// from the same body as the success payload.
+        /// The provider's error (QuavonoErrorDetail) is read from the same body as the success
+        /// payload, inside QuavonoPaymentResponse.
         /// </summary>
-        public async Task<ResponseResult<QuavonoPaymentResultDto, QuavonoErrorDetail>> PayQuavonoOrder(QuavonoOrderPaymentDto quavonoOrderPaymentDto)
+        public async Task<ResponseResult<QuavonoPaymentResponse>> PayQuavonoOrder(QuavonoOrderPaymentDto quavonoOrderPaymentDto)
         {
             var uri = $"order/quavono/pay";
             var httpContent = new StringContent(JsonConvert.SerializeObject(quavonoOrderPaymentDto), Encoding.UTF8, "application/json");
             var response = await _client.PostAsync(uri, httpContent);
-            return JsonConvert.DeserializeObject<ResponseResult<QuavonoPaymentResultDto, QuavonoErrorDetail>>(await response.Content.ReadAsStringAsync());
+            return JsonConvert.DeserializeObject<ResponseResult<QuavonoPaymentResponse>>(await response.Content.ReadAsStringAsync());
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ internal class QrchikApiService : IQrchikApiService
                 return ApiResult<QrchikPrecheckResponse>.Fail(
                     ApiErrorCode.ServerError,
                     message: $"Qrchik API returned {(int)response.StatusCode}",
-                    httpStatus: response.StatusCode);
+                    httpStatusCode: response.StatusCode);
             }
 
             var external = JsonConvert.DeserializeObject<QrchikExternalTableResponse>(responseBody);

@@ -1,5 +1,4 @@
 using TelviDor.CallCenterAPI.Contracts.Models;
-using TelviDor.Shared.Requests;
 using TelviDor.Shared.Responses;
 using System.Threading.Tasks;
 

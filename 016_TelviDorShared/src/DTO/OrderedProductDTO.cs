@@ -20,9 +20,9 @@ namespace TelviDor.Shared.DTO
         public bool IsYandex { get; set; }
         public string KitchenComment { get; set; }
 
-        public IEnumerable<KDSOrderItemDto> UpdatedOrderItems { get; set; }
-        public IEnumerable<KDSOrderItemDto> RemovedOrderItems { get; set; }
-        public IEnumerable<KDSOrderItemDto> NewCreatedItems { get; set; }
+        public IEnumerable<OrderedProductItemDto> UpdatedOrderItems { get; set; }
+        public IEnumerable<OrderedProductItemDto> RemovedOrderItems { get; set; }
+        public IEnumerable<OrderedProductItemDto> NewCreatedItems { get; set; }
     }
 
 

@@ -24,11 +24,11 @@ namespace TelviDor.Shared.Extensions
                 DiscountTotal = order.TotalDiscount,
 
                 OrderNumber = order.OrderNumber,
-                PayedTotal = order.PayedTotal,
+                PayedTotal = order.Total,
                 ServicePercentage = order.ServicePercentage,
-                Total = order.Total,
+                Total = order.ItemTotal,
                 OrderId = order.Id,
-                CallCenterOrderId = order.CallCenterOrderId,
+                CallCenterOrderId = order.OnlineOrderId ?? 0,
                 ToTheDoor = order.ToTheDoor,
                 DeliverPrice = order.DeliverPrice,
                 PaymentOrders = order.OrderPayments.Select(x => new PaymentOrderDto

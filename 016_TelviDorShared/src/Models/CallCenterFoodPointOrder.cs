@@ -81,7 +81,7 @@ namespace TelviDor.Shared.Models
         /// Only "payme" maps to Uzcard; null, empty or any other string falls back to Cash.
         /// </summary>
         [JsonIgnore]
-        public PaymentMethod PaymentMethod => PaymentMethodStr != "payme" ? PaymentMethod.Cash : PaymentMethod.Uzcard;
+        public PaymentType PaymentMethod => PaymentMethodStr != "payme" ? PaymentType.Cash : PaymentType.UzCard;
 
         [JsonProperty("location")]
         public CustomerAddressLocation CustomerAddressLocation { get; set; }

@@ -7,6 +7,10 @@ namespace TelviDor.Shared.Models
     /// </summary>
     public class CategoryGroupedRoot
     {
+        public CategoryGroupedRoot()
+        {
+        }
+
         public CategoryGroupedRoot(IEnumerable<CategoryGrouped> categories, IEnumerable<CategoryGrouped> returnCategories)
         {
             Categories = categories;
@@ -15,6 +19,10 @@ namespace TelviDor.Shared.Models
 
         public IEnumerable<CategoryGrouped> Categories { get; set; }
         public IEnumerable<CategoryGrouped> ReturnCategories { get; set; }
+        /// <summary>
+        /// Per-category totals with returns already netted in.
+        /// </summary>
+        public IEnumerable<CategoryGroupedModel> CategoryGroupedModels { get; set; }
     }
 
     public class CategoryGrouped

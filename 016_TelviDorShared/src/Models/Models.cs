@@ -435,6 +435,7 @@ namespace TelviDor.Shared.Models
     public class SemiProductDeleteRequest
     {
         public int SemiProductCreationId { get; set; }
+        public int WorkerId { get; set; }
     }
 
     public class ServerActivationDto

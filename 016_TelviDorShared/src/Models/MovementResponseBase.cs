@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TelviDor.Shared.Enumerations;
+using TelviDor.Domain.Enumerations;
 using Newtonsoft.Json;
 
 namespace TelviDor.Shared.Models

@@ -23,5 +23,6 @@ namespace TelviDor.Shared.Responses
         public bool ToTheDoor { get; set; }
         public decimal DeliverPrice { get; set; }
         public IEnumerable<PaymentOrderDto> PaymentOrders { get; set; }
+        public IEnumerable<PreOrderPrePaymentGetDto> PrePayments { get; set; }
     }
 }

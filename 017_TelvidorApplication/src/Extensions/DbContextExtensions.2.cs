@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Mapster;
-using Telvidor.Application.Common.Mapping;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using Microsoft.EntityFrameworkCore;
-using Telvidor.Application.Contract.Common;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
 
@@ -26,6 +24,7 @@ namespace Telvidor.Application.Extensions
             return closingShiftCat;
         }
 
+#if false // another version of this query (fields of another program); DbContextExtensions.4.cs holds it
         public static async ValueTask<List<PreOrderPrePaymentGetDto>> GetOrderPreorderPrepayments(this TelviDorDbContext dbContext, int orderId)
         {
             // Throws when the order has no undeleted pre-order.
@@ -42,6 +41,7 @@ namespace Telvidor.Application.Extensions
                     t.PaymentMethod.GuidId))
                 .ToListAsync();
         }
+#endif
 
         public static async Task<bool> OrderHasAnyPreOrderPrepaymentsOrOrderPrePayments(this TelviDorDbContext dbContext, int orderId)
         {
@@ -56,8 +56,8 @@ namespace Telvidor.Application.Extensions
                 // pre-orders are not excluded.
                 hasPrePayment = await dbContext.PrePayments
                     .AnyAsync(t => t.PreOrder.OrderId == orderId
-                                   && (t.State == PrepaymentStateEnum.Payed ||
-                                       t.State == PrepaymentStateEnum.Accepted));
+                                   && (t.State == PrePaymentState.Payed ||
+                                       t.State == PrePaymentState.Accepted));
             }
 
             return hasPrePayment;
@@ -126,6 +126,7 @@ namespace Telvidor.Application.Extensions
             }
         }
 
+#if false // another version of this query (fields of another program); DbContextExtensions.5.cs holds it
         public static async Task<IEnumerable<IPaymentData>> ToPaymentData(this TelviDorDbContext dbContext, IEnumerable<OrderPayment> orderPayments)
         {
             var paymentMethodIds = orderPayments
@@ -157,6 +158,7 @@ namespace Telvidor.Application.Extensions
                 });
 
         }
+#endif
 
 
         public static IQueryable<OrderPayment> OnlyPayed(this IQueryable<OrderPayment> orderPayments)
@@ -187,8 +189,8 @@ namespace Telvidor.Application.Extensions
             // counted.
             return prePayments.Where(t => t.PreOrder.State != PreOrderState.Close)
                 .Where(x =>
-                    x.State == PrepaymentStateEnum.Accepted
-                    || x.State == PrepaymentStateEnum.Payed);
+                    x.State == PrePaymentState.Accepted
+                    || x.State == PrePaymentState.Payed);
         }
 
         public static async ValueTask<decimal> GetPreOrderPrepaymentsAmountByPreOrderId(this TelviDorDbContext dbContext, int? preOrderId)
@@ -216,6 +218,7 @@ namespace Telvidor.Application.Extensions
                     && !z.AwaitingEmptyTable);
         }
 
+#if false // another version of this query (fields of another program); DbContextExtensions.6.cs holds it
         public static async Task<ShiftPaymentRoot> GetShiftPaymentTotals(
             this TelviDorDbContext dbContext,
             int shiftId
@@ -244,12 +247,13 @@ namespace Telvidor.Application.Extensions
 
             return new ShiftPaymentRoot(orderPayments, returnedBills, accounts);
         }
+#endif
 
         private static async Task<List<ShiftPaymentTotal>> GetPrePaymentReturtedData(
-            this TelviDorDbContext dbContext, int shiftId)
+            this DbContextBase dbContext, int shiftId)
         {
             return await dbContext.PrePayments
-                .Where(f => f.State == PrepaymentStateEnum.Canceled)
+                .Where(f => f.State == PrePaymentState.Canceled)
                 .Where(f => f.CanceledWorkerShiftId == shiftId)
                 .Select(x => new ShiftPaymentTotal(x.PaymentAmount, x.PaymentMethodId, x.PaymentMethod.AccountId, x.PaymentMethod.Type))
                 .ToListAsync();

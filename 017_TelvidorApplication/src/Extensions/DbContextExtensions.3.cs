@@ -10,14 +10,11 @@ using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
-using Telvidor.Application.Queries.Common.Models;
 using Telvidor.Data.Schedule;
 using Dapper;
-using MainDomain;
 using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using OrderItem = TelviDor.Domain.Entities.OrderItem;
-using PaymentStatistic = Telvidor.Application.Queries.Common.Models.PaymentStatistic;
 
 namespace Telvidor.Application.Extensions
 {
@@ -162,16 +159,13 @@ namespace Telvidor.Application.Extensions
 
         public static async Task RecalculateCombo(this DbContextBase dbContext, IEnumerable<int> comboItems)
         {
-            // Builds a Postgres array literal from the ids, e.g. [3,7] gives '{3,7}'. An empty
-            // sequence gives '{}', so the function is still called with no ids.
-            await dbContext.Database.ExecuteSqlRawAsync(
-                $"select \"RecalculateCombo\"('{{{string.Join(',', comboItems)}}}');");
+            // The ids go as one integer[] parameter; an empty sequence still calls the function.
+            await dbContext.Database.ExecuteSqlRawAsync("select \"RecalculateCombo\"({0});", comboItems.ToArray());
         }
 
         public static async Task RecalculateComboByMainProductsId(this DbContextBase dbContext, IEnumerable<int> productsId)
         {
-            await dbContext.Database.ExecuteSqlRawAsync(
-                $"select \"RecalculateComboByMainProductId\"('{{{string.Join(',', productsId)}}}');");
+            await dbContext.Database.ExecuteSqlRawAsync("select \"RecalculateComboByMainProductId\"({0});", productsId.ToArray());
         }
     }
 }

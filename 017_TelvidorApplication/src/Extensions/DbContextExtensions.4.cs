@@ -14,7 +14,7 @@ namespace Telvidor.Application.Extensions
 {
     public static partial class DbContextExtensions
     {
-        public static async Task<IEnumerable<SemiProductIngredient>> GetSemiPrepareIngredientsAsync(
+        public static async Task<IEnumerable<SemiProductIngredient>> GetEntityRecipeWithAverageSelfPrices(
             this TelviDorDbContext dbContext,
             int ingredientId)
         {
@@ -47,7 +47,7 @@ namespace Telvidor.Application.Extensions
             return list;
         }
 
-        public static async ValueTask<List<PreOrderPrePaymentGetDto>> GetPreOrderPrePaymentsAsync(this TelviDorDbContext dbContext, int orderId)
+        public static async ValueTask<List<PreOrderPrePaymentGetDto>> GetOrderPreorderPrepayments(this TelviDorDbContext dbContext, int orderId)
         {
             // If the order has no pre-order, this returns an empty list without querying
             // prepayments.
@@ -64,6 +64,7 @@ namespace Telvidor.Application.Extensions
             }
         }
 
+#if false // another version of this query (fields of another program) (prepayment data type of another program); DbContextExtensions.5.cs has ToPaymentData
         public static async Task<IEnumerable<IPaymentData>> WithPaymentAsync(this TelviDorDbContext dbContext, IEnumerable<OrderPayment> orderPayments)
         {
             // The orderPayments sequence is enumerated three times here, so it should be a
@@ -98,5 +99,6 @@ namespace Telvidor.Application.Extensions
 
             return prePaymentDatas;
         }
+#endif
     }
 }

@@ -1,10 +1,8 @@
-using Evnovik.Integration.Constants;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
-using Telvidor.Application.Contract.Models.SupplyRequest;
 using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using System;
@@ -15,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace Telvidor.Application.Extensions
 {
-    public static class DbContextExtensions
+    public static partial class DbContextExtensions
     {
 
         /// <summary>
@@ -24,7 +22,7 @@ namespace Telvidor.Application.Extensions
         /// <param name="dbContext"></param>
         /// <param name="orderPayments"></param>
         /// <returns></returns>
-        public static async Task<IEnumerable<IPaymentData>> GetPaymentData(this TelviDorDbContext dbContext,
+        public static async Task<IEnumerable<IPaymentData>> ToPaymentData(this TelviDorDbContext dbContext,
             IEnumerable<OrderPayment> orderPayments)
         {
             var orderPaymentsIds = orderPayments.Select(t=>t.PaymentMethodId).ToHashSet();
@@ -56,6 +54,7 @@ namespace Telvidor.Application.Extensions
             return result;
         }
 
+#if false // another version of this query (fields of another program); DbContextExtensions.6.cs has GetShiftPaymentTotals
         /// <summary>
         /// Получение остатка денег в кассе для смены
         /// </summary>
@@ -162,6 +161,7 @@ namespace Telvidor.Application.Extensions
                 ShiftId = shiftId
             };
         }
+#endif
 
     }
 }

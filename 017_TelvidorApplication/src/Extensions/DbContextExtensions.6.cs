@@ -15,7 +15,7 @@ namespace Telvidor.Application.Extensions
         /// Builds a shift's payment totals, its returns, and the change given per cash payment
         /// method.
         /// </summary>
-        public static async Task<ShiftPaymentRoot> GetTotalCashPayments(this DbContextBase dbContext, int shiftId)
+        public static async Task<ShiftPaymentRoot> GetShiftPaymentTotals(this DbContextBase dbContext, int shiftId)
         {
             // Only closed, paid orders of the shift that gave change are loaded here. Orders with
             // zero change can't affect the per-method change.

@@ -8,7 +8,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Telvidor.Application.Extensions
 {
-    public static class DbContextExtensions
+    public static partial class DbContextExtensions
     {
         public static async Task UpdateCombosSelfPriceByComboItems(this DbContextBase dbContext, IEnumerable<int> comboItems)
         {

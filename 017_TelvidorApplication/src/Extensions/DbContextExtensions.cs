@@ -5,8 +5,6 @@ using TelviDor.Domain.Entities.Common;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.Shared;
-using TelviDor.Shared.Shared.Extensions;
 using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Scaffolding.Internal;
@@ -190,7 +188,7 @@ namespace Telvidor.Application.Extensions
 
         public static async Task SetOrderItemsSelfPriceAndRecipeSnapshotId(this TelviDorDbContext dbContext, IEnumerable<OrderItem> orderItems)
         {
-            await orderItems.SetSelfPriceAndRecipeSnapshotId(dbContext);
+            await dbContext.FillNewSelfPrice(orderItems);
         }
 
         public static async Task<WorkerShift> GetWorkerActiveShift(this TelviDorDbContext dbContext, int? workerId)
@@ -287,6 +285,7 @@ GROUP BY t.""IngredientId"";", new { ingredientIds = idList });
             return rows.ToDictionary(x => x.IngredientId, x => x.AvgPrice);
         }
 
+#if false // another version of this query (fields of another program) (semi-product ingredient table); DbContextExtensions.4.cs holds it
         public static async Task<IEnumerable<Contract.Models.SemiProductIngredient>> GetEntityRecipeWithAverageSelfPrices(this TelviDorDbContext dbContext, int ingredientId)
         {
             var recipeItems = await dbContext.SemiProductIngredients
@@ -316,6 +315,7 @@ GROUP BY t.""IngredientId"";", new { ingredientIds = idList });
             }
             return result;
         }
+#endif
 
         public static Task<Account> GetMainCashAccount(this TelviDorDbContext dbContext)
         {
@@ -336,7 +336,7 @@ GROUP BY t.""IngredientId"";", new { ingredientIds = idList });
 
         public static Task<PaymentTransactionCategoryItem> GetOpeningShiftTransactionCategory(this TelviDorDbContext dbContext)
         {
-            return dbContext.PaymentTransactionCategoryItems.FirstOrDefaultAsync(x => x.TransactionCategoryType == TransactionCategoryType.ShiftOpening);
+            return dbContext.PaymentTransactionCategoryItems.FirstOrDefaultAsync(x => x.TransactionCategoryType == PaymentTransactionCategoryType.ShiftOpening);
         }
     }
 }

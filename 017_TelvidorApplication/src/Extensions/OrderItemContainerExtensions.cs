@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Evnovik.Integration.Extensions;
 using TelviDor.Domain.Entities;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
-using Evnovik.Integration.Extensions;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
 using Microsoft.EntityFrameworkCore;

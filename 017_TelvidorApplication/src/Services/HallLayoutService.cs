@@ -9,7 +9,6 @@ using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Shared.Extentions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Telvidor.Application.Contract.Services;

@@ -10,7 +10,6 @@ namespace Telvidor.Application.Services
     using Telvidor.Application.Contract.Models;
     using Telvidor.Application.Contract.Services;
     using TelviDor.Infrastructure.Context;
-    using TelviDor.Domain.Enums;
     using Mapster;
     using System.Text.Json.Serialization;
     using Telvidor.Application.Extensions;

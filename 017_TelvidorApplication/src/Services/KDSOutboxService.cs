@@ -4,7 +4,6 @@ namespace Telvidor.Application.Services
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Telvidor.Application.Contract.KDS;
     using TelviDor.Domain.Entities;
     using TelviDor.Infrastructure.Context;
     using TelviDor.Shared.DTO;

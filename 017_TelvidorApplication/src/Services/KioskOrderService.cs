@@ -101,6 +101,13 @@ namespace Telvidor.Application.Services
             await HandleItems(kioskOrderDto.Items, order);
 
             _dbContext.Add(order);
+            _dbContext.KioskOrders.Add(new KioskOrder
+            {
+                Order = order,
+                IdempotencyId = kioskOrderDto.IdempotencyId,
+                State = KioskOrderState.Created,
+                CreatedAt = now
+            });
             await _dbContext.SaveChangesAsync();
 
             var res = await _warehouseStockService.ReserveProductsAsync(order.OrderItems.Select(t => new StockModel(t)), Enumerable.Empty<StockModel>(), true);
@@ -173,6 +180,148 @@ namespace Telvidor.Application.Services
             orderQuavono.CardType = cardType;
             orderQuavono.PermormTime = paymentTime;
             await _dbContext.SaveChangesAsync();
+        }
+
+        public async Task<KioskOrderCreatedDto> FindByIdempotencyId(string idempotencyId)
+        {
+            var orderId = await _dbContext.KioskOrders.Where(t => t.IdempotencyId == idempotencyId)
+                .Select(t => (int?)t.OrderId).FirstOrDefaultAsync();
+            return orderId == null ? null : await GetOrder(orderId.Value);
+        }
+
+        public async Task<KioskOrderCreatedDto> GetOrder(int orderId)
+        {
+            var order = await _dbContext.Orders
+                .Include(t => t.OrderItems).ThenInclude(t => t.Product)
+                .AsNoTracking()
+                .FirstOrDefaultAsync(t => t.Id == orderId);
+            if (order == null)
+                return null;
+
+            var kioskOrder = await _dbContext.KioskOrders.AsNoTracking().FirstOrDefaultAsync(t => t.OrderId == orderId);
+            return new KioskOrderCreatedDto
+            {
+                CreatedAt = order.Created,
+                Id = order.Id,
+                OrderNumber = order.OrderNumber,
+                Total = order.Total,
+                OrderType = order.OrderType.HasFlag(OrderType.TakeAwayPackage) ? OrderType.TakeAwayPackage : OrderType.TakeAwayNoPackage,
+                OrderItems = order.OrderItems.Select(t => t.FromOrderItem(t.Product?.Title, t.Product?.PrintProductPropertyItem ?? PrintProductPropertyItem.kitchen)).ToList(),
+                State = kioskOrder?.State ?? KioskOrderState.Created,
+                PaymentUncertain = kioskOrder?.PaymentUncertain ?? false,
+                HasQuavonoOrder = await _dbContext.QuavonoOrders.AnyAsync(t => t.OrderId == orderId)
+            };
+        }
+
+        public async Task<int?> FindOrderIdByEvnovikOrderId(string evnovikOrderId)
+        {
+            return await _dbContext.QuavonoOrders.Where(t => t.EvnovikOrderId == evnovikOrderId)
+                .Select(t => (int?)t.OrderId).FirstOrDefaultAsync();
+        }
+
+        public async Task<IEnumerable<KioskOrderReconcileItem>> GetForReconcile(DateTime paidBefore, DateTime uncertainBefore, DateTime cancelBefore)
+        {
+            // Paid orders wait to be fulfilled, unresolved payment attempts wait to be checked and
+            // unpaid orders wait to be canceled; each only after its delay has passed.
+            return await _dbContext.KioskOrders
+                .Where(t => (t.State == KioskOrderState.Paid && t.PaidAt < paidBefore)
+                            || (t.State == KioskOrderState.Created && t.PaymentUncertain && t.LastPaymentAttemptAt < uncertainBefore)
+                            || (t.State == KioskOrderState.Created && t.CreatedAt < cancelBefore))
+                .Select(t => new KioskOrderReconcileItem
+                {
+                    OrderId = t.OrderId,
+                    State = t.State,
+                    PaymentUncertain = t.PaymentUncertain,
+                    HasQuavonoOrder = _dbContext.QuavonoOrders.Any(q => q.OrderId == t.OrderId),
+                    CreatedAt = t.CreatedAt
+                }).ToListAsync();
+        }
+
+        public async Task SaveQuavonoOrder(int orderId, string evnovikOrderId, string quavonoOrderId, string checkoutUrl, string shortLink, int synchronizationOrderId)
+        {
+            var order = await _dbContext.Orders.FindAsync(orderId);
+            order.ArticulId = synchronizationOrderId;
+            var orderQuavono = await _dbContext.QuavonoOrders.FirstOrDefaultAsync(t => t.OrderId == orderId);
+            if (orderQuavono == null)
+            {
+                orderQuavono = new QuavonoOrder { OrderId = orderId };
+                _dbContext.QuavonoOrders.Add(orderQuavono);
+            }
+            orderQuavono.EvnovikOrderId = evnovikOrderId;
+            orderQuavono.QuavonoOrderId = quavonoOrderId;
+            orderQuavono.CheckoutUrl = checkoutUrl;
+            orderQuavono.ShortLink = shortLink;
+            await _dbContext.SaveChangesAsync();
+        }
+
+        public async Task MarkPaymentAttempt(int orderId, string otp)
+        {
+            var kioskOrder = await _dbContext.KioskOrders.FirstAsync(t => t.OrderId == orderId);
+            kioskOrder.PaymentUncertain = true;
+            kioskOrder.LastPaymentAttemptAt = DateTime.Now;
+            var orderQuavono = await _dbContext.QuavonoOrders.FirstOrDefaultAsync(t => t.OrderId == orderId);
+            if (orderQuavono != null)
+                orderQuavono.OTP = otp;
+            await _dbContext.SaveChangesAsync();
+        }
+
+        public async Task MarkPaymentDeclined(int orderId)
+        {
+            var kioskOrder = await _dbContext.KioskOrders.FirstAsync(t => t.OrderId == orderId);
+            kioskOrder.PaymentUncertain = false;
+            await _dbContext.SaveChangesAsync();
+        }
+
+        public async Task<bool> MarkPaid(int orderId, KioskPaymentInfo payment)
+        {
+            var kioskOrder = await _dbContext.KioskOrders.FirstAsync(t => t.OrderId == orderId);
+            if (kioskOrder.State != KioskOrderState.Created)
+                return false;
+
+            kioskOrder.State = KioskOrderState.Paid;
+            kioskOrder.PaymentUncertain = false;
+            kioskOrder.PaidAt = DateTime.Now;
+
+            var order = await _dbContext.Orders.FindAsync(orderId);
+            order.ExternalPaymentStatus = ExternalPaymentStatus.Confirmed;
+
+            var orderQuavono = await _dbContext.QuavonoOrders.FirstOrDefaultAsync(t => t.OrderId == orderId);
+            if (orderQuavono != null)
+            {
+                orderQuavono.Status = payment.Status;
+                orderQuavono.PaymentSystem = payment.PaymentSystem;
+                orderQuavono.Transaction = payment.Transaction;
+                orderQuavono.PermormTime = payment.PaymentTime ?? DateTime.MinValue;
+            }
+            await _dbContext.SaveChangesAsync();
+            return true;
+        }
+
+        public async Task MarkFulfilled(int orderId)
+        {
+            var kioskOrder = await _dbContext.KioskOrders.FirstAsync(t => t.OrderId == orderId);
+            kioskOrder.State = KioskOrderState.Fulfilled;
+            kioskOrder.FulfilledAt = DateTime.Now;
+            var order = await _dbContext.Orders.FindAsync(orderId);
+            order.OrderStatus = OrderStatus.Completed;
+            await _dbContext.SaveChangesAsync();
+        }
+
+        public async Task CancelUnpaid(int orderId, string comment)
+        {
+            var kioskOrder = await _dbContext.KioskOrders.FirstAsync(t => t.OrderId == orderId);
+            if (kioskOrder.State != KioskOrderState.Created)
+                return;
+
+            kioskOrder.State = KioskOrderState.Canceled;
+            kioskOrder.CanceledAt = DateTime.Now;
+            var order = await _dbContext.Orders.Include(t => t.OrderItems).FirstAsync(t => t.Id == orderId);
+            order.Cancel(comment: comment);
+            order.ExternalPaymentStatus = ExternalPaymentStatus.Canceled;
+            await _dbContext.SaveChangesAsync();
+
+            // The stock reserved when the order was created is given back.
+            await _warehouseStockService.ReserveProductsAsync(Enumerable.Empty<StockModel>(), order.OrderItems.Select(t => new StockModel(t)), true);
         }
     }
 }

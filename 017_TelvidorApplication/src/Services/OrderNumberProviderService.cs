@@ -1,5 +1,4 @@
 using Telvidor.Application.Contract.Services;
-using TelviDor.Domain.Constants;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Infrastructure.Data;

@@ -1,17 +1,10 @@
-using Evnovik.Integration.ApiContract.Requests;
-using Evnovik.Integration.ApiContract.Responses;
-using Telvidor.Application.Common.Requests;
 using Telvidor.Application.Contract;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
-using TelviDor.Infrastructure.Extensions;
-using TelviDor.Infrastructure.Options;
-using TelviDor.Infrastructure.Repository;
 using TelviDor.Shared.Exceptions;
-using TelviDor.Shared.Requests;
 using TelviDor.Shared.Responses;
 using Mapster;
 using Microsoft.EntityFrameworkCore;

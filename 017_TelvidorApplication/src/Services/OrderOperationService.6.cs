@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Common.Extensions;
 using Telvidor.Application.Contract;
 using Telvidor.Application.Contract.Models.Common;
-using Telvidor.Application.Contract.Services.Kitchen;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using Telvidor.Application.Services.Orders;
@@ -17,7 +15,6 @@ using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.Infrastructure;
 using TelviDor.Shared.Responses;
 using Mapster;
 using Microsoft.EntityFrameworkCore;
@@ -31,7 +28,7 @@ namespace Telvidor.Application.Services
 	    /// creating that order if the table has none. Returns the moved item data for the kitchen
 	    /// printout.
 	    /// </summary>
-	    public async Task<Result<MovingGuestItemsResult>> MoveOrderItemsToOtherOrder(MoveGuestToAnotherTableRequest moveGuestToExistingOrderRequest)
+	    public async Task<Result<MovingGuestItemsResult>> MoveGuestItemsToAnotherTable(MoveGuestToAnotherTableRequest moveGuestToExistingOrderRequest)
         {
             // permismission
             var worker = await _dbContext.Workers

@@ -1,11 +1,5 @@
-using Telvidor.Application.Common.Exceptions;
-using Telvidor.Application.Common.Models.Reservation;
-using Telvidor.Application.Common.Pagination;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
-using TelviDor.Application.Services.Orders;
-using TelviDor.Application.Services.Reports;
-using Evnovik.Integration.CashRegistrar.Notifications;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Infrastructure.Context;
@@ -34,15 +28,15 @@ namespace Telvidor.Application.Services
         /// dto.ToOrderId is 0. Both orders then have their printed-cheque flag cleared and are
         /// recalculated.
         /// </summary>
-        public async Task<Result> TransferOrderItemsToAnotherTable(
+        public async Task<Result> TransferOrderItemToAnotherOrders(
             TransferOrderItemsToAnotherTableDto dto,
-            int workerId,
-            int originalOrderId
+            int originalOrderId,
+            int workerId
         )
         {
             var originalOrder = await ValidateOrderToTransferData(originalOrderId, workerId);
 
-            if (originalOrder.IsFailure)
+            if (originalOrder.IsSuccess == false)
                 return originalOrder;
 
             Order destinationOrder = null;
@@ -79,7 +73,7 @@ namespace Telvidor.Application.Services
             {
                 var existingOrder = await ValidateOrderToTransferData(dto.ToOrderId, workerId);
 
-                if (existingOrder.IsFailure)
+                if (existingOrder.IsSuccess == false)
                     return existingOrder;
 
                 var destinationChequePrinted = await _dbContext.Orders
@@ -136,6 +130,7 @@ namespace Telvidor.Application.Services
             return Result.Success;
         }
 
+#if false // second copy of this check (cheque lock only, Result API of another version); OrderOperationService.4.cs holds the one used
         /// <summary>
         /// Loads an order and fails only when its cheque is printed, the application setting locks
         /// printed orders, and the worker lacks the override permission. An active worker is needed
@@ -164,7 +159,9 @@ namespace Telvidor.Application.Services
 
             return order;
         }
+#endif
 
+#if false // another version of the order return (return items, write-off reasons, product cards and kitchen hub of another program); the contract ReturnOrder is served by OrderOperationService.9.cs
         /// <summary>
         /// Creates a return order from items of an existing order. It reduces or closes the
         /// original lines, adjusts stock when this is a sale, and recalculates both orders.
@@ -177,7 +174,7 @@ namespace Telvidor.Application.Services
         {
             var order = await ValidateReturnOrderData(originalOrderId, workerId);
 
-            if (order.IsFailure)
+            if (order.IsSuccess == false)
                 return order;
 
             if (!dto.OrderNumber.IsEmpty())
@@ -212,7 +209,7 @@ namespace Telvidor.Application.Services
 
             var shift = await _applicationSettingService.GetActiveShift();
 
-            if (shift.IsFailure)
+            if (shift.IsSuccess == false)
                 return Result.CreateFail(shift.ErrorMessage);
 
             // Both dictionaries stay null unless this is a sale and stock-warehouse sales are
@@ -410,5 +407,6 @@ namespace Telvidor.Application.Services
 
             return Result.Success;
         }
+#endif
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Telvidor.Application.Common.Error;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
@@ -14,8 +13,6 @@ using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
-using TelviDor.Shared.Schedule;
-using TelviDor.Shared.Tools;
 using Mapster;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
@@ -29,7 +26,7 @@ namespace Telvidor.Application.Services
         /// This method checks everything first and writes nothing until the final save, so a failed
         /// check leaves the database untouched.
         /// </summary>
-        public async Task<Result> RegisterOrderReturn(string workerId, ReturnOrderDto dto)
+        public async Task<Result> ReturnOrder(ReturnOrderDto dto, int workerId)
         {
             var order = await _dbContext.Orders.Include(t => t.OrderItems).FirstOrDefaultAsync(t => t.Id == dto.OrderId);
 

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Contract.Dto.PaymentTransaction;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
-using TelviDor.Domain.Dto;
 using TelviDor.Domain.Entities;
-using TelviDor.Domain.Entities.Enums;
-using TelviDor.Infrastructure.Abstract;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
@@ -336,6 +332,7 @@ namespace Telvidor.Application.Services
             return createOrderDto;
         }
 
+#if false // another version of this method (OrderMovingResult, MoveToExistingOrder/MoveToNewOrder are not in this program); the contract is served by OrderOperationService.6.cs
         public async Task<Result<MovingGuestItemsResult>> MoveGuestItemsToAnotherTable(MoveGuestToAnotherTableRequest moveGuestToExistingOrderRequest)
         {
             OrderMovingResult orderMovingResult;
@@ -402,5 +399,6 @@ namespace Telvidor.Application.Services
 
             return Result<MovingGuestItemsResult>.CreateSuccess(responseData);
         }
+#endif
     }
 }

@@ -95,7 +95,7 @@ namespace Telvidor.Application.Services
             // The null-forgiving operator hides a missing category row. Reading category.Id then
             // throws, and the catch block logs it.
             return (await _dbContext.PaymentTransactionCategoryItems
-                    .FirstOrDefaultAsync(x => x.TransactionCategoryType == TransactionCategoryType.OrderAmount))!;
+                    .FirstOrDefaultAsync(x => x.TransactionCategoryType == PaymentTransactionCategoryType.OrderAmount))!;
         }
 
         private async Task MigrateOrderPayments(IEnumerable<WorkerShift> workerShifts)

@@ -218,7 +218,7 @@ namespace Telvidor.Application.Services
             // This returns null when no Shift category exists, and callers read .Id from it
             // without a check.
             var category = await _dbContext.PaymentTransactionCategoryItems.FirstOrDefaultAsync(
-                x => x.TransactionCategoryType == TransactionCategoryType.Shift);
+                x => x.TransactionCategoryType == PaymentTransactionCategoryType.Shift);
 
             return category;
         }

@@ -12,7 +12,6 @@ using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.DTO.ResultDtos;
 using TelviDor.Shared.Responses;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;

@@ -1,15 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using Telvidor.Application.Common.Models;
-using Telvidor.Application.Contract.Enums;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
-using Telvidor.Shared.Validation.Extentions;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Responses;
-using Evnovik.Integration.Taltalin;
 using Microsoft.Extensions.Logging;
 using Microsoft.EntityFrameworkCore;
 using Mapster;

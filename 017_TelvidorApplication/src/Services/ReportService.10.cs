@@ -6,9 +6,7 @@ using TelviDor.Infrastructure;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.Exceptions;
-using TelviDor.Shared.GlobalConstant;
 using TelviDor.Shared.Models;
-using TelviDor.Shared.Models.Context;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using System.Linq.Expressions;
@@ -19,7 +17,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        public async  Task<IEnumerable<ReportPreOrderPerTimeInterval>> GetPreOrdersPerTimes(ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
+        public async  Task<IEnumerable<ReportPreOrderPerTimeInterval>> GeneratePreorderOverallPerTime(ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
         {
             // Only the date part of ReservedAt is compared, so any time of day on the requested
             // date matches, together with the exact State.
@@ -86,6 +84,7 @@ namespace Telvidor.Application.Services
 
         #region GetIngredientHistory
 
+#if false // another version of the ingredient history (unit-type table and movement-history function of another program); ReportService.3.cs holds IngredientWarehouseQuery
         /// <summary>
         /// Each instance is one ingredient and warehouse pair, with the ids of its categories.
         /// </summary>
@@ -98,7 +97,9 @@ namespace Telvidor.Application.Services
             public string WarehouseTitle { get; set; }
             public int[]? IngredientCategories { get; set; }
         }
+#endif
 
+#if false // another version of the ingredient history; the contract method is served by ReportService.11.cs
         public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GetIngredientHistory(ReportIngredientHistoryQuery reportIngredientHistoryQuery)
         {
             // The second from has no join condition, so every ingredient is paired with every
@@ -226,6 +227,7 @@ namespace Telvidor.Application.Services
                 TotalItem = totalItem
             };
         }
+#endif
 
         #endregion
     }

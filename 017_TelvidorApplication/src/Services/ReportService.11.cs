@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using TelviDor.Domain.Constants;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using Mapster;
 using Telvidor.Application.Contract.Model;
 using Telvidor.Application.SQLQueries;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Infrastructure.Helper;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using Microsoft.EntityFrameworkCore;
@@ -20,7 +18,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GetIngredientHistoryReportAsync(
+        public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GenerateIngredientMovement(
             ReportIngredientHistoryQuery reportIngredientHistoryQuery)
         {
             // Each result row is one ingredient in one warehouse. Pairs whose ingredient or

@@ -10,7 +10,6 @@ using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Infrastructure.Context;
 using Microsoft.EntityFrameworkCore;
-using PaymentStatus = TelviDor.Domain.Entities.PaymentStatus;
 
 namespace Telvidor.Application.Services
 {
@@ -21,7 +20,7 @@ namespace Telvidor.Application.Services
         /// status and due window, and returns one page plus totals taken over every matching
         /// customer, not just the page.
         /// </summary>
-        public async Task<PaginationDebtObject<DebtDto>> GetDebtAssignedOrders(ReportDebtQuery reportDebtQuery)
+        public async Task<PaginationDebtObject<DebtDto>> GenerateDebtReport(ReportDebtQuery reportDebtQuery)
         {
             var debtsQuery = _dbContext.OrderDebts
                 .AsQueryable()

@@ -15,7 +15,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        public async Task<IEnumerable<ABCXYZResult>> GetABCXYZReport(ABCZYZQuery aBCZYZQuery)
+        public async Task<IEnumerable<ABCXYZResult>> GenerateABCXYZByProducts(ABCZYZQuery aBCZYZQuery)
         {
             if (aBCZYZQuery.Cat == null)
             {

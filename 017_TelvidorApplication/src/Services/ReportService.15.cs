@@ -13,7 +13,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : Telvidor.Application.Contract.Services.IReportService
     {
-        public async Task<WorkerReportModelData> GetWearnerReportModelData(WorkerReportQuery request)
+        public async Task<WorkerReportModelData> GenerateWorkerReport(WorkerReportQuery request)
         {
 
             var from = request.From;

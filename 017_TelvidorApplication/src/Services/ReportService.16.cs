@@ -20,9 +20,9 @@ namespace Telvidor.Application.Services
         /// Open orders ignore the period and match only the order type, so they are not tied to
         /// From and To.
         /// </summary>
-        public async Task<ReportOverall> GetReport(ReportQuery query)
+        public async Task<ReportOverall> GenerateOverallReport(ReportOverallQuery query)
         {
-            var scope = await ResolveScopeAsync(query);
+            var scope = await GetReportScope(query);
 
 
             // The flag and FilterByCreatedDate pick which orders fall in the period; VAT,

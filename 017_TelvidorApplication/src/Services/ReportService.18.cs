@@ -17,7 +17,7 @@ namespace Telvidor.Application.Services
         /// Sums the service charge on paid items whose order has a positive ServicePercentage,
         /// leaving out take-away items and items not flagged for service.
         /// </summary>
-        public async Task<decimal> GetProfit(ReportScope scope)
+        private async Task<decimal> GetProfit(ReportScope scope)
         {
             var noRefundOrders = _dbContext.OrderItems
                 .OnlyPayed()
@@ -54,7 +54,7 @@ namespace Telvidor.Application.Services
             return noRefundProfit;
         }
 
-        public async Task<(List<PaymentAmountAndType> negativePreOrdersPaymentWithType, List<PaymentAmountAndType>
+        private async Task<(List<PaymentAmountAndType> negativePreOrdersPaymentWithType, List<PaymentAmountAndType>
             positivePreOrdersPaymentWithType)> GetPreOrderTotalPerPaymentAndPerType(
                 ReportScope scope)
         {
@@ -107,7 +107,7 @@ namespace Telvidor.Application.Services
             return (paymentListResult, cancelledListResult);
         }
 
-        public async Task<List<PaymentAmountAndType>> GetTotalPerPaymentAndPerType(ReportScope scope)
+        private async Task<List<PaymentAmountAndType>> GetTotalPerPaymentAndPerType(ReportScope scope)
         {
             var returnOrderBaseQuery = _dbContext.OrderReturnPayments
                 .AsNoTracking();

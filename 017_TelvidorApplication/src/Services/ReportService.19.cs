@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Contract.Common.Classes;
 using Telvidor.Application.Contract.Services;
-using TelviDor.Domain.Common.Constants;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Domain.Entities.Enum;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Infrastructure.Data.Dapper;
 using TelviDor.Infrastructure.Exceptions;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
@@ -37,6 +33,7 @@ namespace Telvidor.Application.Services
             return await result.ToListAsync();
         }
 
+#if false // another version of the canceled report (repositories and order/user fields of another program); see GenerateCanceledReport in ReportService.3.cs
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GetCanceledItemReportPaginated(ReportCanceledQuery query)
         {
             var scope = (ReportScope) query.ScopeFilter;
@@ -84,5 +81,6 @@ namespace Telvidor.Application.Services
             
             return paginated;
         }
+#endif
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Contract.Enums;
 using Telvidor.Application.Contract.Model;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
@@ -66,6 +65,7 @@ namespace Telvidor.Application.Services
             return customers;
         }
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.13.cs
         public async Task<IEnumerable<ABCXYZResult>> GenerateABCXYZByProducts(ABCZYZQuery aBCZYZQuery)
         {
             var query = _dbContext.OrderItems.AsQueryable();
@@ -132,6 +132,7 @@ namespace Telvidor.Application.Services
 
             return result;
         }
+#endif
 
         /// <summary>
         /// Ranks one item by cumulative share: the running sum of func over sortedList, up to and
@@ -191,6 +192,7 @@ namespace Telvidor.Application.Services
             return "Z";
         }
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.15.cs
         public async Task<WorkerReportModelData> GenerateWorkerReport(WorkerReportQuery request)
         {
             var q = _dbContext.WorkerShifts
@@ -293,9 +295,11 @@ namespace Telvidor.Application.Services
 
             return report;
         }
+#endif
 
         public bool FilterByCreatedDate { get; set; } = false;
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.16.cs
         public async Task<ReportOverall> GenerateOverallReport(ReportOverallQuery query)
         {
             var scope = await ResolveScopeAsync(query);
@@ -346,10 +350,12 @@ namespace Telvidor.Application.Services
             
             return report;
         }
+#endif
 
         
         // ======== SCOPE ========
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.17.cs (GetReportScope)
         private async Task<ReportScope> ResolveScopeAsync(ReportOverallQuery q)
         {
             WorkerShift shift = null;
@@ -387,6 +393,7 @@ namespace Telvidor.Application.Services
                            To: q.ToDate,
                            SelectedShift: null);
         }
+#endif
 
         // ======== QUERY BUILDERS ========
 
@@ -537,6 +544,7 @@ namespace Telvidor.Application.Services
                                : 0;
         }
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.17.cs
         private async Task<IEnumerable<TransactionInOverallReport>> GetTransactions(ReportScope scope)
         {
             var allPayments = await BuildOrderPaymentsQuery(scope)
@@ -555,6 +563,7 @@ namespace Telvidor.Application.Services
                                                     .ToAdaptedList();
             return allPayments;
         }
+#endif
 
         private async Task<decimal> GetDebtAmount(ReportScope scope)
         {

@@ -9,16 +9,15 @@ using TelviDor.Domain.Entities.Reports;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Models;
 using Microsoft.EntityFrameworkCore;
-using WasteReason = TelviDor.Domain.Entities.WasteReason;
 
 namespace Telvidor.Application.Services
 {
     using Telvidor.Application.Common;
-    using Telvidor.Application.Common.Extensions;
     using Telvidor.Application.Contract.Services;
 
     public partial class ReportService : IReportService
     {
+#if false // another version of the canceled report (waste report types of another program); see GenerateCanceledReport in ReportService.3.cs
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GetCanceledItemsReportAsync(WasteReportType wasteReportType,
             string searchKeyWord, DateTime beginDate, DateTime? endDate, ApplicationType? applicationType, int take, int skip)
         {
@@ -35,6 +34,7 @@ namespace Telvidor.Application.Services
                 return await GetCanceledItemsReportByFoodAsync(searchKeyWord, beginDate, endDate, applicationType,
                     take, skip);
         }
+#endif
     }
 
     public static class StatisticsHelper

@@ -155,6 +155,7 @@ namespace Telvidor.Application.Services
                     })
                     .OrderBy(t => t.PaymentTitle);
 
+#if false // another version of this report (stations, worker profiles, brand attributes of another program); rebuilt below on this program's canceled orders and removed items
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCanceledReport(ReportCanceledQuery query)
         {
             var filter = new ReportFilter(query.Filter.Begin, query.Filter.End, shiftId: query.Filter.ShiftId);
@@ -245,6 +246,89 @@ namespace Telvidor.Application.Services
 
             var pagedData = new PaginationCanceledObject<CanceledItemReportModel>(canceledItems, pageInfo, totalAmount);
             return pagedData;
+        }
+#endif
+
+        public async Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCanceledReport(ReportCanceledQuery query)
+        {
+            int.TryParse(query.ShiftNumber, out var shiftId);
+            var orderType = (OrderType)query.OrderType;
+
+            var canceledOrderItems = await _dbContext.OrderItems
+                .Where(x => x.Order.IsCanceled)
+                .WhereIf(!query.IgnoreDate, x => x.Order.Closed >= query.From && x.Order.Closed <= query.To)
+                .WhereIf(query.ReasonId > 0, x => x.Order.CancelReasonId == query.ReasonId)
+                .WhereIf(query.WithWriteoff != null, x => x.Order.ShouldWriteOffStock == query.WithWriteoff)
+                .WhereIf(query.WorkerId > 0, x => x.Order.WorkerCloseId == query.WorkerId)
+                .WhereIf(query.OrderType >= 0, x => x.Order.OrderType == orderType)
+                .WhereIf(shiftId > 0, x => x.Order.WorkerShiftId == shiftId)
+                .Select(x => new CanceledItemReportModel
+                {
+                    TableTitle = x.Order.TableModel.Title,
+                    Date = x.Order.Closed,
+                    OrderId = x.OrderId,
+                    Count = x.Count,
+                    ProductPrice = x.Price,
+                    ProductId = x.ProductId,
+                    ProductTitle = x.Product.Title,
+                    Total = x.Total,
+                    WorkerId = x.Order.WorkerCloseId,
+                    WorkerIdCreatedOrder = x.Order.WorkerCreateId,
+                    WorkerIdClosedOrder = x.Order.WorkerCloseId,
+                    OrderType = x.Order.OrderType,
+                    Comment = x.Order.CancelComment,
+                    ReasonName = x.Order.CancelReason.Title,
+                    WithWriteoff = x.Order.ShouldWriteOffStock
+                }).ToListAsync();
+
+            var removedOrderItems = await _dbContext.RemovedOrderItems
+                .WhereIf(!query.IgnoreDate, x => x.RemovedDate >= query.From && x.RemovedDate <= query.To)
+                .WhereIf(query.ReasonId > 0, x => x.CancelReasonId == query.ReasonId)
+                .WhereIf(query.WithWriteoff != null, x => x.ShouldWriteOffStock == query.WithWriteoff)
+                .WhereIf(query.WorkerId > 0, x => x.WorkerId == query.WorkerId)
+                .WhereIf(query.OrderType >= 0, x => x.Order.OrderType == orderType)
+                .WhereIf(shiftId > 0, x => x.Order.WorkerShiftId == shiftId)
+                .Select(x => new CanceledItemReportModel
+                {
+                    TableTitle = x.Order.TableModel.Title,
+                    Date = x.RemovedDate,
+                    OrderId = x.OrderId,
+                    Count = x.Count,
+                    ProductPrice = x.Price,
+                    ProductId = x.ProductId,
+                    ProductTitle = x.Product.Title,
+                    Total = x.Total,
+                    WorkerId = x.WorkerId,
+                    WorkerIdCreatedOrder = x.Order.WorkerCreateId,
+                    WorkerIdClosedOrder = x.Order.WorkerCloseId,
+                    OrderType = x.Order.OrderType,
+                    Comment = x.CancelComment,
+                    ReasonName = x.CancelReason.Title,
+                    WithWriteoff = x.ShouldWriteOffStock
+                }).ToListAsync();
+
+            var items = canceledOrderItems.Concat(removedOrderItems).OrderByDescending(x => x.Date).ToList();
+            var workerIds = items.SelectMany(x => new[] { x.WorkerId, x.WorkerIdCreatedOrder, x.WorkerIdClosedOrder })
+                .Where(x => x.HasValue).Select(x => x.Value).Distinct().ToList();
+            var workers = await _dbContext.Workers.Where(x => workerIds.Contains(x.Id))
+                .ToDictionaryAsync(x => x.Id, x => x.Name);
+            foreach (var item in items)
+            {
+                item.WorkerName = item.WorkerId.HasValue ? workers.GetValueOrDefault(item.WorkerId.Value) : null;
+                item.WorkerNameCreatedOrder = item.WorkerIdCreatedOrder.HasValue ? workers.GetValueOrDefault(item.WorkerIdCreatedOrder.Value) : null;
+                item.WorkerNameClosedOrder = item.WorkerIdClosedOrder.HasValue ? workers.GetValueOrDefault(item.WorkerIdClosedOrder.Value) : null;
+            }
+
+            var page = query.IgnorePagination
+                ? items
+                : items.Skip((query.CurrentPage - 1) * query.PageSize).Take(query.PageSize);
+
+            return new PaginationCanceledObject<CanceledItemReportModel>
+            {
+                Items = page.ToList(),
+                ItemsCount = items.Count,
+                TotalAmount = items.Sum(x => x.Total)
+            };
         }
 
         internal class IngredientWarehouseQuery

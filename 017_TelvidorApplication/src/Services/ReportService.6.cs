@@ -15,7 +15,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        public async Task<IEnumerable<ReportByPaymentMethod>> ReportByPaymentMethodAsync(ReportQuery reportPaymentTypeQuery)
+        public async Task<IEnumerable<ReportByPaymentMethod>> GenerateByPaymentMethod(ReportPaymentTypeQuery reportPaymentTypeQuery)
         {
             // Order payments count by the order's close time. Both ends of the range are
             // inclusive.

@@ -15,7 +15,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService
     {
-        public async Task<PaymentsPagination> GetReportByPayments(ReportByPaymentsQuery reportByPaymentsQuery)
+        public async Task<PaymentsPagination> GenerateReportByPayments(ReportByPaymentsQuery reportByPaymentsQuery)
         {
             // Orders whose Closed is still DateTime.MinValue are not closed, so their payments
             // stay out of the report.

@@ -2,7 +2,6 @@ using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Domain.Enums;
 using TelviDor.Infrastructure;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Models;
@@ -15,7 +14,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        public async Task<PaginationObjectWithTotal<ReportOrderPerDay>> GetOrderProfits(DateTime from, DateTime to)
+        public async Task<PaginationObjectWithTotal<ReportOrderPerDay>> GenerateOrderPerDays(DateTime from, DateTime to, int currentPage, int pageSize)
         {
             // With no settings row the shift is zero, and report days start at midnight.
             TimeSpan shift = await _dbContext.ApplicationSetting.Select(t => t.DayTransitionInReports).FirstOrDefaultAsync();

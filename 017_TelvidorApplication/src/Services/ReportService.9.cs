@@ -17,6 +17,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
+#if false // another version of the pre-order reports (interval/paging query members of another program)
         public async Task<IEnumerable<ReportPreOrderPerTimeInterval>> PreOrderPerTimeAsync(ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
         {
             // Day is handled further down by grouping on the database side. Month and Year load
@@ -49,7 +50,9 @@ namespace Telvidor.Application.Services
             var ordersPerDays = await orderPerDaysGroup.Select(t => new ReportPreOrderPerTimeInterval { Format = t.Key.ToString("yyyy-MM-dd"), Count = t.Count(), Value = t.Key, Total = t.Sum(w => w.Total) }).ToListAsync();
             return ordersPerDays.OrderBy(x => x.Value);
         }
+#endif
 
+#if false // another version of the pre-order reports (interval/paging query members of another program)
         public async Task<PaginationObjectWithTotal<ReportOrderPerDay>> TotalPerTimeAsync(ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
         {
             // Unlike PreOrderPerTimeAsync, pre-orders whose State is 2 are left out of every
@@ -112,8 +115,9 @@ namespace Telvidor.Application.Services
 
             }
         }
+#endif
 
-        public async Task<PreOrderOverallDto> OverallAsync(ReportPreOrderQuery reportPreOrderQuery)
+        public async Task<PreOrderOverallDto> GeneratePreOrderOverall(ReportPreOrderQuery reportPreOrderQuery)
         {
             var query = this._dbContext.PreOrders
                 .Where(x => x.ReservedAt >= reportPreOrderQuery.From && x.ReservedAt <= reportPreOrderQuery.To).Where(x => (int)x.State != 2);

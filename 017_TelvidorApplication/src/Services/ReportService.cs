@@ -1,11 +1,9 @@
-using Telvidor.Application.Common.Validation;
 using Telvidor.Application.Contract.Model;
-using Telvidor.Application.Contract.Model.Service;
 using Telvidor.Application.Contract.Services;
+using Telvidor.Application.Extensions;
 using Telvidor.Application.SQLQueries;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Domain.Entities.Views;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Extensions;
@@ -32,6 +30,7 @@ namespace Telvidor.Application.Services
         }
 
 
+#if false // another version of this report (report views of another program); rebuilt below on this program's orders
         public async Task<OrderPagination> GenerateOrderReport
           (ReportOrderQuery reportPaymentQuery, int requestedWorkerId)
         {
@@ -98,6 +97,93 @@ namespace Telvidor.Application.Services
                 TotalSale = totalSale
             };
         }
+#endif
+        public async Task<OrderPagination> GenerateOrderReport(ReportOrderQuery reportPaymentQuery, int requestedWorkerId)
+        {
+            var q = reportPaymentQuery;
+            int.TryParse(q.ShiftId, out var shiftId);
+            var orderType = (OrderType)q.OrderType;
+            var query = _dbContext.Orders.AsNoTracking()
+                .WhereIf(q.OnlyCurrentShift, t => t.WorkerShift.Closed == DateTime.MinValue)
+                .WhereIf(!q.OnlyCurrentShift && shiftId > 0, t => t.WorkerShiftId == shiftId)
+                .WhereIf(!q.OnlyCurrentShift && shiftId <= 0, t => t.Created >= q.From && t.Created <= q.To)
+                .WhereIf(q.OrderType >= 0, t => t.OrderType == orderType)
+                .WhereIf(q.WorkerCreatedId > 0, t => t.WorkerCreateId == q.WorkerCreatedId)
+                .WhereIf(q.WorkerClosedId > 0, t => t.WorkerCloseId == q.WorkerClosedId)
+                .WhereIf(q.PaymentMethodId > 0, t => t.OrderPayments.Any(p => p.PaymentMethodId == q.PaymentMethodId))
+                .WhereIf(q.TableId > 0, t => t.TableModelId == q.TableId)
+                .WhereIf(q.HallId > 0, t => t.TableModel.HallId == q.HallId)
+                .WhereIf(q.ProductGroupId > 0, t => t.ProductGroupId == q.ProductGroupId)
+                .WhereIf(!string.IsNullOrWhiteSpace(q.OrderNumber), t => t.OrderNumber.Contains(q.OrderNumber))
+                .WhereIf(q.OnlyFiskal, t => t.SendedToTax)
+                .WhereIf(q.HasDiscount, t => t.TotalDiscount > 0)
+                .WhereIf(q.HasBonus, t => t.LoyaltyDiscount > 0)
+                .WhereIf(q.ExternalOrderType != default, t => t.ExternalOrder == q.ExternalOrderType)
+                .WhereIf(!string.IsNullOrWhiteSpace(q.ExternalName), t => t.ExternalName == q.ExternalName);
+
+            var ordersQuery = query.OrderByDescending(t => t.Created).Select(t => new ReportOrderV2
+            {
+                OrderId = t.Id,
+                Total = t.Total,
+                LoyaltyDiscount = t.LoyaltyDiscount,
+                OrderNumber = t.OrderNumber,
+                WorkerCreatedId = t.WorkerCreateId,
+                WorkerClosedId = t.WorkerCloseId,
+                WaiterId = t.WaiterId,
+                WaiterName = t.Waiter.Name,
+                TableId = t.TableModelId,
+                TableTitle = t.TableModel.Title,
+                HallId = t.TableModel.HallId,
+                WorkerShiftId = t.WorkerShiftId,
+                GuestCount = t.GuestCount,
+                OrderType = t.OrderType,
+                CreatedAt = t.Created,
+                ClosedAt = t.Closed,
+                IsCanceled = t.IsCanceled,
+                IsDebt = t.OrderDebt != null,
+                IsDebtPayed = t.OrderDebt != null && t.OrderDebt.FullyPaid,
+                IsFiskal = t.SendedToTax,
+                IsClosed = t.Closed != DateTime.MinValue,
+                HasDiscount = t.TotalDiscount > 0,
+                HasBonus = t.LoyaltyDiscount > 0,
+                ProductGroupId = t.ProductGroupId,
+                TotalDiscount = t.TotalDiscount,
+                ExternalOrderType = t.ExternalOrder,
+                ExternalName = t.ExternalName,
+                CustomerName = t.Customer.FIO,
+                CustomerPhoneNumber = t.Customer.PhoneNumber,
+                Payments = t.OrderPayments.Select(p => new ReportOrderPaymentType(p.PaymentAmount, p.PaymentMethodId, p.PaymentMethod.Title)).ToList()
+            });
+
+            var pageQuery = q.IgnorePagination || q.SkipPagination
+                ? ordersQuery
+                : ordersQuery.Skip((q.CurrentPage - 1) * q.PageSize).Take(q.PageSize);
+            var items = await pageQuery.ToListAsync();
+
+            var workerIds = items.SelectMany(t => new[] { t.WorkerCreatedId, t.WorkerClosedId })
+                .Where(t => t.HasValue).Select(t => t.Value).Distinct().ToList();
+            var workers = await _dbContext.Workers.Where(t => workerIds.Contains(t.Id)).ToDictionaryAsync(t => t.Id, t => t.Name);
+            foreach (var item in items)
+            {
+                item.WorkerCreatedName = item.WorkerCreatedId.HasValue ? workers.GetValueOrDefault(item.WorkerCreatedId.Value) : null;
+                item.WorkerClosedName = item.WorkerClosedId.HasValue ? workers.GetValueOrDefault(item.WorkerClosedId.Value) : null;
+            }
+
+            var payed = query.Where(t => !t.IsCanceled);
+            return new OrderPagination
+            {
+                Items = items,
+                ItemsCount = await query.CountAsync(),
+                OrdersCount = await payed.CountAsync(),
+                CanceledCount = await query.CountAsync(t => t.IsCanceled),
+                DebtCount = await query.CountAsync(t => t.OrderDebt != null),
+                FiscalCount = await query.CountAsync(t => t.SendedToTax),
+                Total = await payed.SumAsync(t => t.Total),
+                DiscountAmount = await payed.SumAsync(t => t.TotalDiscount),
+                TotalLoyaltyDiscountAmount = await payed.SumAsync(t => t.LoyaltyDiscount)
+            };
+        }
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.6.cs
         public async Task<IEnumerable<ReportByPaymentMethod>> GenerateByPaymentMethod
             (ReportPaymentTypeQuery reportPaymentTypeQuery)
         {
@@ -140,6 +226,8 @@ namespace Telvidor.Application.Services
                 Title = t.Key
             });
         }
+#endif
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.7.cs
         public async Task<PaymentsPagination> GenerateReportByPayments
             (ReportByPaymentsQuery reportByPaymentsQuery)
         {
@@ -163,8 +251,10 @@ namespace Telvidor.Application.Services
                 Total = paymentsQuery.Sum(t => t.Amount - t.Change)
             };
         }
+#endif
 
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.8.cs
         /// <summary>
         /// Each day comes from the payment aggregation; a day with debts or personal orders but no
         /// payments is left out of the result.
@@ -215,6 +305,7 @@ namespace Telvidor.Application.Services
                 ExtraData = shiftPayload
             };
         }
+#endif
 
         async Task<List<ReportPaymentAggregation>> GetPaymentsGrouped(DateTime from, DateTime to, TimeSpan shift)
         {
@@ -430,6 +521,7 @@ namespace Telvidor.Application.Services
         #endregion
 
         #region PreOrder Report
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.9.cs
         public async Task<PreOrderOverallDto> GeneratePreOrderOverall(ReportPreOrderQuery reportPreOrderQuery)
         {
             // order payments
@@ -482,7 +574,9 @@ namespace Telvidor.Application.Services
             // Planned profit is revenue less cost; with 1000 in revenue and 400 in cost it is 600.
             return new PreOrderOverallDto { Amount = totalAmount, PlannedProfit = totalAmount - selfPriceTotal };
         }
+#endif
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.10.cs
         public async Task<IEnumerable<ReportPreOrderPerTimeInterval>> GeneratePreorderOverallPerTime
         (ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
         {
@@ -552,10 +646,12 @@ namespace Telvidor.Application.Services
 
             return result;
         }
+#endif
 
         #endregion
 
         #region Ingredient History
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.11.cs
         public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GenerateIngredientMovement(ReportIngredientHistoryQuery reportIngredientHistoryQuery)
         {
             RawSqlPagedQuery _ingredientsPagedQuery;
@@ -721,6 +817,7 @@ namespace Telvidor.Application.Services
             };
 
         }
+#endif
 
         public async Task<IEnumerable<ReportIngredientHistoryDetailDto>> GenerateIngredientMovementDetail(ReportIngredientHistoryDetailQuery reportIngredientHistoryDetailQuery)
         {
@@ -765,6 +862,7 @@ namespace Telvidor.Application.Services
 
         #region OrderSummary
 
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.12.cs
         public async Task<PaginationDebtObject<DebtDto>> GenerateDebtReport(ReportDebtQuery reportDebtQuery)
         {
             // The debt filters run in the database, and paging is then done in memory so that the
@@ -807,6 +905,7 @@ namespace Telvidor.Application.Services
                 Dates = debtList.Select(t => t.CreatedAt).Distinct()
             };
         }
+#endif
         #endregion
     }
 }

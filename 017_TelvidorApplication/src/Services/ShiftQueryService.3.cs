@@ -13,7 +13,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ShiftQueryService: IShiftQueryService
     {
-        public async Task<PaginationWorkerShiftObject<GetWorkerShiftDto>> ListAsync(DateTime? fromDate, DateTime? toDate, int currentPage, int pageSize)
+        public async Task<PaginationWorkerShiftObject<GetWorkerShiftDto>> GetWorkerShifts(DateTime fromDate, DateTime toDate, int currentPage, int pageSize)
         {
             
             // Both bounds are inclusive and both must be given. A null bound makes the comparison

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
-using TelviDor.Domain.Entities.Warehouse;
 using TelviDor.Domain.Enumerations;
 using Telvidor.Application.Contract.Services;
 using Microsoft.EntityFrameworkCore;

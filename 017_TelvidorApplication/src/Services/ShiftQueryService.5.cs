@@ -1,15 +1,9 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
-using TelviDor.Domain.Exceptions;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Integration.Model.Schedule;
-using TelviDor.Integration.Schedule;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.ResponseModels.Contract;
-using Telvidor.Application.Contract.Filters;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
-using Telvidor.Data.Schedule.Context;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Npgsql;
@@ -19,13 +13,10 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Contract.EventArguments.WorkerShift;
 using Evnovik.Integration;
-using Evnovik.Integration.Data.Context.Interfaces;
 using Dapper;
 using Mapster;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
 using Microsoft.Extensions.Options;
 
 namespace Telvidor.Application.Services

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvidor.Application.Common.Interfaces.Context;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities;
@@ -21,7 +20,7 @@ namespace Telvidor.Application.Services
         /// Returns EntityNotFound when the shift does not exist; the removed, consumed and service
         /// item lists are filled only when generateItems is true and are empty otherwise.
         /// </summary>
-        public async Task<Result<ShiftOverallResponse>> GetWorkerShift(int shiftId, bool generateItems)
+        public async Task<Result<ShiftOverallResponse>> GetDetailedWorkerShiftData(int shiftId, bool generateItems, int currentWorkerId)
         {
             // FirstAsync throws if no application setting row exists.
             var applicationSetting = await _dbContext.ApplicationSetting.FirstAsync();

@@ -36,7 +36,7 @@ namespace Telvidor.Application.Services
                 }).ToListAsync();
         }
 
-        public async Task<IEnumerable<CategoryMin>> GetCategories(int shiftId)
+        private async Task<IEnumerable<CategoryMin>> GenerateRemovedAndCanceledOrderItemsWorkerShift(int shiftId)
         {
             // Only orders cancelled as a whole contribute their items here; items removed from
             // live orders come from the second query.

@@ -12,7 +12,7 @@ namespace Telvidor.Application.Services
         /// Sums item value on cancelled orders plus removed items for one shift; a shift with no
         /// matching rows contributes zero from each query.
         /// </summary>
-        public async Task<decimal> GetCanceledTotalAsync(int shiftId)
+        private async Task<decimal> GetTotalCancelAmount(int shiftId)
         {
             // Each line is rounded to four decimals before summing, so the total is a sum of
             // rounded lines: two lines of 0.00005 give 0.0002, not 0.0001.

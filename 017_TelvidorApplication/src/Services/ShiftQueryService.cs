@@ -7,16 +7,11 @@ using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities;
-using TelviDor.Domain.Entities.Combo;
-using TelviDor.Domain.Entities.Discount;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
-using TelviDor.Shared.Constants;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.Extension;
-using TelviDor.Shared.Helper;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using Mapster;
@@ -33,6 +28,7 @@ namespace Telvidor.Application.Services
             _dbContext = dbContext;
         }
 
+#if false // another version (order-type transactions, state history, shift fields of another program); the contract method is served by ShiftQueryService.3.cs
         public async Task<PaginationWorkerShiftObject<GetWorkerShiftDto>> GetWorkerShifts(DateTime fromDate, DateTime toDate,
             int currentPage, int pageSize)
         {
@@ -130,6 +126,7 @@ namespace Telvidor.Application.Services
 
             return new PaginationWorkerShiftObject<GetWorkerShiftDto>(workerShiftList, total);
         }
+#endif
 
         /// <summary>
         /// The steps run in a fixed order. Transaction totals overwrite the stored income and
@@ -147,10 +144,10 @@ namespace Telvidor.Application.Services
 
             // The calls are awaited one at a time because they share one DbContext, and a context
             // does not support concurrent operations.
-            await PopulateOrderStatsAsync(workerShift.WorkerShiftDto);
-            await PopulateTransactionTotalsAsync(workerShift.WorkerShiftDto);
+            await PopulateDebtsPayments(workerShift.WorkerShiftDto);
+            await FetchTotalIncomesAndOutcomesIfNeedAsync(workerShift.WorkerShiftDto);
             await PopulatePaymentsAsync(workerShift.WorkerShiftDto);
-            await PupulateCorrectionTransactions(workerShift.WorkerShiftDto);
+            await FetchCorrectionTransactionsIfNeedAsync(workerShift.WorkerShiftDto);
 
             return workerShift;
         }
@@ -158,7 +155,7 @@ namespace Telvidor.Application.Services
         // Метод для загрузки основных данных
         private async Task<WorkerShiftTransactionDto> LoadWorkerShiftBaseAsync(int workerShiftId)
         {
-            // TotalOrder starts at zero and is not recomputed in this service.
+            // Order, payment and transaction figures are filled by the steps that follow.
             var workerShiftFromBase = await _dbContext.WorkerShifts
                 .AsNoTracking()
                 .Where(t => t.Id == workerShiftId)
@@ -167,19 +164,29 @@ namespace Telvidor.Application.Services
                     WorkerShiftDto = new WorkerShiftDto
                     {
                         Id = shift.Id,
-                        Created = shift.Created,
+                        CreatedAt = shift.Created,
                         CashAtStartOfShift = shift.CashAtStartOfShift,
                         CashAtEndOfShift = shift.CashAtEndOfShift,
-                        CashAtEndOfShiftFact = shift.CashAtEndOfShiftFact,
-                        Closed = shift.Closed,
-                        TotalIncomes = shift.TotalIncomes,
-                        TotalOutcomes = shift.TotalOutcomes,
-                        WorkerMail = shift.Worker.Mail,
-                        WorkerId = shift.WorkerId,
-                        WorkerName = shift.Worker.FirstName + " " + shift.Worker.LastName,
-                        TotalAdvance = shift.TotalAdvance,
+                        ClosedAt = shift.Closed,
+                        WorkerCreatedId = shift.WorkerId,
+                        WorkerCreatedName = shift.Worker.Name,
+                        WorkerClosedId = shift.WorkerClosedId,
+                        WorkerClosedName = shift.WorkerClosedId.HasValue ? shift.WorkerClosed.Name : null,
+                        TerminalId = shift.TerminalId,
+                        TerminalCode = shift.TerminalId.HasValue ? shift.Terminal.DisplayShortName : null,
+                        FiskalZReportId = shift.FiskalZReportId,
+                        Difference = shift.Difference,
+                        ShiftDifferenceType = shift.ShiftDifferenceType,
+                        IsMigrated = shift.IsMigrated
                     },
-                    TotalOrder = 0
+                    Terminal = shift.TerminalId.HasValue ? new ShiftTerminalDto
+                    {
+                        Id = shift.Terminal.Id,
+                        DeviceName = shift.Terminal.DeviceName,
+                        Token = shift.Terminal.Token,
+                        Title = shift.Terminal.Title,
+                        ShortName = shift.Terminal.DisplayShortName
+                    } : null
                 })
                 .FirstOrDefaultAsync();
 
@@ -192,6 +199,7 @@ namespace Telvidor.Application.Services
         }
 
         // Метод для заполнения статистики по заказам
+#if false // another version (order-type transactions, state history, shift fields of another program); PopulateDebtsPayments in ShiftQueryService.4.cs fills the order figures
         private async Task PopulateOrderStatsAsync(WorkerShiftDto workerShiftDto)
         {
             // This uses the link by TransactionModelId and WorkerShift model type, not the
@@ -228,8 +236,10 @@ namespace Telvidor.Application.Services
             workerShiftDto.CountOrdersCanceled = await orderQuery.AsNoTracking()
                 .CountAsync(f => f.Id > 0 && f.State == StateType.Rejected);
         }
+#endif
 
         // Метод для обработки транзакций и сумм
+#if false // another version (order-type transactions, state history, shift fields of another program); see FetchTotalIncomesAndOutcomesIfNeedAsync in ShiftQueryService.5.cs
         private async Task PopulateTransactionTotalsAsync(WorkerShiftDto workerShiftDto)
         {
             // Сначала получаем все данные и обрабатываем их в памяти
@@ -260,6 +270,7 @@ namespace Telvidor.Application.Services
                 .Where(t => t.Type == PaymentTransactionType.WriteOffProductProduction)
                 .Sum(t => t.Sum);
         }
+#endif
 
         /// <summary>
         /// isMigrated picks which link to the shift is used. When true, the filter is the
@@ -385,6 +396,7 @@ namespace Telvidor.Application.Services
             return paymentsList;
         }
 
+#if false // another version (order-type transactions, state history, shift fields of another program); see FetchCorrectionTransactionsIfNeedAsync in ShiftQueryService.5.cs
         private async Task PupulateCorrectionTransactions(WorkerShiftDto workerShiftDto)
         {
             var orderQuery = BuildShiftTransactionQuery(workerShiftDto.Id, false);
@@ -444,7 +456,9 @@ namespace Telvidor.Application.Services
             // CalculateShiftTotals has set the total.
             workerShiftDto.Total += plus - fines;
         }
+#endif
 
+#if false // another version of the shift view (branches, split shift payments, order-type transactions of another program); the contract method is served by ShiftQueryService.7.cs
         public async Task<Result<ShiftOverallResponse>> GetDetailedWorkerShiftData(int shiftId, bool generateItems,
             int currentWorkerId)
         {
@@ -597,7 +611,9 @@ namespace Telvidor.Application.Services
             result.WorkerShiftPaymentMethods = await GetWorkerShiftPaymentMethods(shiftId);
             return Result<ShiftOverallResponse>.CreateSuccess(result);
         }
+#endif
 
+#if false // another version, see above; ShiftQueryService.7.cs has GetShiftServiceItems
         private async Task<IEnumerable<ShiftServiceItemDto>> GetShiftServiceItems(int shiftId)
         {
             var allItems = new List<ShiftServiceItemDto>();
@@ -612,6 +628,7 @@ namespace Telvidor.Application.Services
 
             return allItems;
         }
+#endif
 
         public async Task<List<ActiveShiftDto>> GetAllActiveWorkerShifts()
         {
@@ -660,6 +677,7 @@ namespace Telvidor.Application.Services
         }
 
 
+#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.8.cs holds it
         private async Task<IEnumerable<CategoryMin>> GenerateRemovedAndCanceledOrderItemsWorkerShift(int shiftId)
         {
             var groupedTransactions = await _dbContext
@@ -751,7 +769,9 @@ namespace Telvidor.Application.Services
 
             return result;
         }
+#endif
 
+#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.9.cs holds it
         /// <summary>
         /// Rejected order amounts are negated and added to the amounts of non-rejected paged-out
         /// orders. Prepayments and deleted rows are excluded from both sums.
@@ -773,7 +793,9 @@ namespace Telvidor.Application.Services
                 .SumAsync();
             return cancel + cancelPayment;
         }
+#endif
 
+#if false // another version (order-type transactions, state history, shift fields of another program); rebuilt below on this program's orders
         private async Task<IEnumerable<CategoryMin>> GenerateConsumedProductsByShiftId(int shiftId)
         {
             // Only orders whose transaction history reached the Closed state count as consumed.
@@ -917,6 +939,37 @@ namespace Telvidor.Application.Services
                     Total = items.Where(t => t.Category == g.Order.Category).ToList()
                         .Where(t => t.ProductId == g.Item.ProductId).Sum(f => f.Sum)
                 });
+        }
+#endif
+        private async Task<IEnumerable<CategoryMin>> GenerateConsumedProductsByShiftId(int shiftId)
+        {
+            // Items of the shift's paid orders, grouped by category and then by product.
+            var items = await _dbContext.OrderItems
+                .OnlyPayed()
+                .Where(x => x.Order.WorkerShiftId == shiftId)
+                .Select(x => new
+                {
+                    x.Count,
+                    x.Price,
+                    x.Total,
+                    x.ProductId,
+                    x.Product.Title,
+                    CategoryTitle = x.Product.ProductCategory.Title,
+                    x.Product.ProductCategoryId
+                }).ToListAsync();
+
+            return items.GroupBy(x => x.ProductCategoryId).Select(c => new CategoryMin
+            {
+                Title = c.First().CategoryTitle,
+                Total = c.Sum(x => x.Total),
+                Products = c.GroupBy(x => x.ProductId).Select(p => new ProductMin
+                {
+                    Title = p.First().Title,
+                    Count = p.Sum(x => x.Count),
+                    Price = p.First().Price,
+                    Total = p.Sum(x => x.Total)
+                }).ToList()
+            }).ToList();
         }
 
 

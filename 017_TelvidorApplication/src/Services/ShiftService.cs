@@ -1,12 +1,9 @@
-using Evnovik.Integration.Models.EvnoVik;
-using Evnovik.Integration.Models.PaymentMethods;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
-using Telvidor.Application.Contract.DTO.Orders;
 using Telvidor.Application.Contract.Extensions;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Telvidor.Application.Common.Data;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;

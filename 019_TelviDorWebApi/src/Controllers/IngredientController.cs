@@ -18,7 +18,7 @@ using Microsoft.Extensions.Logging;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class IngredientController : BaseController
+    public partial class IngredientController : BaseController
     {
         private readonly ILogger<IngredientController> _logger;
         private readonly IRecipeService _recipeService;

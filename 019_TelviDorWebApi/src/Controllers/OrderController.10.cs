@@ -21,12 +21,13 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class OrderController : BaseController
+    public partial class OrderController : BaseController
     {
         /// <summary>
         /// Assigns the requested orders to one courier, stamps the delivery start, tells the call
         /// centre, notifies other connected clients and texts each customer who has a phone number.
         /// </summary>
+        [NonAction]
         public async Task<IActionResult> AttachOrdersToCourier(AttachingOrderToCourierRequest request)
         {
             var orders = await _dbContext.Orders.AsNoTracking().Where(t => request.OrderIds.Contains(t.Id))
@@ -129,6 +130,7 @@ namespace TelviDor.WebApi.Controllers
             return Ok(Result.Success);
         }
 
+        [NonAction]
         public async Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetCourierOrdersListPagination(int courierId, int currentPage, int pageSize)
         {
             // Only orders that have started delivery but not finished; all matching rows are

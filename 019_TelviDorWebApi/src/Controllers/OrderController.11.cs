@@ -17,6 +17,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
+        [NonAction]
         public async Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetActiveOrdersWithCourier(int currentPage,
             int pageSize, int courierId)
         {

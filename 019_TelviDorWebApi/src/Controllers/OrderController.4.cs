@@ -25,8 +25,9 @@ using Microsoft.Extensions.Caching.Memory;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class OrderController : BaseController
+    public partial class OrderController : BaseController
     {
+        [NonAction]
         public async Task<IEnumerable<TableModelDTO>> GetActiveTablesForWorkerAll(int tableId)
         {
             var workerQuery = _dbContext.Workers.AsNoTracking();
@@ -69,6 +70,7 @@ namespace TelviDor.WebApi.Controllers
             return orders;
         }
 
+        [NonAction]
         public async Task<List<TakeAwayOrderDTO>> GetTakeAwayOrders(OrderTypes orderType)
         {
             // This runs synchronously and is materialized so that Contains below becomes an IN

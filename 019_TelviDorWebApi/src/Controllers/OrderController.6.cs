@@ -15,10 +15,11 @@ using OrderType = TelviDor.Domain.Enumerations.OrderType;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class OrderController : BaseController
+    public partial class OrderController : BaseController
     {
         #region DeliverOrders
 
+        [NonAction]
         public async Task<List<DeliverOrderDTO>> GetDeliverOrders()
         {
             // Open orders are those whose Closed value is still DateTime.MinValue. A delivery in
@@ -98,6 +99,7 @@ namespace TelviDor.WebApi.Controllers
 
         #region CallCenter
 
+        [NonAction]
         public async Task<PaginationObject<CallCenterOrderDto>> GetCallCenterOrders(int currentPage, int pageSize)
         {
             // Newest first, so a new order moves the rows of later pages one step down.

@@ -9,6 +9,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
+        [NonAction]
         public async Task<PaginationObject<CallCenterOrderDto>> GetCallCenterOrders(int currentPage, int pageSize)
         {
             // Composed query that is only run by the awaits below.

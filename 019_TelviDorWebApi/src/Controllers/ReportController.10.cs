@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         [HttpPost("shifts")]
         [ProducesResponseType(StatusCodes.Status200OK, Type = typeof(PaginationObjectWithTotal<ReportShiftModel>))]

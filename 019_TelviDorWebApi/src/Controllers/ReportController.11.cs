@@ -11,6 +11,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+        [NonAction]
         public async Task<PaginationObjectWithTotal<ReportIngredient>> GetReportDailyIngredient(int warehouseId, DateTime from, DateTime to, int currentPage = 1, int pageSize = 20, bool ignorePagination = false)
         {
             var outcomes =

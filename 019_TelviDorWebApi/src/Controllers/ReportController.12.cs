@@ -17,6 +17,7 @@ namespace TelviDor.WebApi.Controllers
         /// Returns one page of per-order consumption for one ingredient. warehouseId 0 means all
         /// warehouses; currentPage is 1-based.
         /// </summary>
+        [NonAction]
         public async Task<PaginationObject<ReportIngredientDetailModel>> GetIngredientOut(int warehouseId,
             int ingredientId,
             DateTime from,

@@ -21,13 +21,14 @@ using ReportIngredientDetailModel = TelviDor.Shared.Models.ReportIngredientDetai
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         /// <summary>
         /// Case-insensitive substring match through PostgreSQL ILIKE, so "12" finds "A-120" and
         /// "a12". currentPage is 1-based: page 3 with pageSize 20 skips 40 rows and takes the next
         /// 20.
         /// </summary>
+        [NonAction]
         public async Task<PaginationObject<OrderFilterDTO>> FilterOrderByNumber(string orderNumber, int currentPage, int pageSize)
         {
             var ordersDto = _dbContext.Orders
@@ -65,6 +66,7 @@ namespace TelviDor.WebApi.Controllers
             return result;
         }
 
+        [NonAction]
         public async Task<IEnumerable<ReportOrderType>> GetOrderTypesReport(DateTime @from, DateTime to)
         {
             // Dates are compared by calendar day, so both from and to are whole days and are
@@ -113,6 +115,7 @@ namespace TelviDor.WebApi.Controllers
             return result;
         }
 
+        [NonAction]
         public async Task<DiscountsDto> GetDiscounts(DateTime @from, DateTime to)
         {
             // The projection is materialized before the certificate filter, so that filter runs in
@@ -162,11 +165,13 @@ namespace TelviDor.WebApi.Controllers
             return new DiscountsDto() { OutputReportOrderType = result, TotalDiscount = totalDiscatAmount };
         }
 
+        [NonAction]
         public async Task<List<ReportIngredientDetailModel>> GetIngredientsDetailReport(DateTime openTime, DateTime closeTime)
         {
             return await GetIngredientsDetailReportQuery(openTime, closeTime).ToListAsync();
         }
 
+        [NonAction]
         public async Task<PaginationObject<ReportIngredientDetailModel>> GetIngredientsDetailReportPaging(DateTime openTime, DateTime closeTime, int currentPage, int pageSize)
         {
             var q = GetIngredientsDetailReportQuery(openTime, closeTime);

@@ -13,6 +13,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+        [NonAction]
         public async Task<IEnumerable<ReportOrderType>> GetReportOrderTypesAsync(DateTime from, DateTime to)
         {
 
@@ -81,6 +82,7 @@ namespace TelviDor.WebApi.Controllers
             return orders;
         }
 
+        [NonAction]
         public async Task<IEnumerable<WorkerReport>> GetWorkerReport(DateTime from, DateTime to, int courierId, int workerId)
         {
 

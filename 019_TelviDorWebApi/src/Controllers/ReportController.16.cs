@@ -13,6 +13,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+        [NonAction]
         public async Task<PaginationCourierObject<ReportCourierModel>> GetReportCourierOrders(DateTime from,
             DateTime to, int courierId, int workerId, int pageSize, int currentPage, int skip)
         {

@@ -23,6 +23,7 @@ namespace TelviDor.WebApi.Controllers
         /// Builds one summary row per courier for courier orders of the caller's shift, paged and
         /// newest first.
         /// </summary>
+        [NonAction]
         public async Task<PaginationCourierObject<ReportCourierModel>> GetCouriersRevenues(ReportTableQuery query)
         {
             // The shift comes from the caller's claims, so each report covers only the signed-in
@@ -83,6 +84,7 @@ namespace TelviDor.WebApi.Controllers
         /// Lists dine-in, open dine-in and pickup orders of the current shift, one page at a time,
         /// with totals.
         /// </summary>
+        [NonAction]
         public async Task<PaginationTableOrderObject<ReportTableOrderModel>> GetOrders(ReportTableQuery query)
         {
             var shiftId = this.User.GetShiftId();

@@ -16,7 +16,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         [Route("api/Report/getProductCoefficientReport")]
         [AcceptVerbs("GET")]

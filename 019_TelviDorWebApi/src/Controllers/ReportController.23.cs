@@ -14,6 +14,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+        [NonAction]
         public async Task<PaginationPreOrderObject<PreOrderReport>> GetPreOrderReports(DateTime from, DateTime to,
             int currentPage = 1, int pageSize = 5)
         {

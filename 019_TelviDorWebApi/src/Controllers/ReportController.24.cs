@@ -19,6 +19,7 @@ namespace TelviDor.WebApi.Controllers
         /// Pages over order items, not labels, so a page can hold more rows than PageSize and
         /// ItemsCount counts items rather than rows.
         /// </summary>
+        [NonAction]
         public async Task<PaginationObject<ReportOrderItemLabelGetDto>> GetOrderItemLabels([FromQuery] OrderLabelGetQuery query)
         {
             // Labels.Contains matches a whole label only, while the title match is a

@@ -38,6 +38,7 @@ namespace TelviDor.WebApi.Controllers
         /// Builds the detail report for one order from several separate lookups, each keyed by the
         /// same orderId.
         /// </summary>
+        [NonAction]
         public async Task<ReportOrderDetailDto> GetOrderDetailReportById(int orderId)
         {
             var orderDetails = new ReportOrderDetailDto();

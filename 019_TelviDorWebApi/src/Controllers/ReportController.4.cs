@@ -16,12 +16,13 @@ namespace TelviDor.WebApi.Controllers
     /// </summary>
     [Authorize]
     [Produces("application/json")]
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         /// <summary>
         /// Totals sold items per category for one shift, skipping canceled orders. Returns are not
         /// included.
         /// </summary>
+        [NonAction]
         public async Task<List<CategoryReportModel>> CategoryReportForShift(int shiftId)
         {
             var list = await _dbContext.OrderItems
@@ -43,6 +44,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
 
+        [NonAction]
         public async Task<CategoryReportRoot> CategoryReport(CategoryReportQuery query)
         {
             // Returns are filtered by their own CreateTime, not the date of the original order, so
@@ -145,6 +147,7 @@ namespace TelviDor.WebApi.Controllers
         /// <summary>
         /// Counts and sums orders and returns matching the filters. Canceled orders are excluded.
         /// </summary>
+        [NonAction]
         public async Task<ReportOrderDetailDto> OrderReport(OrderReportQuery query)
         {
             var orders = _dbContext.Orders

@@ -26,6 +26,7 @@ namespace TelviDor.WebApi.Controllers
         /// Builds the per-order rows for one category and date range (sales, returns and, unless
         /// excluded, staff personal orders) plus per-product-and-price totals.
         /// </summary>
+        [NonAction]
         public async Task<ReportCategoryRoot> GetProductPerOrderReport2(int categoryId,CategoryReportQuery paramQuery)
         {
             var query = GetBaseCategoryQuery(paramQuery); 

@@ -15,7 +15,7 @@ using Microsoft.Extensions.Caching.Memory;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         [HttpPost]
         [Authorize]

@@ -19,6 +19,7 @@ namespace TelviDor.WebApi.Controllers
         /// Builds the category report for the query's date range: sales plus staff meals per
         /// category, with returns in their own per-category list.
         /// </summary>
+        [NonAction]
         public async Task<CategoryGroupedRoot> GetGroupedCategoriesNew(
             [FromQuery] CategoryReportQuery categoryReportQuery)
         {

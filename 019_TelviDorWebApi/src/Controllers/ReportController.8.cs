@@ -16,6 +16,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+        [NonAction]
         public async Task<IActionResult> WorkerReports(WorkerReportQuery request, int workerId)
         {
             // A null category list becomes empty, and an empty list applies no category filter.
@@ -59,6 +60,7 @@ namespace TelviDor.WebApi.Controllers
             return Ok(data);
         }
 
+        [NonAction]
         public async Task<PaginationObjectWithTotal<ReportShiftModel>> Shifts(DateTime from, DateTime to, bool ignorePagination, int currentPage, int pageSize)
         {
             // Both bounds go through AsMoscowTime before they are compared with Opened, and both

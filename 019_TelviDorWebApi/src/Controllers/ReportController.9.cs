@@ -10,7 +10,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Controllers
 {
-    public class ReportController : BaseController
+    public partial class ReportController : BaseController
     {
         [HttpGet]
         public async Task<PaginationObjectWithTotal<ReportShiftModel>> GetShiftsReports(DateTime from, DateTime to, int currentPage = 1, int pageSize = 20, bool ignorePagination = false)

@@ -38,7 +38,7 @@ namespace Telvidor.Printing.Models
             bool isTakeAway, 
             int guestIdentity, 
             bool isCombo,
-            IEnumerable<TitleCountModel> comboItems)
+            IEnumerable<TitleCountModel> childItems)
         {
             Title = title;
             CountOrTotal = countOrTotal;
@@ -46,7 +46,7 @@ namespace Telvidor.Printing.Models
             IsTakeAway = isTakeAway;
             GuestIdentity = guestIdentity;
             IsCombo = isCombo;
-            ComboItems = comboItems;
+            ComboItems = childItems;
         }
 
         public TitleCountModel()

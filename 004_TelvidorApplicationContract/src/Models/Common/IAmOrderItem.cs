@@ -2,6 +2,7 @@ using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Domain.Enumerations;
 using System;
+using System.Collections.Generic;
 
 namespace Telvidor.Application.Contract.Models.Common
 {
@@ -21,5 +22,6 @@ namespace Telvidor.Application.Contract.Models.Common
         /// Typed int, so there is no "no group" null value.
         /// </summary>
         int GroupNumber { get; set; }
+        IEnumerable<IModifier> Modifiers { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using TelviDor.Domain.Entities.Common;
 using TelviDor.Domain.Enumerations;
 using Telvidor.Application.Contract.Models.Common;
 using System;
+using System.Collections.Generic;
 
 namespace Telvidor.Application.Contract.Models.Common
 {
@@ -45,6 +46,43 @@ namespace Telvidor.Application.Contract.Models.Common
             GuestIdentity = guestIdentity;
             Comment = comment;
             RemovedState = removedOrderItemState;
+        }
+
+        public OrderItemCustomRepresenter(decimal count,
+                                          decimal price,
+                                          int productId,
+                                          decimal total,
+                                          bool isTakeAway,
+                                          string productTitle,
+                                          string comment,
+                                          PrintProductPropertyItem printProductPropertyItem,
+                                          DateTime created,
+                                          int groupNumber,
+                                          int orderId,
+                                          int? workerId,
+                                          OrderItemState orderItemState,
+                                          RemovedOrderItemState removedOrderItemState,
+                                          int orderItemId,
+                                          int guestIdentity,
+                                          IEnumerable<IModifier> modifiers,
+                                          bool isCombo)
+            : this(count, price, productId, total, isTakeAway, productTitle, comment, printProductPropertyItem, created,
+                groupNumber, orderId, workerId, orderItemState, removedOrderItemState, orderItemId, guestIdentity)
+        {
+            Modifiers = modifiers;
+            IsCombo = isCombo;
+        }
+
+        public IEnumerable<IModifier> Modifiers
+        {
+            get;
+            set;
+        }
+
+        public bool IsCombo
+        {
+            get;
+            set;
         }
 
         public RemovedOrderItemState RemovedState

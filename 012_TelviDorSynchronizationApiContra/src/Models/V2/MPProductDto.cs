@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using TelviDor.Shared.DTO;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 
 namespace TelviDor.Synchronization.Api.Contracts.Models.V2

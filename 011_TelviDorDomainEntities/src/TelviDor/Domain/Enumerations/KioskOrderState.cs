@@ -17,6 +17,9 @@ namespace TelviDor.Domain.Enumerations
         Fulfilled = 2,
 
         [Display(Name = "Отменён")]
-        Canceled = 3
+        Canceled = 3,
+
+        [Display(Name = "Ожидает оплаты")]
+        Created = WaitingPayment
     }
 }

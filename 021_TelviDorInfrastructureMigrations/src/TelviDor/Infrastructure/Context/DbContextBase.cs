@@ -104,6 +104,7 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<IngredientCategory> IngredientCategories { get; set; }
         public DbSet<IngredientCategoryIngredient> IngredientCategoryIngredinets { get; set; }
         public DbSet<QuavonoOrder> QuavonoOrders { get; set; }
+        public DbSet<KioskOrder> KioskOrders { get; set; }
         public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyRedemption> LoyaltyRedemptions { get; set; }
         public DbSet<TelviDor.Domain.Entities.Loyalty.TillaSetting> TillaSettings { get; set; }
         public DbSet<Terminal> Terminals { get; set; }
@@ -116,7 +117,7 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<CustomerScreenSetting> CustomerScreenSettings { get; set; }
         public DbSet<CustomerScreenMedia> CustomerScreenMedias { get; set; }
         public DbSet<SuggestionComment> SuggestionComments { get; set; }
-        public DbSet<Service> Services { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Service> Services { get; set; }
         public DbSet<Tariff> Tariffs { get; set; }
         public DbSet<TariffModification> TariffModifications { get; set; }
         public DbSet<RateSchedule> RateSchedules { get; set; }
@@ -153,6 +154,18 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<SmsTemplate> SmsTemplates { get; set; }
         public DbSet<YandexMapToken> YandexMapTokens { get; set; }
         public DbSet<MxikPrefix> MxikPrefixes { get; set; }
+        public DbSet<SynchronizationChangedModel> SynchronizationChangedModels { get; set; }
+        public DbSet<QrchikSetting> QrchikSettings { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyCashbackSetting> LoyaltyCashbackSettings { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyAllowedOrderType> LoyaltyAllowedOrderTypes { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyAllowedPaymentMethod> LoyaltyAllowedPaymentMethods { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyExcludedCategory> LoyaltyExcludedCategories { get; set; }
+        public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyExcludedProduct> LoyaltyExcludedProducts { get; set; }
+        public DbSet<ReadyProductWarehouse> ReadyProductWarehouses { get; set; }
+        public DbSet<ReadyProductCreation> ReadyProductCreations { get; set; }
+        public DbSet<ReadyProductOutCome> ReadyProductOutComes { get; set; }
+        public DbSet<ReadyProductRemoving> ReadyProductRemovings { get; set; }
+        public DbSet<TableState> TableStates { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

@@ -1,3 +1,4 @@
+using System;
 using TelviDor.Infrastructure.Context;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
@@ -12,9 +13,14 @@ namespace TelviDor.Infrastructure.Factory
     {
         public TelviDorDbContext CreateDbContext(string[] args)
         {
+            // DateTime columns are "timestamp without time zone", as in the server's database.
+            AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+
             var builder = new DbContextOptionsBuilder<TelviDorDbContext>();
 
-            builder.UseNpgsql("Server=127.0.0.1;port=5432;Database=mangal123;Uid=postgres;Pwd=<password>");
+            // Same setting as the server's ConnectionStrings:con, given as an environment variable.
+            builder.UseNpgsql(Environment.GetEnvironmentVariable("ConnectionStrings__con")
+                ?? "Host=localhost;Port=5432;Database=telvidor;Username=postgres;Password=postgres");
 
 
             return new TelviDorDbContext(builder.Options);

@@ -1,0 +1,9 @@
+namespace Telvidor.Application.Contract.Models
+{
+    public enum OpenSessionResult
+    {
+        Ok,
+        PreviousSessionReplaced,
+        LimitExceeded
+    }
+}

@@ -1,0 +1,6 @@
+namespace Telvidor.Application.Common.Services
+{
+    public interface IWorkerImageService : IImageService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelviDor.Domain.Enumerations
+{
+    /// <summary>
+    /// How the time of a timed service is counted, stored as its number.
+    /// </summary>
+    public enum ServiceTimingMode
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace TelviDor.Shared.DTO
+{
+    public enum KioskModifierGroupType
+    {
+        Standard,
+        Combo,
+        Addon
+    }
+
+    public enum KioskPaymentStatus
+    {
+        NotFound,
+        Pending,
+        Paid,
+        NotPaid,
+        Canceled
+    }
+}

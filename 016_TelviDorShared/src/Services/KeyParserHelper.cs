@@ -1,0 +1,94 @@
+using System.Management;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace TelviDor.Shared.Services
+{
+    /// <summary>
+    /// Hardware ids of this machine and the HMAC used to bind licence keys to them.
+    /// </summary>
+    public static class KeyParserHelper
+    {
+        private const string SecretMissing = "The licence HMAC secret is not part of this source tree.";
+
+        /// <summary>
+        /// HMAC secret of server keys. It is not in the source tree, so reading it fails.
+        /// </summary>
+        public static string ServerKey => throw new InvalidOperationException(SecretMissing);
+
+        /// <summary>
+        /// HMAC secret of client keys. It is not in the source tree, so reading it fails.
+        /// </summary>
+        public static string ClientKey => throw new InvalidOperationException(SecretMissing);
+
+        public static string CpuId() => OperatingSystem.IsWindows()
+            ? Wmi("Win32_Processor", "ProcessorId")
+            : CpuInfoSerial();
+
+        public static string BiosId() => OperatingSystem.IsWindows()
+            ? Wmi("Win32_BIOS", "SerialNumber")
+            : ReadSysFile("/sys/class/dmi/id/product_uuid");
+
+        public static string BaseId() => OperatingSystem.IsWindows()
+            ? Wmi("Win32_BaseBoard", "SerialNumber")
+            : ReadSysFile("/sys/class/dmi/id/board_serial");
+
+        /// <summary>
+        /// Lower-case hex HMAC-SHA256 of the message under the key.
+        /// </summary>
+        public static string HmacSHA256Client(string key, string message)
+        {
+            using var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(key));
+            var hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(message));
+            return Convert.ToHexString(hash).ToLowerInvariant();
+        }
+
+        /// <summary>
+        /// First non-empty value of the property; empty when WMI is missing or refuses.
+        /// </summary>
+        private static string Wmi(string wmiClass, string property)
+        {
+            try
+            {
+                using var searcher = new ManagementObjectSearcher($"SELECT {property} FROM {wmiClass}");
+                foreach (var item in searcher.Get())
+                {
+                    var value = item[property]?.ToString();
+                    if (!string.IsNullOrWhiteSpace(value))
+                    {
+                        return value;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The "Serial" line of /proc/cpuinfo, which only some CPUs (e.g. ARM boards) expose.
+        /// </summary>
+        private static string CpuInfoSerial()
+        {
+            var line = ReadSysFile("/proc/cpuinfo").Split('\n')
+                .FirstOrDefault(l => l.StartsWith("Serial", StringComparison.OrdinalIgnoreCase));
+            return line == null ? string.Empty : line.Substring(line.IndexOf(':') + 1).Trim();
+        }
+
+        /// <summary>
+        /// Content of a file the OS exposes; empty when it is absent or not readable.
+        /// </summary>
+        private static string ReadSysFile(string path)
+        {
+            try
+            {
+                return File.Exists(path) ? File.ReadAllText(path).Trim() : string.Empty;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+    }
+}

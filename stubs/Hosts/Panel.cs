@@ -1,0 +1,52 @@
+// Stand-in for the panel: the licence, activation and update server (prefix /panel).
+// Every licence check and activation is refused; the update routes serve the patches kept in patches/{patch_type}/{version}.zip.
+using System.Text.Json.Nodes;
+
+namespace TelviDor.Stubs;
+
+public static class Panel
+{
+    public static void MapPanel(this WebApplication app)
+    {
+        var panel = app.MapGroup("/panel");
+        var store = app.Services.GetRequiredService<Store>();
+        var folder = Path.Combine(AppContext.BaseDirectory, "patches");
+
+        panel.MapPost("/organization/check-key/", () => Results.Json(new JsonObject
+        {
+            ["is_expired"] = true, ["time_left"] = -1, ["active_to"] = null, ["is_debt"] = false, ["org_data"] = null
+        }));
+        panel.MapPost("/organization/points/", () => Results.Json(new JsonObject { ["message"] = "refused" }));
+        panel.MapPost("/organization/create-clear-database-action-log/", () => Results.StatusCode(403));
+        panel.MapGet("/api/app-settings/image/", () => Results.NotFound());
+
+        panel.MapGet("/software/last-patch/", (string patch_type, HttpRequest request) =>
+        {
+            var files = Directory.Exists(Path.Combine(folder, patch_type ?? ""))
+                ? Directory.GetFiles(Path.Combine(folder, patch_type), "*.zip") : Array.Empty<string>();
+            var versions = files.Select(f => Path.GetFileNameWithoutExtension(f))
+                .OrderBy(v => Version.TryParse(v, out var parsed) ? parsed : new Version()).ToList();
+            var last = versions.LastOrDefault();
+            if (last == null) return Results.NotFound();
+            return Results.Json(new JsonObject
+            {
+                ["id"] = versions.Count,
+                ["patch_version"] = last,
+                ["patch_note"] = $"{patch_type} {last}",
+                ["files"] = $"{request.Scheme}://{request.Host}/panel/patches/{patch_type}/{last}.zip",
+                ["software_type"] = patch_type
+            });
+        });
+        panel.MapGet("/patches/{type}/{file}", (string type, string file) =>
+        {
+            var path = Path.Combine(folder, Path.GetFileName(type), Path.GetFileName(file));
+            return File.Exists(path) ? Results.File(path, "application/zip") : Results.NotFound();
+        });
+        panel.MapPost("/organization/update-version/", async (HttpRequest request) =>
+        {
+            store.Add("panel/organization/update-version", await Store.ReadBody(request));
+            return Results.Ok(new JsonObject { ["message"] = "ok" });
+        });
+        panel.MapGet("/organization/update-version/", () => Results.Json(new JsonArray(store.Get("panel/organization/update-version").Select(n => n?.DeepClone()).ToArray())));
+    }
+}

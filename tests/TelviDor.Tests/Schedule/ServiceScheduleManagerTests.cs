@@ -1,0 +1,56 @@
+using Telvidor.Data.Schedule;
+using Xunit;
+
+namespace TelviDor.Tests.Schedule
+{
+    public class ServiceScheduleManagerTests
+    {
+        private class Clock : IScheduleDateTime
+        {
+            public DateTime Now { get; set; }
+        }
+
+        private class Schedule : IRateSchedule
+        {
+            public int Id { get; set; }
+            public TimeSpan TimingStep { get; set; }
+            public TimeSpan? MinimumDuration { get; set; }
+            public IEnumerable<IRateScheduleItem> RateScheduleItems { get; set; }
+            public object Clone() => MemberwiseClone();
+        }
+
+        [Fact]
+        public void ObserveSchedule_SplitsRunningIntervalAtHourWhereTariffChanges()
+        {
+            var monday = new DateTime(2026, 12, 14);
+            var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
+            var schedule = new Schedule
+            {
+                TimingStep = TimeSpan.FromMinutes(10),
+                RateScheduleItems = new[]
+                {
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(13), TimeSpan.FromHours(14), 1, 1, 60, "Day"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(14), TimeSpan.FromHours(15), 1, 1, 60, "Day"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(15), TimeSpan.FromHours(16), 1, 2, 120, "Evening"),
+                }
+            };
+            var manager = new ServiceScheduleManager(schedule, false, null, null, clock);
+
+            manager.StartInterval();
+            clock.Now = monday.AddHours(15).AddMinutes(20);
+            manager.ObserveSchedule();
+
+            var intervals = manager.Intervals.OrderBy(t => t.StartedAt).ToList();
+            Assert.Equal(2, intervals.Count);
+            Assert.Equal(1, intervals[0].TariffId);
+            Assert.Equal(monday.AddHours(15), intervals[0].EndedAt);
+            Assert.Same(intervals[1], manager.CurrentInterval);
+            Assert.Equal(2, intervals[1].TariffId);
+            Assert.Equal(120m, intervals[1].Price);
+            Assert.Equal(monday.AddHours(15), intervals[1].StartedAt);
+            Assert.Null(intervals[1].EndedAt);
+            // 80 min at 60/h = 80 and 20 min at 120/h = 40, each rounded up to the next hundred.
+            Assert.Equal(200m, manager.Cost);
+        }
+    }
+}
