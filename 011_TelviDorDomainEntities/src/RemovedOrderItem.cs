@@ -28,6 +28,7 @@ namespace TelviDor.Domain.Entities
                 Price = orderItem.Price,
                 ProductId = orderItem.ProductId,
                 Comment = orderItem.Comment,
+                Created = orderItem.Created,
                 RemovedDate = removedDate,
                 WorkerId = workerId,
                 Total = (orderItem.Price + orderItemModifiersPrice) * orderItem.Count,
@@ -45,6 +46,7 @@ namespace TelviDor.Domain.Entities
         public bool ShouldWriteOffStock { get; set; }
         public string CancelComment { get; set; }
         public Enumerations.RemovedOrderItemState RemovedState { get; set; }
+        public DateTime Created { get; set; }
         public DateTime RemovedDate { get; set; }
 
         public bool NeedSync { get; set; }

@@ -125,12 +125,10 @@ namespace TelviDor.WebApi
             services.AddScoped<IReadyProductConsumptionDataService, ReadyProductConsumptionDataService>();
 
             // Outside hosts
-            services.AddHttpClient("WebEvnovik", client => client.BaseAddress = new Uri(hosts["WebEvnovik"]));
-            services.AddHttpClient("TelvidorSynchronization", client => client.BaseAddress = new Uri(hosts["Synchronization"]));
+            services.AddHttpClient("TelvidorSynchronization", client => client.BaseAddress = new Uri(configuration["SynchronizationOption:Url"]));
             services.AddHttpClient("Panel.Evnovik", client => client.BaseAddress = new Uri(hosts["Panel"]));
             services.AddHttpClient("UpdaterServer", client => client.BaseAddress = new Uri(hosts["Panel"]));
             services.AddHttpClient("DorroRa", client => client.BaseAddress = new Uri(hosts["DorroRa"]));
-            services.AddHttpClient<SynchronizationHttpClient>(client => client.BaseAddress = new Uri(hosts["Synchronization"]));
             services.AddHttpClient<CallCenterHttpClient>(client => client.BaseAddress = new Uri(hosts["CallCenter"]));
             services.AddHttpClient<VCRHttpClient>((provider, client) =>
             {
@@ -141,12 +139,6 @@ namespace TelviDor.WebApi
             services.AddHttpClient<ITasnifSoliqApiService, TasnifSoliqService>(client =>
                 client.BaseAddress = new Uri(configuration.GetSection(TasnifOptions.Key).Get<TasnifOptions>().Url));
 
-            services.AddTransient<ICompanyApiService, CompanyApiService>();
-            services.AddTransient<IMovementApiService, MovementApiService>();
-            services.AddTransient<IRemoteIncomeApiService, RemoteIncomeApiService>();
-            services.AddTransient<ISynchronizationOrderApiService, SynchronizationOrderApiService>();
-            services.AddTransient<ISynchronizationWarehouseIncomeApiService, SynchronizationWarehouseIncomeApiService>();
-            services.AddTransient<ISynchronizationWarehouseItemApiService, SynchronizationWarehouseItemApiService>();
             services.AddTransient<ICallCenterCashbackApiService, CallCenterCashbackApiService>();
             services.AddTransient<ICallCenterOrderApiService, CallCenterOrderApiService>();
             services.AddTransient<ICallCenterReadyProductWarehouseApiService, CallCenterReadyProductWarehouseApiService>();
@@ -171,6 +163,8 @@ namespace TelviDor.WebApi
             services.AddDeliveryAggregators();
             services.AddWebSocketConnections();
             services.AddSignalRClient(configuration);
+            // FoodPointsStore (a singleton) holds it, so it cannot be the scoped one of the layer.
+            services.AddTransient<ICompanyApiService, CompanyApiService>();
 
             // Process-wide state and the services that hosted jobs and singletons hold
             services.AddSingleton<IRegEditValueProvider, RegEditValueProvider>();
@@ -184,7 +178,7 @@ namespace TelviDor.WebApi
             services.AddSingleton<IFoodPointComingOrderStore, FoodPointComingOrderStore>();
             services.AddSingleton<IFireAndForgetSynchronizationSender, FireAndForgetSynchronizationSender>();
             services.AddSingleton<IKitchenItemHolder, KitchenItemHolder>();
-            services.AddSingleton<IKitchenPrintService, KitchenPrintService>();
+            services.AddSingleton<Telvidor.Printing.Services.IKitchenPrintService, Telvidor.Printing.Services.KitchenPrintService>();
             services.AddSingleton<ISignalRClientHandler, SignalRClientHandler>();
             services.AddSingleton<ISignalRClientProvider, SignalRClientProvider>();
             services.AddSingleton<ITableStateProvider, TableStateProvider>();
@@ -203,7 +197,7 @@ namespace TelviDor.WebApi
             services.AddSingleton<KioskOrderLock>();
 
             // Stateless helpers
-            services.AddSingleton<IImageService, ImageService>();
+            services.AddSingleton<TelviDor.WebApi.Services.IImageService, ImageService>();
             services.AddSingleton<IWorkerImageService, WorkerImageService>();
             services.AddSingleton<IHallLayoutImageService, HallLayoutImageService>();
             services.AddSingleton<IKioskMediaService, KioskMediaService>();

@@ -1,5 +1,6 @@
 // Stand-in for the panel: the licence, activation and update server (prefix /panel).
-// Every licence check and activation is refused; the update routes serve the patches kept in patches/{patch_type}/{version}.zip.
+// Every licence check and activation is refused; the update routes serve the patches kept in
+// {content root}/patches/{patch_type}/{version}.zip (or the folder the setting "patches" names).
 using System.Text.Json.Nodes;
 
 namespace TelviDor.Stubs;
@@ -10,7 +11,7 @@ public static class Panel
     {
         var panel = app.MapGroup("/panel");
         var store = app.Services.GetRequiredService<Store>();
-        var folder = Path.Combine(AppContext.BaseDirectory, "patches");
+        var folder = app.Configuration["patches"] ?? Path.Combine(app.Environment.ContentRootPath, "patches");
 
         panel.MapPost("/organization/check-key/", () => Results.Json(new JsonObject
         {

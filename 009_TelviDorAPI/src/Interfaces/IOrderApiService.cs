@@ -24,12 +24,12 @@ namespace TelviDor.API.Interfaces
         /// Paging is driven by the caller through currentPage and pageSize; the returned object
         /// describes only the requested page.
         /// </summary>
-        Task<PaginationObject<CallCenterOrderDto>> GetOrdersCouriers(int currentPage, int pageSize);
+        Task<PaginationObject<CallCenterOrderDTO>> GetOrdersCouriers(int currentPage, int pageSize);
         /// <summary>
         /// A courierId of zero is the default and is passed through as is; the result also carries
         /// a total alongside the page.
         /// </summary>
-        Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetUnPaymentCouriersOrders(int currentPage, int pageSize, int courierId = 0);
+        Task<PaginationObjectWithTotal<CallCenterOrderDTO>> GetUnPaymentCouriersOrders(int currentPage, int pageSize, int courierId = 0);
         Task<IEnumerable<HallOrderDTO>> GetHallOrders();
         Task<IEnumerable<OrderedProductDto>> GetTvItems(GetTvItemsRequest getNotReadyOrder);
         Task<OrderWithRemovedOrderItemDto> GetOrderWithRemovedOrderItems(int id);

@@ -124,10 +124,10 @@ namespace TelviDor.API.Services
             return result;
         }
 
-        public async Task<PaginationObject<CallCenterOrderDto>> GetOrdersCouriers(int currentPage, int pageSize)
+        public async Task<PaginationObject<CallCenterOrderDTO>> GetOrdersCouriers(int currentPage, int pageSize)
         {
             string uri = $"order/order-courier-list?currentPage={currentPage}&pageSize={pageSize}";
-            var result = await _httpClient.GetAsync<PaginationObject<CallCenterOrderDto>>(uri);
+            var result = await _httpClient.GetAsync<PaginationObject<CallCenterOrderDTO>>(uri);
             return result;
         }
 
@@ -202,10 +202,10 @@ namespace TelviDor.API.Services
         /// <summary>
         /// A courierId of 0 is still sent in the query string; the server decides what 0 means.
         /// </summary>
-        public async Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetUnPaymentCouriersOrders(int currentPage, int pageSize, int courierId = 0)
+        public async Task<PaginationObjectWithTotal<CallCenterOrderDTO>> GetUnPaymentCouriersOrders(int currentPage, int pageSize, int courierId = 0)
         {
             string uri = $"order/unpayment-courier-order-list?currentPage={currentPage}&pageSize={pageSize}&courierId={courierId}";
-            var result = await _httpClient.GetAsync<PaginationObjectWithTotal<CallCenterOrderDto>>(uri);
+            var result = await _httpClient.GetAsync<PaginationObjectWithTotal<CallCenterOrderDTO>>(uri);
             return result;
         }
 

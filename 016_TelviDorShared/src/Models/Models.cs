@@ -7,6 +7,7 @@ using System.Linq;
 using TelviDor.Domain.Enumerations;
 using System.ComponentModel.DataAnnotations;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Caching;
 
 namespace TelviDor.Shared.Models
 {
@@ -144,6 +145,9 @@ namespace TelviDor.Shared.Models
         public decimal DeliveryPriceTotal { get; set; }
         public int OrderCount { get; set; }
         public bool IsCallCenter { get; set; }
+        public int Count { get; set; }
+        public DateTime Closed { get; set; }
+        public List<ReportOrderTypeDate> DataItems { get; set; }
     }
 
     public class ReportOverall
@@ -770,6 +774,7 @@ namespace TelviDor.Shared.Models
     public class ProductPerOrderReportModel : ProductPerOrderGroupedReportModel, IHaveOrderTypeAndCallCenter
     {
         public DateTime Created { get; set; }
+        public DateTime Closed { get; set; }
         public string OrderNumber { get; set; }
         public OrderType OrderType { get; set; }
         public bool IsCallCenter { get; set; }

@@ -35,6 +35,7 @@ namespace Telvidor.Application.Services
             _httpContextAccessor = httpContextAccessor;
         }
 
+#if false // another version of this read (kitchen stop lists, pre-order payment items, image urls of another program); rebuilt below on this program's order
         /// <summary>
         /// Returns null when no order has this id. Only removed items in the Printed state are
         /// attached, and OrderWithRemovedOrderItems is always replaced by an empty list.
@@ -156,6 +157,107 @@ namespace Telvidor.Application.Services
                 return (true, product.Since);
             }
         }
+#endif
+        public async Task<OrderWithRemovedOrderItemDto> GetOrderById(int id)
+        {
+            var order = await _dbContext.Orders
+                .Where(x => x.Id == id)
+                .Select(o => new OrderWithRemovedOrderItemDto
+                {
+                    OrderId = o.Id,
+                    Total = o.ItemTotal,
+                    PayedTotal = o.Total,
+                    TotalDiscount = o.TotalDiscount,
+                    Change = o.Change,
+                    ServicePercentage = o.ServicePercentage,
+                    Created = o.Created,
+                    TableModelId = o.TableModelId,
+                    DiscountPercent = o.DiscountPercent,
+                    DiscountAmount = o.DiscountAmount,
+                    LoyaltyDiscount = o.LoyaltyDiscount,
+                    Comment = o.Comment,
+                    OrderNumber = o.OrderNumber,
+                    GuestCount = o.GuestCount,
+                    ArticulId = o.ArticulId,
+                    FoodPointId = o.FoodPointId,
+                    SendedToTax = o.SendedToTax,
+                    DeliverPrice = o.DeliverPrice,
+                    IncludeDeliverPrice = o.DeliveryPriceIncluded,
+                    CustomerAddress = o.CustomerAddress.Address,
+                    CustomerPhoneNumber = o.Customer.PhoneNumber,
+                    ToTheDoor = o.ToTheDoor,
+                    CustomerId = o.CustomerId,
+                    CustomerAddressId = o.CustomerAddressId,
+                    ProductGroupId = o.ProductGroupId,
+                    WorkerShiftId = o.WorkerShiftId,
+                    TableTitle = o.TableModel.Title,
+                    Printed = o.ChequePrinted,
+                    IsOnlineOrder = o.OnlineOrderId != null,
+                    IsKiosk = (o.OrderType & OrderType.KioskOrder) == OrderType.KioskOrder,
+                    Restored = o.Restored,
+                    IsYandexOrder = o.ExternalOrder == ExternalOrderType.Yandex,
+                    AppropriateShiftClosed = o.WorkerShiftId != null && o.WorkerShift.Closed != DateTime.MinValue,
+                    IsSplitted = o.ParentOrderId != null,
+                    IsUnioned = o.IsUnioned,
+                    WaiterId = o.WaiterId ?? 0,
+                    WaiterName = o.Waiter.Name,
+                    ExternalPaymentStatus = o.ExternalPaymentStatus,
+                    OrderType = o.OrderType,
+                    OrderItems = o.OrderItems.Select(x => new OrderItemDto
+                    {
+                        Id = x.Id,
+                        Created = x.Created,
+                        UseInServicePercentage = x.UseInServicePercentage,
+                        IsTakeAway = x.IsTakeAway,
+                        OrderId = x.OrderId,
+                        Price = x.Price,
+                        Count = x.Count,
+                        Total = x.Total,
+                        GroupNumber = x.GroupNumber,
+                        WorkerId = x.WorkerId,
+                        WorkerName = x.Worker.Name,
+                        ProductId = x.ProductId,
+                        GuestIdentity = x.GuestIdentity,
+                        Labels = x.Labels,
+                        Comment = x.Comment
+                    }).ToList(),
+                    // Only removed items already in the Printed state are shown with the order.
+                    RemovedOrderItems = o.RemovedOrderItems
+                        .Where(x => x.RemovedState == TelviDor.Domain.Enumerations.RemovedOrderItemState.Printed)
+                        .Select(x => new OrderItemDto
+                        {
+                            Id = x.Id,
+                            Created = x.Created,
+                            IsTakeAway = x.IsTakeAway,
+                            OrderId = x.OrderId,
+                            Price = x.Price,
+                            Count = x.Count,
+                            Total = x.Total,
+                            GroupNumber = x.GroupNumber,
+                            WorkerId = x.WorkerId,
+                            WorkerName = x.Worker.Name,
+                            ProductId = x.ProductId,
+                            GuestIdentity = x.GuestIdentity,
+                            Labels = x.Labels,
+                            Comment = x.Comment
+                        }).ToList(),
+                    Payments = o.OrderPayments.Select(payment => new PaymentOrderDto(payment.Id, payment.OrderId, payment.IsPrepay,
+                        payment.PaymentMethod.Type, payment.PaymentAmount, payment.PaymentMethodId, payment.PaymentMethod.Title,
+                        payment.PaymentMethod.GuidId)).ToList()
+                })
+                .AsNoTracking()
+                .FirstOrDefaultAsync();
+
+            // Returns null when no order has this id.
+            if (order == default)
+            {
+                return default;
+            }
+
+            order.PreOrderPayments = await _dbContext.GetOrderPreorderPrepayments(id);
+            order.Service = await _dbContext.GetOrderServiceItem(id);
+            return order;
+        }
 
         /// <summary>
         /// Only hall orders with a table assigned that are flagged as waiting for the table to be
@@ -198,7 +300,7 @@ namespace Telvidor.Application.Services
                     OrderId = order.Id,
                     OrderType = order.OrderType,
                     Total = order.Total,
-                    IsYandex = order.ExternalOrder == (int)Domain.Enumerations.ExternalOrder.Yandex,
+                    IsYandex = order.ExternalOrder == ExternalOrderType.Yandex,
                     TableNumber = order.TableModelId.HasValue ? order.TableModel.Title : string.Empty
                     ,
                     KitchenComment = order.OrderComments.OrderByDescending(f => f).Where(f => f.CommentType == Domain.Entities.OrderCommentType.Повару).Select(f => f.Content).FirstOrDefault()
@@ -374,7 +476,7 @@ namespace Telvidor.Application.Services
                                                                     order.TableModelId,
                                                                     order.WaiterId,
                                                                     order.WorkerCreateId,
-                                                                    IsYandex = order.ExternalOrder == (int)Domain.Enumerations.ExternalOrder.Yandex,
+                                                                    IsYandex = order.ExternalOrder == ExternalOrderType.Yandex,
                                                                     TableTitle = order.TableModelId.HasValue ? order.TableModel.Title : string.Empty
                                                                 }).Where(order => ordersIdList.Contains(order.Id)).ToDictionaryAsync(t => t.Id);
             var result = new List<OrderedProductDto>();

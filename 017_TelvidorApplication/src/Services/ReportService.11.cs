@@ -97,48 +97,30 @@ namespace Telvidor.Application.Services
                 )
                 .ToListAsync();
 
-            // All categories are loaded so the per-row category check can look up parent
-            // categories in memory.
+            // All categories are loaded once and picked per row in memory.
             var categories = await _dbContext.IngredientCategories
                 .ToArrayAsync();
 
-            // Each amount sums the aggregate rows for the same ingredient and warehouse. When a
-            // category filter is set, only rows of that category count. A row also counts only if
-            // its category is one of the ingredient's own categories or the parent of one of them.
-            var items = ingredientWarehouses.Select(t => new ReportIngredientHistoryDto
+            // Each row takes the aggregate of its own ingredient and warehouse; a pair without one
+            // reports zero.
+            var items = ingredientWarehouses.Select(t =>
             {
-                Id = t.Id,
-                Title = t.Title,
-                UnitType = t.UnitType,
-                WarehouseTitle = t.WarehouseTitle,
-                IncomeQuantity = aggregates.Where(f =>
-                        f.IngredientId == t.Id
-                        && f.WarehouseId == t.WarehouseId
-                        && (reportIngredientHistoryQuery.CategoryId == default(int) || f.CategoryId == reportIngredientHistoryQuery.CategoryId)
-                        && categories.Where(f => t.IngredientCategories.Contains(f.Id)).Select(x => x.Id == f.CategoryId || x.CategoryId == f.CategoryId).Any()
-                    )
-                    .Sum(a => a.IncomeQuantity),
-                OutcomeQuantity = aggregates.Where(f =>
-                        f.IngredientId == t.Id
-                        && f.WarehouseId == t.WarehouseId
-                        && (reportIngredientHistoryQuery.CategoryId == default(int) || f.CategoryId == reportIngredientHistoryQuery.CategoryId)
-                        && categories.Where(f => t.IngredientCategories.Contains(f.Id)).Select(x => x.Id == f.CategoryId || x.CategoryId == f.CategoryId).Any()
-                    )
-                    .Sum(a => a.OutcomeQuantity),
-                IncomeAmount = aggregates.Where(f =>
-                        f.IngredientId == t.Id
-                        && f.WarehouseId == t.WarehouseId
-                        && (reportIngredientHistoryQuery.CategoryId == default(int) || f.CategoryId == reportIngredientHistoryQuery.CategoryId)
-                        && categories.Where(f => t.IngredientCategories.Contains(f.Id)).Select(x => x.Id == f.CategoryId || x.CategoryId == f.CategoryId).Any()
-                    )
-                    .Sum(a => a.IncomeAmount),
-                OutcomeAmount = aggregates.Where(f =>
-                        f.IngredientId == t.Id
-                        && f.WarehouseId == t.WarehouseId
-                        && (reportIngredientHistoryQuery.CategoryId == default(int) || f.CategoryId == reportIngredientHistoryQuery.CategoryId)
-                        && categories.Where(f => t.IngredientCategories.Contains(f.Id)).Select(x => x.Id == f.CategoryId || x.CategoryId == f.CategoryId).Any()
-                    )
-                    .Sum(a => a.OutcomeAmount)
+                var aggregate = aggregates.FirstOrDefault(a => a.IngredientId == t.Id && a.WarehouseId == t.WarehouseId);
+                return new ReportIngredientHistoryDto
+                {
+                    IngredientId = t.Id,
+                    IngredientTitle = t.Title,
+                    UnitTypeTitle = t.UnitType,
+                    WarehouseId = t.WarehouseId,
+                    WarehouseTitle = t.WarehouseTitle,
+                    TotalIncomeQuantity = aggregate?.IncomeQuantity ?? 0,
+                    TotalOutcomeQuantity = aggregate?.OutcomeQuantity ?? 0,
+                    IncomeAmount = aggregate?.IncomeAmount ?? 0,
+                    OutcomeAmount = aggregate?.OutcomeAmount ?? 0,
+                    InventoryQuantity = aggregate?.InventoryCount ?? 0,
+                    Remainder = aggregate?.Remainder ?? 0,
+                    IngredientCategories = categories.Where(c => t.IngredientCategories.Contains(c.Id))
+                };
             }).ToList();
 
             // Totals sum every aggregate row returned, not the per-row filtered sums, so they

@@ -17,7 +17,7 @@ namespace Telvidor.Application.Services
         /// Sums the service charge on paid items whose order has a positive ServicePercentage,
         /// leaving out take-away items and items not flagged for service.
         /// </summary>
-        private async Task<decimal> GetProfit(ReportScope scope)
+        private async Task<decimal> CalculateServicePercentage(ReportScope scope)
         {
             var noRefundOrders = _dbContext.OrderItems
                 .OnlyPayed()
@@ -55,7 +55,7 @@ namespace Telvidor.Application.Services
         }
 
         private async Task<(List<PaymentAmountAndType> negativePreOrdersPaymentWithType, List<PaymentAmountAndType>
-            positivePreOrdersPaymentWithType)> GetPreOrderTotalPerPaymentAndPerType(
+            positivePreOrdersPaymentWithType)> GetPrePayments(
                 ReportScope scope)
         {
             var prePaymentBaseQuery = _dbContext.PrePayments
@@ -107,7 +107,7 @@ namespace Telvidor.Application.Services
             return (paymentListResult, cancelledListResult);
         }
 
-        private async Task<List<PaymentAmountAndType>> GetTotalPerPaymentAndPerType(ReportScope scope)
+        private async Task<List<PaymentAmountAndType>> GetReturnOrderPayments(ReportScope scope)
         {
             var returnOrderBaseQuery = _dbContext.OrderReturnPayments
                 .AsNoTracking();

@@ -16,7 +16,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-        private async Task<IEnumerable<ProductCountDto>> GetTop50Products(ReportScope scope)
+        private async Task<IEnumerable<ProductCountDto>> GetTop5SoldProducts(ReportScope scope)
         {
             // Grouping on both id and title lets the title be projected without a second lookup.
             // Ordering comes before Take so the 50 kept are the highest totals.

@@ -617,6 +617,7 @@ namespace Telvidor.Application.Services
                        .ToListAsync();
         }
 
+#if false // another version (automatic payment commission of another program); ReportService.18.cs holds CalculateServicePercentage
         private async Task<decimal> CalculateServicePercentage(ReportScope scope)
         {
             var payments = await BuildOrderPaymentsQuery(scope)
@@ -658,7 +659,9 @@ namespace Telvidor.Application.Services
                   : 0;
             return totalFactor;
         }
+#endif
 
+#if false // another version; ReportService.18.cs holds GetReturnOrderPayments
         private async Task<List<PaymentAmountAndType>> GetReturnOrderPayments(ReportScope scope)
         {
             var q = _dbContext.OrderPayments.AsNoTracking().Where(t => t.Amount < 0);
@@ -695,5 +698,6 @@ namespace Telvidor.Application.Services
                 .ToList();
             return results;
         }
+#endif
     }
 }

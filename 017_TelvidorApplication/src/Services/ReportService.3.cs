@@ -17,6 +17,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
+#if false // another version (payment transaction histories, item types of another program); ReportService.18.cs holds GetPrePayments
         private async Task<(List<PaymentAmountAndType> net, List<PaymentAmountAndType> gross)> GetPrePayments(ReportScope scope)
         {
             var prePaymentsQ = _dbContext.PaymentTransactionHistories
@@ -59,13 +60,14 @@ namespace Telvidor.Application.Services
 
             return (net, gross);
         }
+#endif
 
         private async Task<(int orderCount, decimal canceledOrdersTotal, decimal total)> GetOrderStats(ReportScope scope)
         {
             // Closed orders feed the count; the not-closed query is narrowed below to canceled
             // orders for the canceled total.
-            var f = BuildOrdersQuery(scope, orderIsClosed: true, FilterByCreatedDate);
-            var canceledOrdQ = BuildOrdersQuery(scope, orderIsClosed: false, FilterByCreatedDate);
+            var f = BuildOrdersQuery(scope, filterOnlyPayed: true, FilterByCreatedDate);
+            var canceledOrdQ = BuildOrdersQuery(scope, filterOnlyPayed: false, FilterByCreatedDate);
             var removedItemsQ = _dbContext.RemovedOrderItems.AsNoTracking();
 
             if (scope.OrderType is not null)
@@ -106,12 +108,13 @@ namespace Telvidor.Application.Services
             return (count, canceledOrders, total);
         }
 
+#if false // another version (payment transaction histories, item types of another program); ReportService.19.cs holds GetTop5SoldProducts
         private async Task<IEnumerable<ProductCountDto>> GetTop5SoldProducts(ReportScope scope)
         {
             // Counts order lines, not quantities: a product on three lines is counted 3 whatever
             // each line's quantity. Only simple products are ranked, and ties at fifth place are
             // cut in whatever order the database returns.
-            return await BuildOrdersQuery(scope, orderIsClosed: true, FilterByCreatedDate).SelectMany(t => t.Items)
+            return await BuildOrdersQuery(scope, filterOnlyPayed: true, FilterByCreatedDate).SelectMany(t => t.Items)
                                                                         .Where(t => t.ProductType == ItemType.SimpleProduct)
                                                                         .Select(t => t.ProductId)
                                                                         .GroupBy(t => t)
@@ -120,6 +123,7 @@ namespace Telvidor.Application.Services
                                                                         .Take(5)
                                                                         .ToListAsync();
         }
+#endif
 
         /// <summary>
         /// Card change is netted once per order: of all an order's Cashless payments only the first

@@ -108,7 +108,7 @@ namespace TelviDor.WebApi.Mapper.V2
             Worker worker = await _dbContext.Workers.FindAsync(orderDebt.WorkerId);
             var debt = orderDebt.MapOrderDebt();
             // The debt's worker is required.
-            debt.WorkerId = worker.ArticulId;
+            debt.WorkerServerId = worker.ArticulId;
             return debt;
         }
     }

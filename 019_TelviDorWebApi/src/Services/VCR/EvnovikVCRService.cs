@@ -13,7 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.VCR.Models.Evnovik;
 using TelviDor.WebApi.Managers;
-using ZReportParam = TelviDor.VCR.Params.ZReportParam;
+using ZReportParam = TelviDor.WebApi.Services.ZReportParam;
 
 namespace TelviDor.WebApi.Services.VCR
 {

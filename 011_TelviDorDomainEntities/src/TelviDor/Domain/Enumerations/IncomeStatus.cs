@@ -1,14 +1,14 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Life stage of an income (goods received) document.
+    /// State of an income (goods received) document. An income is in effect from the start (0, also for incomes stored before the status existed) until it is canceled.
     /// </summary>
     public enum IncomeStatus
     {
         Active = 0,
-        Accepted = 1,
-        Canceled = 2,
+        Canceled = 1,
+        Accepted = Active,
         Opened = Active,
-        FINISHED = Accepted,
+        FINISHED = Active,
     }
 }

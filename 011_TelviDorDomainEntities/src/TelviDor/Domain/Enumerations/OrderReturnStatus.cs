@@ -1,15 +1,15 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Life stage of an order return.
+    /// State of an order return. A return is in effect from the start; canceled returns (2) are left out of every total. The other names the code uses are aliases.
     /// </summary>
     public enum OrderReturnStatus
     {
         New = 0,
-        Confirmed = 1,
         Canceled = 2,
-        Accepted = Confirmed,
-        Closed = Confirmed,
+        Confirmed = New,
+        Accepted = New,
+        Closed = New,
         Cancelled = Canceled,
     }
 }

@@ -1,17 +1,17 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Life stage of a pre-order.
+    /// Life stage of a pre-order: new until an order is made from it.
     /// </summary>
     public enum PreOrderState
     {
         New = 0,
-        Confirmed = 1,
-        Accepted = 2,
-        Canceled = 3,
-        Rejected = 4,
-        Close = 5,
+        Accepted = 1,
+        Canceled = 2,
+        Rejected = 3,
+        Close = 4,
         Created = New,
-        Active = Confirmed,
+        Active = New,
+        Confirmed = Accepted,
     }
 }

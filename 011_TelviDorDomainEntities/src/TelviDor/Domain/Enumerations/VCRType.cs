@@ -1,17 +1,17 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Kind of fiscal register device.
+    /// Kind of fiscal register. 0 is the Regos (Cube) register, which settings had before the type was stored.
     /// </summary>
     public enum VCRType
     {
-        Evnovik = 0,
-        Russian = 1,
+        Cube = 0,
+        Evnovik = 1,
         Smartone = 2,
-        Cube = 3,
-        EPOS = 4,
-        YesPos = 5,
-        Sunmi = 6,
+        EPOS = 3,
+        YesPos = 4,
+        Sunmi = 5,
+        Russian = 6,
         SmartOneOne = Smartone,
     }
 }
