@@ -197,7 +197,7 @@ namespace TelviDor.WebApi
             services.AddSingleton<KioskOrderLock>();
 
             // Stateless helpers
-            services.AddSingleton<TelviDor.WebApi.Services.IImageService, ImageService>();
+            services.AddSingleton<IImageService, ImageService>();
             services.AddSingleton<IWorkerImageService, WorkerImageService>();
             services.AddSingleton<IHallLayoutImageService, HallLayoutImageService>();
             services.AddSingleton<IKioskMediaService, KioskMediaService>();

@@ -7,8 +7,9 @@ namespace TelviDor.Domain.Entities
     /// printer settings and number providers were the PrinterView columns): 0 table, 1 take-away,
     /// 2 delivery, 4 pre-order, 8 call centre. Call-centre and kiosk orders add their bit to the
     /// take-away, delivery or hall value, so 9 and 10 are call-centre orders and 17 and 20 kiosk
-    /// orders. Other names the code uses for the same kinds are aliases; the remaining kinds take
-    /// bits of their own.
+    /// orders; the kiosk and the order screens read 4 as an order eaten in the hall without a table
+    /// (HallOrders). Other names the code uses for the same kinds are aliases; the remaining kinds
+    /// take bits of their own.
     /// </summary>
     [Flags]
     public enum OrderType
@@ -40,13 +41,13 @@ namespace TelviDor.Domain.Entities
         CallCenterDelivery = CallCenter | Delivery,
         KioskTakeAway = KioskOrder | TakeAway,
         KioskHall = KioskOrder | PreOrder,
+        HallOrders = PreOrder,
         TakeAwayPackage = TakeAway | 65536,
         TakeAwayNoPackage = TakeAway,
 
         DineIn = Table,
         Hall = Table,
         HallOrder = Table,
-        HallOrders = Table,
         Halll1 = Table,
         InTable = Table,
         ToTable = Table,

@@ -159,24 +159,15 @@ namespace TelviDor.Shared.DTO
 
     public class DeliveryCourierDto
     {
-        public string Name { get; set; }
-        public string Phone { get; set; }
     }
 
     public class NoorEvalRequestAddress
     {
-        public string Address { get; set; }
         public double Latitude { get; set; }
-        public double Longitude { get; set; }
     }
 
     public class GetMobileOrderItemDto
     {
-        public int Id { get; set; }
-        public int ProductId { get; set; }
-        public string Title { get; set; }
-        public decimal Price { get; set; }
-        public decimal Count { get; set; }
     }
 
     public class ReturnOrderLineDto
@@ -334,8 +325,6 @@ namespace TelviDor.Shared.DTO
 
     public class KDSProductListItemDto
     {
-        public int Id { get; set; }
-        public string Title { get; set; }
     }
 
     public class ProductStopListDto
@@ -395,7 +384,7 @@ namespace TelviDor.Shared.DTO
         public string Comment { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public List<HostessLayoutElementDto> Elements { get; set; }
+        public IEnumerable<HostessLayoutElementDto> Elements { get; set; }
     }
 
     public class HostessLayoutElementDto
@@ -482,7 +471,7 @@ namespace TelviDor.Shared.DTO
         public int Priority { get; set; }
         public int MarketPlaceModifierGroupId { get; set; }
         public string GroupName { get; set; }
-        public int? ProductId { get; set; }
+        public int ProductId { get; set; }
         public string Product { get; set; }
         public bool IsDeleted { get; set; }
     }
@@ -514,6 +503,6 @@ namespace TelviDor.Shared.DTO
         public string Title { get; set; }
         public int Priority { get; set; }
         public decimal Price { get; set; }
-        public int? ProductId { get; set; }
+        public int ProductId { get; set; }
     }
 }

@@ -260,7 +260,7 @@ namespace Telvidor.Application.Extensions
         }
 
         public static async Task HandleOrderItemWorkerPercent(
-            this TelviDorDbContext dbContext, OrderItem orderItem, OrderType orderType, string? customerPhoneNumber)
+            this TelviDorDbContext dbContext, OrderItem orderItem, OrderType orderType, string? customerPhoneNumber = null)
         {
             var worker = await dbContext.Workers.FindAsync(orderItem.WorkerId);
             if (worker == null)

@@ -59,6 +59,7 @@ namespace Telvidor.Application.Extensions
                 }).FirstOrDefaultAsync();
         }
 
+#if false // another version (schedule services and time-span schedules of another program); DbContextExtensions.7.cs holds GetRateSchedule
         public static async Task<IRateSchedule> GetRateSchedule(this TelviDorDbContext dbContext, int serviceId)
         {
             var schedule = await dbContext.ScheduleServices.Where(service => service.ServicesId == serviceId)
@@ -72,6 +73,7 @@ namespace Telvidor.Application.Extensions
             IRateSchedule rateSchedule = new TimeSpanSchedule(schedule.Select(s => (s.Time, s.RateSchedule.RateScheduleType == RateScheduleType.SixtySecond ? 60 : 1)));
             return rateSchedule;
         }
+#endif
 
         public static async Task<bool> DoOrderServiceItemUseServicePercent(this TelviDorDbContext dbContext, int orderId)
         {

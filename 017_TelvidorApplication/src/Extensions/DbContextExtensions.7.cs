@@ -67,7 +67,7 @@ namespace Telvidor.Application.Extensions
             return (workerCreatorBonus, workerCloserBonus, waiterBonus);
         }
 
-        public static async Task<IRateSchedule> GetCustomRateSchedule(this TelviDorDbContext dbContext, int serviceId)
+        public static async Task<IRateSchedule> GetRateSchedule(this TelviDorDbContext dbContext, int serviceId)
         {
             // Only the first schedule for the service is returned, with no ordering; null is
             // returned when the service has none.
@@ -92,6 +92,7 @@ namespace Telvidor.Application.Extensions
             return customRateSchedule;
         }
 
+#if false // another version (shift entity overload of another program); nothing calls it
         public static async Task<ShiftPaymentRoot> GetShiftPaymentRootAsync(
            this TelviDorDbContext dbContext,
            string typeName)
@@ -105,5 +106,6 @@ namespace Telvidor.Application.Extensions
 
             return await dbContext.GetShiftPaymentRootAsync(shiftEntity, typeName);
         }
+#endif
     }
 }

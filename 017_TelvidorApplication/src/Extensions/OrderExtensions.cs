@@ -141,7 +141,7 @@ namespace Telvidor.Application.Extensions
         /// Removes the table cost and, when flagged, its service percentage from a total; e.g. 248,
         /// 10 percent, table 50 gives 193.
         /// </summary>
-        public static decimal CalculateTotalIfServiceItemExist(decimal calculatedTotal, decimal servicePercent,
+        public static decimal CalculateTotalIfServiceItemExist(this decimal calculatedTotal, decimal servicePercent,
             decimal serviceCost, bool useServiceItemInServicePercent)
         {
             var servicePercentFromCost =

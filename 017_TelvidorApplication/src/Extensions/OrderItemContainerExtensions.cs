@@ -23,17 +23,16 @@ namespace Telvidor.Application.Extensions
 
             // Select is deferred, so mapping runs when the container enumerates these sequences,
             // not here.
+            // The personal order id takes the order id place of the representer.
             var newItems = newCreated.Select(x =>
-                new OrderItemCustomRepresenter(x.Count, x.Price, x.ProductId, x.Total, title: x.Product?.Title,
-                    created: x.Created, groupNumber: x.GroupNumber,
-                    workerOrderPersonalId: x.WorkerPersonalOrderId, workerId: x.WorkerId,
-                    orderItemState: x.OrderItemState, id: x.Id));
+                new OrderItemCustomRepresenter(x.Count, x.Price, x.ProductId, x.Total, false, x.Product?.Title, null,
+                    x.Product?.PrintProductPropertyItem ?? PrintProductPropertyItem.kitchen, x.Created, x.GroupNumber,
+                    x.WorkerPersonalOrderId, x.WorkerId, x.OrderItemState, default, x.Id, 0));
 
             var updatedItems = updated.Select(x => new OrderItemCustomRepresenter(x.Count, x.Price, x.ProductId,
-                x.Total, title: x.Product?.Title,
-                created: x.Created, groupNumber: x.GroupNumber,
-                workerOrderPersonalId: x.WorkerPersonalOrderId, workerId: x.WorkerId,
-                orderItemState: x.OrderItemState, id: x.Id));
+                x.Total, false, x.Product?.Title, null,
+                x.Product?.PrintProductPropertyItem ?? PrintProductPropertyItem.kitchen, x.Created, x.GroupNumber,
+                x.WorkerPersonalOrderId, x.WorkerId, x.OrderItemState, default, x.Id, 0));
 
             return OrderItemContainer.Create(newItems, updatedItems);
         }

@@ -10,6 +10,7 @@ namespace Telvidor.Application.Services
     using Telvidor.Application.Contract.Models;
     using Telvidor.Application.Contract.Services;
     using TelviDor.Infrastructure.Context;
+    using TelviDor.Domain.Enumerations;
     using Mapster;
     using System.Text.Json.Serialization;
     using Telvidor.Application.Extensions;
@@ -165,7 +166,7 @@ namespace Telvidor.Application.Services
                     {
                         x.ComboItemId,
                         x.Count,
-                        RecipeItems = _dbContext.RecipeItems.Where(t => t.Recipe.ProductId == x.ComboItemId).Select(item => new ConsumeRecipeItem(item.IngredientId, item.QuantityInPackaging, item.ColdPreparationLoss, item.HotPreparationLoss, item.Ingredient.Recipe != null && item.Ingredient.Recipe.WriteOffMethod == RecipeWriteOffMethod.Consignment && item.Ingredient.IngredientType != IngredientType.InformationalUseOnly)).ToList(),
+                        RecipeItems = _dbContext.RecipeItems.Where(t => t.Recipe.ProductId == x.ComboItemId).Select(item => new ConsumeRecipeItem(item.IngredientId, item.QuantityInPackaging, item.ColdPreparationLoss, item.HotPreparationLoss, item.Ingredient.Recipe != null && item.Ingredient.Recipe.WriteOffMethod == WriteOffMethod.Ingredient && item.Ingredient.IngredientType != IngredientType.InformationalUseOnly)).ToList(),
                         RecipePortionYield = _dbContext.Recipes.Where(t => t.ProductId == x.ComboItemId).Any() ? _dbContext.Recipes.Where(t => t.ProductId == x.ComboItemId).Select(t => t.PortionYield).First() : 0,
                         WarehouseId = x.Product.WarehouseId.Value
                     }).AsNoTracking().ToListAsync();
@@ -229,7 +230,7 @@ namespace Telvidor.Application.Services
         private async Task<ConsumeRecipe> GetEntityRecipe(int? productId = null, int? ingredientId = null)
         {
             // With both arguments null, no filter is applied and the first recipe found is used.
-            var recipe = await _dbContext.Recipes.WhereIf(productId.HasValue, x => x.ProductId == productId).WhereIf(ingredientId.HasValue, x => x.IngredientId == ingredientId).Select(x => new ConsumeRecipe(x.PortionYield, x.RecipeItems.Select(item => new ConsumeRecipeItem(item.IngredientId, item.QuantityInPackaging, item.ColdPreparationLoss, item.HotPreparationLoss, item.Ingredient.Recipe != null && item.Ingredient.Recipe.WriteOffMethod == RecipeWriteOffMethod.Consignment && item.Ingredient.IngredientType != IngredientType.InformationalUseOnly)))).FirstOrDefaultAsync();
+            var recipe = await _dbContext.Recipes.WhereIf(productId.HasValue, x => x.ProductId == productId).WhereIf(ingredientId.HasValue, x => x.IngredientId == ingredientId).Select(x => new ConsumeRecipe(x.PortionYield, x.RecipeItems.Select(item => new ConsumeRecipeItem(item.IngredientId, item.QuantityInPackaging, item.ColdPreparationLoss, item.HotPreparationLoss, item.Ingredient.Recipe != null && item.Ingredient.Recipe.WriteOffMethod == WriteOffMethod.Ingredient && item.Ingredient.IngredientType != IngredientType.InformationalUseOnly)))).FirstOrDefaultAsync();
             // Missing recipe becomes an empty one with yield 0 so callers need no null checks.
             return recipe ?? new ConsumeRecipe(0, Enumerable.Empty<ConsumeRecipeItem>());
         }

@@ -36,7 +36,7 @@ namespace Telvidor.Application.Services
             // move stock twice.
             if (await _dbContext.Movements.AnyAsync(x => x.ArticulId == movementDto.Id))
             {
-                return Result<Movement>.CreateFail(TelviDor.Shared.ErrorCode.EntityAlreadyExist, "данное перемещение уже было обработано");
+                return Result<Movement>.CreateFail(ErrorCode.EntityAlreadyExist, "данное перемещение уже было обработано");
             }
 
             var fromWarehouse = await _dbContext.Warehouses.FindAsync(movementDto.FromWarehouseId);

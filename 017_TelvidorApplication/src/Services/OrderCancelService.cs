@@ -76,7 +76,7 @@ namespace Telvidor.Application.Services
                 await CompleteUnionedOrder(order);
             }
 
-            await _warehouseStockService.ReserveProductsAsync(Enumerable.Empty<StockModel>(), order.OrderItems.Select(t => new StockModel(t)), reserve: true);
+            await _warehouseStockService.ReserveProductsAsync(Enumerable.Empty<StockModel>(), order.OrderItems.Select(t => new StockModel(t)), saveIfOutStock: true);
 
 			// Loyalty: reverse redemption points deduction
 			try
@@ -105,7 +105,7 @@ namespace Telvidor.Application.Services
                     foreach (var p in order.OrderPayments.GroupBy(p => p.PaymentMethodId).Select(g => new { MethodId = g.Key, Amount = g.Sum(p => p.PaymentAmount) }))
                     {
                         var accountId = order.OrderPayments.FirstOrDefault(t => t.PaymentMethodId == p.MethodId).PaymentMethod.AccountId;
-                        var transaction = AccountTransaction.CreateOrderCorrectionTransaction(p.Amount, DateTime.Now, cancelOrderReason.Id, cancelOrderDto.WorkerId, accountId, order.Id, validatedResult.Value.WorkerShiftId, order.WorkerShiftId.Value);
+                        var transaction = AccountTransaction.CreateOrderCorrectionTransaction(p.Amount, DateTime.Now, cancelOrderReason.Id, cancelOrderDto.WorkerId, accountId, order.Id, validatedResult.Value.WorkerShiftId, order.WorkerShiftId.Value, PaymentTransactionType.OrderCorrectionOutcome);
                         _dbContext.AccountTransactions.Add(transaction);
                     }
                 }
@@ -235,7 +235,7 @@ namespace Telvidor.Application.Services
 
             foreach (var o in orders)
             {
-                o.Cancel(order.WorkerCloseId, cancelComment: null);
+                o.Cancel(order.WorkerCloseId, comment: null);
                 o.WorkerShiftId = order.WorkerShiftId;
             }
         }

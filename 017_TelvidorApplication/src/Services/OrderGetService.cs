@@ -193,9 +193,9 @@ namespace Telvidor.Application.Services
                     TableTitle = o.TableModel.Title,
                     Printed = o.ChequePrinted,
                     IsOnlineOrder = o.OnlineOrderId != null,
-                    IsKiosk = (o.OrderType & OrderType.KioskOrder) == OrderType.KioskOrder,
+                    IsKiosk = (o.OrderType & Domain.Entities.OrderType.KioskOrder) == Domain.Entities.OrderType.KioskOrder,
                     Restored = o.Restored,
-                    IsYandexOrder = o.ExternalOrder == ExternalOrderType.Yandex,
+                    IsYandexOrder = o.ExternalOrder == Domain.Enumerations.ExternalOrderType.Yandex,
                     AppropriateShiftClosed = o.WorkerShiftId != null && o.WorkerShift.Closed != DateTime.MinValue,
                     IsSplitted = o.ParentOrderId != null,
                     IsUnioned = o.IsUnioned,
@@ -227,7 +227,7 @@ namespace Telvidor.Application.Services
                         .Select(x => new OrderItemDto
                         {
                             Id = x.Id,
-                            Created = x.Created,
+                            Created = x.RemovedDate,
                             IsTakeAway = x.IsTakeAway,
                             OrderId = x.OrderId,
                             Price = x.Price,
@@ -300,7 +300,7 @@ namespace Telvidor.Application.Services
                     OrderId = order.Id,
                     OrderType = order.OrderType,
                     Total = order.Total,
-                    IsYandex = order.ExternalOrder == ExternalOrderType.Yandex,
+                    IsYandex = order.ExternalOrder == Domain.Enumerations.ExternalOrderType.Yandex,
                     TableNumber = order.TableModelId.HasValue ? order.TableModel.Title : string.Empty
                     ,
                     KitchenComment = order.OrderComments.OrderByDescending(f => f).Where(f => f.CommentType == Domain.Entities.OrderCommentType.Повару).Select(f => f.Content).FirstOrDefault()
@@ -476,7 +476,7 @@ namespace Telvidor.Application.Services
                                                                     order.TableModelId,
                                                                     order.WaiterId,
                                                                     order.WorkerCreateId,
-                                                                    IsYandex = order.ExternalOrder == ExternalOrderType.Yandex,
+                                                                    IsYandex = order.ExternalOrder == Domain.Enumerations.ExternalOrderType.Yandex,
                                                                     TableTitle = order.TableModelId.HasValue ? order.TableModel.Title : string.Empty
                                                                 }).Where(order => ordersIdList.Contains(order.Id)).ToDictionaryAsync(t => t.Id);
             var result = new List<OrderedProductDto>();

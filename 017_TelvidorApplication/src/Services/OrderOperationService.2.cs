@@ -110,7 +110,7 @@ namespace Telvidor.Application.Services
             return await _dbContext.ToIAmOrderItems(orderItems, newOrderItems);
         }
 
-        private static Result ValidateOrder(OrderMin orderMin, bool validateRestoredOrder)
+        private static Result ValidateOrder(OrderMin orderMin, bool validateRestoredOrder = false)
         {
             if(orderMin == null)
             {

@@ -114,7 +114,7 @@ namespace Telvidor.Application.Services
             // table are excluded before the table id is read.
             var otherOrders = await _dbContext.Orders
                 .Where(f => f.TableModelId != default)
-                .Where(f => f.Closed == default && f.OrderType == OrderTypeEnum.Restaurant && unionedTablesIdList.Contains(f.TableModelId.Value))
+                .Where(f => f.Closed == default && f.OrderType == OrderType.Table && unionedTablesIdList.Contains(f.TableModelId.Value))
                 .Include(f => f.OrderItems)
                 .Include(f => f.OrderPayments)
                 .Include(f => f.ServiceItem)
@@ -193,8 +193,8 @@ namespace Telvidor.Application.Services
             mainOrder = await RecaluclateMainOrder(orderId);
 
             var result =
-                await GenerateSuccessUnionedResult(mainOrder, otherOrders, workerId, handleOrderResult.Value.OrderCreatedResponse,
-                    handleOrderResult.Value.OrderUpdatedResponse);
+                await UpdateUnionedOrder(mainOrder, workerId, handleOrderResult.Value.OrderCreatedResponse,
+                    handleOrderResult.Value.OrderUpdatedResponse, otherOrders);
 
             return ResultWithError<TableUnionedResult, CreatedOrUpdatedErrorResult>.CreateSuccess(result.Value);
 

@@ -244,7 +244,7 @@ namespace Telvidor.Application.Services
             // The service percentage applies only when the order has service and its service item
             // is flagged to use it.
             var useServicePercent = order.HasService && await _dbContext.DoOrderServiceItemUseServicePercent(order.Id);
-            order.Total = order.CalculateTotalIfServiceItemExist(totals.Total, order.ServicePercentage, totals.ServiceCost, useServicePercent);
+            order.Total = totals.Total.CalculateTotalIfServiceItemExist(order.ServicePercentage, totals.ServiceCost, useServicePercent);
 
             order.ItemTotal = totals.ItemTotal;
             order.TotalDiscount = totals.TotalDiscount;

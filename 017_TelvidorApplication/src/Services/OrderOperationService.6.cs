@@ -50,7 +50,7 @@ namespace Telvidor.Application.Services
                 .Select(OrderSelectors.ToOrderMin)
                 .FirstOrDefaultAsync();
 
-            var fromValid = this.ValidateOrder(from);
+            var fromValid = ValidateOrder(from);
             if (!fromValid.IsSuccess)
             {
                 return Result<MovingGuestItemsResult>.CreateFail(fromValid.ErrorCode);
@@ -121,7 +121,7 @@ namespace Telvidor.Application.Services
             }
 
             // The target is validated in both cases, including when the order was just created.
-            var toValid = this.ValidateOrder(toOrder, true);
+            var toValid = ValidateOrder(toOrder, true);
             if (!toValid.IsSuccess)
             {
                 return Result<MovingGuestItemsResult>.CreateFail(toValid.ErrorCode);
@@ -190,14 +190,14 @@ namespace Telvidor.Application.Services
                 TargetOrderId = toOrder.Id,
                 OrderKitchenData = new OrderKitchenData
                 (
-		            orderPrintTime: DateTime.Now,
-				    waiter: "",
-				    orderNumber: fromOrder.OrderNumber,
-				    workerCreate: workerCreatename,
-				    workerMove: workerMovename,
+		            DateTime.Now,
+				    "",
+				    fromOrder.OrderNumber,
+				    workerCreatename,
+				    workerMovename,
 				    toTableOrder.Title,
 				    toTableOrder.HallTitle,
-				    tableId: toTableOrder.Id,
+				    toTableOrder.Id,
 				    OrderType.Table,
 				    orderItems.Item2
 			    ),

@@ -67,16 +67,16 @@ namespace Telvidor.Application.Services
             var result = new TableUnionedResult()
             {
                 OrderKitchenData = new OrderKitchenData(
-                    orderTime: DateTime.Now,
-                    personnelData: "",
-                    orderId: mainOrder.OrderNumber,
-                    workerNameCreator: workerName,
-                    workerNameCaller: workerNameCaller,
-                    tableTitle: mainTable.Title,
-                    hallTitle: mainTable.HallTitle,
-                    tableId: mainTable.Id,
-                    orderType: OrderType.Hall,
-                    orderItems: orderItems)
+                    DateTime.Now,
+                    "",
+                    mainOrder.OrderNumber,
+                    workerName,
+                    workerNameCaller,
+                    mainTable.Title,
+                    mainTable.HallTitle,
+                    mainTable.Id,
+                    OrderType.Hall,
+                    orderItems)
             };
             result.MainTableId = mainOrder.TableModelId.Value;
             result.MainOrderId = mainOrder.Id;

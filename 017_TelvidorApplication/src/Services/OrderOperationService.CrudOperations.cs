@@ -6,22 +6,18 @@ using System.Threading.Tasks;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
 using Telvidor.Application.Contract.Services;
-using Telvidor.Application.Contract.Validation;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
-using TelviDor.Integration.Abstractions.Printers;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.DTO.Cashboxes;
 using TelviDor.Shared.Responses;
 using Mapster;
 using Microsoft.EntityFrameworkCore;
-using OrderItemToPrintUpdater = TelviDor.Shared.Decorators.OrderItemToPrintUpdater;
 
 namespace Telvidor.Application.Services
 {
     public partial class OrderOperationService
     {
-        public async Task<IEnumerable<PaymentOrderDto>> ApplyPayments(OrderPrepaymentRequest orderPrepaymentRequest)
+        public async Task<IEnumerable<PaymentOrderDto>> HandlePrepayments(OrderPrepaymentRequest orderPrepaymentRequest)
         {
             foreach (var payment in orderPrepaymentRequest.Prepayments)
             {
@@ -88,6 +84,7 @@ namespace Telvidor.Application.Services
             return payments;
         }
 
+#if false // another version of the guest move (hall configuration, kitchen printer, print packer, discount provider of another program); nothing calls it, the contract method is served by OrderOperationService.6.cs
         /// <summary>
         /// Moves the dishes of one guest (GuestId) or of several guests (GuestIds) from the source
         /// order to an existing order, to the first live order on the table, or to a newly created
@@ -330,5 +327,6 @@ namespace Telvidor.Application.Services
             // returned with a warning message.
             return result.Ok ? result : new Result<MovingGuestItemsResult>(new MovingGuestItemsResult(moveData.FinalOrigin, moveData.FinalTarget, null, null, null), "Успешно, но не перемещены блюда в БД Аликс Офиса!");
         }
+#endif
     }
 }

@@ -63,6 +63,7 @@ namespace Telvidor.Application.Services
             _paymentTransactionService = paymentTransactionService;
         }
 
+#if false // another version (payment sessions and baskets of another program); the contract method is served by OrderOperationService.CrudOperations.cs
         public async Task<IEnumerable<PaymentOrderDto>> HandlePrepayments(OrderPrepaymentRequest orderPrepaymentRequest)
         {
             // A zero or negative prepayment creates no transaction and returns the single default
@@ -90,6 +91,7 @@ namespace Telvidor.Application.Services
                 PaymentOrderConstants.PrepaymentOrderDefault
             };
         }
+#endif
 
         public async Task<ResultWithError<OrderSplittedByGuestsResult, CreatedOrUpdatedErrorResult>> SplitOrderBetweeenGuests(SplitOrderBetweenGuestsRequest splitOrderBetweenGuestsRequest, int workerId)
         {
@@ -326,7 +328,8 @@ namespace Telvidor.Application.Services
                 ProductGroupId = parentOrder.ProductGroupId,
                 SkipStopListChecking = true
             };
-            var totals = createOrderDto.CalculateTotals();
+            // The split-off order has no service item of its own.
+            var totals = createOrderDto.CalculateTotals(false);
             createOrderDto.Total = totals.Total;
             createOrderDto.TotalDiscount = totals.TotalDiscount;
             return createOrderDto;

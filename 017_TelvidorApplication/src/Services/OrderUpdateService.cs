@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
@@ -262,35 +263,35 @@ namespace Telvidor.Application.Services
             var hasFiscalPayment = await _dbContext.OrderPayments.AnyAsync(t => t.PaymentMethod.IsFiscal && t.OrderId == existedOrder.Id);
 
             return ResultWithError<UpdatedOrderResponse, CreatedOrUpdatedErrorResult>.CreateSuccess(new UpdatedOrderResponse(
-                id: existedOrder.Id,
-                tableId: existedOrder.TableModelId,
-                workerId: existedOrder.WorkerCreateId,
-                customerId: existedOrder.CustomerId,
-                customerBonusCard: customerBonusCard?.PhoneNumber,
-                total: existedOrder.Total,
-                itemTotal: existedOrder.ItemTotal,
-                orderDiscountAmount: existedOrder.TotalDiscount,
-                deliverPrice: existedOrder.DeliverPrice,
-                servicePercentage: existedOrder.ServicePercentage,
-                created: existedOrder.Created,
-                closed: existedOrder.Closed,
-                orderType: existedOrder.OrderType,
-                orderNumber: existedOrder.OrderNumber,
-                user: workerFromOrder?.Name,
-                tableName: table?.TableTitle,
-                hallName: table?.HallTitle,
-                commentToKitchen: updateOrderDto.CommentToKitchen,
-                toTheDoor: existedOrder.ToTheDoor,
-                hasFiscalPayment: hasFiscalPayment,
-                isUnioned: existedOrder.IsUnioned,
-                unionedTablesIdList: existedOrder.UnionedTablesIdList,
-                externalPaymentStatus: existedOrder.ExternalPaymentStatus,
-                orderStatus: existedOrder.OrderStatus,
-                lastAppliedVersion: existedOrder.LastAppliedVersion,
-                hasService: existedOrder.HasService,
-                orderItems: orderItems,
-                paymentData: payments,
-                preOrderPrepayments: preOrderPrepayments)
+                existedOrder.Id,
+                existedOrder.TableModelId,
+                existedOrder.WorkerCreateId,
+                existedOrder.CustomerId,
+                customerBonusCard?.PhoneNumber,
+                existedOrder.Total,
+                existedOrder.ItemTotal,
+                existedOrder.TotalDiscount,
+                existedOrder.DeliverPrice,
+                existedOrder.ServicePercentage,
+                existedOrder.Created,
+                existedOrder.Closed,
+                existedOrder.OrderType,
+                existedOrder.OrderNumber,
+                workerFromOrder?.Name,
+                table?.TableTitle,
+                table?.HallTitle,
+                updateOrderDto.CommentToKitchen,
+                existedOrder.ToTheDoor,
+                hasFiscalPayment,
+                existedOrder.IsUnioned,
+                existedOrder.UnionedTablesIdList,
+                existedOrder.ExternalPaymentStatus,
+                existedOrder.OrderStatus,
+                existedOrder.LastAppliedVersion,
+                existedOrder.HasService,
+                orderItems,
+                payments,
+                preOrderPrepayments)
                 {
                     OrderItemContainer = orderItemContainer, WorkerUpdatedName = worker?.Name
                 });

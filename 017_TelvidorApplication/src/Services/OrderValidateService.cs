@@ -307,7 +307,7 @@ namespace Telvidor.Application.Services
                 DiscountPercent = t.DiscountPercent,
                 ServicePercentage = t.ServicePercentage,
                 ItemTotal = t.ItemTotal,
-                IsOnlineOrder = t.ExternalOrder != ExternalOrder.Internally && (t.OnlineOrderId != null || t.ExternalOrder == ExternalOrder.Snapp || t.ExternalOrder == ExternalOrder.TapsiFood),
+                IsOnlineOrder = t.OnlineOrderId != null,
                 HasDeliveryAggregator = t.DeliveryDetail != null
             }).FirstOrDefaultAsync();
 

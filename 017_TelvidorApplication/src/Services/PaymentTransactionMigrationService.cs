@@ -313,5 +313,17 @@ namespace Telvidor.Application.Services
                 return new DateTime(_options.Value.Year, 1, 1);
             }
         }
-    }
+    
+
+        /// <summary>
+        /// Links every transaction that points to a shift only through the model id and type by
+        /// setting its WorkerShiftId.
+        /// </summary>
+        private Task<int> SetTransactionsWorkerShiftId()
+        {
+            return _dbContext.AccountTransactions
+                .Where(t => t.WorkerShiftId == null && t.TransactionModelType == TransactionModelType.WorkerShift)
+                .ExecuteUpdateAsync(s => s.SetProperty(t => t.WorkerShiftId, t => t.TransactionModelId));
+        }
+}
 }

@@ -1,3 +1,4 @@
+using TelviDor.Domain.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,8 +45,8 @@ namespace Telvidor.Application.Services
                     .WhereIf(request.OnlyFiskal,
                         x => x.Order.SendedToTax ||
                              (x.Order.QuavonoOrder != null &&
-                              x.Order.ExternalPaymentStatus == OrderExternalPaymentStatus.PAID) ||
-                             (x.Order.ExternalOrder == OrderExternalType.QRInvoice))
+                              x.Order.ExternalPaymentStatus == ExternalPaymentStatus.Paid) ||
+                             (x.Order.QRPaymentOrder != null))
                     .Where(t => t.IsTakeAway == false)
                     .WhereIf(onlyServicePercentageProducts,
                         x => x.UseInServicePercentage)
@@ -67,8 +68,8 @@ namespace Telvidor.Application.Services
                 .WhereIf(request.OnlyFiskal,
                     x => x.Order.SendedToTax ||
                          (x.Order.QuavonoOrder != null &&
-                          x.Order.ExternalPaymentStatus == OrderExternalPaymentStatus.PAID) ||
-                         (x.Order.ExternalOrder == OrderExternalType.QRInvoice))
+                          x.Order.ExternalPaymentStatus == ExternalPaymentStatus.Paid) ||
+                         (x.Order.QRPaymentOrder != null))
                 .Where(t => t.IsTakeAway == true)
                 .SumAsync(t => t.Total);
 
@@ -192,8 +193,8 @@ namespace Telvidor.Application.Services
                 .WhereIf(request.OnlyFiskal,
                     x => x.SendedToTax ||
                          (x.QuavonoOrder != null &&
-                          x.ExternalPaymentStatus == OrderExternalPaymentStatus.PAID) ||
-                         (x.ExternalOrder == OrderExternalType.QRInvoice))
+                          x.ExternalPaymentStatus == ExternalPaymentStatus.Paid) ||
+                         (x.QRPaymentOrder != null))
                 .Where(x => x.WorkerCreateId.HasValue || x.WorkerCloseId.HasValue || x.WaiterId.HasValue)
                 .Select(x => new
                 {

@@ -73,10 +73,9 @@ namespace Telvidor.Application.Services
             // Only income and outcome types listed for the overall report are counted. IsIncome is
             // later decided by membership in the income list alone.
             PaymentTransactionType[] transactionsType = AccountTransaction.IncomeTransactionsOverallReport.Concat(AccountTransaction.OutcomeTransactionsOverallReport).ToArray();
-            // Active and Locked transactions both count toward totals. Any other state is left
-            // out.
+            // Only active (accepted) transactions count toward totals.
             IQueryable<AccountTransaction> source = _dbContext.AccountTransactions
-                .Where(t => t.State == State.Active || t.State == State.Locked)
+                .Where(t => t.State == TransactionState.Active)
                 .Where(t => transactionsType.Contains(t.TransactionType));
             if (scope.ByShift)
             {

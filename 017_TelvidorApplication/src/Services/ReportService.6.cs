@@ -46,8 +46,8 @@ namespace Telvidor.Application.Services
             var preOrder = await _dbContext.PrePayments
                 .Where(t => t.CreatedAt >= reportPaymentTypeQuery.From)
                 .Where(t => t.CreatedAt <= reportPaymentTypeQuery.To)
-                .Where(t => t.PreOrder.State != OrderState.Cancelled)
-                .Where(t => t.State != PaymentState.Payed || t.State != PaymentState.Return)
+                .Where(t => t.PreOrder.State != PreOrderState.Canceled)
+                .Where(t => t.State != PrePaymentState.Payed || t.State != PrePaymentState.Refund)
                 .Select(t => new ReportByPaymentMethod(
                     t.PaymentMethodId,
                     t.PaymentMethod.Title,

@@ -3,6 +3,7 @@ using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using Telvidor.Application.SQLQueries;
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;

@@ -70,6 +70,7 @@ namespace Telvidor.Application.Services
                 }
             }
         }
+#if false // another version of the shift view (courier/express deliveries, accountings, finance services of another program); nothing calls it
         /// <summary>
         /// Builds the overall summary for one shift of the request's main company. The call fails
         /// with a message when no such shift is found.
@@ -209,5 +210,6 @@ namespace Telvidor.Application.Services
                 .Ok()
                 .AddItem(joinsResponseShift);
         }
+#endif
     }
 }

@@ -146,6 +146,7 @@ namespace Telvidor.Application.Services
             return Result<ShiftOverallResponse>.CreateSuccess(response);
         }
 
+#if false // another version (service percentage types of another program); ShiftQueryService.8.cs holds GetShiftServiceItems
         public async Task<IEnumerable<ShiftServiceItemDto>> GetShiftServiceItems(int shiftId)
         {
             var data = await _dbContext.Orders
@@ -183,5 +184,6 @@ namespace Telvidor.Application.Services
             // A single group of any other type yields an empty list rather than a one-row result.
             return Enumerable.Empty<ShiftServiceItemDto>();
         }
+#endif
     }
 }

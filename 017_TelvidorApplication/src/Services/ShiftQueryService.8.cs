@@ -18,7 +18,7 @@ namespace Telvidor.Application.Services
         /// Totals the cost per service for the shift, leaving out items that are cancelled
         /// themselves or belong to a cancelled order.
         /// </summary>
-        public async Task<IEnumerable<ShiftServiceItemDto>> GetServiceItems(int shiftId)
+        public async Task<IEnumerable<ShiftServiceItemDto>> GetShiftServiceItems(int shiftId)
         {
             return await (from t in _dbContext.OrderServiceItems
                     where t.Order.WorkerShiftId == shiftId && !t.Order.IsCanceled && !t.IsCanceled

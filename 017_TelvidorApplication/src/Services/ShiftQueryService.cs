@@ -147,7 +147,7 @@ namespace Telvidor.Application.Services
             await PopulateDebtsPayments(workerShift.WorkerShiftDto);
             await FetchTotalIncomesAndOutcomesIfNeedAsync(workerShift.WorkerShiftDto);
             await PopulatePaymentsAsync(workerShift.WorkerShiftDto);
-            await FetchCorrectionTransactionsIfNeedAsync(workerShift.WorkerShiftDto);
+            await LoadWorkerShiftTransactions(workerShift.WorkerShiftDto);
 
             return workerShift;
         }
@@ -280,7 +280,7 @@ namespace Telvidor.Application.Services
         private IQueryable<AccountTransaction> BuildShiftTransactionQuery(int shiftId, bool isMigrated)
         {
             var transactionsQuery = _dbContext.AccountTransactions
-                .Where(t => t.State != StateType.Invalid);
+                .Where(t => t.State != TransactionState.Disabled);
 
             return isMigrated
                 ? transactionsQuery.Where(f => f.WorkerShiftId == shiftId)
@@ -294,7 +294,7 @@ namespace Telvidor.Application.Services
             // The payment totals also carry change per payment method and storned payments, and
             // both are used below.
             var paymentRoot = await _dbContext.GetShiftPaymentTotals(workerShiftDto.Id);
-            var paymentAmountAndTypes = await CreatePaymentsList(paymentRoot);
+            var paymentAmountAndTypes = await FetchAdditionalPaymentDataAsync(paymentRoot);
 
             // The list is changed in place; the returned value is the same list, so ignoring it
             // loses nothing.
@@ -362,6 +362,7 @@ namespace Telvidor.Application.Services
         }
 
 
+#if false // another version (nullable payment-method type of another program); ShiftQueryService.5.cs FetchAdditionalPaymentDataAsync builds the list
         private async Task<List<PaymentAmountAndType>> CreatePaymentsList(ShiftPaymentRoot paymentRoot)
         {
             // Every group starts as NonCash with an empty title; the real title and type are
@@ -395,6 +396,7 @@ namespace Telvidor.Application.Services
 
             return paymentsList;
         }
+#endif
 
 #if false // another version (order-type transactions, state history, shift fields of another program); see FetchCorrectionTransactionsIfNeedAsync in ShiftQueryService.5.cs
         private async Task PupulateCorrectionTransactions(WorkerShiftDto workerShiftDto)

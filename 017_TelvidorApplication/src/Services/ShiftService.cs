@@ -422,7 +422,7 @@ namespace Telvidor.Application.Services
         {
             // Prepayments taken during this shift produce entries, except deleted ones.
             var prePayments = await _dbContext.PrePayments
-                .Where(t => t.WorkerShiftId == shiftId).Where(t => t.State != PrepaymentState.Deleted).Include(t => t.PaymentMethod).ToListAsync().ConfigureAwait(false);
+                .Where(t => t.WorkerShiftId == shiftId).Where(t => t.State != PrePaymentState.Deleted).Include(t => t.PaymentMethod).ToListAsync().ConfigureAwait(false);
 
             foreach (var t in prePayments)
             {
@@ -442,7 +442,7 @@ namespace Telvidor.Application.Services
             // necessarily the shift that took it.
             var prePayments = await _dbContext.PrePayments
                 .Where(t => t.CanceledWorkerShiftId == shiftId)
-                .Where(t => t.State == PrepaymentState.Canceled).Include(t => t.PaymentMethod).ToListAsync().ConfigureAwait(false);
+                .Where(t => t.State == PrePaymentState.Canceled).Include(t => t.PaymentMethod).ToListAsync().ConfigureAwait(false);
 
             foreach (var t in prePayments)
             {
@@ -589,6 +589,20 @@ namespace Telvidor.Application.Services
             shift.TotalCard = paymentDuringShifts.Where(t => t.PaymentType == PaymentType.Card).Sum(t => t.Amount);
             shift.TotalCashless = paymentDuringShifts.Where(t => t.PaymentType == PaymentType.Cashless).Sum(t => t.Amount);
         }
-    }
+    
+
+        /// <summary>
+        /// Links the shift's transactions that still point to it only through the model id and
+        /// type by setting their WorkerShiftId.
+        /// </summary>
+        private Task<int> SetWorkerShiftIdToTransactions(int shiftId)
+        {
+            return _dbContext.AccountTransactions
+                .Where(t => t.WorkerShiftId == null
+                            && t.TransactionModelType == TransactionModelType.WorkerShift
+                            && t.TransactionModelId == shiftId)
+                .ExecuteUpdateAsync(s => s.SetProperty(t => t.WorkerShiftId, shiftId));
+        }
+}
 
 }

@@ -220,7 +220,7 @@ namespace Telvidor.Application.Services
             // The order id used in the results below is only available after this save.
             await _dbContext.SaveChangesAsync();
 
-            var callCenterOrderDto = new CallCenterOrderDto
+            var callCenterOrderDto = new CallCenterOrderDTO
             {
                 CustomerAddress = customerAndAddress.Address,
                 CustomerPhoneNumber = customerAndAddress.PhoneNumber,

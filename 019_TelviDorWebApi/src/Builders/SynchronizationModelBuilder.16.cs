@@ -5,11 +5,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using TelviDor.Domain.Entities;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
-using TelviDor.Domain.Entities.Staff;
-using TelviDor.Domain.Extenstions;
-using TelviDor.Print.DirectPrint.Models.RPSPrint2018;
-using TelviDor.Synchronization.Api.Contracts.Models.Dictionaries;
-using TelviDor.Synchronization.Api.Contracts.Models.HallDiagramModels;
 using TelviDor.Infrastructure;
 
 namespace TelviDor.WebApi.Builders

@@ -1,20 +1,9 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Integration.Business.Client;
-using TelviDor.Shared.Utils;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
-using Evnovik.Integration.Abstraction;
-using Evnovik.Integration.Core;
-using Evnovik.Integration.Excel;
 using TelviDor.VCR;
-using TelviDor.WebApi.Application.Components;
-using TelviDor.WebApi.Configuration;
 using TelviDor.WebApi.Hubs;
-using TelviDor.WebApi.Hubs.Contract;
 using TelviDor.WebApi.Services;
-using TelviDor.WebApi.Services.Contract;
-using TelviDor.WebApi.Usecases.Common;
-using TelviDor.WebApi.Usecases.Contracts;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
@@ -27,7 +16,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using Microsoft.Extensions.Caching.Memory;
-using TelviDor.Infrastructure.Services.Contracts;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace TelviDor.WebApi.Builders

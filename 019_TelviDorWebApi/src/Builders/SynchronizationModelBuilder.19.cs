@@ -1,7 +1,6 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure;
 using TelviDor.Shared.Extensions;
-using TelviDor.Synchronization.Api.Contracts.Enumerations;
 using TelviDor.Synchronization.Api.Contracts.Models;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 using TelviDor.WebApi.Mapper;

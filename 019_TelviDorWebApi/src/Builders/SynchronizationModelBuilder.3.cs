@@ -1,5 +1,3 @@
-using TelviDor.Application.Abstractions;
-using TelviDor.Common.Extensions;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Infrastructure.Context;

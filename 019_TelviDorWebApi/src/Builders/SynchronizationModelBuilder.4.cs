@@ -11,13 +11,9 @@ using TelviDor.Shared.Enumerations;
 using TelviDor.Shared.Extenstions;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
-using TelviDor.Shared.ViewModels.ApplicationSetting;
-using TelviDor.Shared.ViewModels.Product;
-using TelviDor.Shared.ViewModels.Service;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 using EnumExtenstions = TelviDor.Shared.Extenstions.EnumExtenstions;
 using IDto = TelviDor.Synchronization.Api.Contracts.Models.V2.IDto;
-using ProductSortingCriterion = TelviDor.Shared.Enumerations.ProductSortingCriterion;
 
 namespace TelviDor.WebApi.Builders
 {

@@ -6,8 +6,6 @@ using Telvidor.Data.Schedule;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
-using TelviDor.Synchronization.Api.Contracts.Requests;
-using TelviDor.Synchronization.Api.Contracts.Responses;
 using TelviDor.WebApi.Mapper.V2;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;

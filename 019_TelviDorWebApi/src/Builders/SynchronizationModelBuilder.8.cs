@@ -6,7 +6,6 @@ using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.Common;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
-using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Builders

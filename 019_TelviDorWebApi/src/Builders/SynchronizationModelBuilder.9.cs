@@ -1,5 +1,4 @@
 using TelviDor.Application;
-using TelviDor.Data;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;

@@ -1,4 +1,3 @@
-using TelviDor.Shared.Consts;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using TelviDor.Shared.Services;

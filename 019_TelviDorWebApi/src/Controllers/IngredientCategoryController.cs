@@ -1,4 +1,3 @@
-using TelviDor.Application.Contract.Interfaces;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Infrastructure.Context;

@@ -2,8 +2,6 @@ using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
-using TelviDor.WebApi.Core;
-using TelviDor.Shared.DTO.Licensing;
 using TelviDor.WebApi.Attributes;
 using TelviDor.WebApi.Extenstions;
 using Microsoft.AspNetCore.Http;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.Requests;
 using TelviDor.Shared.Responses;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;

@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Evnovik.Integration.Sdk.Models.Session;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Models.Evnovik.Request.AlipostRequests;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Models.Common;
-using Telvidor.Application.Contract.Models.TransactionService;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Printing.Models;
 using Telvidor.Printing.Services;

@@ -1,5 +1,4 @@
 using Telvidor.Application.Contract.Services;
-using TelviDor.Infrastructure.Services;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using TelviDor.WebApi.Services;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using TelviDor.WebApi.Services;
-using TelviDor.WebApi.UseCases;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 

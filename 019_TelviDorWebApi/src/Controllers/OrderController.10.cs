@@ -13,7 +13,6 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Events;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
-using TelviDor.Shared.Statics;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;

@@ -18,7 +18,7 @@ namespace TelviDor.WebApi.Controllers
     public partial class OrderController : BaseController
     {
         [NonAction]
-        public async Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetActiveOrdersWithCourier(int currentPage,
+        public async Task<PaginationObjectWithTotal<CallCenterOrderDTO>> GetActiveOrdersWithCourier(int currentPage,
             int pageSize, int courierId)
         {
             // The query stays unexecuted here, so the courier filter below still translates to
@@ -29,7 +29,7 @@ namespace TelviDor.WebApi.Controllers
                 .Where(x => x.CourierId != null)
                 .Where(x => !x.WorkerShiftId.HasValue)
                 .OnlyPayed()
-                .Select(x => new CallCenterOrderDto()
+                .Select(x => new CallCenterOrderDTO()
                 {
                     Created = x.Created,
                     OrderId = x.Id,

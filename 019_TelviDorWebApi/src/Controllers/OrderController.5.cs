@@ -7,8 +7,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using Telvidor.Application.Contract;
-using Telvidor.Application.Contract.Order;
-using TelviDor.Application.DTO.Order;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
@@ -18,12 +16,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Order = TelviDor.Domain.Entities.Order;
-using ProductsInOrder = TelviDor.Domain.Entities.ProductsInOrder;
-using TelviDor.Domain.ExternalService;
-using TelviDor.Domain.ExternalService.YandexEda;
-using Serilog;
-using Telvidor.Application.Contract.Yandex;
-using Telvidor.Application.DTO.Yandex;
 
 namespace TelviDor.WebApi.Controllers
 {

@@ -4,19 +4,20 @@ using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.DTO;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.AspNetCore.Mvc;
 
 namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
         [NonAction]
-        public async Task<PaginationObject<CallCenterOrderDto>> GetCallCenterOrders(int currentPage, int pageSize)
+        public async Task<PaginationObject<CallCenterOrderDTO>> GetCallCenterOrders(int currentPage, int pageSize)
         {
             // Composed query that is only run by the awaits below.
             var orders = _dbContext.Orders.Where(x => x.OrderType == OrderType.Call)
                 .Where(x => x.OrderStatus != OrderStatus.Canceled)
                 .Where(x => !x.IsCanceled && x.ArticulId > 0)
-                .Select(x => new CallCenterOrderDto()
+                .Select(x => new CallCenterOrderDTO()
                 {
                     Created = x.Created,
                     OrderId = x.Id,
@@ -34,7 +35,7 @@ namespace TelviDor.WebApi.Controllers
                     OrderType = x.OrderType
                 });
 
-            var response = new PaginationObject<CallCenterOrderDto>();
+            var response = new PaginationObject<CallCenterOrderDTO>();
 
             // Ordering comes before Skip/Take so each page is a stable newest-first slice.
             // currentPage is 1-based: page 3 with size 20 skips 40 rows and takes rows 41–60. Page

@@ -30,6 +30,7 @@ using TelviDor.Shared.Responses;
 using TelviDor.Shared.Services;
 using TelviDor.WebApi.Services;
 using TelviDor.WebApi.Models.Request;
+using Telvidor.Printing.Services;
 
 namespace TelviDor.WebApi.Controllers
 {

@@ -24,7 +24,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
         [HttpGet]
-        public async Task<PaginatioObjectWithTotal<PaymentTransactionsDto>> GetPaymentTransaction(int currentPage,
+        public async Task<PaginationObjectWithTotal<PaymentTransactionsDto>> GetPaymentTransaction(int currentPage,
             int pageSize,DateTime fromDate, DateTime toDate, int createdWorkerId, int assignedToWorkerId)
         {
             var paymentTransactionsQuery = _dbContext.PaymentTransactions.Where(x =>
@@ -59,7 +59,7 @@ namespace TelviDor.WebApi.Controllers
                     CategoryTitle = x.PaymentTransactionCategoryItem.Title
                 });
 
-            var obj = new PaginatioObjectWithTotal<PaymentTransactionsDto>
+            var obj = new PaginationObjectWithTotal<PaymentTransactionsDto>
             {
                 ItemsCount = await paymentTransactionsQuery.CountAsync(),
                 Items = await query.Skip((currentPage - 1) * pageSize).Take(pageSize).AsNoTracking().ToListAsync(),

@@ -5,7 +5,6 @@ using TelviDor.Infrastructure.Context;
 using TelviDor.WebApi.Hubs;
 using TelviDor.WebApi.Models;
 using TelviDor.WebApi.Services;
-using Telvidor.Application.Common.Models;
 using Telvidor.Application.Common.Services;
 using Telvidor.Application.Contract.Extensions;
 using Telvidor.Application.Contract.Models;

@@ -17,7 +17,6 @@ using TelviDor.Synchronization.Api.Contracts.Models;
 using TelviDor.WebApi.Mapper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
-using Serilog;
 
 namespace TelviDor.WebApi.Controllers
 {

@@ -1,6 +1,5 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Domain.Extensions;
 using TelviDor.Infrastructure;
 using TelviDor.Shared.Models;
 using Microsoft.AspNetCore.Http;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using Telvidor.Application.Extensions;
-using TelviDor.Domain.Entities.Report;
 using TelviDor.Shared.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

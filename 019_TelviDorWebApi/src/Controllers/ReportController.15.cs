@@ -1,7 +1,6 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.Models;
-using TelviDor.Synchronization.Client;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

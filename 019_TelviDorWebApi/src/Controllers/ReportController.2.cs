@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
-using Telvidor.Printing.Extensions;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Models.ReportModels;
 using Microsoft.EntityFrameworkCore;

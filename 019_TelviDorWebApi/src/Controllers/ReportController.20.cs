@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using TelviDor.Application;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Shared.DateTimeExtentions;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Enums;
 using Microsoft.AspNetCore.Authorization;

@@ -1,6 +1,5 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
-using TelviDor.Domain.Entities.Report;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models.ReportModels;
 using Microsoft.AspNetCore.Http;

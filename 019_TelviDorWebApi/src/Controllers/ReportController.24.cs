@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared;
-using TelviDor.Shared.Builders.Filters;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using Microsoft.AspNetCore.Mvc;

@@ -3,20 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
-using TelviDor.Printing;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Exceptions;
 using TelviDor.Shared.Extensions;
 using TelviDor.Shared.Helpers;
 using TelviDor.Shared.Models;
-using TelviDor.Shared.Models.Kitchen;
-using TelviDor.Shared.Models.Printer;
-using TelviDor.Shared.Models.Report;
 using TelviDor.VCR;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
+using Microsoft.AspNetCore.Mvc;
 
 namespace TelviDor.WebApi.Controllers
 {

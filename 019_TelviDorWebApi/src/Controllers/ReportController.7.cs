@@ -1,7 +1,6 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
-using TelviDor.Shared.Enum;
 using TelviDor.Shared.Extensions;
 using TelviDor.Shared.Models;
 using Microsoft.AspNetCore.Mvc;

@@ -6,7 +6,6 @@ using Telvidor.Application.Extensions;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
-using TelviDor.WebApi.Controllers.Base;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using TelviDor.Domain.Entities;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.Models;
-using TelviDor.Shared.Utility;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 

@@ -1,11 +1,8 @@
 using TelviDor.Domain.Entities;
-using TelviDor.WebApi.Services.Printer;
-using TelviDor.WebApi.Services.Printer.Receipts;
 using System;
 using TelviDor.Infrastructure;
 using TelviDor.Shared.Helpers;
 using TelviDor.Shared.Models;
-using TelviDor.WebApi.Filters;
 using TelviDor.WebApi.Services;
 
 namespace TelviDor.WebApi.Extenstions

@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using TelviDor.Shared.Responses;
 
 namespace TelviDor.WebApi.Extenstions
 {

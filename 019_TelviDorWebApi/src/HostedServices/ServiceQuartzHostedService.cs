@@ -5,7 +5,6 @@ using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Shared.Models.Interface;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

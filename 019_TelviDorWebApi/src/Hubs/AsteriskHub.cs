@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using TelviDor.Shared.Models;
 using TelviDor.WebApi.Models.Request;
-using TelviDor.WebApi.Models.ViewModels;
 using TelviDor.WebApi.Stores;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using TelviDor.Infrastructure.Controllers;
 using Newtonsoft.Json;
 
 namespace TelviDor.WebApi.Infrastructure

@@ -1,4 +1,3 @@
-using TelviDor.Infrastructure.Controllers;
 
 namespace TelviDor.WebApi.Infrastructure
 {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using TelviDor.Infrastructure.Controllers;
 
 namespace TelviDor.WebApi.Infrastructure
 {

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Infrastructure.Repositories;
 using TelviDor.Synchronization.Api.Contracts;
-using Serilog;
 
 namespace TelviDor.WebApi.Mapper
 {

@@ -1,8 +1,5 @@
 using TelviDor.Infrastructure;
 using TelviDor.Infrastructure.Context;
-using TelviDor.Infrastructure.Extentions;
-using TelviDor.Infrastructure.Guard;
-using TelviDor.Infrastructure.ResultWrapper;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using TelviDor.WebApi.Controllers;

@@ -1,4 +1,3 @@
-using TelviDor.Infrastructure.BackgroundWork;
 using TelviDor.WebApi.Services.CallCenter;
 using TelviDor.WebApi.Services.DateTimeProvider;
 using TelviDor.WebApi.Services.WebSocket;

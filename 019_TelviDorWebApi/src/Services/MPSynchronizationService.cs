@@ -11,6 +11,8 @@ using System.Text;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Synchronization.Api.Contracts;
+using TelviDor.Shared.DTO;
+using MPProductDto = TelviDor.Shared.DTO.MPProductDto;
 
 namespace TelviDor.WebApi.Services;
 

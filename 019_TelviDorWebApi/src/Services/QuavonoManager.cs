@@ -10,7 +10,6 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using TelviDor.Synchronization.Api.Contracts.Interfaces;
-using TelviDor.Synchronization.Api.Contracts.Mapper;
 using TelviDor.Synchronization.Api.Contracts.Models;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 using TelviDor.WebApi.Mapper;

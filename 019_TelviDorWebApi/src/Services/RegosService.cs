@@ -191,6 +191,17 @@ namespace TelviDor.WebApi.Services
             }
         }
 
+        // The Regos register has no shift (Z-report) calls, so these answer with a failure.
+        private const string NoZReport = "The Regos register has no Z-report";
+
+        public Task<Result<IZReportInfo>> GetZReport(ZReportInfoParam zReportInfoParam) => Task.FromResult(Result<IZReportInfo>.CreateFail(NoZReport));
+
+        public Task<VCRResponseMin> OpenZReport(OpenShiftParam openShiftParam) => Task.FromResult(new VCRResponseMin { Error = NoZReport });
+
+        public Task<Result<CloseZReportResponse>> CloseZReport(CloseShiftParam closeShiftParam) => Task.FromResult(Result<CloseZReportResponse>.CreateFail(NoZReport));
+
+        public Task<Result<ZReportCount>> GetVCRReportCount(ZReportParam zReportParam) => Task.FromResult(Result<ZReportCount>.CreateFail(NoZReport));
+
         /// <summary>
         /// Changes the base address for the shared API client, which affects every later request
         /// made through it.

@@ -31,6 +31,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
+using Telvidor.Printing.Services;
 
 namespace TelviDor.WebApi.Services
 {

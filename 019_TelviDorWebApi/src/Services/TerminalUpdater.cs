@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.WebApi.Hubs;
-using Telvidor.Application.Common.Helpers;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;

@@ -236,7 +236,7 @@ namespace Telvidor.Application.Services.Price
         public async Task UpdateSemiProductSelfPrices(DateTime fromDate, int warehouseId, IEnumerable<int> ingredientsIdList)
         {
             var semiProducts = await _dbContext.SemiProductCreations
-                .Where(x => x.SemiProductCreationContainer.Status == SemiProductCreationContainerDocumentStatus.Produced)
+                .Where(x => x.SemiProductCreationContainer.Status == SemiProductCreationStatus.Produced)
                 .Where(x => x.SemiProductCreationContainer.AcceptedAt >= fromDate)
                 .Where(x => x.SemiProductCreationContainer.FromWarehouseId == warehouseId)
                 .Where(x => x.SemiProductCreationItems.Any(s => ingredientsIdList.Contains(s.IngredientId)))
@@ -390,7 +390,7 @@ namespace Telvidor.Application.Services.Price
             var spentIngredientsCountProducedForSemiProduct = await _dbContext
                 .SemiProductCreationItems
                 .Where(x => x.SemiProductCreation.SemiProductCreationContainer.AcceptedAt >= fromDate && 
-                            x.SemiProductCreation.SemiProductCreationContainer.Status == SemiProductCreationContainerDocumentStatus.Produced)
+                            x.SemiProductCreation.SemiProductCreationContainer.Status == SemiProductCreationStatus.Produced)
                 .Where(x => x.IngredientId == ingredientId && x.SemiProductCreation.SemiProductCreationContainer.FromWarehouseId == warehouseId)
                 .SumAsync(x => x.TotalCount);
         
@@ -405,7 +405,7 @@ namespace Telvidor.Application.Services.Price
             var ingredientsCountOnIncome = await _dbContext.SemiProductCreations
                 .Where(x =>
                     x.SemiProductCreationContainer.AcceptedAt >= fromDate &&
-                    x.SemiProductCreationContainer.Status == SemiProductCreationContainerDocumentStatus.Produced)
+                    x.SemiProductCreationContainer.Status == SemiProductCreationStatus.Produced)
                 .Where(x => x.IngredientId == ingredientId && x.SemiProductCreationContainer.ToWarehouseId == warehouseId)
                 .SumAsync(x => x.ContainerQuantity * x.PortionYield);
         
@@ -431,7 +431,7 @@ namespace Telvidor.Application.Services.Price
         private async Task<decimal> GetWriteoffIngredientFromDate(DateTime fromDate, int ingredientId, int warehouseId)
         {
             var ingredientsCountOnIncome = await _dbContext.IngredientWriteoffs
-                .Where(x => x.Status == IngredientWriteOffDocumentStatus.Writedoff)
+                .Where(x => x.Status == WriteoffStatus.Writedoff)
                 .Where(x => x.WriteoffAt >= fromDate)
                 .Where(x => x.IngredientId == ingredientId && x.WarehouseId == warehouseId)
                 .SumAsync(x => x.WriteoffCount);
@@ -465,7 +465,7 @@ namespace Telvidor.Application.Services.Price
         private Task<decimal> CalculateIngredientIncomeItemFromSemiProductCount(int ingredientId, int modelId)
         {
             return _dbContext.SemiProductCreations
-                .Where(x => x.SemiProductCreationContainer.Status == SemiProductCreationContainerDocumentStatus.Produced)
+                .Where(x => x.SemiProductCreationContainer.Status == SemiProductCreationStatus.Produced)
                 .Where(x=> x.SemiProductCreationContainer.Id == modelId)
                 .Where(x => x.IngredientId == ingredientId)
                 .SumAsync(x => x.ContainerQuantity * x.PortionYield);

@@ -159,6 +159,6 @@ public class ProductPriceCalculator : IProductPriceCalculator
         await _dbContext.SaveChangesAsync();
         
         // Runs after the product cost is saved, so the combo recalculation reads the new value.
-        await _dbContext.RecalculateCombo(product.Id);
+        await _dbContext.RecalculateCombo(new[] { product.Id });
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
-using TelviDor.Domain.Enums;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 using Microsoft.EntityFrameworkCore;

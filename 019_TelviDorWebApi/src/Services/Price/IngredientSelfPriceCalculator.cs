@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
-using TelviDor.Domain.Entities.Enums;
 using TelviDor.Infrastructure.Context;
 using TelviDor.WebApi.Extenstions;
 using TelviDor.WebApi.Services.DateTimeProvider;

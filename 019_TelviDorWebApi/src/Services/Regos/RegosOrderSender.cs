@@ -48,7 +48,7 @@ namespace TelviDor.WebApi.Services.Regos
         }
 
         private async Task<SaleRecipeResponse> MakeRegosRequest(RegosModel regosModel, 
-                                                                Func<VCR.Models.Request.MakeRecipeRequestBase<OrderItem>, 
+                                                                Func<TelviDor.VCR.Models.Request.MakeRecipeRequestBase<OrderItem>, 
                                                                 Task<SaleRecipeResponse>> action)
         {
             // Nothing is sent unless the "Regos" settings are already in the memory cache; when
@@ -92,7 +92,7 @@ namespace TelviDor.WebApi.Services.Regos
                 // Base64-encoded into the Auth value passed to the service.
                 var authBytes = Encoding.UTF8.GetBytes(regosModel.RegosDevice.Login + ":" + ciphertext);
                 var authString = Convert.ToBase64String(authBytes);
-                var saleRecipe = await action(new VCR.Models.Request.MakeRecipeRequestBase<OrderItem>
+                var saleRecipe = await action(new TelviDor.VCR.Models.Request.MakeRecipeRequestBase<OrderItem>
                 {
                     Auth = authString,
                     CashierName = null,

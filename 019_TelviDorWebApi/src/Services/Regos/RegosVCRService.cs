@@ -29,7 +29,7 @@ namespace TelviDor.WebApi.Services.Regos
         /// Sends a refund receipt; the positions are built the same way as for a sale, and the
         /// receipt info comes from the service for the device's RegosVCRId.
         /// </summary>
-        public async Task<SaleRecipeResponse> MakeReceiptRefundRequest(VCR.Models.Request.MakeRecipeRequestBase<OrderItem> makeRecipeRequestBase)
+        public async Task<SaleRecipeResponse> MakeReceiptRefundRequest(TelviDor.VCR.Models.Request.MakeRecipeRequestBase<OrderItem> makeRecipeRequestBase)
         {
             var serviceTotal = makeRecipeRequestBase.ServiceTotal;
             var discountPercent = makeRecipeRequestBase.DiscountPercent;
@@ -97,7 +97,7 @@ namespace TelviDor.WebApi.Services.Regos
         /// Sends a sale receipt built from the order items plus the service and delivery lines that
         /// FromOrderItemsToPositions adds from the given settings.
         /// </summary>
-        public async Task<SaleRecipeResponse> MakeReceiptSaleRequest(VCR.Models.Request.MakeRecipeRequestBase<OrderItem> makeRecipeRequestBase)
+        public async Task<SaleRecipeResponse> MakeReceiptSaleRequest(TelviDor.VCR.Models.Request.MakeRecipeRequestBase<OrderItem> makeRecipeRequestBase)
         {
             var serviceTotal = makeRecipeRequestBase.ServiceTotal;
             var discountPercent = makeRecipeRequestBase.DiscountPercent;
@@ -164,7 +164,7 @@ namespace TelviDor.WebApi.Services.Regos
         /// Asks the service to print a duplicate of a receipt and reduces the answer to its success
         /// flag; any error comes back as IsSuccess = false.
         /// </summary>
-        public async Task<ResponseRoot> PrintChequeDuplicateRequest(VCR.Models.Request.RecipeDuplicateRequest request, string auth)
+        public async Task<ResponseRoot> PrintChequeDuplicateRequest(TelviDor.VCR.Models.Request.RecipeDuplicateRequest request, string auth)
         {
             RecipeDuplicateResponseModel recipeDuplicateRequest = null;
             try

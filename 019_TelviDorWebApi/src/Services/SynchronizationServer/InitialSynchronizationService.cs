@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.WebApi.Mapper;
-using TelviDor.WebApi.Storage;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;

@@ -6,13 +6,11 @@ using TelviDor.VCR.Interfaces;
 using TelviDor.VCR.Models;
 using TelviDor.VCR.Services;
 using TelviDor.WebApi.Models;
-using TelviDor.WebApi.Settings;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.VCR.Models.Evnovik;
-using TelviDor.WebApi.Managers;
 using ZReportParam = TelviDor.WebApi.Services.ZReportParam;
 
 namespace TelviDor.WebApi.Services.VCR

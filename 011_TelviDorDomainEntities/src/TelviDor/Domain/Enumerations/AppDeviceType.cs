@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Kind of app a device runs; the allowed count is kept per kind. Desktop registers (POS) count as Waiter devices and mobile ones as Courier devices.
+    /// Kind of app a device runs; the allowed count is kept per kind. Desktop registers (POS) count
+    /// as Waiter devices and mobile ones as Courier devices.
     /// </summary>
     public enum AppDeviceType
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Cloud answer for a call-centre order; the numbers follow the cloud's order status, Error is any failure.
+    /// Cloud answer for a call-centre order; the numbers follow the cloud's order status, Error is
+    /// any failure.
     /// </summary>
     public enum CallCenterOrderOutboxStatus
     {

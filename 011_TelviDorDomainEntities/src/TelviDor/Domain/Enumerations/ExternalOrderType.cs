@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Where an order came from. 0 is the register's own order, 1 an order that came through synchronization from the website, 3 a Yandex order.
+    /// Where an order came from. 0 is the register's own order, 1 an order that came through
+    /// synchronization from the website, 3 a Yandex order.
     /// </summary>
     public enum ExternalOrderType
     {

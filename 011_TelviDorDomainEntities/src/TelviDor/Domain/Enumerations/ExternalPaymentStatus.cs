@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// State of a payment made outside the register (online, QR). Paid orders are those with 0 or 2; the other names the code uses are aliases of these stages.
+    /// State of a payment made outside the register (online, QR). Paid orders are those with 0 or
+    /// 2; the other names the code uses are aliases of these stages.
     /// </summary>
     public enum ExternalPaymentStatus
     {

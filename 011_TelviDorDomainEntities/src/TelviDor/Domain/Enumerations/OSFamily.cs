@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Operating system of a terminal. Stored by name; the old numeric values were 1 Windows, 2 Android, 3 iOS.
+    /// Operating system of a terminal. Stored by name; the old numeric values were 1 Windows, 2
+    /// Android, 3 iOS.
     /// </summary>
     public enum OSFamily
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// State of an order return. A return is in effect from the start; canceled returns (2) are left out of every total. The other names the code uses are aliases.
+    /// State of an order return. A return is in effect from the start; canceled returns (2) are
+    /// left out of every total. The other names the code uses are aliases.
     /// </summary>
     public enum OrderReturnStatus
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Built-in kind of a transaction category; the seed data fixes 1 shift opening, 4 transfers, 6 external sources and 7 supplier debts. None (Out) is a category the user made.
+    /// Built-in kind of a transaction category; the seed data fixes 1 shift opening, 4 transfers, 6
+    /// external sources and 7 supplier debts. None (Out) is a category the user made.
     /// </summary>
     public enum PaymentTransactionCategoryType
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Kind of money movement on an account. ShiftOpening is stored as 4. The other names the code uses for the same kinds are aliases.
+    /// Kind of money movement on an account. ShiftOpening is stored as 4. The other names the code
+    /// uses for the same kinds are aliases.
     /// </summary>
     public enum PaymentTransactionType
     {

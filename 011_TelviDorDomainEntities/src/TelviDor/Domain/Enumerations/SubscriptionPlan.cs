@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Subscription plan of the installation, in the order the tariff names are read; the number is kept with the device counts. A plan that cannot be read counts as None.
+    /// Subscription plan of the installation, in the order the tariff names are read; the number is
+    /// kept with the device counts. A plan that cannot be read counts as None.
     /// </summary>
     public enum SubscriptionPlan
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// State of an account transaction. Only accepted transactions count in balances; the other names the code uses are aliases.
+    /// State of an account transaction. Only accepted transactions count in balances; the other
+    /// names the code uses are aliases.
     /// </summary>
     public enum TransactionState
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Kind of fiscal register. 0 is the Regos (Cube) register, which settings had before the type was stored.
+    /// Kind of fiscal register. 0 is the Regos (Cube) register, which settings had before the type
+    /// was stored.
     /// </summary>
     public enum VCRType
     {

@@ -1,7 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Life stage of an ingredient write-off; only finished (1) write-offs count in stock movements, and only they can be canceled.
+    /// Life stage of an ingredient write-off; only finished (1) write-offs count in stock
+    /// movements, and only they can be canceled.
     /// </summary>
     public enum WriteoffStatus
     {

@@ -4,7 +4,6 @@ using TelviDor.VCR.Interfaces;
 using TelviDor.VCR.Models;
 using TelviDor.VCR.Models.YesPos;
 using TelviDor.VCR.Params;
-using TelviDor.WebApi.Converters;
 using TelviDor.WebApi.Extenstions;
 using TelviDor.WebApi.Models;
 using Microsoft.Extensions.Logging;
