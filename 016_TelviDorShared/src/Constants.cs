@@ -177,6 +177,10 @@ namespace TelviDor.Shared
         public const int CannotCloseShiftItHasBeenAlreadyClosed = 1168;
         public const int CannotCloseEmptyZReport = 1169;
         public const int ActiveWorkerShiftDoesntExist = 1170;
+        public const int SameWorkerCodeError = 1171;
+        public const int PaymentMethodsContainsMoreThanOneCardTypeWithSelectedCorporative = 1172;
+        // The first letter is the Cyrillic "С", as the callers spell it.
+        public const int СompletedOrderRestoreRestrictionHoursExceeded = 1173;
 
         /// <summary>
         /// Id of the closing-cash entry, which is left out of the shift cash timeline.

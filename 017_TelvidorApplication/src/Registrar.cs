@@ -99,6 +99,7 @@ namespace Telvidor.Application
             services.AddScoped<IAccountBalanceService, AccountBalanceService>();
             services.AddScoped<IPaymentTransactionMigrationService, PaymentTransactionMigrationService>();
             services.AddScoped<ICancelReasonService, CancelReasonService>();
+            services.AddScoped<IWorkerService, WorkerService>();
             services.AddScoped<IIntegratorOrderHandler, IntegratorOrderHandler>();
             services.AddScoped<IOrderItemMapper, OrderItemMapper>();
             // Registered as singletons, so one instance serves every request for the lifetime of

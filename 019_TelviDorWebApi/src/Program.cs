@@ -17,6 +17,7 @@ using Telvidor.Application.Common.Options;
 using Telvidor.Application.Common.Services;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Services;
+using TelviDor.Application.Contract.Services;
 using TelviDor.CallCenterAPI;
 using TelviDor.CallCenterAPI.Contracts.Interfaces;
 using TelviDor.CallCenterAPI.Services;
@@ -151,6 +152,7 @@ namespace TelviDor.WebApi
             services.AddTransient<IActivationApiService, ActivationApiService>();
             services.AddTransient<ITelvidorUpdateService, TelvidorUpdateService>();
             services.AddTransient<IDorroRaWorkerOrderPaymentService, DorroRaWorkerOrderPaymentService>();
+            services.AddTransient<IDorroRaWorkerApiService, DorroRaWorkerApiService>();
             services.AddTransient<IPanelUpdaterSyncService, PanelUpdaterSyncService>();
 
             // Layers
@@ -231,7 +233,6 @@ namespace TelviDor.WebApi
             services.AddScoped<ICallCenterOrderManager, CallCenterOrderManager>();
             services.AddScoped<IDesktopOrderManager, DesktopOrderManager>();
             services.AddScoped<IExternalOrderHandler, ExternalOrderHandler>();
-            services.AddScoped<IIntegratorOrderHandler, IntegratorOrderHandler>();
             services.AddScoped<IMPSynchronizationService, MPSynchronizationService>();
             services.AddScoped<IMxikCacheService, MxikCacheService>();
             services.AddScoped<INotificationManager, NotificationManager>();
@@ -273,7 +274,7 @@ namespace TelviDor.WebApi
             app.UseMiddleware<AccessLoggingMiddleware>();
 
             app.UseStaticFiles();
-            var updates = app.Services.GetRequiredService<IUpdateStorageService>().GetTerminalFolder();
+            var updates = Path.GetDirectoryName(app.Services.GetRequiredService<IUpdateStorageService>().GetTerminalVersionInfoPath());
             app.UseStaticFiles(new StaticFileOptions { RequestPath = "/files/updates", FileProvider = new PhysicalFileProvider(updates) });
             var updater = Path.GetDirectoryName(app.Services.GetRequiredService<IUpdaterStorageService>().GetLatestVersionFilePath());
             app.UseStaticFiles(new StaticFileOptions { RequestPath = "/files/updater", FileProvider = new PhysicalFileProvider(updater) });

@@ -23,7 +23,7 @@ namespace Telvidor.Application.Contract.Extensions
         /// Builds a recipe from a DTO and leaves out deleted lines. CreatedAt takes local time from
         /// DateTime.Now, not UTC.
         /// </summary>
-        public static IRecipe ToRecipe(this EntityRecipeDto entityRecipeDto, int? productId, int? ingredientId)
+        public static IRecipe ToRecipe(this EntityRecipeDto entityRecipeDto, int? productId, int? ingredientId = null)
         {
             return new RecipePresentation(DateTime.Now,
                 entityRecipeDto.WriteOffMethod,

@@ -3,15 +3,15 @@ using Telvidor.Application.Contract.Models.Common;
 namespace Telvidor.Application.Contract.Models
 {
     /// <summary>
-    /// One recipe line. The constructor parameter quantityCount fills QuantityInPackaging.
+    /// One recipe line.
     /// </summary>
     public class RecipeItemPresentation : IRecipeItem
     {
         public RecipeItemPresentation(
             int id,
-            decimal quantityCount,
+            decimal quantityInPackaging,
             decimal coldPreparationLoss,
-            decimal hotpreparationLoss,
+            decimal hotPreparationLoss,
             decimal gross,
             decimal net,
             decimal yield,
@@ -20,11 +20,9 @@ namespace Telvidor.Application.Contract.Models
             )
         {
             Id = id;
-            // The parameter name differs from the property it fills. Callers that pass named
-            // arguments must use quantityCount.
-            QuantityInPackaging = quantityCount;
+            QuantityInPackaging = quantityInPackaging;
             ColdPreparationLoss = coldPreparationLoss;
-            HotPreparationLoss = hotpreparationLoss;
+            HotPreparationLoss = hotPreparationLoss;
             RecipeId = recipeId;
             IngredientId = ingredientId;
             Gross = gross;

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Telvidor.Application.Contract.Models
 {
@@ -21,6 +23,15 @@ namespace Telvidor.Application.Contract.Models
         {
             get;
             set;
+        }
+
+        public void ThrowIfFail()
+        {
+            if (!Success)
+            {
+                throw new InvalidOperationException("Недостаточно остатка: " +
+                    string.Join(", ", OutStockProducts?.Select(t => t.ProductName) ?? Enumerable.Empty<string>()));
+            }
         }
     }
 

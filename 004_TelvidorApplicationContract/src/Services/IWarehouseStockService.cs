@@ -16,6 +16,6 @@ namespace Telvidor.Application.Contract.Services
         Task<ReserveResult> ReserveProductsAsync(
             IEnumerable<StockModel> stockModels,
             IEnumerable<StockModel> removedStocks,
-            bool saveIfOutStock);
+            bool saveIfOutStock = false);
     }
 }

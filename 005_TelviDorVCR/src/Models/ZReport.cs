@@ -6,7 +6,9 @@ namespace TelviDor.VCR.Models
     public enum VcrPaymentType
     {
         Cash = 1,
-        Card = 2
+        Card = 2,
+        Cashless = Card,
+        CashLess = Card
     }
 
     /// <summary>
@@ -16,6 +18,12 @@ namespace TelviDor.VCR.Models
     {
         Unknown=0,
         Coorporate=1,
-        Personal=2
+        Personal=2,
+        Corporate=Coorporate,
+        Uzcard=3,
+        Humo=4,
+        MobileBank=5,
+        CreditCard=6,
+        Payme=7
     }
 }

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace Telvidor.Application.Common.Services
 {
     /// <summary>
-    /// Saving returns both a web-relative path and an absolute disk path.
+    /// Saving returns the web-relative path and the hash of the saved bytes.
     /// </summary>
     public interface IImageService
     {
-        (string pathRelativeWeb, string pathAbsolute) SaveImage(byte[] imagesByte, string extension);
+        (string, string) SaveImage(byte[] imagesByte, string extension);
         void DeleteImages(IEnumerable<string> imagePathes);
     }
 }

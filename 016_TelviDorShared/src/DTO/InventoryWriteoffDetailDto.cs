@@ -9,6 +9,7 @@ public class InventoryWriteoffDetailDto
     public string WorkerName { get; set; }
     public string Comment { get; set; }
     public InventoryStatus InventoryStatus { get; set; }
+    public bool IsDeleted { get; set; }
     /// <summary>
     /// Full write-off with its line items; the display form below leaves out the items.
     /// </summary>

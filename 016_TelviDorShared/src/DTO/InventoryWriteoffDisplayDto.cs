@@ -7,6 +7,7 @@ public class InventoryWriteoffDisplayDto
     public int Id { get; set; }
     public DateTime CreatedAt { get; set; }
     public InventoryStatus InventoryStatus { get; set; }
+    public bool IsDeleted { get; set; }
     public string WorkerName { get; set; }
     public string Comment { get; set; }
     public int WarehouseId { get; set; }

@@ -11,6 +11,7 @@ public class InventoryWriteoffDto
     public int WarehouseId { get; set; }
     public string WarehouseTitle { get; set; }
     public InventoryStatus InventoryStatus { get; set; }
+    public bool IsDeleted { get; set; }
     public IEnumerable<InventoryWriteoffItemDto> Items { get; set; }
 }
 

@@ -53,6 +53,7 @@ namespace TelviDor.Shared.DTO
         /// Idle time in seconds before the kiosk reacts to inactivity.
         /// </summary>
         public int InactivityPeriodInSeconds { get; set; }
+        public int? ProductGroupId { get; set; }
     }
 
     /// <summary>

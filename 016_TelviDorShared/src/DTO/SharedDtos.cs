@@ -385,6 +385,10 @@ namespace TelviDor.Shared.DTO
         public double Width { get; set; }
         public double Height { get; set; }
         public IEnumerable<HostessLayoutElementDto> Elements { get; set; }
+        /// <summary>
+        /// Active tables of the hall that no element of this layout shows.
+        /// </summary>
+        public IEnumerable<int> UnplacedTableIds { get; set; }
     }
 
     public class HostessLayoutElementDto

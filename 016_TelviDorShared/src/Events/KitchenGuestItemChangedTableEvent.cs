@@ -11,7 +11,7 @@ namespace TelviDor.Shared.Events
         public int FromOrderId { get; set; }
         
         public KitchenUIOrder KitchenOrder { get; set; }
-        public IEnumerable<KDSOrderItemDto> MovedOrderItems { get; set; }
-        public IEnumerable<KDSOrderItemDto> NewOrderItems { get; set; }
+        public IEnumerable<OrderedProductItemDto> MovedOrderItems { get; set; }
+        public IEnumerable<OrderedProductItemDto> NewOrderItems { get; set; }
     }
 }

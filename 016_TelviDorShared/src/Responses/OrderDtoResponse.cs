@@ -24,5 +24,11 @@ namespace TelviDor.Shared.Responses
         public decimal DeliverPrice { get; set; }
         public IEnumerable<PaymentOrderDto> PaymentOrders { get; set; }
         public IEnumerable<PreOrderPrePaymentGetDto> PrePayments { get; set; }
+        public bool IsFiskal { get; set; }
+        public bool IsFiskalCanceled { get; set; }
+        public FiskalDto FiskalData { get; set; }
+        public QuavonoOrderResponseDto QuavonoResponse { get; set; }
+        public decimal DebtAmount { get; set; }
+        public decimal TotalDebtAmount { get; set; }
     }
 }

@@ -211,7 +211,7 @@ namespace Telvidor.Application.Services
                 order.LastAppliedVersion,
                 iamOrderItems,
                 paymentData,
-                preOrderPreOrderPrePayments));
+                preOrderPreOrderPrePayments) { LoyaltyDiscount = order.LoyaltyDiscount });
         }
 
         private async Task HandleOrderItems(IOrderCreateDto createOrderDto, Order order)

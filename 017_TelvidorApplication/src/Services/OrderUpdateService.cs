@@ -293,7 +293,8 @@ namespace Telvidor.Application.Services
                 payments,
                 preOrderPrepayments)
                 {
-                    OrderItemContainer = orderItemContainer, WorkerUpdatedName = worker?.Name
+                    OrderItemContainer = orderItemContainer, WorkerUpdatedName = worker?.Name,
+                    LoyaltyDiscount = existedOrder.LoyaltyDiscount
                 });
         }
 

@@ -27,7 +27,8 @@ public class MapController(
     IYandexTokenPool yandexTokenPool,
     IHttpClientFactory http,
     IMemoryCache cache,
-    TelviDorDbContext dbContext) : BaseController
+    TelviDorDbContext dbContext,
+    IConfiguration configuration) : BaseController
 {
     private readonly IHttpClientFactory _http = http;
 
@@ -35,6 +36,10 @@ public class MapController(
 
     private readonly IMemoryCache _cache = cache;
     private readonly TelviDorDbContext _dbContext = dbContext;
+
+    // Yandex Maps addresses; the settings exist so another host can stand in for Yandex.
+    private readonly string _suggestUrl = configuration["Yandex:SuggestUrl"] ?? "https://suggest-maps.yandex.ru/v1/suggest";
+    private readonly string _geocodeUrl = configuration["Yandex:GeocodeUrl"] ?? "https://geocode-maps.yandex.ru/v1/";
 
     /// <summary>
     /// Default search window and centre, used by Suggest only when no stored setting supplies
@@ -145,7 +150,7 @@ public class MapController(
             return Ok(Result<MapSuggestDto>.CreateSuccess(cached));
 
         var result = await ExecuteWithRetryAsync(YandexMapTokenType.Suggest, token =>
-            "https://suggest-maps.yandex.ru/v1/suggest" +
+            _suggestUrl +
             $"?apikey={Uri.EscapeDataString(token)}" +
             $"&text={Uri.EscapeDataString(q)}" +
             $"&ll={Uri.EscapeDataString(ll)}" +
@@ -183,8 +188,8 @@ public class MapController(
         // A non-blank uri takes precedence and q is then ignored.
         var result = await ExecuteWithRetryAsync(YandexMapTokenType.Geocode, token =>
             !string.IsNullOrWhiteSpace(uri)
-                ? $"https://geocode-maps.yandex.ru/v1/?apikey={Uri.EscapeDataString(token)}&uri={Uri.EscapeDataString(uri)}&lang={Uri.EscapeDataString(lang ?? string.Empty)}&format=json"
-                : $"https://geocode-maps.yandex.ru/v1/?apikey={Uri.EscapeDataString(token)}&geocode={Uri.EscapeDataString(q)}&lang={Uri.EscapeDataString(lang ?? string.Empty)}&format=json");
+                ? $"{_geocodeUrl}?apikey={Uri.EscapeDataString(token)}&uri={Uri.EscapeDataString(uri)}&lang={Uri.EscapeDataString(lang ?? string.Empty)}&format=json"
+                : $"{_geocodeUrl}?apikey={Uri.EscapeDataString(token)}&geocode={Uri.EscapeDataString(q)}&lang={Uri.EscapeDataString(lang ?? string.Empty)}&format=json");
 
         if (result == null)
             return StatusCode(429, Result.CreateFail("Лимит запросов к картам исчерпан"));

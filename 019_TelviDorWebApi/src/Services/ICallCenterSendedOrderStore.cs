@@ -1,5 +1,4 @@
 using TelviDor.WebApi.Services.CallCenter;
-using TelviDor.WebApi.Services.DateTimeProvider;
 using TelviDor.WebApi.Services.WebSocket;
 using Microsoft.Extensions.Logging;
 using System.Collections.Concurrent;

@@ -53,7 +53,7 @@ namespace TelviDor.WebApi.Services
             }
         }
 
-        public (string pathRelativeWeb, string pathAbsolute) SaveImage(byte[] imagesByte, string extension)
+        public (string, string) SaveImage(byte[] imagesByte, string extension)
         {
             using var ms = new MemoryStream(imagesByte);
             using var sha256 = SHA256.Create();

@@ -24,7 +24,7 @@ namespace TelviDor.WebApi.Models
         /// C# names rather than snake_case.
         /// </summary>
         public CallCenterOrderDTO CallCenterOrderDTO { get; set; }
-        public CompanyConnection FoodPointConnection { get; set; }
+        public FoodPointConnection FoodPointConnection { get; set; }
         public OrderFromFoodPointClosed OrderFromFoodPointClosed { get; set; }
         public ChangeOrderStatusModel ChangeOrderStatusModel { get; set; }
         public ProductsNotInSaleModel ProductsNotInSaleModel { get; set; }
@@ -58,7 +58,7 @@ namespace TelviDor.WebApi.Models
         public static WebsocketRootRequest CreateForPrintOrder(int id)
             => new WebsocketRootRequest { Action = "PrintOrder", PrintOrderEvent = id };
 
-        public static WebsocketRootRequest CreateForFoodPointConnectionState(CompanyConnection foodPointConnection)
+        public static WebsocketRootRequest CreateForFoodPointConnectionState(FoodPointConnection foodPointConnection)
             => new WebsocketRootRequest { Action = "FoodPointConnectionChanged", FoodPointConnection = foodPointConnection };
 
         /// <summary>

@@ -1,6 +1,5 @@
 using TelviDor.Shared.Models;
 using TelviDor.WebApi.Services.CallCenter;
-using TelviDor.WebApi.Services.DateTimeProvider;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using Websocket.Client;

@@ -1,5 +1,4 @@
 using TelviDor.Shared.Models;
-using TelviDor.WebApi.Services.DateTimeProvider;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using Websocket.Client;

@@ -4254,6 +4254,7 @@ namespace TelviDor.Infrastructure.Migrations
                     ShouldWriteOffStock = table.Column<bool>(type: "boolean", nullable: false),
                     CancelComment = table.Column<string>(type: "text", nullable: true),
                     RemovedState = table.Column<int>(type: "integer", nullable: false),
+                    Created = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
                     RemovedDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
                     NeedSync = table.Column<bool>(type: "boolean", nullable: false),
                     OrderId = table.Column<int>(type: "integer", nullable: false),

@@ -5256,6 +5256,9 @@ namespace TelviDor.Infrastructure.Migrations
                     b.Property<decimal>("Count")
                         .HasColumnType("decimal(16, 5)");
 
+                    b.Property<DateTime>("Created")
+                        .HasColumnType("timestamp without time zone");
+
                     b.Property<int?>("CreatedTerminalId")
                         .HasColumnType("integer");
 
