@@ -175,7 +175,6 @@ namespace TelviDor.WebApi
             services.AddSingleton<ServerActivationMiddleware>();
             services.AddSingleton<VersionControlMiddleware>();
             services.AddSingleton<CallCenterActivationMiddleware>();
-            services.AddSingleton<IRequestCallCenterService, RequestCallCenterService>();
             services.AddSingleton<ICallCenterSendedOrderStore, CallCenterSendedOrderStore>();
             services.AddSingleton<IFoodPointComingOrderStore, FoodPointComingOrderStore>();
             services.AddSingleton<IFireAndForgetSynchronizationSender, FireAndForgetSynchronizationSender>();
@@ -207,32 +206,23 @@ namespace TelviDor.WebApi
             services.AddSingleton<ITVSoundManager, TVSoundManager>();
             services.AddSingleton<IPreOrderJobScheduler, PreOrderJobScheduler>();
             services.AddTransient<IDataBaseBackUpService, DataBaseBackUpService>();
-            services.AddTransient<KioskImageDownloader>();
             services.AddTransient<VCRFactory>();
-            services.AddTransient<IRegosVCRService, RegosVCRService>();
-            services.AddTransient<IRegosOrderSender, RegosOrderSender>();
             services.AddTransient<IVCRProvider, RegosService>();
             services.AddTransient<IVCRProvider, YesposService>();
             services.AddTransient<ISmartoneService, SmartoneService>();
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<ISmartoneService>());
             services.AddTransient<IEPOSService, EPOSService>();
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<IEPOSService>());
-            services.AddTransient<IEvnovikVCRProvider, EvnovikVCRService>();
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<IEvnovikVCRProvider>());
 
             // Per-request services over the database context
             services.AddScoped<DeviceManager>();
-            services.AddScoped<KioskMenuProvider>();
-            services.AddScoped<KioskPaymentService>();
-            services.AddScoped<KioskSettingPuller>();
             services.AddScoped<PrinterUploader>();
             services.AddScoped<IBeforeSyncSender, BeforeSyncSender>();
             services.AddScoped<ICallCenterOrderBuilder, CallCenterOrderBuilder>();
-            services.AddScoped<TelviDor.WebApi.Services.FoodPoint.ICallCenterOrderHandler, CallCenterOrderReciever>();
             services.AddScoped<TelviDor.WebApi.Services.CallCenter.ICallCenterOrderHandler, TelviDor.WebApi.Services.CallCenter.CallCenterOrderHandler>();
             services.AddScoped<ICallCenterOrderManager, CallCenterOrderManager>();
             services.AddScoped<IDesktopOrderManager, DesktopOrderManager>();
-            services.AddScoped<IExternalOrderHandler, ExternalOrderHandler>();
             services.AddScoped<IMPSynchronizationService, MPSynchronizationService>();
             services.AddScoped<IMxikCacheService, MxikCacheService>();
             services.AddScoped<INotificationManager, NotificationManager>();
@@ -262,7 +252,6 @@ namespace TelviDor.WebApi
             services.AddHostedServices();
             services.AddHostedService<WebsocketClientHostedService>();
             services.AddHostedService<IntegratorWebSocketHostedService>();
-            services.AddHostedService<KioskPaymentReconcileBackgroundService>();
         }
 
         /// <summary>

@@ -47,5 +47,8 @@ namespace Telvidor.Application.Contract.Services
         Task<ReportOverall> GenerateOverallReport(ReportOverallQuery reportOverallQuery);
 
         Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCanceledReport(ReportCanceledQuery reportCanceledQuery);
+
+        Task<List<ProductCoefficientReportModel>> GenerateProductCoefficientReport(DateTime from, DateTime to);
+        Task<PaginationIncomeObject<IngredientIncomeDto>> GenerateIngredientIncomeReport(DateTime from, DateTime to, int currentPage, int pageSize, int categoryId, int warehouseId, bool ignorePagination);
     }
 }

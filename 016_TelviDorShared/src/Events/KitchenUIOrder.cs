@@ -22,7 +22,7 @@ namespace TelviDor.Shared.Events
                               bool isPersonalWorkerOrder,
                               DateTime createdAt,
                               OrderType orderType,
-                              int? workerCreatedId)
+                              int? workerCreatedId = null)
         {
             OrderId = orderId;
             TableModelId = tableModelId;

@@ -15,5 +15,6 @@ namespace TelviDor.Shared.Models
         }
 
         public int OrderId { get; set; }
+        public bool AutoCompleteOrder { get; set; }
     }
 }

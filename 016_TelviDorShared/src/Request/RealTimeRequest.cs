@@ -8,7 +8,7 @@ namespace TelviDor.Shared.Request
         /// <summary>
         /// The parameter spelling "sucess" is kept as it stands; it maps to Success.
         /// </summary>
-        public RealTimeRequest(bool sucess, string errorMessage, int errorCode, int id)
+        public RealTimeRequest(bool sucess, string errorMessage, int errorCode, int id = 0)
         {
             Success = sucess;
             ErrorMessage = errorMessage;
@@ -37,7 +37,7 @@ namespace TelviDor.Shared.Request
     /// </summary>
     public class RealTimeRequest<T> : RealTimeRequest
     {
-        public RealTimeRequest(T value, bool sucess, string errorMessage, int errorCode, int id) : base(sucess,
+        public RealTimeRequest(T value, bool sucess, string errorMessage, int errorCode, int id = 0) : base(sucess,
             errorMessage, errorCode, id)
         {
             Value = value;

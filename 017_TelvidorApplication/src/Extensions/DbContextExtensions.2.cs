@@ -183,6 +183,13 @@ namespace Telvidor.Application.Extensions
                 x.Order.ExternalPaymentStatus != ExternalPaymentStatus.NotPayed);
         }
 
+        public static IQueryable<OrderItem> OnlyPayed(this IQueryable<OrderItem> orders, bool mustInclude,
+            System.Linq.Expressions.Expression<Func<OrderItem, bool>> predicate)
+        {
+            // With mustInclude the paid items must also meet the predicate.
+            return orders.OnlyPayed().WhereIf(mustInclude, predicate);
+        }
+
         public static IQueryable<PrePayment> OnlyPayed(this IQueryable<PrePayment> prePayments)
         {
             // Prepayments of closed pre-orders are excluded, and only Accepted or Payed states are

@@ -3,6 +3,7 @@ using TelviDor.Domain.Entities.Common;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
 using TelviDor.WebApi.Mapper;
+using TelviDor.WebApi.Mapper.V2;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Linq;
@@ -104,7 +105,7 @@ namespace TelviDor.WebApi.Builders
                 // unchanged.
                 foreach (var item in mapped)
                 {
-                    if (item.ModelType == (int)Domain.Enums.PriceUpdatedReason.Movement)
+                    if (item.ModelType == (int)Domain.Enumerations.IngredientSelfPriceModelType.Movement)
                     {
                         // FirstOrDefaultAsync yields null when no movement has this ModelId, and
                         // the next line then throws. The local Id in ModelId is replaced with the
@@ -113,7 +114,7 @@ namespace TelviDor.WebApi.Builders
                         item.ModelId = movment.ArticulId;
 
                     }
-                    if (item.ModelType == (int)Domain.Enums.PriceUpdatedReason.SemiProductWin)
+                    if (item.ModelType == (int)Domain.Enumerations.IngredientSelfPriceModelType.SemiProductCreation)
                     {
                         // Same Id-to-ArticulId swap as for movements, here for semi-product
                         // containers, with the same throw when no row matches.
@@ -140,13 +141,7 @@ namespace TelviDor.WebApi.Builders
                 var shifts = await _dbContext.WorkerShifts.Where(x => x.NeedSync).ToListAsync();
                 // Select is lazy here, so the DTOs are built only when the result is enumerated.
                 // The same is true for the halls, tables, accounts, payment methods and packaging.
-                return shifts.Select(x => new WorkerShiftDto()
-                {
-                    Id = x.Id,
-                    WorkerId = x.WorkerId,
-                    ClosingTime = x.ClosingTime,
-                    OpeningTime = x.OpeningTime
-                });
+                return shifts.Select(x => x.MapShift());
             }
                 );
         }
@@ -249,8 +244,8 @@ namespace TelviDor.WebApi.Builders
                 {
                     Id = t.Id,
                     Amount = t.Amount,
-                    Date = t.Date,
-                    Description = t.Description,
+                    TransactionDate = t.TransactionDate,
+                    Comment = t.Comment,
                     AccountId = t.Account.ArticulId,
                 });
 
@@ -346,6 +341,60 @@ namespace TelviDor.WebApi.Builders
 
                 return mapped;
             });
+        }
+
+        public void AddIncomes()
+        {
+            if (IsOnlineV2())
+                return;
+            _preparedList.Add(new SynchronizationBuilderKey(typeof(Income), "POST", SynchronizationModelType.Object),
+                () => GetIncomeDtoByIds(Array.Empty<int>()));
+        }
+
+        public void AddIngredientWriteoff()
+        {
+            if (IsOnlineV2())
+                return;
+            _preparedList.Add(new SynchronizationBuilderKey(typeof(IngredientWriteoff), "POST", SynchronizationModelType.Object),
+                () => GetIngredientWriteoffDtoByIds(Array.Empty<int>()));
+        }
+
+        public void AddInventories()
+        {
+            if (IsOnlineV2())
+                return;
+            _preparedList.Add(new SynchronizationBuilderKey(typeof(InventoryWriteoff), "POST", SynchronizationModelType.Object),
+                () => GetInventoryDtoByIds(Array.Empty<int>()));
+        }
+
+        public void AddIngredientWarehouses()
+        {
+            if (IsOnlineV2())
+                return;
+            _preparedList.Add(new SynchronizationBuilderKey(typeof(IngredientWarehouse), "POST", SynchronizationModelType.Array), async () =>
+            {
+                // Ingredient and warehouse go out as their ArticulIds; a remainder without a
+                // warehouse is sent with 0.
+                return await _dbContext.IngredientWarehouses
+                    .Where(x => x.NeedSync)
+                    .Take(BATCH_SIZE)
+                    .Select(x => new IngredientWarehouseDto
+                    {
+                        Count = x.Count,
+                        CreatedAt = x.Created,
+                        Id = x.Id,
+                        IngredientId = x.Ingredient.ArticulId,
+                        LastUpdatedAt = x.LastUpdated,
+                        WarehouseId = x.WarehouseId != null ? x.Warehouse.ArticulId : 0
+                    })
+                    .ToListAsync();
+            });
+        }
+
+        public void AddOrderDebts()
+        {
+            _preparedList.Add(new SynchronizationBuilderKey(typeof(OrderDebt), "POST", SynchronizationModelType.Object),
+                () => GetOrderDebtDtosById(Array.Empty<int>()));
         }
 
         /// <summary>

@@ -20,9 +20,8 @@ namespace TelviDor.WebApi.Builders
     public partial class SynchronizationModelBuilder : ISynchronizationModelBuilder
     {
         /// <summary>
-        /// Only layouts whose table already has a nonzero ArticulId are uploaded. The central
-        /// service refers to a table by that id, so layouts for tables it does not know yet are
-        /// left out of this batch. Nothing here changes their NeedSync flag.
+        /// Layouts are sent with their setting and elements; the hall and each element's table
+        /// are referred to by SyncId. Nothing here changes their NeedSync flag.
         /// </summary>
         private void AddHallLayouts()
         {
@@ -33,33 +32,55 @@ namespace TelviDor.WebApi.Builders
                 "POST",
                 SynchronizationModelType.Array), async () =>
             {
-                // The related table is loaded eagerly because its ArticulId is read for every
-                // layout.
-                var items = await _dbContext.HallLayout
-                    .Include(t => t.Table)
+                // The hall, the setting and the elements with their tables are loaded eagerly
+                // because their SyncIds are read for every layout.
+                var items = await _dbContext.HallLayouts
+                    .Include(t => t.Hall)
+                    .Include(t => t.HallLayoutSetting)
+                    .Include(t => t.HallLayoutElements).ThenInclude(t => t.Table)
                     .Where(t => t.NeedSync)
                     .ToListAsync();
 
                 var result = new List<HallLayoutDto>();
                 foreach (var item in items)
                 {
-                    // An ArticulId of 0 marks a table that has no central id yet.
-                    if (item.Table.ArticulId != 0)
+                    var dto = new HallLayoutDto
                     {
-                        var dto = new HallLayoutDto
+                        Id = item.Id,
+                        CreatedAt = item.CreatedAt,
+                        LastUpdatedAt = item.LastUpdatedAt,
+                        SyncId = item.SyncId,
+                        HallSyncId = item.Hall.SyncId,
+                        IsActive = item.IsActive,
+                        IsDeleted = item.IsDeleted,
+                        ExcludeTerminalsId = item.ExcludeTerminalsId,
+                        HallLayoutSetting = item.HallLayoutSetting == null ? null : new HallLayoutSettingDto
                         {
-                            Id = item.Id,
-                            BorderBrushColor = item.BorderBrushColor,
-                            HorizontalAlignment = (int)item.HorizontalAlignment,
-                            HorizontalPadding = item.HorizontalPadding,
-                            Name = item.Name,
-                            VerticalAlignment = (int)item.VerticalAlignment,
-                            TableWidth = item.TableWidth,
-                            TableHeight = item.TableHeight,
-                            TableId = item.Table.ArticulId
-                        };
-                        result.Add(dto);
-                    }
+                            SyncId = item.HallLayoutSetting.SyncId,
+                            Height = item.HallLayoutSetting.Height,
+                            Width = item.HallLayoutSetting.Width
+                        },
+                        Elements = item.HallLayoutElements.Select(e => new HallLayoutElementDto
+                        {
+                            SyncId = e.SyncId,
+                            TableSyncId = e.Table?.SyncId,
+                            Type = (int)e.Type,
+                            Content = e.Content,
+                            X = e.X,
+                            Y = e.Y,
+                            Width = e.Width,
+                            Height = e.Height,
+                            Rotation = e.Rotation,
+                            ZIndex = e.ZIndex,
+                            BackgroundColor = e.BackgroundColor,
+                            ForegroundColor = e.ForegroundColor,
+                            BorderColor = e.BorderColor,
+                            CornerRadius = e.CornerRadius,
+                            CornerThickness = e.CornerThickness,
+                            FontSize = e.FontSize
+                        }).ToList()
+                    };
+                    result.Add(dto);
                 }
 
                 return result;
@@ -81,11 +102,16 @@ namespace TelviDor.WebApi.Builders
                 "POST",
                 SynchronizationModelType.Array), async () =>
             {
-                // Worker and Order are included because their central ids replace the local
-                // foreign keys in the DTO.
-                var items = await _dbContext.OrderReturn
-                    .Include(t => t.Worker)
+                // Workers, order, products and ingredients are included because their central ids
+                // replace the local foreign keys in the DTO.
+                var items = await _dbContext.OrderReturns
+                    .Include(t => t.CreatedBy)
+                    .Include(t => t.CanceledBy)
                     .Include(t => t.Order)
+                    .Include(t => t.OrderReturnLines).ThenInclude(t => t.Product)
+                    .Include(t => t.OrderReturnIngredientLines).ThenInclude(t => t.IngredientWarehouse).ThenInclude(t => t.Ingredient)
+                    .Include(t => t.OrderReturnIngredientLines).ThenInclude(t => t.IngredientWarehouse).ThenInclude(t => t.Warehouse)
+                    .Include(t => t.OrderReturnPayment).ThenInclude(t => t.PaymentMethod)
                     .Where(t => t.NeedSync)
                     .ToListAsync();
 
@@ -99,11 +125,39 @@ namespace TelviDor.WebApi.Builders
                         var dto = new OrderReturnDto
                         {
                             Id = item.Id,
-                            ShiftId = item.ShiftId,
-                            CancellationReasonId = item.CancellationReasonId,
+                            WorkerShiftId = item.WorkerShiftId,
+                            ReturnDate = item.ReturnDate,
+                            CanceledDate = item.CanceledDate,
+                            Reason = item.Reason,
+                            ReturnToWarehouse = item.ReturnToWarehouse,
+                            Status = (int)item.Status,
                             OrderId = item.Order.ArticulId,
-                            WorkerId = item.Worker.ArticulId,
-                            SyncId = item.SyncId
+                            CreatedById = item.CreatedBy.ArticulId,
+                            CanceledById = item.CanceledBy?.ArticulId,
+                            SyncId = item.SyncId,
+                            OrderReturnLines = item.OrderReturnLines.Select(l => new OrderReturnLineDto
+                            {
+                                ProductId = l.Product.ArticulId,
+                                Quantity = l.Quantity,
+                                ProductPrice = l.Price,
+                                ProductSellingPrice = l.Price,
+                                FinalPrice = l.Amount,
+                                SyncId = l.SyncId
+                            }).ToList(),
+                            OrderReturnIngredientLines = item.OrderReturnIngredientLines.Select(l => new OrderReturnIngredientLineDto
+                            {
+                                SelfPrice = l.SelfPrice,
+                                TotalConsumeCount = l.TotalConsumeCount,
+                                IngredientId = l.IngredientWarehouse.Ingredient.ArticulId,
+                                WarehouseId = l.IngredientWarehouse.Warehouse?.ArticulId ?? 0,
+                                SyncId = l.SyncId
+                            }).ToList(),
+                            OrderReturnPayment = item.OrderReturnPayment == null ? null : new OrderReturnPaymentDto
+                            {
+                                Amount = item.OrderReturnPayment.Amount,
+                                GuidId = item.OrderReturnPayment.PaymentMethod.GuidId,
+                                SyncId = item.OrderReturnPayment.SyncId
+                            }
                         };
                         result.Add(dto);
                     }

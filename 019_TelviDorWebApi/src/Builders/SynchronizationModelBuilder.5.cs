@@ -51,8 +51,8 @@ namespace TelviDor.WebApi.Builders
             var customers = await _dbContext.Customers
                 .AsNoTracking()
                 .Where(x => customerIds.Contains(x.Id))
-                .Select(x => new {x.Id, x.ArticulId, x.PhoneNumber, x.FIO})
-                .ToDictionaryAsync(x => x.Id, x => new {x.ArticulId, x.PhoneNumber, x.FIO});
+                .Select(x => new {x.Id, x.PhoneNumber, x.FIO})
+                .ToDictionaryAsync(x => x.Id, x => new {x.PhoneNumber, x.FIO});
 
             // The Select is lazy, so mapping and lookups run each time the caller enumerates the
             // result. The dictionaries above are captured and stay in memory until then.
@@ -87,6 +87,7 @@ namespace TelviDor.WebApi.Builders
         {
             var incomes = await _dbContext.Incomes
                 .AsNoTracking()
+                .Include(x => x.Warehouse)
                 .Include(x => x.Worker)
                 .Include(x => x.Provider)
                 .Include(x => x.IncomeItems)
@@ -120,7 +121,7 @@ namespace TelviDor.WebApi.Builders
                 .ToList();
 
             var packingIds = incomes.SelectMany(i => i.IncomeItems)
-                .Select(ii => ii.PackingId)
+                .Select(ii => ii.IngredientPackingId)
                 .OfType<int>()
                 .Where(id => id != 0)
                 .Distinct()
@@ -152,7 +153,7 @@ namespace TelviDor.WebApi.Builders
                 .ToDictionaryAsync(i => i.Id, i => i.ArticulId);
 
             var packings = await _dbContext
-                .Packings
+                .IngredientPackings
                 .AsNoTracking()
                 .Where(p => packingIds.Contains(p.Id))
                 .Select(p => new { p.Id, p.ArticulId })
@@ -193,6 +194,7 @@ namespace TelviDor.WebApi.Builders
             var items = await _dbContext.InventoryWriteoffs
                 .AsNoTracking()
                 .Include(x => x.Warehouse)
+                .Include(x => x.Items)
                 .Where(x => x.NeedSync)
                 .Take(BATCH_SIZE)
                 .ToListAsync();
@@ -246,7 +248,7 @@ namespace TelviDor.WebApi.Builders
         public async Task<IEnumerable<IDto>> GetIngredientWriteoffDtoByIds(int[] ids)
         {
             // Read once per call, so every DTO in this batch uses the same mode.
-            var isOnline = await _systemParameterApplicationService.GetIsOnline();
+            var isOnline = IsOnline();
             var ingredientWriteoffs = await _dbContext.IngredientWriteoffs
                 .AsNoTracking()
                 .Include(x => x.Warehouse)
@@ -309,6 +311,7 @@ namespace TelviDor.WebApi.Builders
 
         #endregion
 
+#if false // another version (couriers, restaurant tables, cash-flow shifts, material usages of another program); AddReturnOrders, AddTables, AddHallLayouts, AddWorkerShifts serve these entities
         #region Sync OrderReturns
 
         /// <summary>
@@ -677,5 +680,6 @@ namespace TelviDor.WebApi.Builders
         }
 
         #endregion
+#endif
     }
 }

@@ -189,7 +189,7 @@ namespace TelviDor.WebApi.Controllers
             var applicationMainSettingDto = resultDto;
             // The SMS checkbox needs an active SMS config and an active, non-empty template of
             // type OnOrderComplete. Either missing gives false.
-            applicationMainSettingDto.CanUseSmsCheckbox = await _dbContext.SmsConfig.AnyAsync(t => t.IsActive) && await _dbContext.SmsTemplates.AnyAsync(t => t.Type == SmsType.OnOrderComplete && !string.IsNullOrEmpty(t.Template) && t.IsActive);
+            applicationMainSettingDto.CanUseSmsCheckbox = await _dbContext.SmsConfig.AnyAsync(t => t.IsActive) && await _dbContext.SmsTemplates.AnyAsync(t => t.Type == SmsTemplateType.InformationOfOrderIsCompleted && !string.IsNullOrEmpty(t.Template) && t.IsActive);
 
             // Sent as null unless Tilla is enabled; a missing settings row and a disabled one look
             // the same to clients.

@@ -19,7 +19,7 @@ namespace TelviDor.WebApi.Controllers
         /// ingredients matching the filters. categoryId 0 means no category filter, -1 means only
         /// uncategorised ones; type -1 means any type.
         /// </summary>
-        [NonAction]
+        [HttpGet]
         public async Task<PaginationObject<IngredientDto>> GetPagedInstances(int currentPage, int pageSize, string searchingString, int categoryId, int type)
         {
             // Sorted newest first so that taking the first matching row yields the most recent

@@ -17,7 +17,7 @@ namespace TelviDor.WebApi.Controllers
         /// cost per warehouse, packages, categories and the recipe of prepared items. The whole
         /// projection runs as one query on the database.
         /// </summary>
-        [NonAction]
+        [HttpGet("all")]
         public async Task<IEnumerable<IngredientDto>> Get()
         {
             // Kept as IQueryable so the lookups inside the projection become subqueries in SQL,

@@ -34,6 +34,7 @@ namespace TelviDor.WebApi.Controllers
             _dbContext = dbContext;
         }
 
+#if false // other version (IngredientDto.BarCode/ArticulCode/CategoryIds, Product.Recipes/UnitType); GET ingredient/ is served by GetPagedInstances in IngredientController.2.cs
         [HttpGet]
         public async Task<PaginationObject<IngredientDto>> GetIngredients(
             int currentPage,
@@ -183,6 +184,7 @@ namespace TelviDor.WebApi.Controllers
             paginationObject.Data = await projection.Skip(pageSize * (currentPage - 1)).Take(pageSize).ToListAsync();
             return paginationObject;
         }
+#endif
 
         [HttpGet("{ingredientId}/related-recipes")]
         public async Task<IEnumerable<IngredientInRecipeDto>> GetIngredientRelatedRecipes(int ingredientId)
@@ -212,6 +214,7 @@ namespace TelviDor.WebApi.Controllers
             return entities.Where(f => !string.IsNullOrWhiteSpace(f.EntityName));
         }
 
+#if false // other version (IngredientDto.BarCode/ArticulCode, Product.IngredientType/UnitType); GET ingredient/all is served by Get in IngredientController.3.cs
         [HttpGet("all")]
         public async Task<IEnumerable<IngredientDto>> GetAllIngredients()
         {
@@ -254,6 +257,7 @@ namespace TelviDor.WebApi.Controllers
                 .ToListAsync();
             return ingredientQuery.Union(productQuery).Where(f => !f.IsDeleted);
         }
+#endif
 
         [HttpPost]
         public async Task<IActionResult> CreateIngredient([FromBody] IngredientRequestDto ingredientDto)

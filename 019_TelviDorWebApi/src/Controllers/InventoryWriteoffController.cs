@@ -143,12 +143,12 @@ namespace TelviDor.WebApi.Controllers
                 Comment = inventoryWriteoffDto.Comment,
                 CreatedAt = DateTime.Now,
                 WorkerId = inventoryWriteoffDto.WorkerId,
-                Items = new()
+                Items = new List<InventoryWriteoffItem>()
             };
 
             foreach (var item in inventoryWriteoffDto.Items)
             {
-                var warehouse = await _dbContext.Warehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
+                var warehouse = await _dbContext.IngredientWarehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
                 if (warehouse == null)
                 {
                     return BadRequest("Warehouse doesnt exist");
@@ -184,7 +184,7 @@ namespace TelviDor.WebApi.Controllers
             inventory.WorkerId = inventoryWriteoffDto.WorkerId;
             foreach (var item in inventoryWriteoffDto.Items)
             {
-                var wareHouse = await _dbContext.Warehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
+                var wareHouse = await _dbContext.IngredientWarehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
                 if (wareHouse == null)
                 {
                     return BadRequest("Warehouse doesnt exist");
@@ -251,7 +251,7 @@ namespace TelviDor.WebApi.Controllers
             
             foreach (var item in inventory.Items)
             {
-                var warehouse = await _dbContext.Warehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
+                var warehouse = await _dbContext.IngredientWarehouses.FirstOrDefaultAsync(x => x.IngredientId == item.IngredientId);
                 warehouse.Count -= item.WriteoffCount;
                 warehouse.LastUpdated = DateTime.Now;
                 _dbContext.Entry(warehouse).State = EntityState.Modified;

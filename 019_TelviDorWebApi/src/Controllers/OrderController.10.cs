@@ -129,6 +129,7 @@ namespace TelviDor.WebApi.Controllers
             return Ok(Result.Success);
         }
 
+#if false // other version (CallCenterOrderDto.ArticulId/DateCalled/..., DbSet Couriers, _senderOrderRepository); nothing calls it
         [NonAction]
         public async Task<PaginationObjectWithTotal<CallCenterOrderDto>> GetCourierOrdersListPagination(int courierId, int currentPage, int pageSize)
         {
@@ -175,5 +176,6 @@ namespace TelviDor.WebApi.Controllers
 
             return paginationObjectWithTotal;
         }
+#endif
     }
 }

@@ -75,6 +75,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
 
+#if false // IOrderGetService.GetPrintOrderDto is not written (no screen calls order/{id}/print)
         [HttpPost("{id}/print")]
         public async Task<IActionResult> GetPrintOrderDto(int id)
         {
@@ -87,6 +88,7 @@ namespace TelviDor.WebApi.Controllers
             }
             return Ok(result);
         }
+#endif
         /// <summary>
         /// Returns 400 with the failed result body when the service reports failure, otherwise 200.
         /// </summary>
@@ -152,12 +154,15 @@ namespace TelviDor.WebApi.Controllers
             return order;
         }
 
+#if false // other version (TableModel.ParentId, DbSet TableModels); no screen calls it
         [HttpGet("table/{tableId}/child")]
         public async Task<IEnumerable<TableModelDTO>> GetTableChildOrder(int tableId)
         {
             var childs = await _dbContext.TableModels.Where(f => f.ParentId == tableId).ToListAsync();
             return childs;
         }
+#endif
+#if false // other version (Order.UIColor/DebtStatus, TakeAwayOrderDTO/DeliverOrderDTO fields); no screen calls these routes
         [HttpGet("active-take-away-orders")]
         public async Task<List<TakeAwayOrderDTO>> GetActiveTakeAwayOrders()
         {
@@ -211,6 +216,7 @@ namespace TelviDor.WebApi.Controllers
 
             return orders;
         }
+#endif
 
         [HttpGet("non-courier-external-takeaway")]
         public async Task<List<ExternalOrderDto>> GetDeliverOrdersWithoutCourierAndExternalTakeAway()
@@ -263,6 +269,7 @@ namespace TelviDor.WebApi.Controllers
             }).OrderBy(x => x.CreatedAt).Take(200).ToListAsync();
             return orders;
         }
+#if false // ICallCenterOrderHandler.GetAllOrderedCreatedInCallCenter is not written in either ICallCenterOrderHandler
         /// <summary>
         /// Заказы с коул-центра за сегодняшний день
         /// </summary>
@@ -274,7 +281,9 @@ namespace TelviDor.WebApi.Controllers
             var result = await _callCenterOrderHandler.GetAllOrderedCreatedInCallCenter(currentPage, pageSize);
             return result;
         }
+#endif
 
+#if false // other version (Order.DebtStatus, HallOrderDTO fields); no screen calls it
         [HttpGet("active-hall-orders")]
         public async Task<IEnumerable<HallOrderDTO>> GetHallOrders()
         {
@@ -298,6 +307,7 @@ namespace TelviDor.WebApi.Controllers
 
             return deliverOrders;
         }
+#endif
 
         [HttpGet("order-item-by-product-group")]
         public async Task<IEnumerable<OrderedProductDto>> GetOrderedProductsByProductGroup([FromQuery]IEnumerable<int> productId
@@ -350,6 +360,7 @@ namespace TelviDor.WebApi.Controllers
             return externalOrders;
         }
 
+#if false // other version (IShiftService.GetUsingOrderMealModles, GetNotReadyOrder.ProductIds/StorageId, ProductFilter); no client calls it
         [HttpGet("not-ready/list")]
         public async Task<IEnumerable<OrderedProductDto>> GetOrderedProductsListV2([FromQuery]GetNotReadyOrder getNotReadyOrder)
         {
@@ -370,6 +381,7 @@ namespace TelviDor.WebApi.Controllers
             });
             return resul;
         }
+#endif
         /// <summary>
         /// This action and the route-based one below share MakeOrderReady; they differ only in
         /// where the order id comes from.

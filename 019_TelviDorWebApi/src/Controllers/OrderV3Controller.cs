@@ -304,13 +304,13 @@ namespace TelviDor.WebApi.Controllers
             //unable to restore completed order with accepted inventory
             if (
                 await _dbContext.InventoryWriteoffs
-                    .AnyAsync(x => x.CreatedAt >= exitedOrder.Closed && x.InventoryStatus == (int)InventoryStatus.Accepted))
+                    .AnyAsync(x => x.CreatedAt >= exitedOrder.Closed && x.InventoryStatus == InventoryStatus.Accepted))
             {
                 return BadRequest(Result.CreateFail(Constants.HasAcceptedInventory));
             }
 
             //unable to restore completed order with return data
-            if (await _dbContext.OrderReturns.AnyAsync(t => t.OrderId == orderId && t.Status != (int)ReturnStatus.Deleted))
+            if (await _dbContext.OrderReturns.AnyAsync(t => t.OrderId == orderId && t.Status != OrderReturnStatus.Canceled))
             {
                 return BadRequest(Result.CreateFail(Constants.UnableRestoreOrder_CurrentOrderHasReturnData));
             }
@@ -351,7 +351,7 @@ namespace TelviDor.WebApi.Controllers
                 // locally.
                 if (
                     await _dbContext.LoyaltyRedemptions
-                        .Where(t => t.Status == 1 &&
+                        .Where(t => t.Status == LoyaltyRedemptionStatus.Confirmed &&
                                     t.OrderId == exitedOrder.Id).Select(t =>
                             new {t.ExternalRedemptionId}).FirstOrDefaultAsync() is var data &&
                     data != null)

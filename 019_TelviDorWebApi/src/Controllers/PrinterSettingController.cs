@@ -102,7 +102,7 @@ namespace TelviDor.WebApi.Controllers
             // replaced.
             if (printerSettingDTO.BotImage != null && printerSettingDTO.BotImage.ImagesByte != null)
             {
-                printerSettingDTO.PrinterSetting.LogoPathBottom = _imageService.SaveImage(printerSettingDTO.BotImage.ImagesByte, printerSettingDTO.BotImage.Extension).path;
+                printerSettingDTO.PrinterSetting.LogoPathBottom = _imageService.SaveImage(printerSettingDTO.BotImage.ImagesByte, printerSettingDTO.BotImage.Extension).Item1;
             }
             else if (printerSettingDTO.BotImageChanged)
             {
@@ -119,7 +119,7 @@ namespace TelviDor.WebApi.Controllers
             // Same rules as the bottom logo: new bytes win, otherwise the changed flag clears it.
             if (printerSettingDTO.TopImage != null && printerSettingDTO.TopImage.ImagesByte != null)
             {
-                printerSettingDTO.PrinterSetting.LogoPathTop = _imageService.SaveImage(printerSettingDTO.TopImage.ImagesByte, printerSettingDTO.TopImage.Extension).path;
+                printerSettingDTO.PrinterSetting.LogoPathTop = _imageService.SaveImage(printerSettingDTO.TopImage.ImagesByte, printerSettingDTO.TopImage.Extension).Item1;
             }
             else if (printerSettingDTO.TopImageChanged)
             {

@@ -66,7 +66,7 @@ namespace TelviDor.WebApi.Controllers
                         {
                             orderType = x.OrderType,
                             created = x.Created,
-                            isCallCenter = x.ExternalOrder == 1
+                            isCallCenter = (int)x.ExternalOrder == 1
                         })
                         .FirstOrDefaultAsync();
                     item.Created = type.created;

@@ -79,12 +79,12 @@ namespace TelviDor.WebApi.Controllers
                     await Sql.OrderByDescending(x => x.Created).ToListAsync(),
 
                     ItemsCount = await sql.CountAsync(),
-                    ServiceTotal = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus is not ExternalPaymentStatus.Waiting).SumAsync(t => t.ServiceTotal),
-                    Total = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus is not ExternalPaymentStatus.Waiting).SumAsync(t => t.PayedTotal - t.DebtTotal),
-                    WorkerSalary = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus is not ExternalPaymentStatus.Waiting).SumAsync(x => x.WorkerSalary),
+                    ServiceTotal = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus != ExternalPaymentStatus.Waiting).SumAsync(t => t.ServiceTotal),
+                    Total = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus != ExternalPaymentStatus.Waiting).SumAsync(t => t.PayedTotal - t.DebtTotal),
+                    WorkerSalary = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus != ExternalPaymentStatus.Waiting).SumAsync(x => x.WorkerSalary),
                     TotalDebt = await sql.Where(x => x.OrderDebt != null).SumAsync(x => x.OrderDebt.Amount),
-                    AnyWaitingStatus = await Sql.AnyAsync(t => t.ExternalPaymentStatus is ExternalPaymentStatus.Waiting),
-                    NotCanceledOrdersCount = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus is not ExternalPaymentStatus.Waiting).CountAsync()
+                    AnyWaitingStatus = await Sql.AnyAsync(t => t.ExternalPaymentStatus == ExternalPaymentStatus.Waiting),
+                    NotCanceledOrdersCount = await Sql.Where(t => !t.IsCanceled && t.ExternalPaymentStatus != ExternalPaymentStatus.Waiting).CountAsync()
                 };
 
                 return result;

@@ -16,6 +16,8 @@ using TelviDor.Shared.Enums;
 using IReportService = Telvidor.Application.Contract.Services.IReportService;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Shared.DTO;
+using TelviDor.Domain.Entities.Filters;
+using Mapster;
 
 namespace TelviDor.WebApi.Controllers
 {
@@ -42,26 +44,18 @@ namespace TelviDor.WebApi.Controllers
         /// </summary>
         [HttpGet("couriers")]
         public async Task<PaginationCourierObject<ReportCourierModel>> GenerateCourierReport(DateTime from, DateTime to, int currentPage, int pageSize, int courierId, int workerId, int skip)
-            => await _reportService.GenerateCourierReport(new ReportCourierQuery
-            {
-                From = from,
-                To = to,
-                CurrentPage = currentPage,
-                PageSize = pageSize,
-                CourierId = courierId,
-                WorkerId = workerId,
-                Skip = skip
-            });
+            => await GetReportCourierOrders(from, to, courierId, workerId, pageSize, currentPage, skip);
 
 
         [HttpGet("table-order")]
         public async Task<PaginationTableOrderObject<ReportTableOrderModel>> GenerateReportTableOrder([FromQuery] ReportTableQuery query)
-            => await _reportService.GenerateReportByTableOrders(query);
+            => await GetTableOrderReport(query.Adapt<TableOrderReportFilter>());
 
         [HttpGet("overall")]
         public async Task<ReportOverall> GenerateOverallReport([FromQuery] ReportOverallQuery reportOverallQuery)
             => await _reportService.GenerateOverallReport(reportOverallQuery);
 
+#if false // other version (ReportDebt.TotalPrice/Full/Cashier/Status, OrderState/OrderChannel, paged debt query fields); no screen calls report/debt
         [HttpGet("debt")]
         public async Task<PaginationDebtObject<ReportDebt>> GenerateDebtReport([FromQuery]ReportOrderDebtQuery requestQuery)
         {
@@ -124,6 +118,7 @@ namespace TelviDor.WebApi.Controllers
                 totalDebtAmount
             );
         }
+#endif
         [HttpGet("debt/{debtId}")]
         public async Task<IActionResult> GenerateDebtReport(int debtId)
         {
@@ -160,6 +155,7 @@ namespace TelviDor.WebApi.Controllers
             return Ok(result);
         }
 
+#if false // other version (PayedOrderDebt.Customer, DebtDetailDto.Payment); no client calls it
         [HttpGet("debt/payment/{id}")]
         public async Task<IActionResult> GenerateDebtReportByPaymentId(int id)
         {
@@ -193,6 +189,7 @@ namespace TelviDor.WebApi.Controllers
 
             return Ok(result);
         }
+#endif
 
         [HttpGet("canceled-items")]
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCancelOrderAndOrderItems([FromQuery]ReportCanceledQuery query)
@@ -212,6 +209,7 @@ namespace TelviDor.WebApi.Controllers
             => await _reportService.GenerateIngredientIncomeReport(from, to, currentPage, pageSize, categoryId, warehouseId, ignorePagination);
 
 
+#if false // IReportService.GenerateReportByProductsPerDayOfWeek is not written (no screen calls this route)
         /// <summary>
         /// Only a start date and a single weekday are taken. The service decides how far the range
         /// reaches from fromDate.
@@ -219,10 +217,11 @@ namespace TelviDor.WebApi.Controllers
         [HttpGet("by-products-per-day-of-week")]
         public async Task<IEnumerable<ReportProductsByDayOfWeek>> GenerateReportByProductsPerDayOfWeek(DateTime fromDate, DayOfWeek dayOfWeek, int categoryId)
             => await _reportService.GenerateReportByProductsPerDayOfWeek(fromDate, dayOfWeek, categoryId);
+#endif
 
         [HttpGet("pre-order")]
         public async Task<PaginationPreOrderObject<PreOrderReport>> GenereatePreOrderReport(DateTime from, DateTime to, int currentPage, int pageSize)
-            => await _reportService.GeneratePreorderReport(from, to, currentPage, pageSize);
+            => await GetPreOrderReports(from, to, currentPage, pageSize);
 
         /// <summary>
         /// This action and the ones on "pre-order" and "pre-order/per-time" share one method name.
@@ -238,9 +237,11 @@ namespace TelviDor.WebApi.Controllers
             => await _reportService.GeneratePreorderOverallPerTime(reportPreOrderPerTimeQuery);
 
 
+#if false // IReportService.GeneratePreOrderDetailReport is not written (no screen calls report/{id}/pre-order)
         [HttpGet("{id}/pre-order")]
         public async Task<ReportPreOrderDetail> GeneratePreOrderDetail(int id)
             => await _reportService.GeneratePreOrderDetailReport(id);
+#endif
 
 
 
@@ -328,6 +329,6 @@ namespace TelviDor.WebApi.Controllers
         /// </summary>
         [HttpGet("labels")]
         public async Task<PaginationObject<ReportOrderItemLabelGetDto>> GetOrderRelatedLabels([FromQuery] OrderLabelGetQuery query)
-            => await _reportService.GetOrdersRelatedLabels(query);
+            => await GetOrderItemLabels(query);
     }
 }

@@ -44,7 +44,7 @@ namespace TelviDor.WebApi.Controllers
                     ProductTitle = x.Product.Title,
                     Total = x.Total,
                     Price = x.Price,
-                    IsCallCenter = x.Order.ExternalOrder == 1,
+                    IsCallCenter = (int)x.Order.ExternalOrder == 1,
                     ProductId = x.ProductId,
                     WorkerId = x.WorkerId,
                     SelfPrice = x.SelfPrice * x.Count

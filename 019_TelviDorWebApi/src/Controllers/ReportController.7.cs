@@ -18,7 +18,7 @@ namespace TelviDor.WebApi.Controllers
         /// Builds the category report for the query's date range: sales plus staff meals per
         /// category, with returns in their own per-category list.
         /// </summary>
-        [NonAction]
+        [HttpGet("category-grouped")]
         public async Task<CategoryGroupedRoot> GetGroupedCategoriesNew(
             [FromQuery] CategoryReportQuery categoryReportQuery)
         {
@@ -105,5 +105,24 @@ namespace TelviDor.WebApi.Controllers
 
             return new CategoryGroupedRoot(grouped, groupedReturning);
         }
+
+        private static CategoryGrouped GetProductsGroupedByProductId(IGrouping<int, ProductGroupedInCategory> category,
+            Dictionary<int, string> categories) => new CategoryGrouped
+        {
+            CategoryId = category.Key,
+            CategoryTitle = categories.GetValueOrDefault(category.Key),
+            Products = category.GroupBy(t => t.ProductId).Select(t => new ProductGroupedInCategory
+            {
+                CategoryId = category.Key,
+                ProductId = t.Key,
+                ProductTitle = t.First().ProductTitle,
+                Count = t.Sum(f => f.Count),
+                Total = t.Sum(f => f.Total),
+                SelfPrice = t.Sum(f => f.SelfPrice)
+            }).ToList()
+        };
+
+        private static CategoryGrouped GetProductsGroupedByProductIdReturning(IGrouping<int, ProductGroupedInCategory> category,
+            Dictionary<int, string> categories) => GetProductsGroupedByProductId(category, categories);
     }
 }

@@ -10,13 +10,14 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 
 namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
-        [NonAction]
-        public async Task<IActionResult> WorkerReports(WorkerReportQuery request, int workerId)
+        [HttpGet("worker/{workerId}/detail")]
+        public async Task<IActionResult> WorkerReports([FromQuery] WorkerReportQuery request, int workerId)
         {
             // A null category list becomes empty, and an empty list applies no category filter.
             request.C ??= new List<int>();
@@ -37,7 +38,7 @@ namespace TelviDor.WebApi.Controllers
                 .WhereIf(request.ProductGroupId > 0, x => x.Order.ProductGroupId == request.ProductGroupId)
                 .WhereIf(request.OrderType >= 0, x => x.Order.OrderType == orderType)
                 .WhereIf(shiftId > 0, x => x.Order.WorkerShiftId == shiftId)
-                .WhereIf(request.OnlyFiskal, x => x.Order.SendedToTax || (x.Order.QuavonoOrder != null && x.Order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentAccepted) || x.Order.ExternalOrder == ExternalOrder.Comtel);
+                .WhereIf(request.OnlyFiskal, x => x.Order.SendedToTax || (x.Order.QuavonoOrder != null && x.Order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentAccepted));
             
             // GaveTotal is the waiter's share computed in the query: Total 1500 at WorkerPercent
             // 10 gives 150. The 100M literal keeps the division decimal, so fractions are not
@@ -59,6 +60,7 @@ namespace TelviDor.WebApi.Controllers
             return Ok(data);
         }
 
+#if false // other version (WorkerShift.Opened/CashDelta/SessionId/..., ReportShiftModel.Id/Opened); nothing calls it
         [NonAction]
         public async Task<PaginationObjectWithTotal<ReportShiftModel>> Shifts(DateTime from, DateTime to, bool ignorePagination, int currentPage, int pageSize)
         {
@@ -100,5 +102,6 @@ namespace TelviDor.WebApi.Controllers
                 Total = count
             };
         }
+#endif
     }
 }

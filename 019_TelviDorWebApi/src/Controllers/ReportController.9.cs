@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -27,8 +28,8 @@ namespace TelviDor.WebApi.Controllers
                     CreatedBy = shift.CreatedShiftWorker.Name,
                     OrdersCount = _dbContext.Orders.Count(z => z.ShiftId == shift.Id && !z.IsCanceled),
                     ShiftId = shift.Id,
-                    TotalCard = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(payment => payment.PaymentMethod.Type == PaymentMethodType.Card).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentMethodType.Card).Sum(x => x.Amount)).Sum(f => f),
-                    TotalCash = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(x => x.PaymentMethod.Type == PaymentMethodType.Cash).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentMethodType.Cash).Sum(x => x.Amount)).Sum(f => f),
+                    TotalCard = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(payment => payment.PaymentMethod.Type == PaymentType.Card).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentType.Card).Sum(x => x.Amount)).Sum(f => f),
+                    TotalCash = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(x => x.PaymentMethod.Type == PaymentType.Cash).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentType.Cash).Sum(x => x.Amount)).Sum(f => f),
                     Total = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.Total) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Sum(x => x.Amount)).Sum(f => f),
                     Discount = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.TotalDiscount),
                     DeliverPrice = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.DeliverPrice)

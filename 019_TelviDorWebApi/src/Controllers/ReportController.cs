@@ -41,6 +41,7 @@ namespace TelviDor.WebApi.Controllers
             _shiftService = shiftService;
         }
 
+#if false // IReportService.GetOrderDetail is not written (no screen calls report/order/{id}/detail)
         [HttpGet("order/{orderId}/detail")]
         public async Task<ReportOrderDetailDto> GetOrderDetail(int orderId)
         {
@@ -58,8 +59,10 @@ namespace TelviDor.WebApi.Controllers
 
             return null;
         }
+#endif
 
 
+#if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); no screen calls it
         [HttpGet("categories/shift/{shiftId}")]
         public async Task<List<CategoryReportModel>> GetCategoriesReportByShiftId(int shiftId)
         {
@@ -124,6 +127,7 @@ namespace TelviDor.WebApi.Controllers
 
             return new List<CategoryReportModel>();
         }
+#endif
         /// <summary>
         /// russian: рассчет расхода по категориям
         /// english: expense calculation by categories
@@ -286,16 +290,16 @@ namespace TelviDor.WebApi.Controllers
             query.AddRange(await GetBaseReturnCategoryQuery(paramQuery)
                 .Select(t => new ProductPerOrderReportModel()
                 {
-                    Count = t.Count * -1,
+                    Count = t.Quantity * -1,
                     OrderType = t.OrderReturn.Order.OrderType,
                     Created = t.OrderReturn.ReturnDate,
                     OrderNumber = t.OrderReturn.Order.OrderNumber,
-                    ProductId = t.ProductId ?? 0,
-                    Price = t.Total / t.Count,
-                    WorkerName = t.WorkerId != null ? t.Worker.Name : null,
-                    WorkerId = t.WorkerId,
+                    ProductId = t.ProductId,
+                    Price = t.Amount / t.Quantity,
+                    WorkerName = t.OrderReturn.CreatedBy.Name,
+                    WorkerId = t.OrderReturn.CreatedById,
                     ProductTitle = t.Product.Title,
-                    Total = Math.Abs(t.Total) * -1
+                    Total = Math.Abs(t.Amount) * -1
                 }).ToListAsync());
 
             // Price is a plain mean of line prices, including return prices, and is not weighted
@@ -312,6 +316,7 @@ namespace TelviDor.WebApi.Controllers
             return new ReportCategoryRoot(query, groupedProducts);
         }
 
+#if false // other version (OrderItem.Discount, ProductCategory.IsPersonalConsumption/IsWeightCategory); GET report/category-grouped is served by GetGroupedCategoriesNew in ReportController.7.cs
         [HttpGet("category-grouped")]
         public async Task<CategoryGroupedRoot> GenerateGroupedCategory([FromQuery] CategoryReportQuery categoryReportQuery)
         {
@@ -447,6 +452,7 @@ namespace TelviDor.WebApi.Controllers
 
             };
         }
+#endif
 
         /// <summary>
         /// Returns total as a percentage of num, rounded. For example, num 1000 and total 250 give
@@ -465,6 +471,7 @@ namespace TelviDor.WebApi.Controllers
             return aggregate;
         }
         
+#if false // other version (WorkerShift.End/Metadata holding a serialized WorkerReportModel); GET report/worker/{workerId}/detail is served by WorkerReports in ReportController.8.cs
         [HttpGet("worker/{workerId}/detail")]
         public async Task<IActionResult> GenerateWorkerDetailReport([FromRoute] int workerId, [FromQuery] WorkerReportQuery request)
         {
@@ -513,6 +520,7 @@ namespace TelviDor.WebApi.Controllers
             
             return BadRequest();
         }
+#endif
 
         [HttpGet("shift")]
         public async Task<PaginationObjectWithTotal<ReportShiftModel>> GenerateShiftReport(DateTime from, DateTime to,
@@ -520,7 +528,7 @@ namespace TelviDor.WebApi.Controllers
         {
             try
             {
-                return await _reportService.GeneratePagedShiftReport(from, to, currentPage, pageSize, ignorePagination);
+                return await GetShiftsReports(from, to, currentPage, pageSize, ignorePagination);
             }
             catch (Exception e)
             {
@@ -537,7 +545,7 @@ namespace TelviDor.WebApi.Controllers
         {
             try
             {
-                return await _transactionService.GenerateIngredientReport(from, to, warehouseId, currentPage, pageSize,
+                return await GetReportDailyIngredient(warehouseId, from, to, currentPage, pageSize,
                     ignorePagination);
             }
             catch (Exception e)
@@ -556,8 +564,8 @@ namespace TelviDor.WebApi.Controllers
         {
             try
             {
-                return await _transactionService.GenerateIngredientDetailReport(from, to, warehouseId, currentPage,
-                    pageSize, ingredientId);
+                return await GetIngredientOut(warehouseId, ingredientId, from, to,
+                    pageSize, currentPage);
             }
             catch (Exception e)
             {
@@ -568,6 +576,7 @@ namespace TelviDor.WebApi.Controllers
             return null;
         }
 
+#if false // IReportService.FilterOrder is not written (no screen calls report/filter-order)
         [HttpGet("filter-order")]
         public async Task<PaginationObject<OrderFilterDTO>> FilterOrder(string orderNumber, int currentPage, int pageSize)
         {
@@ -583,6 +592,7 @@ namespace TelviDor.WebApi.Controllers
 
             return null;
         }
+#endif
 
         [HttpGet("report-ordertype")]
         public async Task<IEnumerable<ReportOrderType>> GenerateReportByOrderType(DateTime from, DateTime to)

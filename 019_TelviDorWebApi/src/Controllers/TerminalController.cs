@@ -45,9 +45,9 @@ namespace TelviDor.WebApi.Controllers
         {
             var terminals = await _terminalService.GetTerminals();
 
-            var limitMobile = await _deviceManager.GetDeviceLimit(OSFamily.Mobile, isKds: false);
-            var limitWindows = await _deviceManager.GetDeviceLimit(OSFamily.Windows, isKds: false);
-            var limitKds = await _deviceManager.GetDeviceLimit(OSFamily.Windows, isKds: true);
+            var limitMobile = await _deviceManager.GetDeviceLimit(OSFamily.Mobile, isKDS: false);
+            var limitWindows = await _deviceManager.GetDeviceLimit(OSFamily.Windows, isKDS: false);
+            var limitKds = await _deviceManager.GetDeviceLimit(OSFamily.Windows, isKDS: true);
 
             var staleCutoff = DateTime.Now.AddSeconds(-60);
             var onlineForLimits = terminals

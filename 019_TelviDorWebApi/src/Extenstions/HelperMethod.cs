@@ -131,9 +131,9 @@ namespace TelviDor.WebApi.Extenstions
         public static ElementPositionDto ToLayoutPosition(this ElementPosition ep) 
         {
             return new ElementPositionDto(
-                Content: ep.Content, X: ep.X, Y: ep.Y, Width: ep.Width, Height: ep.Height, Rotation: ep.Rotation,
-                ZIndex: ep.ZIndex, ElementType: ep.ElementType, BackgroundColor: ep.BackgroundColor, ForegroundColor: ep.ForegroundColor,
-                BorderColor: ep.BorderColor, CornerRadius: ep.CornerRadius, CornerThickness: ep.CornerThickness, FontSize: ep.FontSize
+                ep.Content, ep.X, ep.Y, ep.Width, ep.Height, ep.Rotation,
+                ep.ZIndex, ep.ElementType, ep.BackgroundColor, ep.ForegroundColor,
+                ep.BorderColor, ep.CornerRadius, ep.CornerThickness, ep.FontSize
                 );
         }
     }

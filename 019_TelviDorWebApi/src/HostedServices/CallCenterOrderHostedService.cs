@@ -187,7 +187,7 @@ namespace TelviDor.WebApi.HostedServices
         {
             callCenterOrderOutbox.Handled = true;
             callCenterOrderOutbox.HandeledAt = DateTime.Now;
-            callCenterOrderOutbox.Status = getCallCenterOrderStatus.Status;
+            callCenterOrderOutbox.Status = (CallCenterOrderOutboxStatus)getCallCenterOrderStatus.Status;
 
             if (
                 getCallCenterOrderStatus.Status !=

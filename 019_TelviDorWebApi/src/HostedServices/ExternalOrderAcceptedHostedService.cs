@@ -58,7 +58,7 @@ namespace TelviDor.WebApi.HostedServices
                             ResponseResult? response = null;
                             // Call-center orders are keyed by ArticulId, while external orders use
                             // the OrderId from the accepted request.
-                            if (acceptedResult.Value.Type is EOrderType.CallCenterCreated)
+                            if (acceptedResult.Value.Type is EOrderType.CallCenter)
                             {
                                 response = await orderApiService.CallCenterOrderAccepted(acceptedResult.Value.ArticulId, new CallCenterOrderAcceptedV2Dto
                                 {

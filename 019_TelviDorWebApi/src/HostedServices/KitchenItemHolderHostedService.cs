@@ -40,7 +40,7 @@ namespace TelviDor.WebApi.HostedServices
 
             var data = await context.Orders
                 .Where(t => !t.IsCanceled &&
-                            t.ExternalPaymentStatus == OrderPaymentStatus.NotPaid &&
+                            t.ExternalPaymentStatus == ExternalPaymentStatus.NotPayed &&
                             t.Created >= oneMothAgo)
                 .Select(t => new
                 {

@@ -91,24 +91,26 @@ namespace TelviDor.WebApi.HostedServices
         }
 
         /// <summary>
-        /// Maps stored intervals to schedule data. Every interval gets the service's own timing
-        /// step, and price steps are sorted in ascending order. TariffModification and its
-        /// Intervals must already be loaded, or the mapping fails.
+        /// Maps stored intervals to schedule data, each with the service's own timing step, in the
+        /// same way as OrderServiceService does.
         /// </summary>
         public static IEnumerable<CustomOrderServiceItemIntervalData> FromInterval(IEnumerable<OrderServiceItemInterval> orderServiceItemIntervals, TimeSpan timingStep)
         {
-            return orderServiceItemIntervals.Select(t => new CustomOrderServiceItemIntervalData
-            { 
-                Start = t.Start,
-                End = t.End,
-                TimingStep = timingStep,
-                MaximumCapacity = t.TariffModification.MaximumCapacity,
-                Prices = t.TariffModification.Intervals.Select(f => new PriceItemModel
-                {
-                    Step = f.Step,
-                    Amount = f.Amount
-                }).OrderBy(f => f.Step),
-            });
+            return orderServiceItemIntervals.Select(interval => new CustomOrderServiceItemIntervalData(
+                interval.Id,
+                interval.StartedAt,
+                interval.CompletedAt,
+                interval.Price,
+                "",
+                interval.TariffId,
+                timingStep,
+                interval.TariffModificationId.HasValue ? new CustomTariffModification(
+                    interval.TariffModificationId.Value,
+                    interval.TariffModification?.Title,
+                    interval.ModificationPrice,
+                    interval.TariffModification.TariffId
+                ) : null
+            ));
         }
     }
 }

@@ -67,7 +67,7 @@ namespace TelviDor.WebApi.HostedServices
                     using (var scope = _serviceScopeFactory.CreateScope())
                     {
                         var syncSender = scope.ServiceProvider.GetRequiredService<ISynchronizationSender>();
-                        await syncSender.SendStoredData();
+                        await syncSender.SendAllStoredData();
                     }
                 }
                 catch (Exception e)

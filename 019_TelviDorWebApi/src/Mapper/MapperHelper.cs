@@ -28,6 +28,213 @@ namespace TelviDor.WebApi.Mapper
         }
 
         /// <summary>
+        /// Order totals use the entity's current names: the sync Total is the items total and
+        /// PayedTotal the order total.
+        /// </summary>
+        public static OrderSync Map(this Order order)
+        {
+            return new OrderSync
+            {
+                Id = order.Id,
+                Total = order.ItemTotal,
+                TotalDiscount = order.TotalDiscount,
+                PayedTotal = order.Total,
+                Cashback = order.Cashback,
+                Change = order.Change,
+                ServicePercentage = order.ServicePercentage,
+                WorkerCreateId = order.WorkerCreateId,
+                WorkerCloseId = order.WorkerCloseId,
+                Created = order.Created,
+                Closed = order.Closed.SetNullIfMin(),
+                CourierId = order.CourierId,
+                DeliverStart = order.DeliverStart.SetNullIfMin(),
+                DeliverEnd = order.DeliverEnd.SetNullIfMin(),
+                CustomerId = order.CustomerId,
+                TableModelId = order.TableModelId,
+                CustomerAddressId = order.CustomerAddressId,
+                ShiftId = order.ShiftId,
+                WorkerShiftId = order.WorkerShiftId,
+                DiscountPercent = order.DiscountPercent,
+                DiscountAmount = order.DiscountAmount,
+                Comment = order.Comment,
+                OrderNumber = order.OrderNumber,
+                GuestCount = order.GuestCount,
+                SendedToTax = order.SendedToTax,
+                IsCanceled = order.IsCanceled,
+                DeliverPrice = order.DeliverPrice,
+                OrderType = (int)order.OrderType
+            };
+        }
+
+        public static OrderItemSync Map(this OrderItem orderItem)
+        {
+            return new OrderItemSync
+            {
+                Id = orderItem.Id,
+                OrderId = orderItem.OrderId,
+                ProductId = orderItem.ProductId,
+                Price = orderItem.Price,
+                Count = (double)orderItem.Count,
+                Total = orderItem.Total,
+                WorkerId = orderItem.WorkerId,
+                Created = orderItem.Created,
+                WorkerPercent = orderItem.WorkerPercent,
+                UseInServicePercentage = orderItem.UseInServicePercentage
+            };
+        }
+
+        public static RemovedOrderItemSync Map(this RemovedOrderItem removedOrderItem)
+        {
+            return new RemovedOrderItemSync
+            {
+                Id = removedOrderItem.Id,
+                OrderId = removedOrderItem.OrderId,
+                ProductId = removedOrderItem.ProductId,
+                Price = removedOrderItem.Price,
+                Count = (double)removedOrderItem.Count,
+                Total = removedOrderItem.Total,
+                WorkerId = removedOrderItem.WorkerId,
+                RemovedDate = removedOrderItem.RemovedDate
+            };
+        }
+
+        public static OrderDebtSync Map(this OrderDebt orderDebt)
+        {
+            return new OrderDebtSync
+            {
+                Id = orderDebt.Id,
+                Created = orderDebt.Created,
+                Comment = orderDebt.Comment,
+                Amount = orderDebt.Amount,
+                OrderId = orderDebt.OrderId,
+                CustomerId = orderDebt.CustomerId,
+                WorkerId = orderDebt.WorkerId,
+                FullyPayed = orderDebt.FullyPaid
+            };
+        }
+
+        public static ShiftSync Map(this Shift shift)
+        {
+            return new ShiftSync
+            {
+                Id = shift.Id,
+                CreatedShiftWorkerId = shift.CreatedShiftWorkerId,
+                ClosedShiftWorkerId = shift.ClosedShiftWorkerId,
+                Created = shift.Created,
+                Closed = shift.Closed.SetNullIfMin()
+            };
+        }
+
+        public static WorkerShiftSync Map(this WorkerShift shift)
+        {
+            return new WorkerShiftSync
+            {
+                Id = shift.Id,
+                WorkerId = shift.WorkerId,
+                Created = shift.Created,
+                Closed = shift.Closed.SetNullIfMin()
+            };
+        }
+
+        public static WorkerSync Map(this Worker worker)
+        {
+            return new WorkerSync
+            {
+                Id = worker.Id,
+                Name = worker.Name,
+                Code = worker.Code,
+                Percent = worker.Percent,
+                PhoneNumber = worker.PhoneNumber,
+                IsDeleted = worker.IsDeleted,
+                WorkerType = (int)worker.WorkerType,
+                CanCloseShift = worker.CanCloseShift,
+                CanOpenShift = worker.CanOpenShift,
+                CanRemoveOrderItem = worker.CanRemoveOrderItem,
+                CanUpdateClosedIncome = worker.CanUpdateClosedIncome,
+                CanPrintOrder = worker.CanPrintOrder,
+                CanCancelOrder = worker.CanCancelOrder,
+                CanCompleteOrder = worker.CanCompleteOrder,
+                CanSwapTable = worker.CanSwapTable,
+                CanEditOrderOpenedNotMyself = worker.CanEditOrderOpenedNotMyself,
+                CanChangeServicePercentage = worker.CanChangeServicePercentage,
+                CanSeeReport = worker.CanSeeReport,
+                CanSetTax = worker.CanSetTax,
+                CanCreateOrderWithDebt = worker.CanCreateOrderWithDebt,
+                CanModifyOrderBeignOrderLocked = worker.CanModifyOrderBeignOrderLocked,
+                CanSeeSetting = worker.CanSeeSetting,
+                HaveAccessToWorkers = worker.HaveAccessToWorkers,
+                HaveAccessToOrderTypePercent = worker.HaveAccessToOrderTypePercent
+            };
+        }
+
+        public static ProductSync Map(this TelviDor.Domain.Entities.Product product)
+        {
+            return new ProductSync
+            {
+                Id = product.Id,
+                Title = product.Title,
+                Price = product.Price,
+                InSale = product.InSale,
+                ProductCategoryId = product.ProductCategoryId,
+                IsDeleted = product.IsDeleted,
+                UseInServicePercentage = product.UseInServicePercentage,
+                IsCombo = product.IsCombo
+            };
+        }
+
+        public static CategorySync Map(this TelviDor.Domain.Entities.ProductCategory category)
+        {
+            return new CategorySync
+            {
+                Id = category.Id,
+                Title = category.Title,
+                ProductCategoryId = category.ParentCategoryId,
+                IsDeleted = category.IsDeleted,
+                InSale = category.InSale
+            };
+        }
+
+        public static IngredientSync Map(this TelviDor.Domain.Entities.Ingredient ingredient)
+        {
+            return new IngredientSync
+            {
+                Id = ingredient.Id,
+                Limit = ingredient.MinRemainderLimit,
+                Title = ingredient.Title,
+                UnitType = ingredient.UnitTypeId ?? 0,
+                IngredientType = (int)ingredient.IngredientType
+            };
+        }
+
+        public static RecipeSync Map(this TelviDor.Domain.Entities.Recipe recipe)
+        {
+            return new RecipeSync
+            {
+                Id = recipe.Id,
+                Created = recipe.Created,
+                ProductId = recipe.ProductId ?? 0
+            };
+        }
+
+        /// <summary>
+        /// The consumed amount is the net quantity and the total the gross one; their difference
+        /// is the loss, sent as an amount.
+        /// </summary>
+        public static RecipeItemSync Map(this TelviDor.Domain.Entities.RecipeItem recipeItem)
+        {
+            return new RecipeItemSync
+            {
+                Id = recipeItem.Id,
+                ConsumeCount = (double)recipeItem.Net,
+                LossCount = (double)(recipeItem.Gross - recipeItem.Net),
+                LossUnitType = (int)LossUnitType.Amount,
+                TotalCount = (double)recipeItem.Gross,
+                RecipeId = recipeItem.RecipeId,
+                IngredientId = recipeItem.IngredientId
+            };
+        }
+
+        /// <summary>
         /// Maps the DateTime.MinValue default to null, so an unset date becomes "no value" instead
         /// of year 1; every other value passes through unchanged.
         /// </summary>

@@ -8,6 +8,7 @@ namespace TelviDor.WebApi.Models
     public enum ApplicationState
     {
         Default = 0,
-        CallCenter = 1
+        CallCenter = 1,
+        FoodPoint = 2
     }
 }

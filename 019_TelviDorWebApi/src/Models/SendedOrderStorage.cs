@@ -4,6 +4,8 @@ namespace TelviDor.WebApi.Models
 {
     public class SendedOrderStorage
     {
+        public SendedOrderStorage() { }
+
         public SendedOrderStorage(int articulId, int version, DateTime created)
         {
             this.ArticulId = articulId;

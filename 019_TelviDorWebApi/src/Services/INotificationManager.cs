@@ -20,7 +20,7 @@ namespace TelviDor.WebApi.Services
         /// <summary>
         /// workerId may be null when no worker started the change.
         /// </summary>
-        Task NotifyKitchenDesktopOrderCreatedOrUpdated(OrderItemChangingEntity orderItemChangingEntity, OrderItemContainer orderItemContainer, int? workerId);
+        Task NotifyKitchenDesktopOrderCreatedOrUpdated(OrderItemChangingEntity orderItemChangingEntity, OrderItemContainer orderItemContainer, int? workerId = null);
         Task PrintOrder(PrintOrderRequest printOrderRequest);
         Task PrintOrderExternalGroup(int orderId);
 

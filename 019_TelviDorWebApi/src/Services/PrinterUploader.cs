@@ -36,19 +36,19 @@ namespace TelviDor.WebApi.Services
 
             if (!printersSynced || forceSync)
             {
-                var printers = await _dbContext.PrinterPlaces.Select(t => new Synchronization.Api.Contracts.Models.V2.PrinterPlaceDto
+                var printers = await _dbContext.PrinterPlaces.Select(t => new TelviDor.Synchronization.Api.Contracts.Models.V2.PrinterPlaceDto
                 {
                     SyncId = t.SyncId,
                     Title = t.Title,
                     PrinterName = t.PrinterName
                 }).ToListAsync();
-                var productPrinters = await _dbContext.ProductPrinterPlaces.Select(t => new Synchronization.Api.Contracts.Models.V2.ProductPrinterPlaceDto
+                var productPrinters = await _dbContext.ProductPrinterPlaces.Select(t => new TelviDor.Synchronization.Api.Contracts.Models.V2.ProductPrinterPlaceDto
                 {
                     ProductId = t.Product.ArticulId,
                     PrinterPlaceSyncId = t.PrinterPlace.SyncId
                 }).ToListAsync();
 
-                var result = await _syncApi.UploadCurrentPrinters(new Synchronization.Api.Contracts.Models.SynchronizationPrinterRequest()
+                var result = await _syncApi.UploadCurrentPrinters(new TelviDor.Synchronization.Api.Contracts.Models.SynchronizationPrinterRequest()
                 {
                     Printers = printers,
                     ProductPrinters = productPrinters

@@ -205,7 +205,7 @@ namespace TelviDor.WebApi.Services
 					_dbContext.ProductCategories.Add(foundCategory);
 				}
 
-				categoryMap[wsCategory.SyncId] = foundCategory;
+				categoryMap[wsCategory.SyncId.Value] = foundCategory;
 			}
 
 			// Saved first so that new categories have database Ids before parents are linked; a
@@ -220,7 +220,7 @@ namespace TelviDor.WebApi.Services
 					// parent unchanged.
 					if (categoryMap.TryGetValue(wsCategory.ParentCategorySyncId.Value, out var parentCategory))
 					{
-						var category = categoryMap[wsCategory.SyncId];
+						var category = categoryMap[wsCategory.SyncId.Value];
 						category.ParentCategoryId = parentCategory.Id;
 					}
 				}

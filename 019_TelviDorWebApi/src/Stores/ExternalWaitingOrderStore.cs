@@ -19,7 +19,7 @@ public class ExternalWaitingOrderStore
     }
 
     public void AddOrder(int orderId,
-        int serverId, string orderNumber, EOrderType eOrderType, bool success, int errorCode, string errorMessage, int version)
+        int serverId, string orderNumber, EOrderType eOrderType, bool success, int errorCode = 0, string errorMessage = "", int version = 0)
     {
         // The server id is stored as ArticulId and the order id as FoodPointOrderId;
         // GetAcceptedRequest maps ArticulId back to OrderId.

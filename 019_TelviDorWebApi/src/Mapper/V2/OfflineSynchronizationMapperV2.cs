@@ -27,9 +27,7 @@ namespace TelviDor.WebApi.Mapper.V2
         public Task<Synchronization.Api.Contracts.Models.V2.OrderDto> MapOrderAndOrderItems(Order order)
         {
             Synchronization.Api.Contracts.Models.V2.OrderDto orderDto = order.MapOrder();
-            // Select is lazy, so the items are mapped each time OrderItems on the dto is
-            // enumerated, and they reflect the order's items at that moment.
-            var orderItems = order.OrderItems.Select(s => s.MapOrderItem());
+            var orderItems = order.OrderItems.Select(s => s.MapOrderItem()).ToList();
             orderDto.OrderItems = orderItems;
             return Task.FromResult(orderDto);
         }

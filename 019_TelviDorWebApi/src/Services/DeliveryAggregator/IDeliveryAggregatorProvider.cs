@@ -20,12 +20,12 @@ namespace TelviDor.WebApi.Services.DeliveryAggregator
         /// <summary>
         /// Создаёт новый заказ в агрегаторе.
         /// </summary>
-        Task<Result<DeliveryOrderCreatedResponse>> CreateAsync(IOrderCreateDto orderCreateDto, CancellationToken ct);
+        Task<Result<DeliveryOrderCreatedResponse>> CreateAsync(IOrderCreateDto orderCreateDto, CancellationToken ct = default);
 
         /// <summary>
         /// Отправляет изменения по уже созданному заказу в агрегатор.
         /// </summary>
-        Task<Result<DeliveryOrderCreatedResponse>> UpdateAsync(UpdatedOrderResponse updatedOrderResponse, DeliveryAggregatorDto requestDto, CancellationToken ct);
+        Task<Result<DeliveryOrderCreatedResponse>> UpdateAsync(UpdatedOrderResponse updatedOrderResponse, DeliveryAggregatorDto requestDto, CancellationToken ct = default);
 
         /// <summary>
         /// Предварительная оценка заказа.
@@ -48,7 +48,7 @@ namespace TelviDor.WebApi.Services.DeliveryAggregator
         Task<Result<DeliveryOrderDetailDto>> GetDetailAsync(int orderId, CancellationToken ct);
 
         /// <summary>Отменяет заказ в агрегаторе.</summary>
-        Task<Result> CancelAsync(int orderId, CancellationToken ct);
+        Task<Result> CancelAsync(int orderId, CancellationToken ct = default);
 
         /// <summary>
         /// Tells whether a raw stage number from the aggregator means the order was canceled.

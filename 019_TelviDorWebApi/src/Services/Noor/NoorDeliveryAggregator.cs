@@ -18,6 +18,9 @@ using TelviDor.WebApi.Stores;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
+using NoorDetailStop = TelviDor.Shared.DTO.NoorDetailStop;
+using NoorDetailDistance = TelviDor.Shared.DTO.NoorDetailDistance;
+using NoorDetailPricing = TelviDor.Shared.DTO.NoorDetailPricing;
 
 namespace TelviDor.WebApi.Services.Noor
 {
@@ -125,10 +128,10 @@ namespace TelviDor.WebApi.Services.Noor
                     orderDistance: response.OrderDistance,
                     deadHeadDistance: response.DeadHeadDistance,
                     evaluatedStage: response.EvaluatedStage,
-                    evaluatedAt: nowOffset,
+                    serverTimeUtc: nowOffset,
 
-                    etaToPuSeconds: etaToPu.HasValue ? (int?)Math.Max(0, (int)etaToPu.Value.TotalSeconds) : null,
-                    etaToDelSeconds: etaToDel.HasValue ? (int?)Math.Max(0, (int)etaToDel.Value.TotalSeconds) : null
+                    remainingToPuSec: etaToPu.HasValue ? (int?)Math.Max(0, (int)etaToPu.Value.TotalSeconds) : null,
+                    remainingToDelSec: etaToDel.HasValue ? (int?)Math.Max(0, (int)etaToDel.Value.TotalSeconds) : null
                 );
 
                 return Result<NoorEvaluationResponse>.CreateSuccess(dto);

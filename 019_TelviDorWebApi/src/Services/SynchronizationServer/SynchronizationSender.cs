@@ -130,7 +130,7 @@ public class SynchronizationSender : ISynchronizationSender
                     // returns nothing, so it relies on the rows just sent being marked as no
                     // longer needing sync.
                     var entityList = await entities();
-                    var count = entityList.Count();
+                    var count = entityList?.Count() ?? 0;
 
                     if (count == 0)
                     {
@@ -368,7 +368,7 @@ public class SynchronizationSender : ISynchronizationSender
             await _dbContext.Set<T>()
                 .Where(t => idList.Contains(t.Id))
                 .IgnoreQueryFilters()
-                .UpdateFromQueryAsync(x => new T { NeedSync = false });
+                .ExecuteUpdateAsync(s => s.SetProperty(x => x.NeedSync, false));
 
             // Bulk update ArticulId (only update rows where ArticulId is still 0)
             if (typeof(IArticul).IsAssignableFrom(typeof(T)) &&

@@ -143,7 +143,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                 // Existing combo rows are deleted before the new set is built. An empty or missing
                 // ComboItems list therefore leaves the product with no combo items.
                 await context.ProductComboItems.Where(x => x.ProductId == foundProduct.Id)
-                    .DeleteFromQueryAsync();
+                    .ExecuteDeleteAsync();
                 
                 var helperItems = await HandleComboItem(context, websocketProduct);
                 comboItems = helperItems;

@@ -133,8 +133,6 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                             existed.Icps = product.Icps;
                         if (!string.IsNullOrWhiteSpace(product.BarCode))
                             existed.BarCode = product.BarCode;
-                        existed.Count = product.Count;
-                        existed.DisplayGlobally = product.DisplayGlobally;
                         existed.IsCombo = product.IsCombo;
                         existed.PackageCode = product.PackageCode;
                         // Category, price and title are only overwritten when the matching sync
@@ -161,7 +159,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                                 // ends are translated to local Ids before the link row is built.
                                 var parentProduct = await db.Products.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == item.ComboId);
                                 var comboItemProduct = await db.Products.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == item.ProductId);
-                                db.ProductComboItems.Add(new ProductComboItem() { ComboItemId = comboItemProduct.Id, ProductId = parentProduct.Id, Count = item.Count });
+                                db.ProductComboItems.Add(new ProductComboItem() { ComboItemId = comboItemProduct.Id, ProductId = parentProduct.Id, Count = (decimal)item.Count });
                             }
                         }
 
@@ -238,8 +236,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                         {
                             ArticulId = category.Id,
                             Title = category.Title,
-                            ProductCategoryId = parenetCategory?.Id,
-                            DisplayGlobally = category.DisplayGlobally,
+                            ParentCategoryId = parenetCategory?.Id,
                             InSale = true
                         };
                         db.ProductCategories.Add(productCategory);
@@ -252,9 +249,8 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                 if (root.Action == CallCenterConstants.UpdateCategoryAction)
                 {
                     var exitedCategory = await db.ProductCategories.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == category.Id);
-                    exitedCategory.ProductCategoryId = parenetCategory?.Id;
+                    exitedCategory.ParentCategoryId = parenetCategory?.Id;
                     exitedCategory.Title = category.Title;
-                    exitedCategory.DisplayGlobally = category.DisplayGlobally;
                     db.ProductCategories.Update(exitedCategory);
                     await db.SaveChangesAsync();
                     await synchronizationModelCreator.CreateModelAsPost(exitedCategory.Map(), 216);
@@ -389,7 +385,6 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                         var newRecipe = new Recipe()
                         {
                             ArticulId = recipe.Id,
-                            Title = recipe.Title,
                             Created = DateTime.Now,
                             ProductId = product.Id,
                             RecipeItems = new List<RecipeItem>()
@@ -402,11 +397,9 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                             newRecipe.RecipeItems.Add(new RecipeItem()
                             {
                                 ArticulId = item.Id,
-                                ConsumeCount = item.ConsumeCount,
+                                Net = (decimal)item.ConsumeCount,
                                 IngredientId = ingrediand.Id,
-                                LossCount = item.LossCount,
-                                LossUnitType = item.LossUnitType,
-                                TotalCount = item.TotalCount
+                                Gross = (decimal)item.TotalCount
                             });
                         }
                         db.Recipes.Add(newRecipe);
@@ -423,7 +416,6 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                         var product = await db.Products.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == recipe.ProductId);
                         if (exitedRecipe == null)
                             return;
-                        exitedRecipe.Title = recipe.Title;
                         exitedRecipe.ProductId = product.Id;
                       
                         // Reconciles the stored items with the incoming ones by ArticulId. Matched
@@ -440,11 +432,9 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                                 existedItem = new RecipeItem()
                                 {
                                     ArticulId = item.Id,
-                                    ConsumeCount = item.ConsumeCount,
+                                    Net = (decimal)item.ConsumeCount,
                                     IngredientId = ingrediand.Id,
-                                    LossCount = item.LossCount,
-                                    LossUnitType = item.LossUnitType,
-                                    TotalCount = item.TotalCount,
+                                    Gross = (decimal)item.TotalCount,
                                     RecipeId = exitedRecipe.Id
                                 };
                                 db.RecipeItems.Add(existedItem);
@@ -452,10 +442,8 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                             else
                             {
                                 existedItem.IngredientId = ingrediand.Id;
-                                existedItem.ConsumeCount = item.ConsumeCount;
-                                existedItem.LossCount = item.LossCount;
-                                existedItem.LossUnitType = item.LossUnitType;
-                                existedItem.TotalCount = item.TotalCount;
+                                existedItem.Net = (decimal)item.ConsumeCount;
+                                existedItem.Gross = (decimal)item.TotalCount;
                                 db.Update(existedItem);
                                 allRecipeItems.Remove(existedItem);
                             }
@@ -506,12 +494,10 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
             var product = new Product
             {
                 ArticulId = callCenterProduct.Id,
-                Count = callCenterProduct.Count,
                 InSale = true,
                 Price = (decimal)callCenterProduct.Price,
                 ProductCategoryId = callCenterProduct.CategoryId,
                 Title = callCenterProduct.Title,
-                DisplayGlobally = callCenterProduct.DisplayGlobally,
                 UseInServicePercentage = true,
                 BarCode = callCenterProduct.BarCode,
                 Icps = callCenterProduct.Icps,
@@ -532,7 +518,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                     {
                         ComboItemId = comboItemProduct.Id,
                         ProductId = parentProduct.Id,
-                        Count = item.Count
+                        Count = (decimal)item.Count
                     });
                 }
             }
