@@ -174,7 +174,6 @@ namespace TelviDor.WebApi
             services.AddSingleton<IServerActivationService, ServerActivationService>();
             services.AddSingleton<ServerActivationMiddleware>();
             services.AddSingleton<VersionControlMiddleware>();
-            services.AddSingleton<CallCenterActivationMiddleware>();
             services.AddSingleton<ICallCenterSendedOrderStore, CallCenterSendedOrderStore>();
             services.AddSingleton<IFoodPointComingOrderStore, FoodPointComingOrderStore>();
             services.AddSingleton<IFireAndForgetSynchronizationSender, FireAndForgetSynchronizationSender>();
@@ -206,6 +205,7 @@ namespace TelviDor.WebApi
             services.AddSingleton<ITVSoundManager, TVSoundManager>();
             services.AddSingleton<IPreOrderJobScheduler, PreOrderJobScheduler>();
             services.AddTransient<IDataBaseBackUpService, DataBaseBackUpService>();
+            services.AddTransient<KioskImageDownloader>();
             services.AddTransient<VCRFactory>();
             services.AddTransient<IVCRProvider, RegosService>();
             services.AddTransient<IVCRProvider, YesposService>();
@@ -213,16 +213,20 @@ namespace TelviDor.WebApi
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<ISmartoneService>());
             services.AddTransient<IEPOSService, EPOSService>();
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<IEPOSService>());
+            services.AddTransient<IEvnovikVCRProvider, EvnovikVCRService>();
             services.AddTransient<IVCRProvider>(provider => provider.GetRequiredService<IEvnovikVCRProvider>());
 
             // Per-request services over the database context
             services.AddScoped<DeviceManager>();
+            services.AddScoped<KioskMenuProvider>();
+            services.AddScoped<KioskSettingPuller>();
             services.AddScoped<PrinterUploader>();
             services.AddScoped<IBeforeSyncSender, BeforeSyncSender>();
             services.AddScoped<ICallCenterOrderBuilder, CallCenterOrderBuilder>();
             services.AddScoped<TelviDor.WebApi.Services.CallCenter.ICallCenterOrderHandler, TelviDor.WebApi.Services.CallCenter.CallCenterOrderHandler>();
             services.AddScoped<ICallCenterOrderManager, CallCenterOrderManager>();
             services.AddScoped<IDesktopOrderManager, DesktopOrderManager>();
+            services.AddScoped<IExternalOrderHandler, ExternalOrderHandler>();
             services.AddScoped<IMPSynchronizationService, MPSynchronizationService>();
             services.AddScoped<IMxikCacheService, MxikCacheService>();
             services.AddScoped<INotificationManager, NotificationManager>();
@@ -247,16 +251,15 @@ namespace TelviDor.WebApi
             services.AddScoped<IYandexTokenPool, EfYandexTokenPool>();
             services.AddScoped<IYumioDeliveryAggregatorService, YumioDeliveryAggregatorService>();
 
-            // Hosted jobs: the fixed start-up list first, then the ones that decide by themselves
-            // whether to do anything (call-centre websocket, Qrchik websocket, kiosk payments).
+            // Hosted jobs: the fixed start-up list first, then the Qrchik websocket, which decides by
+            // itself (from its database settings) whether to connect.
             services.AddHostedServices();
-            services.AddHostedService<WebsocketClientHostedService>();
             services.AddHostedService<IntegratorWebSocketHostedService>();
         }
 
         /// <summary>
-        /// The request pipeline: logging outermost, static files, then the version, licence,
-        /// call-centre and terminal middlewares in front of the raw socket, hubs, page and API.
+        /// The request pipeline: logging outermost, static files, then the version, licence and
+        /// terminal middlewares in front of the raw socket, hubs, page and API.
         /// </summary>
         public static void UseServer(this WebApplication app)
         {
@@ -271,7 +274,6 @@ namespace TelviDor.WebApi
             app.UseWebSockets();
             app.UseMiddleware<VersionControlMiddleware>();
             app.UseMiddleware<ServerActivationMiddleware>();
-            app.UseMiddleware<CallCenterActivationMiddleware>();
             app.UseMiddleware<TerminalMiddleware>();
 
             var textProtocol = new PlainTextWebSocketSubprotocol();

@@ -49,6 +49,7 @@ namespace Telvidor.Application.Contract.Services
         Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCanceledReport(ReportCanceledQuery reportCanceledQuery);
 
         Task<List<ProductCoefficientReportModel>> GenerateProductCoefficientReport(DateTime from, DateTime to);
-        Task<PaginationIncomeObject<IngredientIncomeDto>> GenerateIngredientIncomeReport(DateTime from, DateTime to, int currentPage, int pageSize, int categoryId, int warehouseId, bool ignorePagination);
+        Task<ReportPreOrderDetail> GeneratePreOrderDetailReport(int id);
+        Task<ReportOrderDetailDto> GetOrderDetail(int orderId);
     }
 }

@@ -58,56 +58,171 @@ namespace Telvidor.Application.Services
             return models;
         }
 
-        public async Task<PaginationIncomeObject<IngredientIncomeDto>> GenerateIngredientIncomeReport(DateTime from, DateTime to,
-            int currentPage, int pageSize, int categoryId, int warehouseId, bool ignorePagination)
+        public async Task<ReportPreOrderDetail> GeneratePreOrderDetailReport(int id)
         {
-            // Lines of canceled incomes are left out; categoryId and warehouseId 0 mean "all".
-            var items = _dbContext.IncomeItems
-                .Where(x => x.Income.IncomeStatus != IncomeStatus.Canceled)
-                .Where(x => x.Income.Created >= from && x.Income.Created <= to)
-                .WhereIf(warehouseId != 0, x => x.Income.WarehouseId == warehouseId)
-                .WhereIf(categoryId != 0, x => x.Ingredient.IngredientCategoryIngredients.Any(c => c.IngredientCategoryId == categoryId));
-
-            // The line amount is boxes times box price (as the provider balance is counted); the
-            // count is in the ingredient's own unit.
-            var grouped = items.GroupBy(x => x.IngredientId)
-                .Select(x => new
+            // Service total is the pre-order's percentage of the lines flagged for service, as for orders.
+            return await _dbContext.PreOrders.AsNoTracking()
+                .Where(x => x.Id == id)
+                .Select(x => new ReportPreOrderDetail
                 {
-                    IngredientId = x.Key,
-                    IncomeCount = x.Sum(t => t.Quantity),
-                    Total = x.Sum(t => t.IncomedQuantity * t.Price)
-                });
+                    PreOrderId = x.Id,
+                    CreatedAt = x.CreatedAt,
+                    ReservedAt = x.ReservedAt,
+                    Comment = x.Comment,
+                    TableTitle = x.TableModelId != null ? x.TableModel.Title : null,
+                    HallTitle = x.TableModelId != null ? x.TableModel.Hall.Title : null,
+                    OrderType = x.OrderType,
+                    CustomerAddress = x.CustomerAddressId != null ? x.CustomerAddress.Address : null,
+                    CustomerPhoneNumber = x.CustomerId != null ? x.Customer.PhoneNumber : null,
+                    DeliveryPrice = x.DeliveryPrice,
+                    Total = x.Total,
+                    ServiceTotal = x.PreOrderItems.Where(i => i.UseInServicePercentage).Sum(i => i.Total) * x.ServicePercentage / 100,
+                    DiscountTotal = x.DiscountTotal,
+                    PrePayments = x.PrePayments.Select(t => new PrePaymentGetDtoEx
+                    {
+                        Id = t.Id,
+                        Amount = t.PaymentAmount,
+                        PaymentMethodId = t.PaymentMethodId,
+                        PaymentMethodTitle = t.PaymentMethod.Title,
+                        CreatedAt = t.CreatedAt,
+                        PreOrderId = t.PreOrderId,
+                        PaymentType = t.PaymentMethod.Type,
+                        GuidId = t.PaymentMethod.GuidId,
+                        WorkerName = t.Worker.Name,
+                        State = t.State
+                    }).ToList(),
+                    OrderItems = x.PreOrderItems.Select(i => new OrderItemReportDto
+                    {
+                        Id = i.Id,
+                        ProductTitle = i.Product.Title,
+                        Count = i.Count,
+                        Price = i.Price,
+                        Total = i.Total,
+                        Created = i.CreatedAt,
+                        UsedInServicePercentage = i.UseInServicePercentage,
+                        Modifiers = i.PreOrderItemModifiers.Select(m => new OrderItemModifierReportDto
+                        {
+                            ModifierId = m.ModifierProductId,
+                            Title = m.ModifierProduct.Title,
+                            Amount = m.Amount,
+                            Price = m.Price,
+                            Total = (m.Amount > m.FreeAmount ? m.Amount - m.FreeAmount : 0) * m.Price
+                        }).ToList()
+                    }).ToList()
+                })
+                .FirstOrDefaultAsync();
+        }
 
-            var page = grouped.OrderByDescending(x => x.Total).AsQueryable();
-            if (!ignorePagination)
-                page = page.Skip((currentPage - 1) * pageSize).Take(pageSize);
-            var rows = await page.ToListAsync();
-
-            var ids = rows.Select(x => x.IngredientId).ToList();
-            var ingredients = await _dbContext.Ingredients.AsNoTracking().Include(x => x.UnitType)
-                .Where(x => ids.Contains(x.Id))
-                .ToDictionaryAsync(x => x.Id, x => new IngredientDto
+        public async Task<ReportOrderDetailDto> GetOrderDetail(int orderId)
+        {
+            // Service total is the order's percentage of the items flagged for service.
+            return await _dbContext.Orders.AsNoTracking()
+                .Where(x => x.Id == orderId)
+                .Select(x => new ReportOrderDetailDto
                 {
                     Id = x.Id,
-                    Title = x.Title,
-                    UnitType = x.UnitType,
-                    UnitTypeId = x.UnitTypeId,
-                    IngredientType = x.IngredientType
-                });
-
-            return new PaginationIncomeObject<IngredientIncomeDto>
-            {
-                Items = rows.Select(x => new IngredientIncomeDto
-                {
-                    Ingredient = ingredients.GetValueOrDefault(x.IngredientId),
-                    IncomeCount = x.IncomeCount,
+                    SyncId = x.SyncId,
+                    Restored = x.Restored,
+                    ExternalName = x.ExternalName,
+                    ExternalOrderId = x.ExternalOrderId,
+                    WaiterPercent = x.WaiterPercent,
+                    WorkerCreatedPercent = x.WorkerCreatedPercent,
+                    WorkerClosedPercent = x.WorkerClosedPercent,
+                    CourierName = x.CourierId != null ? x.Courier.Name : null,
+                    CustomerName = x.CustomerId != null ? x.Customer.FIO : null,
+                    CustomerPhoneNumber = x.CustomerId != null ? x.Customer.PhoneNumber : null,
+                    CustomerAddress = x.CustomerAddressId != null ? x.CustomerAddress.Address : null,
+                    DeliverStart = x.DeliverStart,
+                    DeliverEnd = x.DeliverEnd,
+                    DeliveryPriceIncluded = x.DeliveryPriceIncluded,
+                    DeliverPrice = x.DeliverPrice,
                     Total = x.Total,
-                    AveragePrice = x.IncomeCount != 0 ? Math.Round(x.Total / x.IncomeCount, 2) : 0
-                }).ToList(),
-                ItemsCount = await grouped.CountAsync(),
-                TotalQuantity = await items.SumAsync(x => x.Quantity),
-                TotalAmount = await items.SumAsync(x => x.IncomedQuantity * x.Price)
-            };
+                    ItemTotal = x.ItemTotal,
+                    TotalDiscount = x.TotalDiscount,
+                    DiscountPercent = x.DiscountPercent,
+                    DiscountAmount = x.DiscountAmount,
+                    LoyaltyDiscount = x.LoyaltyDiscount,
+                    OrderNumber = x.OrderNumber,
+                    WaiterName = x.WaiterId != null ? x.Waiter.Name : null,
+                    Table = x.TableModelId != null ? x.TableModel.Title : null,
+                    Hall = x.TableModelId != null ? x.TableModel.Hall.Title : null,
+                    ServicePercentage = x.ServicePercentage,
+                    ServiceTotal = x.OrderItems.Where(i => i.UseInServicePercentage).Sum(i => i.Total) * x.ServicePercentage / 100,
+                    ServiceItemCost = x.ServiceItemCost,
+                    CompId = x.CompId,
+                    Change = x.Change,
+                    CreatedWorkerFIO = _dbContext.Workers.Where(w => w.Id == x.WorkerCreateId).Select(w => w.Name).FirstOrDefault(),
+                    ClosedWorkerFIO = _dbContext.Workers.Where(w => w.Id == x.WorkerCloseId).Select(w => w.Name).FirstOrDefault(),
+                    Canceled = x.IsCanceled,
+                    CancelReason = x.CancelReasonId != null
+                        ? new CancelReasonInOrderDto
+                        {
+                            Id = x.CancelReason.Id,
+                            ReasonName = x.CancelReason.Title,
+                            Comment = x.CancelComment,
+                            WithWriteoff = x.ShouldWriteOffStock
+                        }
+                        : null,
+                    Created = x.Created,
+                    Closed = x.Closed,
+                    IsCallCenter = x.ExternalOrder == ExternalOrderType.CallCenter,
+                    IsFiskal = x.SendedToTax,
+                    OrderType = x.OrderType,
+                    HasDebt = x.OrderDebt != null,
+                    DebtAmount = x.OrderDebt != null ? x.OrderDebt.Amount : 0,
+                    PayedDebtAmount = x.OrderDebt != null ? x.OrderDebt.PayedOrderDebts.Sum(p => p.Amount) : 0,
+                    Debt = x.OrderDebt != null
+                        ? new OrderDebtReportDto
+                        {
+                            Amount = x.OrderDebt.Amount,
+                            Created = x.OrderDebt.Created,
+                            DueDate = x.OrderDebt.DueDate,
+                            FullyPaid = x.OrderDebt.FullyPaid,
+                            Comment = x.OrderDebt.Comment,
+                            CustomerName = x.OrderDebt.Customer.FIO,
+                            CustomerPhoneNumber = x.OrderDebt.Customer.PhoneNumber,
+                            WorkerName = x.OrderDebt.Worker.Name,
+                            Payments = x.OrderDebt.PayedOrderDebts.Select(p => new OrderDebtPaymentReportDto
+                            {
+                                Created = p.Created,
+                                PaymentMethodTitle = p.PaymentMethod.Title,
+                                WorkerName = p.Worker.Name,
+                                Amount = p.Amount
+                            }).ToList()
+                        }
+                        : null,
+                    PreOrder = x.PreOrder != null,
+                    WorkerShiftId = x.WorkerShiftId,
+                    Comment = x.Comment,
+                    HasService = x.HasService,
+                    GuestCount = x.GuestCount,
+                    IsUnioned = x.IsUnioned,
+                    OrderItems = x.OrderItems.Select(i => new OrderItemReportDto
+                    {
+                        Id = i.Id,
+                        GuestIdentity = i.GuestIdentity,
+                        SelfPrice = i.SelfPrice,
+                        ProductTitle = i.Product.Title,
+                        Count = i.Count,
+                        Price = i.Price,
+                        Total = i.Total,
+                        WorkerFIO = i.WorkerId != null ? i.Worker.Name : null,
+                        IsTakeAway = i.IsTakeAway,
+                        UsedInServicePercentage = i.UseInServicePercentage,
+                        Created = i.Created,
+                        Modifiers = i.OrderItemModifiers.Select(m => new OrderItemModifierReportDto
+                        {
+                            ModifierId = m.ModifierProductId,
+                            Title = m.ModifierProduct.Title,
+                            Amount = m.Amount,
+                            Price = m.Price,
+                            Total = m.Total
+                        }).ToList()
+                    }).ToList(),
+                    Payments = x.OrderPayments.Select(p => new PaymentAmountAndType(p.PaymentMethod.Type, p.PaymentMethod.Title,
+                        p.PaymentMethodId, p.PaymentAmount)).ToList()
+                })
+                .FirstOrDefaultAsync();
         }
     }
 }

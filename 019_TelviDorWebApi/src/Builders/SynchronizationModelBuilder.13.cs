@@ -8,6 +8,7 @@ using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
+using TelviDor.WebApi.Mapper.V2;
 using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Builders
@@ -128,6 +129,11 @@ namespace TelviDor.WebApi.Builders
             // IEnumerable is covariant, so an empty sequence of AccountTransactionDto satisfies
             // IEnumerable<IDto>.
             return Enumerable.Empty<AccountTransactionDto>();
+        }
+
+        private AccountTransactionDto CreateDto(AccountTransaction accountTransaction)
+        {
+            return accountTransaction.MapAccountTransaction();
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Synchronization.Api.Contracts.Models.V2;
+using TelviDor.WebApi.Mapper.V2;
 using Microsoft.EntityFrameworkCore;
 
 #nullable enable
@@ -70,7 +71,7 @@ namespace TelviDor.WebApi.Builders
                 .ToDictionaryAsync(t => t.Id, t => t.SyncId);
 
             // Select is deferred, so the mapping runs only when the caller enumerates the result.
-            return transactions.Select(t => t.MapTransactionHistory());
+            return transactions.Select(t => t.MapAccountTransactionHistory());
         }
     }
 }

@@ -24,7 +24,7 @@ namespace TelviDor.WebApi.Builders
         {
             // Completed and canceled orders are filtered in the database query, so they never
             // reach the mapper.
-            var orders = await _context.Set<Order>()
+            var orders = await _dbContext.Set<Order>()
                 .Where(o => o.OrderStatus != OrderStatus.Completed && o.OrderStatus != OrderStatus.Canceled)
                 .ToListAsync();
 

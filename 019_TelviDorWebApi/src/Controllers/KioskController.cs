@@ -173,7 +173,7 @@ namespace TelviDor.WebApi.Controllers
 
             var kioskSetting = new KioskSettingDto
             {
-                KioskUISetting = Map(kioskUISetting, baseUrl),
+                KioskUISetting = KioskController.Map(kioskUISetting, baseUrl),
                 PackageSetting = new KioskPackageSettingDto
                 {
                     MinimumOrderAmount = kioskProductPackageSetting.MinimumOrderAmount,

@@ -160,7 +160,7 @@ namespace TelviDor.WebApi.Controllers
             // stays as it was.
             if (updateKioskSettingDto.KioskUISetting.HeaderImageChanged)
             {
-                _kioskMediaService.DeleteImages(kioskSetting.HeaderImageLogo);
+                _kioskMediaService.DeleteImages(new[] { kioskSetting.HeaderImageLogo });
 
                 if (updateKioskSettingDto.KioskUISetting.HeaderImage != null)
                 {
@@ -171,7 +171,7 @@ namespace TelviDor.WebApi.Controllers
 
             if (updateKioskSettingDto.KioskUISetting.ModalImageChanged)
             {
-                _kioskMediaService.DeleteImages(kioskSetting.ModalImageLogo);
+                _kioskMediaService.DeleteImages(new[] { kioskSetting.ModalImageLogo });
 
                 if (updateKioskSettingDto.KioskUISetting.ModalImage != null)
                 {
@@ -248,7 +248,7 @@ namespace TelviDor.WebApi.Controllers
 
                 if (item.IsImageChanged && item.Media != null)
                 {
-                    _kioskMediaService.DeleteImages(mediaEntity.Path);
+                    _kioskMediaService.DeleteImages(new[] { mediaEntity.Path });
 
                     (string Path, string Hash) = _kioskMediaService.SaveImage(item.Media, item.Format);
 

@@ -1052,8 +1052,8 @@ namespace TelviDor.WebApi.Controllers
         [HttpPost("create-recipe")]
         public async Task<IActionResult> CreateRecipeForProduct(CreateRecipeProduct createRecipeProduct)
         {
-            // Recipe creation is only allowed when the application state is Instance.
-            if (_applicationStateProvider.ApplicationState is not ApplicationState.Instance)
+            // Recipe creation is only allowed outside the call centre.
+            if (_applicationStateProvider.ApplicationState is not ApplicationState.FoodPoint)
             {
                 return BadRequest(Result.CreateFail(Constants.NoAccess));
             }
@@ -1109,7 +1109,7 @@ namespace TelviDor.WebApi.Controllers
             };
 
             var result = await _recipeService
-                .CreateRecipe(new RecipePresentation(DateTime.Now, WriteOffMethod.ProductLeftovers, productId: product.Id, quantityRemainingsProductId: null, portionYield: 1, recipeItems));
+                .CreateRecipe(new RecipePresentation(DateTime.Now, WriteOffMethod.ProductLeftovers, productId: product.Id, ingredientId: null, portionYield: 1, recipeItems));
 
             return result.IsSuccess ? Ok(Result.Success) : BadRequest(result);
         }

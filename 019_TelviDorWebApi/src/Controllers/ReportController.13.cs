@@ -4,13 +4,16 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.Enums;
 using TelviDor.Shared.Models;
 using TelviDor.VCR;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
+#if false // no ReportDTO type in this version
 using ReportDTO = TelviDor.Shared.Models.ReportDTO;
+#endif
 using OrderFilterDTO = TelviDor.Shared.Models.OrderFilterDTO;
 using ReportOrderType = TelviDor.Shared.Models.ReportOrderType;
 using ReportIngredientDetailModel = TelviDor.Shared.Models.ReportIngredientDetailModel;
@@ -35,7 +38,7 @@ namespace TelviDor.WebApi.Controllers
                     {
                         Closed = x.Closed,
                         Created = x.Created,
-                        IsCallCenter = (ExternalOrderStatus) x.ExternalOrder == ExternalOrderStatus.Completed,
+                        IsCallCenter = x.ExternalOrder == ExternalOrderType.CallCenter,
                         OrderNumber = x.OrderNumber,
                         OrderType = x.OrderType,
                         Total = x.Total,
@@ -62,6 +65,7 @@ namespace TelviDor.WebApi.Controllers
             return result;
         }
 
+#if false // other version (bill amounts, DiscountsDto, PrePayment.IsActive/IsPaid, Order.InvoiceId); nothing calls these
         [NonAction]
         public async Task<IEnumerable<ReportOrderType>> GetOrderTypesReport(DateTime @from, DateTime to)
         {
@@ -205,5 +209,6 @@ namespace TelviDor.WebApi.Controllers
                 .AsNoTracking();
             return q;
         }
+#endif
     }
 }

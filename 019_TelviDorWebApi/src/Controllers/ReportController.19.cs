@@ -12,6 +12,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+#if false // other version (ReportTableOrderModel debt fields, Order.TotalOrderCost); no client calls POST report/GetOrders
         [HttpPost, Route("GetOrders")]
         public async Task<PaginationTableOrderObject<ReportTableOrderModel>> GetReportGridOrders(
             [FromBody] ReportOrderDebtQuery requestQuery)
@@ -86,6 +87,7 @@ namespace TelviDor.WebApi.Controllers
             };
             return paginationOrder;
         }
+#endif
 
         /// <summary>
         /// Mirrors GetOrders with the same filters, order and paging, but returns ReportDebt rows

@@ -55,7 +55,7 @@ namespace TelviDor.WebApi.Controllers
         public async Task<ReportOverall> GenerateOverallReport([FromQuery] ReportOverallQuery reportOverallQuery)
             => await _reportService.GenerateOverallReport(reportOverallQuery);
 
-#if false // other version (ReportDebt.TotalPrice/Full/Cashier/Status, OrderState/OrderChannel, paged debt query fields); no screen calls report/debt
+#if false // other version (ReportDebt.TotalPrice/Full/Cashier/Status, OrderState/OrderChannel); GET report/debt is served below by GetReportGridDebt (ReportController.19.cs)
         [HttpGet("debt")]
         public async Task<PaginationDebtObject<ReportDebt>> GenerateDebtReport([FromQuery]ReportOrderDebtQuery requestQuery)
         {
@@ -119,6 +119,10 @@ namespace TelviDor.WebApi.Controllers
             );
         }
 #endif
+        [HttpGet("debt")]
+        public Task<PaginationDebtObject<ReportDebt>> GenerateDebtReport([FromQuery] ReportOrderDebtQuery requestQuery)
+            => GetReportGridDebt(requestQuery);
+
         [HttpGet("debt/{debtId}")]
         public async Task<IActionResult> GenerateDebtReport(int debtId)
         {
@@ -206,18 +210,16 @@ namespace TelviDor.WebApi.Controllers
         /// </summary>
         [HttpGet("ingredient-income")]
         public async Task<PaginationIncomeObject<TelviDor.Shared.DTO.IngredientIncomeDto>> GenerateIngredientIncomeReport(DateTime from, DateTime to, int currentPage, int pageSize, int categoryId, int warehouseId, bool ignorePagination = false)
-            => await _reportService.GenerateIngredientIncomeReport(from, to, currentPage, pageSize, categoryId, warehouseId, ignorePagination);
+            => await GetIncomingReport(from, to, categoryId, warehouseId, ignorePagination, currentPage, pageSize);
 
 
-#if false // IReportService.GenerateReportByProductsPerDayOfWeek is not written (no screen calls this route)
         /// <summary>
         /// Only a start date and a single weekday are taken. The service decides how far the range
         /// reaches from fromDate.
         /// </summary>
         [HttpGet("by-products-per-day-of-week")]
         public async Task<IEnumerable<ReportProductsByDayOfWeek>> GenerateReportByProductsPerDayOfWeek(DateTime fromDate, DayOfWeek dayOfWeek, int categoryId)
-            => await _reportService.GenerateReportByProductsPerDayOfWeek(fromDate, dayOfWeek, categoryId);
-#endif
+            => await GetProductsSoldInPeriodReport(fromDate, categoryId, dayOfWeek);
 
         [HttpGet("pre-order")]
         public async Task<PaginationPreOrderObject<PreOrderReport>> GenereatePreOrderReport(DateTime from, DateTime to, int currentPage, int pageSize)
@@ -237,11 +239,9 @@ namespace TelviDor.WebApi.Controllers
             => await _reportService.GeneratePreorderOverallPerTime(reportPreOrderPerTimeQuery);
 
 
-#if false // IReportService.GeneratePreOrderDetailReport is not written (no screen calls report/{id}/pre-order)
         [HttpGet("{id}/pre-order")]
         public async Task<ReportPreOrderDetail> GeneratePreOrderDetail(int id)
             => await _reportService.GeneratePreOrderDetailReport(id);
-#endif
 
 
 

@@ -1,5 +1,6 @@
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models.ReportModels;
 using Microsoft.AspNetCore.Http;
@@ -14,6 +15,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
+#if false // other version (Dapper LocalDbTransactionParameter/QueryResultAsync, ProductsByDayOfWeekInfo); GET report/by-products-per-day-of-week is served by GetProductsSoldInPeriodReport in ReportController.22.cs
         [HttpGet("ProductsByDayOfWeek")]
         public async Task<IEnumerable<ReportProductsByDayOfWeek>> GetProductsByDayOfWeek(DateTime fromDate,
             DayOfWeek dayOfWeek, int categoryId = 0)
@@ -44,6 +46,7 @@ namespace TelviDor.WebApi.Controllers
                 })
             });
         }
+#endif
 
 
 
@@ -53,7 +56,7 @@ namespace TelviDor.WebApi.Controllers
         {
             // Only closed deliveries count. Both bounds compare dates only, so every delivery
             // created on the day "to" is included.
-            var query = _dbContext.IncomeItems.Where(x => x.Income.IncomeStatus == IncomeState.Closed)
+            var query = _dbContext.IncomeItems.Where(x => x.Income.IncomeStatus == IncomeStatus.Accepted)
                 .Where(x => x.Income.Created.Date >= from.Date && x.Income.Created.Date <= to.Date);
 
             // A categoryId or warehouseId of 0 means no filter.

@@ -77,6 +77,7 @@ namespace TelviDor.WebApi.Controllers
             return result.OrderBy(x => x.ProductTitle);
         }
 
+#if false // other version (ReportModifierGroupItemModel/ModifierGroupReportItems not in this program); no client calls these routes
         [Route("report/modifierGroups")]
         public async Task<PaginationPreOrderObject<ReportModifierGroupItemModel>> GetModifierGroups(
             DateTime from, DateTime to, int currentPage, int pageSize
@@ -179,7 +180,9 @@ namespace TelviDor.WebApi.Controllers
                 pageSize,
                 currentPage);
         }
+#endif
 
+#if false // other version (PreOrder.IsPayed/TransactionDate/IsCanceled, PreOrderReport fields, TelvidorException); no client calls report/preOrder or report/hide/{id}
         [Route("preOrder")]
         public async Task<PaginationPreOrderObject<PreOrderReport>> GetPreOrders(
             DateTime from, DateTime to, int currentPage, int pageSize)
@@ -243,6 +246,7 @@ namespace TelviDor.WebApi.Controllers
 
             return NoContent();
         }
+#endif
     }
 #pragma warning restore 1591
 }

@@ -41,7 +41,6 @@ namespace TelviDor.WebApi.Controllers
             _shiftService = shiftService;
         }
 
-#if false // IReportService.GetOrderDetail is not written (no screen calls report/order/{id}/detail)
         [HttpGet("order/{orderId}/detail")]
         public async Task<ReportOrderDetailDto> GetOrderDetail(int orderId)
         {
@@ -59,7 +58,6 @@ namespace TelviDor.WebApi.Controllers
 
             return null;
         }
-#endif
 
 
 #if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); no screen calls it
@@ -576,13 +574,12 @@ namespace TelviDor.WebApi.Controllers
             return null;
         }
 
-#if false // IReportService.FilterOrder is not written (no screen calls report/filter-order)
         [HttpGet("filter-order")]
         public async Task<PaginationObject<OrderFilterDTO>> FilterOrder(string orderNumber, int currentPage, int pageSize)
         {
             try
             {
-                return await _reportService.FilterOrder(orderNumber, currentPage, pageSize);
+                return await FilterOrderByNumber(orderNumber, currentPage, pageSize);
             }
             catch (Exception e)
             {
@@ -592,7 +589,6 @@ namespace TelviDor.WebApi.Controllers
 
             return null;
         }
-#endif
 
         [HttpGet("report-ordertype")]
         public async Task<IEnumerable<ReportOrderType>> GenerateReportByOrderType(DateTime from, DateTime to)

@@ -14,7 +14,7 @@ namespace TelviDor.WebApi.Services
             int? workerCreateId,
             bool isNewOrder,
             string kitchenComment,
-            bool isYandex)
+            bool isYandex = false)
         {
             Id = id;
             TableModelId = tableModelId;

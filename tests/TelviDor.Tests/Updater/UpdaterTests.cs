@@ -47,7 +47,7 @@ namespace TelviDor.Tests.Updater
                 }
             });
 
-            var main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            var main = typeof(TelviDor.Updater.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             // The updater waits for a key at its end; with no console to read, that wait throws.
             await Assert.ThrowsAsync<InvalidOperationException>(() => (Task)main.Invoke(null, new object[] { Array.Empty<string>() }));
             listener.Stop();
@@ -57,7 +57,7 @@ namespace TelviDor.Tests.Updater
         [Fact]
         public async Task Main_UnpacksANewerPatchAndRecordsItsVersion_AndSkipsTheSameVersion()
         {
-            var target = Program.GetFullPath();
+            var target = TelviDor.Updater.Program.GetFullPath();
             var marker = Path.Combine(target, "patched", "marker.txt");
             if (File.Exists(marker)) File.Delete(marker);
             using var zip = new MemoryStream();

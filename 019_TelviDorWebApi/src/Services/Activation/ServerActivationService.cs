@@ -244,7 +244,16 @@ namespace TelviDor.WebApi.Services.Activation
 
         public async Task CheckServerKey()
         {
-            IsServerKeyValid = await this.ValidateServerKey();
+            try
+            {
+                IsServerKeyValid = await this.ValidateServerKey();
+            }
+            catch (InvalidOperationException ex)
+            {
+                // Without the HMAC secret (KeyParserHelper.ServerKey) no key can be verified, so none is valid.
+                _logger.LogError(ex, "Server key cannot be verified");
+                IsServerKeyValid = false;
+            }
         }
 
         /// <summary>

@@ -206,7 +206,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
 
             var printModel = await _dbContext.GenerateKitchenModel(kitchenOrderData);
             var container = Telvidor.Application.Contract.Models.OrderItemContainer.Create(orderItems);
-            var orderItemChangingEntity = new OrderItemChangingEntity(order, isNew: true, orderFromCallCenter.CommentToKitchen);
+            var orderItemChangingEntity = new OrderItemChangingEntity(order, isNewOrder: true, orderFromCallCenter.CommentToKitchen);
 
             _kitchenPrintService.Print(printModel);
             await _notificationManager.NotifyKitchenDesktopOrderCreatedOrUpdated(orderItemChangingEntity, container, dbOrder?.Id);

@@ -647,7 +647,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
             }
 
             return OrderItemContainer.Create(newOrderItemsDto,
-                removedOrderItems: removedOrderItemsDto);
+                null, removedOrderItemsDto);
         }
 
         private void UpdateOrderPaymentsIfNeeded(Order order, Order newOrder)

@@ -340,8 +340,8 @@ public class LoyaltyService : ILoyaltyService
             ProviderType =
                 TelviDor.Domain.Enumerations.LoyaltyProviderType.Evnovik,
 
-            PointsRedeemed = redeemResult.AmountRedeemed,
-            RemainingBalance = redeemResult.NewBalance,
+            PointsRedeemed = (int)redeemResult.AmountRedeemed,
+            RemainingBalance = (int)redeemResult.NewBalance,
 
             Status =
                 TelviDor.Domain.Enumerations.LoyaltyRedemptionStatus.Success,

@@ -187,8 +187,8 @@ namespace TelviDor.WebApi.Services.VCR
                 Payments = vCRModel.Payments.Select(p => new EvnovikVCRPayment
                 {
                     Amount = p.Value,
-                    CardType = p.CardType == VCRCardType.Ucard ? EvnovikVCRCardType.Ucard: EvnovikVCRCardType.UnionPay,
-                    Type= p.PaymentType == VcrPaymentType.Sale ? EvnovikVCRSalePaymentType.Receipt: EvnovikVCRSalePaymentType.CreditCard
+                    CardType = p.CardType == VCRCardType.Coorporate ? EvnovikVCRCardType.Coorpote : EvnovikVCRCardType.Private,
+                    Type= p.PaymentType == VcrPaymentType.Cash ? EvnovikVCRSalePaymentType.Cash : EvnovikVCRSalePaymentType.Card
                 })
             };
 

@@ -1,0 +1,60 @@
+using Microsoft.EntityFrameworkCore;
+using Telvidor.Application.Contract.Services;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Shared.DTO;
+using TelviDor.Tests.Server;
+using Xunit;
+
+namespace TelviDor.Tests.Application
+{
+    /// <summary>Selling a product with a recipe writes its ingredients off the product's warehouse (IOrderOutcomeService).</summary>
+    [Collection("server")]
+    public class WarehouseConsumptionTests
+    {
+        private readonly IServiceProvider _services;
+        public WarehouseConsumptionTests(ServerFixture fixture) => _services = fixture.Services;
+
+        [Fact]
+        public async Task OrderOutcome_WritesOffRecipeIngredients_ExpandsSemiProductRecipe_RestoreGivesThemBack()
+        {
+            var warehouse = await _services.Add(new Warehouse { Title = "Kitchen" });
+            var flour = await _services.Add(new Ingredient { Title = "Flour" });
+            var dough = await _services.Add(new Ingredient { Title = "Dough" });
+            var water = await _services.Add(new Ingredient { Title = "Water" });
+            await _services.Add(new IngredientWarehouse { IngredientId = flour.Id, WarehouseId = warehouse.Id, Count = 10m });
+            // The semi-product is written off by its own recipe: 0.5 water per 2 portions.
+            await _services.Add(new Recipe { IngredientId = dough.Id, PortionYield = 2, TotalYield = 2, WriteOffMethod = WriteOffMethod.Ingredient,
+                RecipeItems = new List<RecipeItem> { new() { IngredientId = water.Id, QuantityInPackaging = 0.5m } } });
+            var pie = await _services.AddProduct(20m, warehouse.Id);
+            await _services.Add(new Recipe { ProductId = pie.Id, PortionYield = 1, TotalYield = 1,
+                RecipeItems = new List<RecipeItem> { new() { IngredientId = flour.Id, QuantityInPackaging = 0.3m }, new() { IngredientId = dough.Id, QuantityInPackaging = 0.2m } } });
+            var noRecipe = await _services.AddProduct(5m, warehouse.Id);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = await _services.AdminId(), OrderType = OrderType.TakeAway,
+                OrderItems = new[] { AppData.Item(pie, 2), AppData.Item(pie, 1), AppData.Item(noRecipe, 4) }
+            });
+
+            await _services.Use<IOrderOutcomeService, OrderOutCome>(s => s.MakeOutcomeByOrderId(order.OrderId));
+
+            // 3 pies: flour 3 * 0.3 = 0.9 from 10; dough 3 * 0.2 = 0.6 -> water 0.6 * 0.5 / 2 = 0.15 (new row, negative).
+            var counts = await Counts(warehouse.Id);
+            Assert.Equal(9.1m, counts[flour.Id]);
+            Assert.Equal(-0.15m, counts[water.Id]);
+            Assert.False(counts.ContainsKey(dough.Id));
+            var outcome = await _services.Db(db => db.OrderOutComes.Include(t => t.OrderOutComeItems).SingleAsync(t => t.OrderId == order.OrderId));
+            Assert.Equal(new[] { (flour.Id, 0.9m), (water.Id, 0.15m) },
+                outcome.OrderOutComeItems.OrderBy(t => t.IngredientId).Select(t => (t.IngredientId, t.TotalConsumeCount)));
+
+            await _services.Use<IOrderOutcomeService, int>(async s => { await s.RestoreIngredientsAndSemiProductsByOrderId(order.OrderId); return 0; });
+
+            counts = await Counts(warehouse.Id);
+            Assert.Equal((10m, 0m), (counts[flour.Id], counts[water.Id]));
+            Assert.False(await _services.Db(db => db.OrderOutComes.AnyAsync(t => t.OrderId == order.OrderId)));
+        }
+
+        private Task<Dictionary<int, decimal>> Counts(int warehouseId) =>
+            _services.Db(db => db.IngredientWarehouses.Where(t => t.WarehouseId == warehouseId).ToDictionaryAsync(t => t.IngredientId, t => t.Count));
+    }
+}

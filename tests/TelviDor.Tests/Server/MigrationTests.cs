@@ -1,0 +1,51 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Npgsql;
+using TelviDor.Domain.Entities;
+using TelviDor.Infrastructure.Context;
+using TelviDor.Shared.Services;
+using TelviDor.WebApi.HostedServices;
+using Xunit;
+
+namespace TelviDor.Tests.Server
+{
+    // Issue 7: the server's own migration and seed on a fresh database.
+    [Collection("server")]
+    public class MigrationTests(ServerFixture fixture)
+    {
+        [Fact]
+        public async Task Start_MigratesAndSeedsAFreshDatabase_AndASecondRunChangesNothing()
+        {
+            using var scope = fixture.CreateScope();
+            var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
+            Assert.Empty(await db.Database.GetPendingMigrationsAsync());
+            var admin = await db.Workers.Include(t => t.Permissions).AsNoTracking().SingleAsync(t => t.Code == "1234");
+            Assert.Equal(("Admin", WorkerType.Admin), (admin.Name, admin.WorkerType));
+            Assert.Equal(Permissions.All().OrderBy(t => t), admin.Permissions.Select(t => t.Name).OrderBy(t => t));
+
+            var before = await RowCounts();
+            var migration = fixture.Services.GetServices<IHostedService>().OfType<MigrationHostedService>().Single();
+            await migration.StartAsync(CancellationToken.None);
+            Assert.Equal(before, await RowCounts());
+        }
+
+        // Rows per table of the database.
+        private async Task<SortedDictionary<string, long>> RowCounts()
+        {
+            await using var connection = new NpgsqlConnection(fixture.ConnectionString);
+            await connection.OpenAsync();
+            var tables = new List<string>();
+            await using (var command = new NpgsqlCommand("select table_name from information_schema.tables where table_schema = 'public' and table_type = 'BASE TABLE'", connection))
+            await using (var reader = await command.ExecuteReaderAsync())
+                while (await reader.ReadAsync()) tables.Add(reader.GetString(0));
+            var counts = new SortedDictionary<string, long>();
+            foreach (var table in tables)
+            {
+                await using var command = new NpgsqlCommand($"select count(*) from \"{table}\"", connection);
+                counts[table] = (long)await command.ExecuteScalarAsync();
+            }
+            return counts;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System.Runtime.CompilerServices;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
+using Npgsql;
+using TelviDor.WebApi;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TelviDor.Tests.Server
+{
+    [CollectionDefinition("server")]
+    public class ServerCollection : ICollectionFixture<ServerFixture> { }
+
+    /// <summary>
+    /// The whole server, in process on a free loopback port, as its own start builds it
+    /// (AddServer/UseServer, scope and build validation on), over a fresh database that its
+    /// migration hosted service migrates and seeds on start. The licence stays Expired.
+    /// </summary>
+    public class ServerFixture : IAsyncLifetime
+    {
+        private const string Admin = "Host=localhost;Port=5432;Username=postgres;Password=postgres;Database=postgres";
+        private readonly string _database = "telvidor_test_" + Guid.NewGuid().ToString("N");
+        private readonly string _folder = Directory.CreateTempSubdirectory("telvidor-server-").FullName;
+        private WebApplication _app;
+
+        public string ConnectionString => $"Host=localhost;Port=5432;Username=postgres;Password=postgres;Database={_database}";
+        public IServiceProvider Services => _app.Services;
+        public HttpClient Client { get; private set; }
+
+        public IServiceScope CreateScope() => Services.CreateScope();
+
+        public async Task InitializeAsync()
+        {
+            await Execute($"CREATE DATABASE \"{_database}\"");
+
+            // The machine settings of a plain offline food point; no server key and no activation cipher.
+            var registry = Path.Combine(_folder, "registry.json");
+            File.WriteAllText(registry, JsonConvert.SerializeObject(new Dictionary<string, string> { ["OrgCode"] = "test", ["SyncType"] = "offline", ["SBV"] = "1.0.0.0" }));
+            Environment.SetEnvironmentVariable("TELVIDOR_REGISTRY_FILE", registry);
+
+            // What the server's Program does before anything else.
+            AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions
+            {
+                ApplicationName = typeof(ServerStartup).Assembly.GetName().Name,
+                ContentRootPath = _folder,
+                Args = new[] { "--urls", "http://127.0.0.1:0" }
+            });
+            builder.Configuration.AddJsonFile(SettingsFile(), optional: false).AddInMemoryCollection(new Dictionary<string, string>
+            {
+                ["ConnectionStrings:con"] = ConnectionString,
+                ["Updates:RootPath"] = Path.Combine(_folder, "Updates"),
+                ["Updates:UpdaterRootPath"] = Path.Combine(_folder, "UpdaterStorage")
+            });
+            builder.Host.UseDefaultServiceProvider(options => { options.ValidateScopes = true; options.ValidateOnBuild = true; });
+            builder.Services.AddServer(builder.Configuration);
+
+            _app = builder.Build();
+            _app.UseServer();
+            await _app.StartAsync();
+
+            var address = _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            Client = new HttpClient { BaseAddress = new Uri(address) };
+        }
+
+        public async Task DisposeAsync()
+        {
+            Client?.Dispose();
+            if (_app != null)
+            {
+                await _app.StopAsync();
+                await _app.DisposeAsync();
+            }
+            NpgsqlConnection.ClearAllPools();
+            await Execute($"DROP DATABASE IF EXISTS \"{_database}\" WITH (FORCE)");
+            Directory.Delete(_folder, true);
+        }
+
+        private static async Task Execute(string sql)
+        {
+            await using var connection = new NpgsqlConnection(Admin);
+            await connection.OpenAsync();
+            await using var command = new NpgsqlCommand(sql, connection);
+            await command.ExecuteNonQueryAsync();
+        }
+
+        private static string SettingsFile([CallerFilePath] string source = null) =>
+            Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "../../../019_TelviDorWebApi/appsettings.json"));
+    }
+}

@@ -1,0 +1,151 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using Telvidor.Application.Contract.Services;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Infrastructure.Context;
+using TelviDor.Shared.DTO;
+using TelviDor.Tests.Application;
+using TelviDor.Tests.Server;
+using TelviDor.VCR.Services;
+using TelviDor.WebApi.Services;
+using TelviDor.WebApi.Services.VCR;
+using Xunit;
+
+namespace TelviDor.Tests.VCR
+{
+    /// <summary>
+    /// The fiscal sale request built from an order (VCRManager with the Evnovik provider and 005's
+    /// client, as the server creates them), read off the wire at a stand-in register.
+    /// </summary>
+    [Collection("server")]
+    public class VcrSaleRequestTests : IAsyncLifetime
+    {
+        private readonly IServiceProvider _services;
+        private readonly HttpListener _register = new();
+        private readonly List<(string Path, JObject Body)> _requests = new();
+        private VCRSetting _setting;
+        private string _url;
+
+        public VcrSaleRequestTests(ServerFixture fixture) => _services = fixture.Services;
+
+        // Items grouped by product and price; the service percent becomes its own line; the percent
+        // discount is spread over all lines (the last takes the rest); VAT 12% is taken out of each
+        // discounted line; cash goes net of change, cards as one cashless payment.
+        [Fact]
+        public async Task SaleFromDesktop_SendsLinesWithSpreadDiscountAndVat_PaymentsNetOfChange_StoresTheReceipt()
+        {
+            var workerId = await _services.AdminId();
+            var pizza = await _services.AddProduct(60m);
+            var tea = await _services.AddProduct(45.5m, icps: "10901001001000000");
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, ServicePercentage = 10, DiscountPercent = 10, Change = 3,
+                OrderItems = new[] { AppData.Item(pizza, 1), AppData.Item(pizza, 1), AppData.Item(tea, 3, servicePercent: false) },
+                OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Cash), 100m), AppData.Pay(await _services.MethodId(AppData.Card), 144.65m) }
+            });
+
+            var response = await Sell(order.OrderId, workerId);
+
+            Assert.True(response.Success, response.Error);
+            var (path, sale) = Assert.Single(_requests);
+            Assert.Equal("/api/sale", path);
+            Assert.Equal(order.OrderId.ToString(), (string)sale["ExternalId"]);
+            // 120 + 136.50 + service 12 = 268.50; discount 26.85 = 12.00 + 13.65 + 1.20.
+            string Name(JToken i) => (string)i["Name"] == pizza.Title ? "pizza" : (string)i["Name"] == tea.Title ? "tea" : (string)i["Name"];
+            Assert.Equal(new[] { "pizza 2000 12000 1200 1200", "tea 3000 13650 1365 1200", "Обслуживание 1000 1200 120 1200" },
+                sale["Items"]!.Select(i => $"{Name(i)} {i["Quantity"]} {i["Amount"]} {i["Discount"]} {i["VatValue"]}").OrderBy(t => t, StringComparer.Ordinal));
+            // 97.00 cash + 144.65 card = 241.65 = 268.50 - 26.85.
+            Assert.Equal(new[] { "Cash 9700", "Card 14465" }, sale["Payments"]!.Select(p => $"{(EvnovikVCRSalePaymentType)(int)p["Type"]} {p["Amount"]}"));
+
+            // VAT of the net lines: 108.00 -> 11.57, 122.85 -> 13.16, 10.80 -> 1.16.
+            var stored = await _services.Db(db => db.Orders.Include(t => t.VCRSale).FirstAsync(t => t.Id == order.OrderId));
+            Assert.True(stored.SendedToTax);
+            Assert.Equal(25.89m, stored.VATTotal);
+            Assert.Equal(("FS-1", "7", "R-1"), (stored.VCRSale.FiscalSign, stored.VCRSale.RecipeNumber, stored.VCRSale.ResponseId));
+        }
+
+        // A product without ICPS stops the receipt before anything is sent, naming the product.
+        [Fact]
+        public async Task SaleFromDesktop_ProductWithoutIcps_IsRefusedWithoutARequest()
+        {
+            var workerId = await _services.AdminId();
+            var bread = await _services.AddProduct(10m, icps: null);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway,
+                OrderItems = new[] { AppData.Item(bread, 1) }, OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Cash), 10m) }
+            });
+
+            var response = await Sell(order.OrderId, workerId);
+
+            Assert.Equal((false, TelviDor.Shared.Constants.SomeProductsDontHaveIcpsOrBarCodeOrPackageCode, bread.Title), (response.Success, response.ErrorCode, response.Error));
+            Assert.Empty(_requests);
+            Assert.False(await _services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.SendedToTax).FirstAsync()));
+        }
+
+        // As OrderCompleteManager does: complete the order, then fiscalise it in the same scope.
+        private async Task<VCRResponse> Sell(int orderId, int workerId)
+        {
+            var device = await _services.Add(new VCRDevice { Title = "Register", Url = _url, Token = Guid.NewGuid().ToString() });
+            using var scope = _services.CreateScope();
+            var completed = await scope.ServiceProvider.GetRequiredService<IOrderCompleteService>().CompleteOrder(orderId, workerId);
+            Assert.True(completed.IsSuccess, completed.Message);
+            return await scope.ServiceProvider.GetRequiredService<IVCRManager>().SaleFromDesktop(orderId, device);
+        }
+
+        public async Task InitializeAsync()
+        {
+            await _services.OpenShiftOfNewWorker();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+            _register.Prefixes.Add(_url);
+            _register.Start();
+            _ = Task.Run(Answer);
+
+            // What PUT application-setting/vcr does: the active register setting, also in the cache.
+            _setting = await _services.Db(async db =>
+            {
+                var setting = await db.VCRSettings.OrderBy(t => t.Id).FirstAsync();
+                (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent) = (true, VCRType.Evnovik, true, 12m);
+                await db.SaveChangesAsync();
+                return setting;
+            });
+            _services.GetRequiredService<IMemoryCache>().Set("VCR_Setting", _setting);
+        }
+
+        private async Task Answer()
+        {
+            while (_register.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await _register.GetContextAsync(); } catch { return; }
+                using (var reader = new StreamReader(context.Request.InputStream))
+                    _requests.Add((context.Request.Url!.AbsolutePath, JObject.Parse(await reader.ReadToEndAsync())));
+                var body = Encoding.UTF8.GetBytes("{\"Success\":true,\"Data\":{\"Id\":\"R-1\",\"TerminalID\":\"T-1\",\"FiscalSign\":\"FS-1\",\"ReceiptSeq\":\"7\",\"QRCodeURL\":\"https://qr\",\"DateTime\":\"20261214120000\"}}");
+                context.Response.ContentType = "application/json";
+                await context.Response.OutputStream.WriteAsync(body);
+                context.Response.Close();
+            }
+        }
+
+        public async Task DisposeAsync()
+        {
+            _register.Stop();
+            _services.GetRequiredService<IMemoryCache>().Remove("VCR_Setting");
+            await _services.Db(async db =>
+            {
+                var setting = await db.VCRSettings.FindAsync(_setting.Id);
+                (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent) = (false, VCRType.Russian, false, 0m);
+                return await db.SaveChangesAsync();
+            });
+        }
+    }
+}
