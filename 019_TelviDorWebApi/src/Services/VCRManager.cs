@@ -92,7 +92,7 @@ public class VCRManager : IVCRManager
             // CalculatedVatValue is in minor units, so dividing by 100 stores VATTotal in major
             // units; when VAT is off, VATTotal is 0.
             order.VATTotal = (decimal)(vcrModelResult.Value.VATPercent > 0
-                ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100)
+                ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)
                 : 0);
             order.SendedToTax = true;
             // Only SendedToTax and VATTotal are marked as changed on the order.
@@ -157,7 +157,7 @@ public class VCRManager : IVCRManager
                 DateTime = result.SuccessResponse.DateTime
             };
             order.VATTotal = (decimal)(vcrModelResult.Value.VATPercent > 0
-                ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100)
+                ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)
                 : 0);
             order.SendedToTax = true;
             _dbContext.Entry(order).Property(x => x.SendedToTax).IsModified = true;

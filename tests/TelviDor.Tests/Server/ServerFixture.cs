@@ -44,6 +44,8 @@ namespace TelviDor.Tests.Server
             File.WriteAllText(registry, JsonConvert.SerializeObject(new Dictionary<string, string> { ["OrgCode"] = "test", ["SyncType"] = "offline", ["SBV"] = "1.0.0.0" }));
             Environment.SetEnvironmentVariable("TELVIDOR_REGISTRY_FILE", registry);
 
+            // The server's folder layout: its images go under wwwroot.
+            Directory.CreateDirectory(Path.Combine(_folder, "wwwroot"));
             // What the server's Program does before anything else.
             AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
