@@ -223,6 +223,7 @@ namespace TelviDor.WebApi
             services.AddScoped<PrinterUploader>();
             services.AddScoped<IBeforeSyncSender, BeforeSyncSender>();
             services.AddScoped<ICallCenterOrderBuilder, CallCenterOrderBuilder>();
+            services.AddScoped<TelviDor.WebApi.Services.FoodPoint.ICallCenterOrderHandler, CallCenterOrderReciever>();
             services.AddScoped<TelviDor.WebApi.Services.CallCenter.ICallCenterOrderHandler, TelviDor.WebApi.Services.CallCenter.CallCenterOrderHandler>();
             services.AddScoped<ICallCenterOrderManager, CallCenterOrderManager>();
             services.AddScoped<IDesktopOrderManager, DesktopOrderManager>();

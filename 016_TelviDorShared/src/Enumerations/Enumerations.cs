@@ -8,8 +8,9 @@ namespace TelviDor.Shared.Enumerations
     /// </summary>
     public enum SynchronizationType
     {
+        // Offline is "no synchronisation": the default the code checks for (default(SynchronizationType), None).
         None,
-        Offline,
+        Offline = None,
         Online,
         OnlineV2,
         Server,

@@ -1,4 +1,5 @@
 using TelviDor.WebApi.Extenstions;
+using TelviDor.WebApi.Services;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
@@ -17,5 +18,11 @@ namespace TelviDor.WebApi.Controllers
         {
             return Request.GetTerminalToken();
         }
+
+        /// <summary>
+        /// The request's collector of synchronization (call-centre) models.
+        /// </summary>
+        protected ISynchronizationModelCreator SynchronizationModelCreator =>
+            HttpContext.RequestServices.GetRequiredService<ISynchronizationModelCreator>();
     }
 }

@@ -240,6 +240,14 @@ namespace TelviDor.WebApi.Mapper
         /// </summary>
         public static DateTime? SetNullIfMin(this DateTime dateTime) => dateTime == DateTime.MinValue ? null : dateTime;
 
+        public static ReadyProductWarehouseSync Map(this ReadyProductWarehouse warehouse) => new ReadyProductWarehouseSync
+        {
+            Id = warehouse.Id,
+            ProductId = warehouse.ProductId,
+            Remainder = warehouse.Remainder,
+            LastUpdated = warehouse.LastUpdated
+        };
+
         /// <summary>
         /// Items are mapped one by one and materialized into a List, so a null Items collection
         /// throws here instead of producing an empty write-off.

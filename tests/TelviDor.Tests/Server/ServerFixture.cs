@@ -27,6 +27,7 @@ namespace TelviDor.Tests.Server
         private const string Admin = "Host=localhost;Port=5432;Username=postgres;Password=postgres;Database=postgres";
         private readonly string _database = "telvidor_test_" + Guid.NewGuid().ToString("N");
         private readonly string _folder = Directory.CreateTempSubdirectory("telvidor-server-").FullName;
+        private readonly string _workingFolder = Environment.CurrentDirectory;
         private WebApplication _app;
 
         public string ConnectionString => $"Host=localhost;Port=5432;Username=postgres;Password=postgres;Database={_database}";
@@ -44,8 +45,10 @@ namespace TelviDor.Tests.Server
             File.WriteAllText(registry, JsonConvert.SerializeObject(new Dictionary<string, string> { ["OrgCode"] = "test", ["SyncType"] = "offline", ["SBV"] = "1.0.0.0" }));
             Environment.SetEnvironmentVariable("TELVIDOR_REGISTRY_FILE", registry);
 
-            // The server's folder layout: its images go under wwwroot.
+            // The server's folder layout: its images go under wwwroot; it runs from its folder
+            // (the backup job makes a folder beside it).
             Directory.CreateDirectory(Path.Combine(_folder, "wwwroot"));
+            Environment.CurrentDirectory = _folder;
             // What the server's Program does before anything else.
             AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions
@@ -79,6 +82,7 @@ namespace TelviDor.Tests.Server
                 await _app.StopAsync();
                 await _app.DisposeAsync();
             }
+            Environment.CurrentDirectory = _workingFolder;
             NpgsqlConnection.ClearAllPools();
             await Execute($"DROP DATABASE IF EXISTS \"{_database}\" WITH (FORCE)");
             Directory.Delete(_folder, true);

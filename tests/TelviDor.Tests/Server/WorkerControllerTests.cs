@@ -28,8 +28,8 @@ namespace TelviDor.Tests.Server
         public async Task Login_TheSeededAdminWith1234_GivesItAndItsPermissions()
         {
             var result = await Call(c => c.Login(new LoginRequestDto("1234")));
-            var worker = Assert.IsType<OkObjectResult>(result);
-            var value = LoginResult(worker).Value;
+            Assert.IsType<OkObjectResult>(result);
+            var value = LoginResult(result).Value;
             Assert.Equal(("Admin", WorkerType.Admin), (value.Name, value.WorkerType));
             Assert.Equal(Permissions.All().OrderBy(t => t), value.Permissions.OrderBy(t => t));
         }

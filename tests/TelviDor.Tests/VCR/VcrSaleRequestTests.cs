@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
@@ -89,9 +90,71 @@ namespace TelviDor.Tests.VCR
             Assert.False(await _services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.SendedToTax).FirstAsync()));
         }
 
-        // As OrderCompleteManager does: complete the order, then fiscalise it in the same scope.
-        private async Task<VCRResponse> Sell(int orderId, int workerId)
+        // Same receipt rules (fixed discount, delivery line) through the EPOS provider: totals per
+        // payment kind, VAT per line in minor units beside the percent.
+        [Fact]
+        public async Task SaleFromDesktop_Epos_FixedDiscountOnItems_DeliveryLineUndiscounted_ReceivedCashAndCard()
         {
+            var workerId = await _services.AdminId();
+            var steak = await _services.AddProduct(80m);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, DiscountAmount = 10, DeliverPrice = 20, DeliveryPriceIncluded = true,
+                OrderItems = new[] { AppData.Item(steak, 1) },
+                OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Cash), 50m), AppData.Pay(await _services.MethodId(AppData.Card), 40m) }
+            });
+
+            var response = await Sell(order.OrderId, workerId, VCRType.EPOS);
+
+            Assert.True(response.Success, response.Error);
+            var (path, sale) = Assert.Single(_requests);
+            Assert.Equal(("/", "sale", 5000L, 4000L), (path, (string)sale["method"], (long)sale["params"]!["receivedCash"], (long)sale["params"]!["receivedCard"]));
+            // Steak 80.00 less 10.00: VAT of 70.00 = 7.50; delivery 20.00: VAT 2.14.
+            Assert.Equal(new[] { $"{steak.Title} 1000 8000 1000 750 12", "Доставка 1000 2000 0 214 12" },
+                sale["params"]!["items"]!.Select(i => $"{i["name"]} {i["amount"]} {i["price"]} {i["discount"]} {i["vat"]} {i["vatPercent"]}"));
+            var stored = await _services.Db(db => db.Orders.Include(t => t.VCRSale).FirstAsync(t => t.Id == order.OrderId));
+            Assert.Equal((9.64m, "FS-1", "7"), (stored.VATTotal, stored.VCRSale.FiscalSign, stored.VCRSale.ResponseId));
+        }
+
+        // Cancelling a fiscalised (completed) order from outside sends the sale's lines back as a refund that names the
+        // stored receipt; a refunded sale is not refunded again.
+        [Fact]
+        public async Task Refund_AfterCancel_SendsTheReceiptOfTheSale_OnlyOnce()
+        {
+            var workerId = await _services.AdminId();
+            var cake = await _services.AddProduct(25m);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway,
+                OrderItems = new[] { AppData.Item(cake, 2) }, OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Card), 50m) }
+            });
+            Assert.True((await Sell(order.OrderId, workerId)).Success);
+            var sale = _requests.Single().Body;
+            _requests.Clear();
+
+            // As OrderCompleteManager.CancelOrder does for an external cancel: cancel, then refund in the same scope.
+            using var scope = _services.CreateScope();
+            var cancel = new CancelOrderDto(order.OrderId, workerId, false, null, "test") { CancelingFromExternal = true };
+            Assert.True((await scope.ServiceProvider.GetRequiredService<IOrderCancelService>().Cancel(cancel)).IsSuccess);
+            var manager = scope.ServiceProvider.GetRequiredService<IVCRManager>();
+            var refund = await manager.Refund(order.OrderId);
+
+            Assert.True(refund.IsSuccess, refund.Message);
+            var (path, body) = Assert.Single(_requests);
+            Assert.Equal("/api/refund", path);
+            Assert.Equal(sale["Items"]!.ToString(), body["Items"]!.ToString());
+            Assert.Equal(sale["Payments"]!.ToString(), body["Payments"]!.ToString());
+            Assert.Equal(("T-1", 7UL, "FS-1", "20261214120000"), ((string)body["RefundInfo"]!["TerminalID"], (ulong)body["RefundInfo"]!["ReceiptSeq"], (string)body["RefundInfo"]!["FiscalSign"], (string)body["RefundInfo"]!["DateTime"]));
+            Assert.True(await _services.Db(db => db.OrderVCRRefunds.AnyAsync(t => t.OrderVCRSaleId == refund.Value.OrderVCRSaleId)));
+            Assert.False((await manager.Refund(order.OrderId)).IsSuccess);
+            Assert.Single(_requests);
+        }
+
+        // As OrderCompleteManager does: complete the order, then fiscalise it in the same scope.
+        private async Task<VCRResponse> Sell(int orderId, int workerId, VCRType type = VCRType.Evnovik)
+        {
+            _setting.VCR = type;
+            await _services.Db(async db => { (await db.VCRSettings.FindAsync(_setting.Id))!.VCR = type; return await db.SaveChangesAsync(); });
             var device = await _services.Add(new VCRDevice { Title = "Register", Url = _url, Token = Guid.NewGuid().ToString() });
             using var scope = _services.CreateScope();
             var completed = await scope.ServiceProvider.GetRequiredService<IOrderCompleteService>().CompleteOrder(orderId, workerId);
@@ -129,7 +192,7 @@ namespace TelviDor.Tests.VCR
                 try { context = await _register.GetContextAsync(); } catch { return; }
                 using (var reader = new StreamReader(context.Request.InputStream))
                     _requests.Add((context.Request.Url!.AbsolutePath, JObject.Parse(await reader.ReadToEndAsync())));
-                var body = Encoding.UTF8.GetBytes("{\"Success\":true,\"Data\":{\"Id\":\"R-1\",\"TerminalID\":\"T-1\",\"FiscalSign\":\"FS-1\",\"ReceiptSeq\":\"7\",\"QRCodeURL\":\"https://qr\",\"DateTime\":\"20261214120000\"}}");
+                var body = Encoding.UTF8.GetBytes("{\"Success\":true,\"Data\":{\"Id\":\"R-1\",\"TerminalID\":\"T-1\",\"FiscalSign\":\"FS-1\",\"ReceiptSeq\":\"7\",\"QRCodeURL\":\"https://qr\",\"DateTime\":\"20261214120000\"},\"Info\":{\"terminalId\":\"T-1\",\"receiptSeq\":\"7\",\"fiscalSign\":\"FS-1\",\"qrCodeURL\":\"https://qr\"}}");
                 context.Response.ContentType = "application/json";
                 await context.Response.OutputStream.WriteAsync(body);
                 context.Response.Close();

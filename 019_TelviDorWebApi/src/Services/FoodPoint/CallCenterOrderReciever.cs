@@ -603,8 +603,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
                 _dbContext.ChangeTracker.Clear();
             }
 
-            // IsPaid is always false here, even when the step above marked the order as paid.
-            var operationResult = await _orderCompleteManager.CancelOrder(new CancelOrderDto(order.Id, worker?.Id, IsPaid: false));
+            var operationResult = await _orderCompleteManager.CancelOrder(new CancelOrderDto(order.Id, worker?.Id, false, null, null));
             if (!operationResult.IsSuccess)
             {
                 _logger.LogError("Unable cancel Order with server id : {OrderId} reasonCode:{ErrorCode}", cancelCallCenterOrder.OnlineOrderId, operationResult.ErrorCode);
@@ -706,7 +705,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
             try
             {
                 var menu = await _synchronizationApiClient.GetMenuByProductsId(productsForLoad);
-                await _webEvnovikMenuService.HandleWebEvnovikMenu(menu, checkVersion: false);
+                await _webEvnovikMenuService.HandleWebEvnovikMenu(menu, false);
             }
             catch (Exception ex)
             {
