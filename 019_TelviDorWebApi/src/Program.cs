@@ -174,6 +174,8 @@ namespace TelviDor.WebApi
             services.AddSingleton<IServerActivationService, ServerActivationService>();
             services.AddSingleton<ServerActivationMiddleware>();
             services.AddSingleton<VersionControlMiddleware>();
+            services.AddSingleton<CallCenterActivationMiddleware>();
+            services.AddSingleton<IRequestCallCenterService, RequestCallCenterService>();
             services.AddSingleton<ICallCenterSendedOrderStore, CallCenterSendedOrderStore>();
             services.AddSingleton<IFoodPointComingOrderStore, FoodPointComingOrderStore>();
             services.AddSingleton<IFireAndForgetSynchronizationSender, FireAndForgetSynchronizationSender>();
@@ -220,6 +222,7 @@ namespace TelviDor.WebApi
             services.AddScoped<DeviceManager>();
             services.AddScoped<KioskMenuProvider>();
             services.AddScoped<KioskSettingPuller>();
+            services.AddScoped<KioskPaymentService>();
             services.AddScoped<PrinterUploader>();
             services.AddScoped<IBeforeSyncSender, BeforeSyncSender>();
             services.AddScoped<ICallCenterOrderBuilder, CallCenterOrderBuilder>();
@@ -253,9 +256,11 @@ namespace TelviDor.WebApi
             services.AddScoped<IYumioDeliveryAggregatorService, YumioDeliveryAggregatorService>();
 
             // Hosted jobs: the fixed start-up list first, then the Qrchik websocket, which decides by
-            // itself (from its database settings) whether to connect.
+            // itself (from its database settings) whether to connect, and the call-centre websocket
+            // (only with UseWebsockets=true on a call centre or food point).
             services.AddHostedServices();
             services.AddHostedService<IntegratorWebSocketHostedService>();
+            services.AddHostedService<WebsocketClientHostedService>();
         }
 
         /// <summary>
@@ -275,6 +280,7 @@ namespace TelviDor.WebApi
             app.UseWebSockets();
             app.UseMiddleware<VersionControlMiddleware>();
             app.UseMiddleware<ServerActivationMiddleware>();
+            app.UseMiddleware<CallCenterActivationMiddleware>();
             app.UseMiddleware<TerminalMiddleware>();
 
             var textProtocol = new PlainTextWebSocketSubprotocol();

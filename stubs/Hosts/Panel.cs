@@ -1,4 +1,4 @@
-// Stand-in for the panel: the licence, activation and update server (prefix /panel).
+// Stand-in for the panel: the licence, activation and update server (root of port 5081).
 // Every licence check and activation is refused; the update routes serve the patches kept in
 // {content root}/patches/{patch_type}/{version}.zip (or the folder the setting "patches" names).
 using System.Text.Json.Nodes;
@@ -9,7 +9,7 @@ public static class Panel
 {
     public static void MapPanel(this WebApplication app)
     {
-        var panel = app.MapGroup("/panel");
+        var panel = app.MapGroup("").RequireHost("*:5081");
         var store = app.Services.GetRequiredService<Store>();
         var folder = app.Configuration["patches"] ?? Path.Combine(app.Environment.ContentRootPath, "patches");
 
@@ -34,7 +34,7 @@ public static class Panel
                 ["id"] = versions.Count,
                 ["patch_version"] = last,
                 ["patch_note"] = $"{patch_type} {last}",
-                ["files"] = $"{request.Scheme}://{request.Host}/panel/patches/{patch_type}/{last}.zip",
+                ["files"] = $"{request.Scheme}://{request.Host}/patches/{patch_type}/{last}.zip",
                 ["software_type"] = patch_type
             });
         });
@@ -45,9 +45,9 @@ public static class Panel
         });
         panel.MapPost("/organization/update-version/", async (HttpRequest request) =>
         {
-            store.Add("panel/organization/update-version", await Store.ReadBody(request));
+            store.Add("organization/update-version", await Store.ReadBody(request));
             return Results.Ok(new JsonObject { ["message"] = "ok" });
         });
-        panel.MapGet("/organization/update-version/", () => Results.Json(new JsonArray(store.Get("panel/organization/update-version").Select(n => n?.DeepClone()).ToArray())));
+        panel.MapGet("/organization/update-version/", () => Results.Json(new JsonArray(store.Get("organization/update-version").Select(n => n?.DeepClone()).ToArray())));
     }
 }

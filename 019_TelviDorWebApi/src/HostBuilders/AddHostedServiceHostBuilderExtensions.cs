@@ -29,6 +29,7 @@ namespace TelviDor.WebApi.HostBuilders
             services.AddHostedService<MxikCacheHostedService>();
             services.AddHostedService<KDSOutboxCleanupHostedService>();
             services.AddHostedService<DeliveryOutboxPublisher>();
+            services.AddHostedService<KioskPaymentReconcileBackgroundService>();
             // The flag is read once, at registration. Changing it takes effect only after a
             // restart, and without it the call-centre job is never registered.
             if (new RegEditValueProvider().IsCallCenter)

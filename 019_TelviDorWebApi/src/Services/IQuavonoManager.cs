@@ -16,6 +16,10 @@ namespace TelviDor.WebApi.Services
         Task<Result> CancelPayment(int orderId, int workerId);
         Task<Result<QuavonoOrderStatusDto>> UpdateStatus(int orderId);
         /// <summary>
+        /// Asks the provider for the payment status only; the order is not changed.
+        /// </summary>
+        Task<Result<QuavonoStatus>> GetStatus(int orderId);
+        /// <summary>
         /// Creates the order and pays it in one call; opt is passed through as is.
         /// </summary>
         Task<Result<QuavonoCreateAndPayResponse>> CreateAndPay(int orderId, string opt);

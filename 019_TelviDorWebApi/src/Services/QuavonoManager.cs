@@ -411,6 +411,51 @@ namespace TelviDor.WebApi.Services
         }
 
         /// <summary>
+        /// Returns the provider's payment status of the order without changing the order; a failed
+        /// request gives a fail result.
+        /// </summary>
+        public async Task<Result<QuavonoStatus>> GetStatus(int orderId)
+        {
+            var order = await _dbContext.Orders.FirstOrDefaultAsync(x => x.Id == orderId);
+
+            if (order == null)
+            {
+                return Result<QuavonoStatus>.CreateFail(Constants.EntityNotFound);
+            }
+
+            try
+            {
+                var response = await _synchronizationOrderApiService.GetQuavonoStatus(order.ArticulId);
+
+                return response.Success
+                    ? Result<QuavonoStatus>.CreateSuccess(response.Value)
+                    : new Result<QuavonoStatus>
+                      {
+                          ErrorCode = response.ErrorCode == 0 ? Constants.SomethingWentWrong : response.ErrorCode,
+                          Message = response.Error
+                      };
+            }
+            catch (HttpRequestException exception) when (exception.InnerException is TimeoutException)
+            {
+                return Result<QuavonoStatus>.CreateFail(Constants.RequestTimeout, "Сервер не отвечает (таймаут)");
+            }
+            catch (TaskCanceledException)
+            {
+                return Result<QuavonoStatus>.CreateFail(Constants.RequestTimeout, "Сервер долго не отвечает (возможен таймаут)");
+            }
+            catch (HttpRequestException)
+            {
+                return Result<QuavonoStatus>.CreateFail(Constants.NoInternetConnection,
+                                                         "нет соединения с интернетом");
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception, "Что то пошло не так при попытке получить статус quavono заказа");
+                return Result<QuavonoStatus>.CreateFail(Constants.SomethingWentWrong);
+            }
+        }
+
+        /// <summary>
         /// Creates the provider order and pays it with the code opt in one request. The provider's
         /// result, including its error data, is returned as is.
         /// </summary>

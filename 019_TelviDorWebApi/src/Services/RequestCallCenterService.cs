@@ -131,6 +131,7 @@ namespace TelviDor.WebApi.Services
 
                 Task task = null;
 
+#if false // order create/update paths below are from another version (left out)
                 if (model.Order != null)
                 {
                     // The order arrives with its items in a separate list. They are attached here
@@ -147,6 +148,7 @@ namespace TelviDor.WebApi.Services
                         task = CreateOrderToCallCenterComingFromServer(model);
                     }
                 }
+#endif
                 // CRUD messages are applied only when this install is not a call center.
                 if (!string.IsNullOrWhiteSpace(root.Action) && !IsCallCenter)
                 {
@@ -173,10 +175,12 @@ namespace TelviDor.WebApi.Services
                         task = _websocketFoodPointOrderStatusChangedMessageHandler.FoodPointOrderChangedStatusOnTheWay(root.OrderIdFromCallCenter);
                     }
                 }
+#if false // left out with the order paths below
                 if (!string.IsNullOrWhiteSpace(root.NoProductsInSaleMessage))
                 {
                     task = ProductNotInSaleInFoodPoint(root);
                 }
+#endif
                 // Both ids must be non-zero. This is the server's reply that links a locally
                 // created order (MyOrderId) to its remote articul id.
                 if (root.MyOrderId != 0 && root.ArticulId != 0)
@@ -312,7 +316,7 @@ namespace TelviDor.WebApi.Services
 
             // Counts Payme payments recorded for this order. Exactly one gives "payme". Zero, or
             // two or more, gives "cash".
-            var n = await db.OrderPayments.AsNoTracking().Where(x => x.PaymentMethod == PaymentMethod.Payme).CountAsync(x => x.OrderId == foodPointOrder.Order.Id);
+            var n = await db.OrderPayments.AsNoTracking().Where(x => x.PaymentMethod.Type == PaymentType.PayMe).CountAsync(x => x.OrderId == foodPointOrder.Order.Id);
 
             var order = new CallCenterFoodPointOrder()
             {
@@ -321,7 +325,7 @@ namespace TelviDor.WebApi.Services
                 Comment = foodPointOrder.Order.Comment,
                 DiscountAmount = foodPointOrder.Order.DiscountAmount,
                 DiscountPercent = foodPointOrder.Order.DiscountPercent,
-                Total = foodPointOrder.Order.Total + foodPointOrder.Order.VATTotal + foodPointOrder.Order.DeliverPrice,
+                Total = foodPointOrder.Order.ItemTotal + foodPointOrder.Order.VATTotal + foodPointOrder.Order.DeliverPrice,
                 OrderItems = new List<CallCenterFoodPointOrderItem>(),
                 Status = CallCenterConstants.Received,
                 Id = foodPointOrder.Order.ArticulId,
@@ -330,7 +334,9 @@ namespace TelviDor.WebApi.Services
                 OrderNumber = foodPointOrder.Order.OrderNumber,
                 DeliverPrice = foodPointOrder.Order.DeliverPrice,
                 PaymentMethodStr = n == 1 ? "payme" : "cash",
+#if false // Order.SendTax: old version, no current counterpart
                 SendTax = foodPointOrder.Order.SendTax,
+#endif
                 VATTotal = foodPointOrder.Order.VATTotal
             };
 
@@ -356,7 +362,7 @@ namespace TelviDor.WebApi.Services
 
                 var orderItem = new CallCenterFoodPointOrderItem()
                 {
-                    Count = count,
+                    Count = (double)count,
                     Total = toatal,
                     Price = firstOrderItemWithArticulId.Price,
                     ProductId = product.ArticulId,
@@ -388,6 +394,7 @@ namespace TelviDor.WebApi.Services
             _webSocketClientProvider.SendMessage(json);
             _logger.LogInformation("Order sended {0}", json);
         }
+#if false // order create/update from the call-centre websocket: old order model (PayedTotal, PaymentMethod enum, SendTax, RegosDevices/OrderIdForVCR, NotEnoughInFoodPointProductsId); orders now come in via FoodPoint/CallCenterOrderReciever
         /// <summary>
         /// Handles an order pushed to this food point. If an order with the same call-center id
         /// already exists it is updated, otherwise it is created and printed. Screens are then
@@ -1304,6 +1311,7 @@ namespace TelviDor.WebApi.Services
                 await _commonHub.Clients.All.SendAsync("ProductNotInsale", response);
             }
         }
+#endif
         /// <summary>
         /// Links a locally created order to the articul id the server assigned, writing only that
         /// column, and records the pair as sent.
@@ -1447,6 +1455,7 @@ namespace TelviDor.WebApi.Services
                 }
             }
         }
+#if false // NotifyOrderChangedOrCreated: OrderedProductDto/Product of another version (ProductGroupId, OrderItems); only the order paths left out above call it
         /// <summary>
         /// Pushes the full item list of the order plus the changed lines to all screens. Each line
         /// looks up its product by local id, so a missing product throws a NullReferenceException.
@@ -1502,6 +1511,7 @@ namespace TelviDor.WebApi.Services
             orderedProduct.ChangedOrderItems = changed;
             await _commonHub.Clients.All.SendAsync("OrderCreatedOrUpdated", orderedProduct);
         }
+#endif
 
         /// <summary>
         /// Returns false on any ping error, a timeout or an unresolved host. The exceptions are

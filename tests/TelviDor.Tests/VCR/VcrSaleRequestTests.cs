@@ -9,7 +9,6 @@ using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
-using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.DTO;
 using TelviDor.Tests.Application;
 using TelviDor.Tests.Server;
@@ -31,6 +30,7 @@ namespace TelviDor.Tests.VCR
         private readonly HttpListener _register = new();
         private readonly List<(string Path, JObject Body)> _requests = new();
         private VCRSetting _setting;
+        private (bool, VCRType, bool, decimal) _seeded;
         private string _url;
 
         public VcrSaleRequestTests(ServerFixture fixture) => _services = fixture.Services;
@@ -177,6 +177,7 @@ namespace TelviDor.Tests.VCR
             _setting = await _services.Db(async db =>
             {
                 var setting = await db.VCRSettings.OrderBy(t => t.Id).FirstAsync();
+                _seeded = (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent);
                 (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent) = (true, VCRType.Evnovik, true, 12m);
                 await db.SaveChangesAsync();
                 return setting;
@@ -206,7 +207,7 @@ namespace TelviDor.Tests.VCR
             await _services.Db(async db =>
             {
                 var setting = await db.VCRSettings.FindAsync(_setting.Id);
-                (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent) = (false, VCRType.Russian, false, 0m);
+                (setting.IsActive, setting.VCR, setting.UseVAT, setting.VATPercent) = _seeded;
                 return await db.SaveChangesAsync();
             });
         }

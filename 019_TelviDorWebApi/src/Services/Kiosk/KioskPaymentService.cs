@@ -327,12 +327,12 @@ namespace TelviDor.WebApi.Services.Kiosk
                 OTP = otp
             });
 
-            if (paymentResult.IsSuccess && paymentResult.Value.Paid)
+            if (paymentResult.IsSuccess && paymentResult.Value.Data != null)
             {
-                _logger.LogInformation("Kiosk order {OrderId} payed {PaymentSystem}", order.Id, paymentResult.Value.PaymentSystem);
+                _logger.LogInformation("Kiosk order {OrderId} payed {PaymentSystem}", order.Id, paymentResult.Value.Data.PaymentSystem);
 
                 await MarkPaidAndFulfillAsync(order.Id,
-                    ToPaymentInfo(paymentResult.Value.Status, paymentResult.Value.PaymentSystem, paymentResult.Value.PaymentTime));
+                    ToPaymentInfo("Success", paymentResult.Value.Data.PaymentSystem, paymentResult.Value.Data.PaymentTime));
 
                 return Success(order);
             }
@@ -341,7 +341,7 @@ namespace TelviDor.WebApi.Services.Kiosk
             // later recheck.
             if (paymentResult.IsSuccess)
             {
-                _logger.LogWarning("Kiosk order {OrderId} payment is pending, status {Status}", order.Id, paymentResult.Value.Status);
+                _logger.LogWarning("Kiosk order {OrderId} payment is pending, status {Status}", order.Id, paymentResult.Value.Error?.Code);
 
                 return PendingFail();
             }
