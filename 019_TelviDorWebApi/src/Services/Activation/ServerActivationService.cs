@@ -251,7 +251,7 @@ namespace TelviDor.WebApi.Services.Activation
             catch (InvalidOperationException ex)
             {
                 // Without the HMAC secret (KeyParserHelper.ServerKey) no key can be verified, so none is valid.
-                _logger.LogError(ex, "Server key cannot be verified");
+                _logger.LogWarning("Server key cannot be verified: {Reason}", ex.Message);
                 IsServerKeyValid = false;
             }
         }
