@@ -24,10 +24,10 @@ namespace TelviDor.Tests.Updater
             var registry = Path.GetTempFileName();
             File.WriteAllText(registry, JsonConvert.SerializeObject(new Dictionary<string, string> { ["USA"] = prefix, ["SBV"] = registryVersion }));
             Environment.SetEnvironmentVariable("TELVIDOR_REGISTRY_FILE", registry);
-            // cmd.exe and the IIS commands it is given: the stand-in in stubs/bin
+            // cmd.exe and the IIS commands it is given: the stand-in in stubs/cmd
             var stubs = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(stubs, "stubs", "bin"))) stubs = Path.GetDirectoryName(stubs.TrimEnd('/'));
-            stubs = Path.Combine(stubs, "stubs", "bin");
+            while (!Directory.Exists(Path.Combine(stubs, "stubs", "cmd"))) stubs = Path.GetDirectoryName(stubs.TrimEnd('/'));
+            stubs = Path.Combine(stubs, "stubs", "cmd");
             Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
 
             using var listener = new HttpListener();
