@@ -20,6 +20,9 @@ namespace TelviDor.WebApi.HostedServices
     /// </summary>
     public class MigrationHostedService : CustomHostedService
     {
+        private const string LastLegacyMigration = "20261028102119_TerminalThemeLocalSettings";
+        private const string BaselineMigration = "20261214000000_Baseline";
+
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private readonly ILogger<MigrationHostedService> _logger;
 
@@ -39,6 +42,16 @@ namespace TelviDor.WebApi.HostedServices
                     var stateProvider = scope.ServiceProvider.GetRequiredService<IApplicationStateProvider>();
                     var regedit = scope.ServiceProvider.GetRequiredService<IRegEditValueProvider>();
 
+
+                    // A database that holds the history of the legacy migrations has the schema that the
+                    // baseline creates: it is recorded as applied instead of being built again.
+                    var appliedMigrations = await db.Database.GetAppliedMigrationsAsync();
+                    if (appliedMigrations.Contains(LastLegacyMigration) && !appliedMigrations.Contains(BaselineMigration))
+                    {
+                        await db.Database.ExecuteSqlRawAsync(
+                            "INSERT INTO \"__EFMigrationsHistory\" (\"MigrationId\", \"ProductVersion\") VALUES ({0}, {1})",
+                            BaselineMigration, typeof(DbContext).Assembly.GetName().Version.ToString(3));
+                    }
 
                     var pendingMigrations = await db.Database.GetPendingMigrationsAsync();
                     if (pendingMigrations.Any())
