@@ -30,6 +30,24 @@ namespace TelviDor.Tests.Server
             Assert.Equal(before, await RowCounts());
         }
 
+        [Fact]
+        public async Task Start_OnADatabaseWithTheLegacyMigrationHistory_RecordsTheBaselineInsteadOfBuildingIt()
+        {
+            await using (var connection = new NpgsqlConnection(fixture.ConnectionString))
+            {
+                await connection.OpenAsync();
+                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\"; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0')", connection);
+                await command.ExecuteNonQueryAsync();
+            }
+
+            var migration = fixture.Services.GetServices<IHostedService>().OfType<MigrationHostedService>().Single();
+            await migration.StartAsync(CancellationToken.None);
+
+            using var scope = fixture.CreateScope();
+            var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
+            Assert.Contains("20261214000000_Baseline", await db.Database.GetAppliedMigrationsAsync());
+        }
+
         // Rows per table of the database.
         private async Task<SortedDictionary<string, long>> RowCounts()
         {
