@@ -847,6 +847,16 @@ namespace TelviDor.API
             return PutRequestAsync<Result, object>($"Inventory/{id}/Cancel",null);
         }
 
+        public Task<Result> Create(InventoryWriteoffDto inventoryWriteoffDto)
+        {
+            return MakePostRequestAsync<Result, InventoryWriteoffDto>("InventoryWriteoff/", inventoryWriteoffDto);
+        }
+
+        public Task<Result> Update(InventoryWriteoffDto inventoryWriteoffDto)
+        {
+            return MakePutRequestAsync<Result, InventoryWriteoffDto>("InventoryWriteoff/", inventoryWriteoffDto);
+        }
+
         /// <summary>
         /// The phone number is appended raw into the path; a leading '+' or a '/' changes the path
         /// the server sees.

@@ -96,6 +96,7 @@ namespace Telvidor.Application
             services.AddScoped<IHallLayoutService, HallLayoutService>();
             services.AddScoped<ISmsService, SmsService>();
             services.AddScoped<ISettingsService, SettingsService>();
+            services.AddScoped<ITasnifSettingService, TasnifSettingService>();
             services.AddScoped<IAccountBalanceService, AccountBalanceService>();
             services.AddScoped<IPaymentTransactionMigrationService, PaymentTransactionMigrationService>();
             services.AddScoped<ICancelReasonService, CancelReasonService>();

@@ -29,5 +29,10 @@ namespace TelviDor.API.Interfaces
         Task<Result> CapitalizeIncomeToWarehouse(IncomeDto income);
 
         Task<bool> CancelIncome(int incomeId);
+
+        /// <summary>
+        /// Deleting an income cancels it (its stock and provider balance are taken back).
+        /// </summary>
+        Task<bool> DeleteIncome(int incomeId);
     }
 }

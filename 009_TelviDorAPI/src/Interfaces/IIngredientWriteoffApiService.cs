@@ -21,6 +21,12 @@ namespace TelviDor.API.Interfaces
         Task<bool> Cancel(int id);
 
         /// <summary>
+        /// Deleting a write-off cancels it (its stock comes back); the server takes the worker from
+        /// the request header.
+        /// </summary>
+        Task<bool> Delete(int id, int workerId);
+
+        /// <summary>
         /// Writes off ingredients by product rather than ingredient by ingredient.
         /// </summary>
         Task<Result> WriteoffByProductId(WriteoffByProductRequest writeoffByProductRequest);

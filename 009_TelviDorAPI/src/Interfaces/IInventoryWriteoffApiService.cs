@@ -25,5 +25,12 @@ namespace TelviDor.API.Interfaces
         Task<Result> CreateInventory(CreateInventoryRequest inventory);
 
         Task<Result> CancelInventory(int id);
+
+        /// <summary>
+        /// The inventory sheet of the stock list: the counted quantities become the stock.
+        /// </summary>
+        Task<Result> Create(InventoryWriteoffDto inventoryWriteoffDto);
+
+        Task<Result> Update(InventoryWriteoffDto inventoryWriteoffDto);
     }
 }

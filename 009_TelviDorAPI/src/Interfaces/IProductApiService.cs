@@ -20,6 +20,10 @@ namespace TelviDor.API.Interfaces
         Task<IEnumerable<Product>> GetAllProducts();
         Task<GetProductDto> GetProductDto(int id);
         /// <summary>
+        /// The same product as GetProductDto, read as the entity.
+        /// </summary>
+        Task<Product> GetProduct(int id);
+        /// <summary>
         /// inSaleSearch has no default and must always be passed. categoryId and labelFilter
         /// default to zero and searchingString to null, and those values are sent as they are.
         /// </summary>

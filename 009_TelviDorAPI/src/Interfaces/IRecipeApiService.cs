@@ -1,3 +1,4 @@
+using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using System.Collections.Generic;
@@ -17,5 +18,8 @@ namespace TelviDor.API.Interfaces
       /// to the back-end.
       /// </summary>
       Task<List<RecipeExcelDto>> GetRecipesForExcel(IEnumerable<int> productsIdList, bool replaceSP);
+        Task<PaginationObject<RecipeDto>> Get(int currentPage, int pageSize, string searchingString = null);
+        Task<RecipeDto> GetRecipeWithIngredients(int id);
+        Task<bool> Delete(int id);
     }
 }

@@ -21,9 +21,6 @@ namespace TelviDor.API.Interfaces
         Task<PaginationObject<ReadyProductWarehouseDto>> GetReadyProductWarehouse(int currentPage, int pageSize, int categoryId = 0, string productString = null, string sortOrder = null,
             bool ignorePagination = false);
 
-        /// <summary>
-        /// The service implementation always throws for this call.
-        /// </summary>
         Task<bool> CreateOrUpdateReadyProduct(Domain.Entities.ReadyProductWarehouse readyProductWarehouse);
         Task<bool> CreateOrUpdateReadyProducts(Request.CreateReadyProductFromIngredientRequest readyProductWarehouses);
 

@@ -96,5 +96,7 @@ namespace TelviDor.API.Services
 
             return res.IsSuccessStatusCode;
         }
+
+        public Task<bool> DeleteIncome(int incomeId) => CancelIncome(incomeId);
     }
 }

@@ -57,6 +57,8 @@ namespace TelviDor.API.Services
             return response.IsSuccessStatusCode;
         }
 
+        public Task<bool> Delete(int id, int workerId) => Cancel(id);
+
         public async Task<PaginationObject<IngredientWriteoffDto>> GetIngredientsWriteoff(DateTime from, DateTime to, int currentPage, int pageSize)
         {
             // Only the date part of each bound is sent, so times are ignored and a range ending at

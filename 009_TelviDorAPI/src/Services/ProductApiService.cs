@@ -71,6 +71,11 @@ namespace TelviDor.API.Services
             return result;
         }
 
+        public Task<Product> GetProduct(int id)
+        {
+            return _client.GetAsync<Product>($"product/dto/{id}");
+        }
+
         public async Task<Result> CreateRecipeProduct(CreateRecipeProduct createRecipeProduct)
         {
             string uri = "product/create-recipe";

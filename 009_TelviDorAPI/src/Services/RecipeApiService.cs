@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using TelviDor.API.Interfaces;
+using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 
@@ -45,6 +46,21 @@ namespace TelviDor.API.Services
                 stringBuilder.Append($"&pId={productsIdList.ElementAt(i)}");
             }
             return _client.GetAsync<List<RecipeExcelDto>>(stringBuilder.ToString());
+        }
+
+        public Task<PaginationObject<RecipeDto>> Get(int currentPage, int pageSize, string searchingString = null)
+        {
+            return _client.GetAsync<PaginationObject<RecipeDto>>($"recipe/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
+        }
+
+        public Task<RecipeDto> GetRecipeWithIngredients(int id)
+        {
+            return _client.GetAsync<RecipeDto>($"recipe/recipe-with-products/{id}");
+        }
+
+        public async Task<bool> Delete(int id)
+        {
+            return (await _client.DeleteAsync($"recipe/{id}")).IsSuccessStatusCode;
         }
     }
 }

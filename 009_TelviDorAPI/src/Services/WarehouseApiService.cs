@@ -95,11 +95,12 @@ namespace TelviDor.API.Services
         }
 
         /// <summary>
-        /// This call always throws; callers must use one of the batch overloads instead.
+        /// One product through the batch route; the server takes the worker from the request
+        /// header.
         /// </summary>
         public Task<bool> CreateOrUpdateReadyProduct(Domain.Entities.ReadyProductWarehouse readyProductWarehouse)
         {
-            throw new System.NotSupportedException();
+            return CreateOrUpdateReadyProducts(new Request.CreateReadyProductFromIngredientRequest { ReadyProductWarehouses = new[] { readyProductWarehouse } });
         }
 
         public async Task<bool> DeleteReadyProductFromWarehouse(Request.RemoveReadyProductFromWarehouseRequest request)
@@ -133,8 +134,9 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationObject<UnionedWarehousesDto>> GetUnionedWarehouses(int currentPage, int pageSize, WarehouseType warehouseType, string searchingString = null, bool skipPagination = false)
         {
-            // The warehouse type enum is written into the URL by name, not by its number.
-            var uri = $"warehouse/unioned/?currentPage={currentPage}&pageSize={pageSize}&warehouseType={warehouseType}&searchingString={System.Uri.EscapeDataString(searchingString ?? string.Empty)}&skipPagination={skipPagination}";
+            // The stock of every warehouse (the action GetIngredientWarehouses calls); it has no
+            // filter by warehouse type, so warehouseType is not sent.
+            var uri = $"warehouse/ingredient/?currentPage={currentPage}&pageSize={pageSize}&searchingString={System.Uri.EscapeDataString(searchingString ?? string.Empty)}&skipPagination={skipPagination}";
             return await _client.GetAsync<PaginationObject<UnionedWarehousesDto>>(uri);
         }
 

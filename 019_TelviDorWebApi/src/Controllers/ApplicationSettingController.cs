@@ -428,6 +428,19 @@ namespace TelviDor.WebApi.Controllers
             return _dbContext.TelegramSettings.FirstOrDefaultAsync();
         }
 
+        [HttpGet("tasnif")]
+        public Task<TasnifSetting> GetTasnifSetting([FromServices] ITasnifSettingService tasnifSettingService)
+        {
+            return tasnifSettingService.GetAsync();
+        }
+
+        [HttpPut("tasnif")]
+        public async Task<IActionResult> UpdateTasnifSetting([FromBody] TasnifSetting tasnifSetting, [FromServices] ITasnifSettingService tasnifSettingService)
+        {
+            await tasnifSettingService.UpdateAsync(tasnifSetting);
+            return Ok(Result.Success);
+        }
+
         [HttpPut("printer-kitchen")]
         public async Task<IActionResult> UpdatePrinterKitchenSetting([FromBody] PrinterKitchenSetting printerKitchenSetting)
         {

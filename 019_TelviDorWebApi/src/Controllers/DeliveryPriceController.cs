@@ -1,4 +1,5 @@
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Entities.DTO;
 using TelviDor.Infrastructure.Context;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -20,6 +21,18 @@ namespace TelviDor.WebApi.Controllers
         {
             var settings = await _dbContext.DeliveryPrices.ToListAsync();
             return settings;
+        }
+        /// <summary>
+        /// One page of the delivery prices, cheapest first (a price has no text to search).
+        /// </summary>
+        [HttpGet]
+        public async Task<PaginationObject<DeliveryPrice>> Get(int currentPage, int pageSize)
+        {
+            return new PaginationObject<DeliveryPrice>
+            {
+                ItemsCount = await _dbContext.DeliveryPrices.CountAsync(),
+                Items = await _dbContext.DeliveryPrices.OrderBy(t => t.Price).Skip((currentPage - 1) * pageSize).Take(pageSize).AsNoTracking().ToListAsync()
+            };
         }
         [HttpPost]
         public async Task<IActionResult> Create(DeliveryPrice deliveryPrice)

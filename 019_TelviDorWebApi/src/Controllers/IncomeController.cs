@@ -193,6 +193,37 @@ namespace TelviDor.WebApi.Controllers
             return Ok(result);
         }
 
+        /// <summary>
+        /// Edits a capitalized income: it is cancelled and capitalized again at its own date,
+        /// warehouse and provider with the items sent (an item with a quantity of 0 or less, a
+        /// removed one, is left out), both in one database transaction. The worker comes from the
+        /// request header.
+        /// </summary>
+        [HttpPut("capitalize")]
+        public async Task<IActionResult> RecapitalizeIncome([FromBody] IncomeDto incomeDto)
+        {
+            var workerId = GetWorkerIdFromRequestHeader();
+            await using var transaction = await _dbContext.Database.BeginTransactionAsync();
+            var canceled = await _incomeService.CancelIncome(incomeDto.Id, workerId);
+            if (!canceled.IsSuccess) return BadRequest(canceled);
+
+            var income = canceled.Value;
+            incomeDto.Id = 0;
+            incomeDto.WorkerId = workerId;
+            incomeDto.Created = income.Created;
+            incomeDto.WarehouseId = income.WarehouseId.Value;
+            incomeDto.ProviderId = income.ProviderId;
+            incomeDto.Title ??= income.Title;
+            foreach (var item in incomeDto.IncomeItems) item.Id = 0;
+
+            var result = await _incomeService.CapitializeIncome(incomeDto);
+            if (!result.IsSuccess) return BadRequest(result);
+
+            await transaction.CommitAsync();
+            _fireAndForgetSynchronizationSender.Execute();
+            return Ok(result);
+        }
+
         [HttpPut("cancel/{id:int}")]
         public async Task<IActionResult> CancelIncome(int id)
         {

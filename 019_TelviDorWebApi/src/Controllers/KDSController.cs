@@ -355,6 +355,27 @@ public class KDSController : BaseController
 		return Ok(Result.Success);
 	}
 	
+	/// <summary>
+	/// Frees the calling screen's seat among the KDS screens the licence allows, as closing its
+	/// hub connection does (CommonHub.OpenSession counts the terminals that have a connection).
+	/// </summary>
+	[HttpPost("release")]
+	public async Task<IActionResult> ReleaseSlot([FromServices] ITerminalService terminalService)
+	{
+		var terminalToken = GetTerminalToken();
+		if (string.IsNullOrEmpty(terminalToken))
+		{
+			return BadRequest(Result.CreateFail(Constants.SomethingWentWrong, "Terminal token not found"));
+		}
+
+		var connectionId = await _dbContext.Terminals.Where(t => t.Token == terminalToken).Select(t => t.ConnectionId).FirstOrDefaultAsync();
+		if (connectionId != null)
+		{
+			await terminalService.SetInactive(connectionId);
+		}
+		return Ok(Result.Success);
+	}
+
 	[HttpGet("time")]
 	public ActionResult<ServerTimeDto> GetServerTime()
 	{

@@ -21,7 +21,7 @@ namespace TelviDor.WebApi.Controllers;
 /// Proxies suggest and geocode requests to Yandex Maps, drawing API tokens from a shared pool so a
 /// throttled token can be swapped for another without failing the caller.
 /// </summary>
-[Route("api/[controller]")]
+[Route("api/v1/[controller]")]
 [ApiController]
 public class MapController(
     IYandexTokenPool yandexTokenPool,

@@ -12,7 +12,7 @@ namespace TelviDor.WebApi.Controllers;
 /// Thin HTTP layer over the marketplace menu and sync services; each action awaits a single service
 /// call and wraps the outcome.
 /// </summary>
-[Route("api/[controller]")]
+[Route("api/v1/[controller]")]
 [ApiController]
 public class MarkertPlaceController : BaseController
 {

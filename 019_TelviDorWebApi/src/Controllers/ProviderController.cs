@@ -149,6 +149,48 @@ namespace TelviDor.WebApi.Controllers
                 .ToListAsync();
         }
 
+        /// <summary>
+        /// Pays a provider from an account: the payment is kept as an account transaction of the
+        /// provider (category "settlements with providers") and both balances go down by the
+        /// amount, which CancelTransaction gives back. Answers the provider with its new balance.
+        /// </summary>
+        [HttpPost("transaction")]
+        public async Task<IActionResult> MakePayment(ProviderPaymentDto providerPaymentDto)
+        {
+            var provider = await _dbContext.Providers.FirstOrDefaultAsync(x => x.Id == providerPaymentDto.ProviderId);
+            var account = await _dbContext.Accounts.FirstOrDefaultAsync(x => x.Id == providerPaymentDto.AccountId);
+            var category = await _dbContext.PaymentTransactionCategoryItems
+                .FirstOrDefaultAsync(x => x.TransactionCategoryType == PaymentTransactionCategoryType.Debts);
+
+            _dbContext.AccountTransactions.Add(new AccountTransaction
+            {
+                Amount = providerPaymentDto.Amount,
+                Comment = providerPaymentDto.Comment,
+                CreatedAt = DateTime.Now,
+                TransactionDate = providerPaymentDto.Date,
+                State = TransactionState.Active,
+                TransactionType = PaymentTransactionType.Outcome,
+                PaymentTransactionCategoryItemId = category.Id,
+                WorkerId = GetWorkerIdFromRequestHeader(),
+                AccountId = account.Id,
+                TransactionModelType = TransactionModelType.Provider,
+                TransactionModelId = provider.Id
+            });
+            provider.Balance -= providerPaymentDto.Amount;
+            account.Balance -= providerPaymentDto.Amount;
+
+            await _dbContext.SaveChangesAsync();
+
+            return Ok(Result<ProviderDto>.CreateSuccess(new ProviderDto
+            {
+                Balance = provider.Balance,
+                Id = provider.Id,
+                OrganizationName = provider.OrganizationName,
+                PhoneNumber = provider.PhoneNumber,
+                ProviderName = provider.Name
+            }));
+        }
+
         [HttpPut("transaction/{id}/cancel")]
         public async Task<IActionResult> CancelTransaction(int id)
         {

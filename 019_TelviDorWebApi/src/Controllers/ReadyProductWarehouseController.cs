@@ -237,7 +237,9 @@ namespace TelviDor.WebApi.Controllers
             var creationReadyProductEntity = new ReadyProductCreation()
             {
                 Created = DateTime.Now,
-                WorkerId = request.WorkerId,
+                // A single product added from the stock list comes without a worker: the one in
+                // the request header.
+                WorkerId = request.WorkerId == 0 ? GetWorkerIdFromRequestHeader() : request.WorkerId,
                 ReadyProductCreationItems = new List<ReadyProductCreationItem>()
             };
             var newWarehouses = new List<ReadyProductWarehouse>();

@@ -196,11 +196,15 @@ namespace TelviDor.WebApi.Controllers
             };
         }
 
+        /// <summary>
+        /// Without a warehouse in the route (the inventory sheet), the stock of every warehouse.
+        /// </summary>
         [HttpGet("{warehouseId}/current-remainder")]
+        [HttpGet("current-remainder")]
         [RequireFeature(Feature.IngredientModule)]
         public async Task<IEnumerable<IngredienWarehouseCountDto>> GetWarehouseAndCurrentCount(int warehouseId)
         {
-            var result = await _dbContext.IngredientWarehouses.Where(x => x.WarehouseId == warehouseId)
+            var result = await _dbContext.IngredientWarehouses.Where(x => warehouseId == 0 || x.WarehouseId == warehouseId)
                 .Select(x => new IngredienWarehouseCountDto()
                 {
                     Count = x.Count,

@@ -36,7 +36,8 @@ namespace TelviDor.Tests.Server
             await using (var connection = new NpgsqlConnection(fixture.ConnectionString))
             {
                 await connection.OpenAsync();
-                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\"; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0')", connection);
+                // The migrations after the baseline stay recorded: their tables are in this database.
+                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\" where \"MigrationId\" <= '20261214000000_Baseline'; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0')", connection);
                 await command.ExecuteNonQueryAsync();
             }
 

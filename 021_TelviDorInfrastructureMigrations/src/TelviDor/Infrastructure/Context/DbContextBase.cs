@@ -156,6 +156,7 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<MxikPrefix> MxikPrefixes { get; set; }
         public DbSet<SynchronizationChangedModel> SynchronizationChangedModels { get; set; }
         public DbSet<QrchikSetting> QrchikSettings { get; set; }
+        public DbSet<TasnifSetting> TasnifSettings { get; set; }
         public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyCashbackSetting> LoyaltyCashbackSettings { get; set; }
         public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyAllowedOrderType> LoyaltyAllowedOrderTypes { get; set; }
         public DbSet<TelviDor.Domain.Entities.Loyalty.LoyaltyAllowedPaymentMethod> LoyaltyAllowedPaymentMethods { get; set; }

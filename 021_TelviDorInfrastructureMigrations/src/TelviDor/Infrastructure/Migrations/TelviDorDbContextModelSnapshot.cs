@@ -6035,6 +6035,31 @@ namespace TelviDor.Infrastructure.Migrations
                     b.ToTable("TariffModifications");
                 });
 
+            modelBuilder.Entity("TelviDor.Domain.Entities.TasnifSetting", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<bool>("IgnoreLabelValidation")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("Login")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Password")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Url")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("TasnifSettings");
+                });
+
             modelBuilder.Entity("TelviDor.Domain.Entities.TelegramSetting", b =>
                 {
                     b.Property<int>("Id")
