@@ -164,6 +164,9 @@ namespace TelviDor.Tests.Server
 
             Assert.IsType<OkObjectResult>(await Call<IncomeController, IActionResult>(c => c.CancelIncome(edited.Id)));
             Assert.Equal(0m, await Stock(ingredient, warehouse));
+            // A cancelled income is not edited: nothing is capitalized again.
+            Assert.IsType<BadRequestObjectResult>(await Call<IncomeController, IActionResult>(c => c.RecapitalizeIncome(new IncomeDto { Id = edited.Id, IncomeItems = items })));
+            Assert.Equal(0m, await Stock(ingredient, warehouse));
         }
 
         [Fact]
