@@ -21,5 +21,9 @@ namespace Telvidor.Application.Contract.Services
         /// Result-wrapped, so an order without this data comes back as a failure value.
         /// </summary>
         Task<Result<QuavonoDataDto>> GetQuavonoData(int orderId);
+        /// <summary>
+        /// What a pre-cheque prints of the order; EntityNotFound for an unknown id.
+        /// </summary>
+        Task<Result<OrderPrintDto>> GetPrintOrderDto(int id);
     }
  }

@@ -13,6 +13,11 @@ namespace Telvidor.Application.Contract.Services
         /// </summary>
         Task<IEnumerable<PaymentOrderDto>> HandlePrepayments(OrderPrepaymentRequest orderPrepaymentRequest);
         /// <summary>
+        /// Saves the payments (not prepayments) of an order: upserts the listed ones, deletes the
+        /// DeletedPrepaymentsListId ones.
+        /// </summary>
+        Task<Result> HandleOrderPayments(OrderPrepaymentRequest orderPaymentRequest);
+        /// <summary>
         /// The worker id is passed apart from the request DTO.
         /// </summary>
         Task<ResultWithError<OrderSplittedByGuestsResult,CreatedOrUpdatedErrorResult>> SplitOrderBetweeenGuests(SplitOrderBetweenGuestsRequest movingGuestItemIntoNewOrderRequest, int workerId);
@@ -31,6 +36,7 @@ namespace Telvidor.Application.Contract.Services
         /// The order and worker ids are passed apart from the discount DTO.
         /// </summary>
         Task<Result> SetDiscount(SetDiscountDto setDiscountDto, int orderId, int workerId);
+        Task<Result> SetServicePercentage(SetServicePercentageDto setServicePercentageDto, int orderId);
         Task<Result> ReturnOrder(ReturnOrderDto dto, int workerId);
     }
 }

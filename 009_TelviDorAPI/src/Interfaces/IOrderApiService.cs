@@ -41,6 +41,8 @@ namespace TelviDor.API.Interfaces
         Task<Result> ReturnOrderItemsFromReadyStatus(IEnumerable<int> orderItemIds);
         Task<bool> OrderPrinted(int orderId);
         Task<Result> MakeOrderReady(int orderId);
+        Task<bool> SetTakeAwayOrderReadyStatus(OrderReadyStatusRequest request);
+        Task<Result> MakeOrderItemsReadyStatus(IEnumerable<int> orderItemIds);
         /// <summary>
         /// Numbering is reset per order type, so resetting one type leaves the counters of the
         /// others as they are.

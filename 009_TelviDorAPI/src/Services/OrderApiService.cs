@@ -66,6 +66,22 @@ namespace TelviDor.API.Services
             return response.IsSuccessStatusCode;
         }
 
+        public async Task<bool> SetTakeAwayOrderReadyStatus(OrderReadyStatusRequest request)
+        {
+            string uri = $"order/ready-status-take-away";
+            var httpContent = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+            var response = await _httpClient.PutAsync(uri, httpContent);
+            return response.IsSuccessStatusCode;
+        }
+
+        public async Task<Result> MakeOrderItemsReadyStatus(IEnumerable<int> orderItemIds)
+        {
+            string uri = $"order/order-item-ready";
+            var httpContent = new StringContent(JsonConvert.SerializeObject(orderItemIds), Encoding.UTF8, "application/json");
+            var response = await _httpClient.PutAsync(uri, httpContent);
+            return response.IsSuccessStatusCode ? Result.Success : Result.Fail;
+        }
+
         public async Task<bool> MakeAllOrdersReady()
         {
             string uri = $"order/ready-all";

@@ -38,6 +38,7 @@ namespace TelviDor.Shared.DTO
         bool IsResultOfSpilt { get; set; }
         int? OriginalOrderId { get; set; }
         int? ProductGroupId { get; set; }
+        int GuestCount { get; set; }
         decimal Change { get; set; }
         bool DeliveryPriceIncluded { get; set; }
         decimal ServiceItemCost { get; set; }

@@ -708,6 +708,132 @@ namespace Telvidor.Application.Services
             return result;
         }
 
+        public async Task<Result<OrderPrintDto>> GetPrintOrderDto(int id)
+        {
+            var order = await _dbContext.Orders
+                .Where(x => x.Id == id)
+                .Select(o => new OrderPrintDto
+                {
+                    OrderId = o.Id,
+                    Total = o.Total,
+                    TotalDiscount = o.TotalDiscount,
+                    ItemTotal = o.ItemTotal,
+                    Change = o.Change,
+                    ServicePercentage = o.ServicePercentage,
+                    ServiceItemCost = o.ServiceItemCost,
+                    CreatedAt = o.Created,
+                    ClosedAt = o.Closed,
+                    DiscountPercent = o.DiscountPercent,
+                    DiscountAmount = o.DiscountAmount,
+                    LoyaltyDiscount = o.LoyaltyDiscount,
+                    Comment = o.Comment,
+                    OrderNumber = o.OrderNumber,
+                    IsFiskal = o.SendedToTax,
+                    DeliveryPrice = o.DeliverPrice,
+                    IncludeDeliverPrice = o.DeliveryPriceIncluded,
+                    CustomerAddress = o.CustomerAddress.Address,
+                    CustomerAddressPrintDto = o.CustomerAddressId == null ? null : new CustomerAddressPrintDto
+                    {
+                        Address = o.CustomerAddress.Address,
+                        AddressComment = o.CustomerAddress.AddressComment,
+                        FloorNumber = o.CustomerAddress.FloorNumber,
+                        FlatNumber = o.CustomerAddress.FlatNumber,
+                        Entrance = o.CustomerAddress.Entrance
+                    },
+                    CustomerPhoneNumber = o.Customer.PhoneNumber,
+                    ToTheDoor = o.ToTheDoor,
+                    TableTitle = o.TableModel.Title,
+                    HallTitle = o.TableModel.Hall.Title,
+                    TableId = o.TableModelId,
+                    TableSyncId = o.TableModelId == null ? null : o.TableModel.SyncId,
+                    IsKiosk = (o.OrderType & Domain.Entities.OrderType.KioskOrder) == Domain.Entities.OrderType.KioskOrder,
+                    WorkerNameCreatedOrder = _dbContext.Workers.Where(w => w.Id == o.WorkerCreateId).Select(w => w.Name).FirstOrDefault(),
+                    WaiterName = o.Waiter.Name,
+                    IsExternalPayed = o.ExternalPaymentStatus == Domain.Enumerations.ExternalPaymentStatus.Paid,
+                    IsYandex = o.ExternalOrder == Domain.Enumerations.ExternalOrderType.Yandex,
+                    EatsId = o.YandexDetail.EatsId,
+                    OrderType = o.OrderType,
+                    OrderItems = o.OrderItems.Select(x => new OrderItemPrintDto
+                    {
+                        Id = x.Id,
+                        IsTakeAway = x.IsTakeAway,
+                        OrderId = x.OrderId,
+                        Price = x.Price,
+                        Count = x.Count,
+                        ProductId = x.ProductId,
+                        Labels = x.Labels,
+                        UseInServicePercentage = x.UseInServicePercentage,
+                        ProductItemDto = new ProductItemDto
+                        {
+                            Id = x.Product.Id,
+                            Title = x.Product.Title,
+                            Price = x.Product.Price,
+                            ArticulId = x.Product.ArticulId,
+                            UseInServicePercentage = x.Product.UseInServicePercentage,
+                            UseLabel = x.Product.UseLabel,
+                            IsCombo = x.Product.IsCombo,
+                            Icps = x.Product.Icps,
+                            PackageCode = x.Product.PackageCode,
+                            PackageCodeRu = x.Product.PackageCodeRu,
+                            PackageCodeUz = x.Product.PackageCodeUz,
+                            BarCode = x.Product.BarCode,
+                            IsCatchWeight = x.Product.IsCatchWeight,
+                            OwnerType = x.Product.OwnerType
+                        },
+                        Modifiers = x.OrderItemModifiers.Where(m => !m.HideOnPrint).Select(m => new ModifierOrderItemPrintDto
+                        {
+                            ModifierId = m.ModifierProductId,
+                            Name = m.ModifierProduct.Title,
+                            Price = m.Price,
+                            Amount = m.Amount,
+                            FreeAmount = m.FreeAmount,
+                            HideAmount = m.HideAmount,
+                            Icps = m.ModifierProduct.Icps,
+                            BarCode = m.ModifierProduct.BarCode,
+                            PackageCode = m.ModifierProduct.PackageCode,
+                            PackageCodeRu = m.ModifierProduct.PackageCodeRu,
+                            PackageCodeUz = m.ModifierProduct.PackageCodeUz,
+                            OwnerType = m.ModifierProduct.OwnerType
+                        }).ToList()
+                    }).ToList(),
+                    Payments = o.OrderPayments.Select(payment => new PaymentOrderDto(payment.Id, payment.OrderId, payment.IsPrepay,
+                        payment.PaymentMethod.Type, payment.PaymentAmount, payment.PaymentMethodId, payment.PaymentMethod.Title,
+                        payment.PaymentMethod.GuidId)).ToList(),
+                    Debt = o.OrderDebt == null ? null : new DebtPrintDto { CustomerId = o.OrderDebt.CustomerId, DebtAmount = o.OrderDebt.Amount },
+                    FiskalData = o.VCRSale == null ? null : new FiskalDto
+                    {
+                        FiscalSign = o.VCRSale.FiscalSign,
+                        RecipeNumber = o.VCRSale.RecipeNumber,
+                        TerminalId = o.VCRSale.TerminalId,
+                        QrCodeURL = o.VCRSale.QrCodeURL
+                    }
+                })
+                .AsNoTracking()
+                .FirstOrDefaultAsync();
+
+            if (order == null)
+            {
+                return Result<OrderPrintDto>.CreateFail(Constants.EntityNotFound);
+            }
+
+            order.ServerDate = DateTime.Now;
+            order.PreOrderPayments = await _dbContext.GetOrderPreorderPrepayments(id);
+            if (order.Debt != null)
+            {
+                order.Debt.TotalDebtAmount = await _dbContext.GetCustomerTotalDebtAmount(order.Debt.CustomerId);
+            }
+
+            var service = await _dbContext.GetOrderServiceItem(id);
+            if (service != null)
+            {
+                order.IsServiceItemCanceled = service.IsCanceled;
+                order.UseServicePercentageInServiceItem = service.UseServicePercengate;
+                order.MinimumDuration = service.MinimumDuration;
+            }
+
+            return Result<OrderPrintDto>.CreateSuccess(order);
+        }
+
         /// <summary>
         /// Returns a failure with EntityNotFound when the order has no online payment record.
         /// OrderClosed is true whenever Closed differs from the default DateTime.

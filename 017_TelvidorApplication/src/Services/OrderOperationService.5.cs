@@ -252,6 +252,26 @@ namespace Telvidor.Application.Services
             await _dbContext.SaveChangesAsync();
         }
 
+        /// <summary>
+        /// Changes the order's service percent and recomputes its totals; a printed pre-cheque no
+        /// longer matches, so its flag is cleared as SetDiscount does.
+        /// </summary>
+        public async Task<Result> SetServicePercentage(SetServicePercentageDto setServicePercentageDto, int orderId)
+        {
+            var order = await _dbContext.Orders.FirstOrDefaultAsync(t => t.Id == orderId);
+            if (order == null)
+            {
+                return Result.CreateFail(Constants.EntityNotFound);
+            }
+
+            order.ServicePercentage = setServicePercentageDto.ServicePercentage;
+            order.ChequePrinted = false;
+            order.LastAppliedVersion++;
+            await _dbContext.SaveChangesAsync();
+            await RecalculateOrder(orderId);
+            return Result.Success;
+        }
+
         public async Task<Result> SetDiscount(SetDiscountDto setDiscountDto, int orderId, int workerId)
         {
             // The projection loads only Id and Permissions, which is all the permission checks

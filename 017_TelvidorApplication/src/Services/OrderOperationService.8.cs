@@ -56,7 +56,7 @@ namespace Telvidor.Application.Services
                     WaiterId = workerId,
                     TableModelId = dto.ToTableId,
                     OrderNumber = await _orderNumberProvider.GetOrderNumber(0),
-                    OrderType = OrderType.Delivery,
+                    OrderType = OrderType.Table,
                     OrderStatus = OrderStatus.Created,
                     ServicePercentage = table.Percent
                 };

@@ -85,7 +85,7 @@ namespace Telvidor.Application.Services
 
             foreach (var item in dto.Items)
             {
-                var selectedItems = order.OrderItems.Where(t => t.Product.Id == item.ProductId);
+                var selectedItems = order.OrderItems.Where(t => t.ProductId == item.ProductId);
 
                 returnedProductsDict.TryGetValue(item.ProductId, out var count);
 

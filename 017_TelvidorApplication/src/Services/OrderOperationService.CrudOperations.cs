@@ -17,7 +17,19 @@ namespace Telvidor.Application.Services
 {
     public partial class OrderOperationService
     {
-        public async Task<IEnumerable<PaymentOrderDto>> HandlePrepayments(OrderPrepaymentRequest orderPrepaymentRequest)
+        public Task<IEnumerable<PaymentOrderDto>> HandlePrepayments(OrderPrepaymentRequest orderPrepaymentRequest) =>
+            HandlePayments(orderPrepaymentRequest, true);
+
+        /// <summary>
+        /// The same upsert and delete as prepayments, for the payments that settle the order.
+        /// </summary>
+        public async Task<Result> HandleOrderPayments(OrderPrepaymentRequest orderPaymentRequest)
+        {
+            await HandlePayments(orderPaymentRequest, false);
+            return Result.Success;
+        }
+
+        private async Task<IEnumerable<PaymentOrderDto>> HandlePayments(OrderPrepaymentRequest orderPrepaymentRequest, bool isPrepay)
         {
             foreach (var payment in orderPrepaymentRequest.Prepayments)
             {
@@ -36,7 +48,7 @@ namespace Telvidor.Application.Services
                 if (orderPayment == null)
                     orderPayment = new OrderPayment();
 
-                orderPayment.IsPrepay = true;
+                orderPayment.IsPrepay = isPrepay;
                 orderPayment.PaymentAmount = payment.PaymentAmount;
                 orderPayment.OrderId = orderPrepaymentRequest.OrderId;
                 orderPayment.PaymentMethodId = payment.PaymentMethodId;

@@ -94,7 +94,8 @@ namespace Telvidor.Application.Services
                 ServiceItemCost = createOrderDto.ServiceItemCost,
                 WaiterId = createOrderDto.WaiterId is null or 0 ? createOrderDto.WorkerId : createOrderDto.WaiterId,
                 LastAppliedVersion = 1,
-                LoyaltyDiscount = createOrderDto.LoyaltyDiscount
+                LoyaltyDiscount = createOrderDto.LoyaltyDiscount,
+                GuestCount = createOrderDto.GuestCount
             };
 
             createOrderDto.OrderPayments ??= new List<PaymentOrderDto>();

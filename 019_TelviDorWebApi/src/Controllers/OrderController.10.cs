@@ -26,7 +26,7 @@ namespace TelviDor.WebApi.Controllers
         /// Assigns the requested orders to one courier, stamps the delivery start, tells the call
         /// centre, notifies other connected clients and texts each customer who has a phone number.
         /// </summary>
-        [NonAction]
+        [HttpPut("attach-courier")]
         public async Task<IActionResult> AttachOrdersToCourier(AttachingOrderToCourierRequest request)
         {
             var orders = await _dbContext.Orders.AsNoTracking().Where(t => request.OrderIds.Contains(t.Id))
@@ -45,9 +45,11 @@ namespace TelviDor.WebApi.Controllers
                 }).FirstOrDefaultAsync(x => x.Id == request.CourierId);
 
             // An ArticulId of zero marks a record the call centre does not know yet, so stored
-            // data is pushed first and the orders are reloaded to get their new ids.
-            if (orders.Any(t => t.ArticulId == 0) ||
-                courier.ArticulId == 0 )
+            // data is pushed first and the orders are reloaded to get their new ids. An offline
+            // server has no cloud and no call centre: it attaches the courier locally only.
+            var offline = _applicationStateProvider.SynchronizationType == TelviDor.Shared.Enumerations.SynchronizationType.Offline;
+            if (!offline && (orders.Any(t => t.ArticulId == 0) ||
+                courier.ArticulId == 0 ))
             {
                 var response = await _synchronizationSender.SendAllStoredData();
                 if (response is not {IsSuccess: true}) return BadRequest(response ?? Result.CreateFail(Constants.SomethingWentWrong));
@@ -75,11 +77,14 @@ namespace TelviDor.WebApi.Controllers
 
             // The call centre is told before saving, so a failure there returns BadRequest and
             // leaves the local database unchanged.
-            var assignOrderResult = await _callCenterOrderHandler.AssignOrder(
-                orders.Select(t => t.ArticulId),
-                courier.ArticulId, Now);
+            if (!offline)
+            {
+                var assignOrderResult = await _callCenterOrderHandler.AssignOrder(
+                    orders.Select(t => t.ArticulId),
+                    courier.ArticulId, Now);
 
-            if (!assignOrderResult.IsSuccess) return BadRequest(assignOrderResult);
+                if (!assignOrderResult.IsSuccess) return BadRequest(assignOrderResult);
+            }
 
             await _dbContext.SaveChangesAsync();
 

@@ -17,7 +17,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
-        [NonAction]
+        [HttpGet("unpayment-courier-order-list")]
         public async Task<PaginationObjectWithTotal<CallCenterOrderDTO>> GetActiveOrdersWithCourier(int currentPage,
             int pageSize, int courierId)
         {

@@ -13,7 +13,7 @@ namespace TelviDor.WebApi.Controllers
         /// Lists each product's labels for one order, split into labels on the order's current
         /// items and labels on items removed from it. Items without labels are left out.
         /// </summary>
-        [NonAction]
+        [HttpGet("{orderId}/labels")]
         public async Task<IActionResult> GetOrderLabels(int orderId)
         {
             // The projection runs as one query, so no entities are tracked. If no order has this

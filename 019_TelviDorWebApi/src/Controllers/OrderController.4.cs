@@ -19,7 +19,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
-        [NonAction]
+        [HttpGet("table/{tableId}/child")]
         public async Task<IEnumerable<TableModelDTO>> GetActiveTablesForWorkerAll(int tableId)
         {
             var workerQuery = _dbContext.Workers.AsNoTracking();
@@ -62,6 +62,7 @@ namespace TelviDor.WebApi.Controllers
             return orders;
         }
 
+#if false // another program (ApplicationSetting.CurrentHall, WorkerInHallModels, TakeAwaySettings, OrderTypes); OrderController.5.cs serves GetTakeAwayOrders
         [NonAction]
         public async Task<List<TakeAwayOrderDTO>> GetTakeAwayOrders(OrderTypes orderType)
         {
@@ -137,5 +138,6 @@ namespace TelviDor.WebApi.Controllers
 
             return takeAwayOrders;
         }
+#endif
     }
 }

@@ -26,6 +26,7 @@ namespace TelviDor.WebApi.Controllers
         /// order counts as open only while Closed still holds DateTime.MinValue.
         /// </summary>
         [HttpPost(nameof(GetTakeAwayOrders))]
+        [HttpGet("active-take-away-orders")]
         public async Task<List<TakeAwayOrderDTO>> GetTakeAwayOrders()
         {
             List<int> workersIdList;
@@ -82,6 +83,7 @@ namespace TelviDor.WebApi.Controllers
         /// and projection rules.
         /// </summary>
         [HttpPost(nameof(GetDeliverOrders))]
+        [HttpGet("active-deliver-orders")]
         public async Task<List<DeliverOrderDTO>> GetDeliverOrders()
         {
             IEnumerable<int> wIdList;

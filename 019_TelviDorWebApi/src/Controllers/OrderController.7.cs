@@ -10,7 +10,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class OrderController : BaseController
     {
-        [NonAction]
+        [HttpGet("order-courier-list")]
         public async Task<PaginationObject<CallCenterOrderDTO>> GetCallCenterOrders(int currentPage, int pageSize)
         {
             // Composed query that is only run by the awaits below.

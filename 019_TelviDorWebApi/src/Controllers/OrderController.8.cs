@@ -14,6 +14,7 @@ namespace TelviDor.WebApi.Controllers
     public partial class OrderController : BaseController
     {
         [HttpGet("hallOrders")]
+        [HttpGet("active-hall-orders")]
         public async Task<IEnumerable<HallOrderDTO>> GetHallOrdersAsync()
         {
             // An open order is one whose Closed still equals DateTime.MinValue; only hall orders
@@ -70,6 +71,7 @@ namespace TelviDor.WebApi.Controllers
             return orders;
         }
 
+#if false // another version (DishOnOrderedProductNoActive, OrderedProducts, DishesOnOrders, ComplexesOnDish, GetNotReadyOrder.UncoockedProducts); no client calls it
         /// <summary>
         /// Uses POST so the list of uncooked dish ids can travel in the body; an empty list matches
         /// nothing and returns an empty result.
@@ -144,5 +146,6 @@ namespace TelviDor.WebApi.Controllers
 
             return products;
         }
+#endif
     }
 }

@@ -21,7 +21,8 @@ namespace TelviDor.WebApi.Controllers
         /// every flag false the list is empty.
         /// </summary>
         [HttpGet("GetNotReadyOrders")]
-        public async Task<IEnumerable<OrderedProductDto>> GetNotReadyOrder(GetNotReadyOrder getNotReadyOrder)
+        [HttpGet("tv")]
+        public async Task<IEnumerable<OrderedProductDto>> GetNotReadyOrder([FromQuery] GetNotReadyOrder getNotReadyOrder)
         {
             // Compared by calendar date, not time: LastNDays = 0 means today only, and 2 covers
             // today and the two previous days.

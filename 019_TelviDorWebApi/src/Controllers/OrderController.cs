@@ -40,10 +40,12 @@ namespace TelviDor.WebApi.Controllers
         private readonly IShiftService _shiftService;
         private readonly IHubContext<CommonHub> _hubContext;
         private readonly ILogger<OrderController> _logger;
+        private readonly TelviDor.WebApi.Services.IApplicationStateProvider _applicationStateProvider;
         public OrderController(TelviDorDbContext dbContext, RemovedOrderItemKDSReferenceStore removedOrderItemKDSReferenceStore, ISmsService smsService, IResetService resetService,
             ISynchronizationApiClient synchronizationApiClient, ISynchronizationSender synchronizationSender, IOrderGetService orderGetService, IOrderServiceService orderServiceService, ICallCenterOrderHandler callCenterOrderHandler, IShiftService shiftService,
-            IHubContext<CommonHub> context, ILogger<OrderController> logger)
+            IHubContext<CommonHub> context, ILogger<OrderController> logger, TelviDor.WebApi.Services.IApplicationStateProvider applicationStateProvider)
         {
+            _applicationStateProvider = applicationStateProvider;
             _dbContext = dbContext;
             _refStore = removedOrderItemKDSReferenceStore;
             _smsService = smsService;
@@ -75,7 +77,6 @@ namespace TelviDor.WebApi.Controllers
         }
 
 
-#if false // IOrderGetService.GetPrintOrderDto is not written (no screen calls order/{id}/print)
         [HttpPost("{id}/print")]
         public async Task<IActionResult> GetPrintOrderDto(int id)
         {
@@ -88,7 +89,6 @@ namespace TelviDor.WebApi.Controllers
             }
             return Ok(result);
         }
-#endif
         /// <summary>
         /// Returns 400 with the failed result body when the service reports failure, otherwise 200.
         /// </summary>
@@ -154,7 +154,7 @@ namespace TelviDor.WebApi.Controllers
             return order;
         }
 
-#if false // other version (TableModel.ParentId, DbSet TableModels); no screen calls it
+#if false // other version (TableModel.ParentId, DbSet TableModels); OrderController.4.cs GetActiveTablesForWorkerAll serves the route
         [HttpGet("table/{tableId}/child")]
         public async Task<IEnumerable<TableModelDTO>> GetTableChildOrder(int tableId)
         {
@@ -162,7 +162,7 @@ namespace TelviDor.WebApi.Controllers
             return childs;
         }
 #endif
-#if false // other version (Order.UIColor/DebtStatus, TakeAwayOrderDTO/DeliverOrderDTO fields); no screen calls these routes
+#if false // other version (Order.UIColor/DebtStatus, TakeAwayOrderDTO/DeliverOrderDTO fields); OrderController.5.cs GetTakeAwayOrders/GetDeliverOrders serve these routes
         [HttpGet("active-take-away-orders")]
         public async Task<List<TakeAwayOrderDTO>> GetActiveTakeAwayOrders()
         {
@@ -269,7 +269,7 @@ namespace TelviDor.WebApi.Controllers
             }).OrderBy(x => x.CreatedAt).Take(200).ToListAsync();
             return orders;
         }
-#if false // ICallCenterOrderHandler.GetAllOrderedCreatedInCallCenter is not written in either ICallCenterOrderHandler
+#if false // ICallCenterOrderHandler.GetAllOrderedCreatedInCallCenter is not written in either ICallCenterOrderHandler; OrderController.7.cs GetCallCenterOrders serves the route
         /// <summary>
         /// Заказы с коул-центра за сегодняшний день
         /// </summary>
@@ -283,7 +283,7 @@ namespace TelviDor.WebApi.Controllers
         }
 #endif
 
-#if false // other version (Order.DebtStatus, HallOrderDTO fields); no screen calls it
+#if false // other version (Order.DebtStatus, HallOrderDTO fields); OrderController.8.cs GetHallOrdersAsync serves the route
         [HttpGet("active-hall-orders")]
         public async Task<IEnumerable<HallOrderDTO>> GetHallOrders()
         {

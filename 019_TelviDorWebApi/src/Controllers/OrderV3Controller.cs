@@ -189,6 +189,13 @@ namespace TelviDor.WebApi.Controllers
             return result.IsSuccess ? Ok(result) : BadRequest(result);
         }
 
+        [HttpPost("{orderId}/quavono/send-sms")]
+        public async Task<IActionResult> SendQuavonoSms([FromRoute] int orderId)
+        {
+            var result = await _quavonoManager.SendSms(orderId);
+            return result.IsSuccess ? Ok(result) : BadRequest(result);
+        }
+
         [HttpPut("{orderId}/quavono/update-status")]
         public async Task<IActionResult> UpdateQuavonoStatus([FromRoute] int orderId)
         {
@@ -449,6 +456,18 @@ namespace TelviDor.WebApi.Controllers
 
             return Ok(Result<IEnumerable<PaymentOrderDto>>.CreateSuccess(prepayments));
         }
+
+        [HttpPut("{orderId}/handle-order-payment")]
+        public async Task<IActionResult> HandleOrderPayments(int orderId, OrderPrepaymentRequest orderPaymentRequest)
+        {
+            // The same cap as prepayments.
+            if (orderPaymentRequest.Prepayments.Any(f => f.PaymentAmount > 9999999999L))
+            {
+                return BadRequest(Result.CreateFail(Constants.OrderValueExceededMaximumValue));
+            }
+
+            return Ok(await _orderOperationService.HandleOrderPayments(orderPaymentRequest));
+        }
         #endregion
 
         [HttpPut("{orderId}/guest/split-item")]
@@ -529,6 +548,45 @@ namespace TelviDor.WebApi.Controllers
             var setDiscountResult = await _desktopOrderManager.SetDiscount(setDiscountDto,orderId, GetWorkerIdFromRequestHeader());
 
             return setDiscountResult.IsSuccess ? Ok(setDiscountResult) : BadRequest(setDiscountResult);
+        }
+
+        [HttpPut("{orderId}/service-percentage")]
+        public async Task<IActionResult> SetServicePercentage([FromRoute] int orderId, [FromBody] SetServicePercentageDto setServicePercentageDto)
+        {
+            var result = await _orderOperationService.SetServicePercentage(setServicePercentageDto, orderId);
+
+            return result.IsSuccess ? Ok(result) : BadRequest(result);
+        }
+
+        /// <summary>
+        /// Takes the printed pre-cheque back: the order is no longer locked by it. With the lock
+        /// after pre-cheque on, only a worker who may change a locked order may do this.
+        /// </summary>
+        [HttpDelete("{orderId}/precheque")]
+        public async Task<IActionResult> CancelPrecheque([FromRoute] int orderId)
+        {
+            var order = await _dbContext.Orders.FirstOrDefaultAsync(t => t.Id == orderId);
+            if (order == null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
+            var worker = await _dbContext.Workers.Select(t => new Worker { Id = t.Id, Permissions = t.Permissions })
+                .FirstOrDefaultAsync(t => t.Id == GetWorkerIdFromRequestHeader());
+            if (await _dbContext.ApplicationSetting.AnyAsync(t => t.LockOrderAfterChequePrinted)
+                && worker?.HasPermission("Order.CanModifyOrderBeignOrderLocked") != true)
+            {
+                return BadRequest(Result.CreateFail(Constants.WorkerDoesntHavePermission));
+            }
+
+            order.ChequePrinted = false;
+            await _dbContext.SaveChangesAsync();
+            if (order.TableModelId.HasValue)
+            {
+                await _hubContext.Clients.All.SendAsync("ReloadTable", new TelviDor.Shared.Models.ReloadTablMessageDto { TableId = order.TableModelId.Value });
+            }
+
+            return Ok(Result.Success);
         }
 
         [HttpPost("{orderId}/return")]

@@ -123,7 +123,6 @@ namespace TelviDor.WebApi.Controllers
             var preparedModel = new WorkerPersonalOrder
             {
                 Created = DateTime.Now,
-                Closed = DateTime.Now,
                 Comment = request.Order.Comment,
                 CompId = request.Order.CompId,
                 Total = request.Order.Total,
@@ -225,6 +224,146 @@ namespace TelviDor.WebApi.Controllers
                 WorkerCreatedId = worker.Id,
                 OrderNumber = preparedModel.OrderNumber
             }));
+        }
+
+        /// <summary>
+        /// The request carries the whole open order: items it leaves out are removed, items with
+        /// an id are updated, the others are added. Payment, stock outcome and kitchen follow.
+        /// </summary>
+        [HttpPut]
+        public async Task<IActionResult> UpdateOrder([FromBody] UpdateWorkerPersonalOrderRequest request)
+        {
+            var workerId = HttpContext.Request.GetWorkerId();
+            var worker = await _dbContext.Workers.FirstOrDefaultAsync(x => x.Id == workerId);
+            var order = await _dbContext.WorkerPersonalOrders.Include(x => x.WorkerPersonalOrderItems)
+                .FirstOrDefaultAsync(x => x.Id == request.Order.Id);
+            if (order == null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
+            if (order.Closed != DateTime.MinValue || order.IsCanceled)
+            {
+                return BadRequest(Result.CreateFail(Constants.CannotUpdateOrCloseOrderOrderAlreadyClosed));
+            }
+
+            order.Comment = request.Order.Comment;
+            order.Total = request.Order.Total;
+            order.TotalDiscount = request.Order.TotalDiscount;
+            order.DiscountPercent = request.Order.DiscountPercent;
+            order.WorkerArticulId = request.Order.WorkerArticulId;
+
+            var items = request.Order.Items.Where(x => x.Count > 0).ToList();
+            var created = new List<WorkerPersonalOrderItem>();
+            var updated = new List<WorkerPersonalOrderItem>();
+            foreach (var removed in order.WorkerPersonalOrderItems.Where(x => items.All(t => t.Id != x.Id)).ToList())
+            {
+                order.WorkerPersonalOrderItems.Remove(removed);
+                _dbContext.WorkerPersonalOrderItems.Remove(removed);
+            }
+
+            foreach (var item in items)
+            {
+                var orderItem = order.WorkerPersonalOrderItems.FirstOrDefault(x => x.Id == item.Id);
+                if (orderItem == null)
+                {
+                    orderItem = new WorkerPersonalOrderItem { Created = DateTime.Now, GroupNumber = item.GroupNumber, ProductId = item.ProductId, WorkerId = worker.Id };
+                    order.WorkerPersonalOrderItems.Add(orderItem);
+                    created.Add(orderItem);
+                }
+                else if (orderItem.Count != item.Count || orderItem.Price != item.Price)
+                {
+                    updated.Add(orderItem);
+                }
+
+                orderItem.Count = item.Count;
+                orderItem.Price = item.Price;
+                orderItem.Total = item.Price * item.Count;
+            }
+
+            // The saved change is rolled back when DorroRa refuses the new payment.
+            using var transaction = await _dbContext.Database.BeginTransactionAsync();
+            await _dbContext.SaveChangesAsync();
+
+            var paymentOrderItemDtos = new List<PaymentOrderItemDto>();
+            foreach (var item in order.WorkerPersonalOrderItems)
+            {
+                var product = await _dbContext.Products.FindAsync(item.ProductId);
+                paymentOrderItemDtos.Add(new PaymentOrderItemDto
+                {
+                    Count = item.Count,
+                    Id = item.Id,
+                    Price = item.Price,
+                    ProductTitle = product.Title,
+                    Total = item.Total,
+                    ProductId = product.Id,
+                    PrintProductPropertyItem = product.PrintProductPropertyItem
+                });
+            }
+
+            var paymentResult = await _dorroRaWorkerOrderPaymentService.CreateOrUpdateWorkerPayment(new DorroRaWorkerOrderPaymentDto
+            {
+                OrderId = order.Id,
+                Total = order.Total,
+                WorkerId = order.WorkerArticulId,
+                OrderNumber = order.OrderNumber,
+                PaymentOrderItemDtos = paymentOrderItemDtos,
+                DiscountPercent = order.DiscountPercent,
+                TotalDiscount = order.TotalDiscount
+            });
+
+            if (!paymentResult)
+            {
+                return BadRequest(Result.Fail);
+            }
+
+            // The stock taken for the old items is given back and taken again for the new ones.
+            await _orderOutcomeService.RestoreIngredientsAndSemiProductsByWorkerPersonalOrderId(order.Id);
+            await _orderOutcomeService.MakeOutcomeByPersonalWorkerOrderId(order.Id);
+            await transaction.CommitAsync();
+
+            if (created.Any())
+            {
+                var newItems = paymentOrderItemDtos.Where(t => created.Any(c => c.Id == t.Id)).Select(t => new OrderItemCustomRepresenter(t.Count, t.Price, t.ProductId, t.Total, false, t.ProductTitle, "", t.PrintProductPropertyItem, DateTime.Now, 1, order.Id, order.WorkerCreatedId, default(OrderItemState), default(RemovedOrderItemState), t.Id, 1));
+                var kitchenModel = await _dbContext.GenerateKitchenModel(new OrderKitchenData(order.Created, order.Comment, order.OrderNumber, worker?.Name, worker?.Name,
+                    string.Empty, string.Empty, 0, Domain.Entities.OrderType.PersonalWorkerOrder, newItems));
+                kitchenModel.OrderType = "Для сотрудников";
+                _kitchenPrintService.Print(kitchenModel);
+            }
+
+            await _orderChangingManager.NotifyKitchenDesktopOrderCreatedOrUpdated(new OrderItemChangingEntity(order, false, request.CommentToKitchen),
+                OrderItemContainerExtensions.Create(created, updated));
+
+            return Ok(Result<WorkerPersonalOrderResponse>.CreateSuccess(new WorkerPersonalOrderResponse
+            {
+                Created = order.Created,
+                Comment = order.Comment,
+                Total = order.Total,
+                WorkerArticulId = order.WorkerArticulId,
+                WorkerCreatedId = order.WorkerCreatedId,
+                OrderNumber = order.OrderNumber
+            }));
+        }
+
+        [HttpPut("complete/{id}")]
+        public async Task<IActionResult> CompleteOrder(int id)
+        {
+            var order = await _dbContext.WorkerPersonalOrders.FirstOrDefaultAsync(x => x.Id == id);
+            if (order == null)
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
+            if (order.Closed != DateTime.MinValue || order.IsCanceled)
+            {
+                return BadRequest(Result.CreateFail(Constants.CannotUpdateOrCloseOrderOrderAlreadyClosed));
+            }
+
+            order.Closed = DateTime.Now;
+            order.WorkerClosedId = HttpContext.Request.GetWorkerId();
+            await _dbContext.SaveChangesAsync();
+
+            return Ok(Result.Success);
         }
 
         [HttpPut("cancel/{id}")]

@@ -1,0 +1,320 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Entities.DTO;
+using TelviDor.Infrastructure.Context;
+using TelviDor.Shared;
+using TelviDor.Shared.DTO;
+using TelviDor.Shared.Models;
+using TelviDor.Shared.Request;
+using TelviDor.Shared.Responses;
+using TelviDor.WebApi.Controllers;
+using TelviDor.WebApi.Services.Http;
+using Xunit;
+
+namespace TelviDor.Tests.Server
+{
+    // Issue 15 / 20: the order and payment jobs of the 009 client, through the controllers as the
+    // server builds them (their HTTP routes are refused while the licence is expired). Each test
+    // makes its own hall, tables and products; the seeded admin (id 1) is the logged-in worker.
+    [Collection("server")]
+    public class OrderJobsTests(ServerFixture fixture)
+    {
+        private record Menu(int Table, int FreeTable, int Soup, int Tea);
+
+        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, params object[] args) where TController : ControllerBase
+        {
+            using var scope = fixture.CreateScope();
+            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider, args);
+            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
+            context.Request.Headers["worker-id"] = "1";
+            controller.ControllerContext = new ControllerContext { HttpContext = context };
+            return await action(controller);
+        }
+
+        private async Task<T> Db<T>(Func<TelviDorDbContext, Task<T>> query)
+        {
+            using var scope = fixture.CreateScope();
+            return await query(scope.ServiceProvider.GetRequiredService<TelviDorDbContext>());
+        }
+
+        private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
+
+        private Task<Menu> NewMenu() => Db(async db =>
+        {
+            var name = Guid.NewGuid().ToString("N")[..6];
+            var warehouse = new Warehouse { Title = "W " + name };
+            var category = new ProductCategory { Title = "C " + name, InSale = true };
+            var hall = new Hall { Title = "H " + name, Percent = 10, IsActive = true };
+            var tables = new[] { new TableModel { Title = "T1 " + name, Hall = hall, IsActive = true }, new TableModel { Title = "T2 " + name, Hall = hall, IsActive = true } };
+            var soup = new Product { Title = "Soup " + name, Price = 100, InSale = true, ProductCategory = category, Warehouse = warehouse, UseInServicePercentage = true };
+            var tea = new Product { Title = "Tea " + name, Price = 30, InSale = true, ProductCategory = category, Warehouse = warehouse, UseInServicePercentage = true };
+            db.AddRange(tables);
+            db.AddRange(soup, tea);
+            await db.SaveChangesAsync();
+            return new Menu(tables[0].Id, tables[1].Id, soup.Id, tea.Id);
+        });
+
+        // An order as the desktop leaves it: open (Closed = MinValue) unless closed is given.
+        private Task<Order> NewOrder(OrderType type, int product, decimal count, int? table = null, DateTime closed = default, Action<Order> more = null) => Db(async db =>
+        {
+            var order = new Order
+            {
+                OrderType = type, TableModelId = table, Created = DateTime.Now, Closed = closed, WorkerCreateId = 1, WaiterId = 1,
+                OrderNumber = "T" + Random.Shared.Next(100000), ItemTotal = 100 * count, Total = 100 * count,
+                OrderItems = new List<OrderItem> { new() { ProductId = product, Count = count, Price = 100, Total = 100 * count, Created = DateTime.Now, GroupNumber = 1, UseInServicePercentage = true, Labels = new[] { "L-" + product } } }
+            };
+            more?.Invoke(order);
+            db.Orders.Add(order);
+            await db.SaveChangesAsync();
+            return order;
+        });
+
+        private Task<Order> Load(int id) => Db(db => db.Orders.AsNoTracking().Include(t => t.OrderItems).Include(t => t.OrderPayments).FirstAsync(t => t.Id == id));
+
+        [Fact]
+        public async Task AttachCourier_OnTheOfflineServer_GivesTheOrdersToTheCourier()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Delivery, menu.Tea, 1);
+
+            var result = await Call<OrderController, IActionResult>(c => c.AttachOrdersToCourier(new AttachingOrderToCourierRequest { OrderIds = new[] { order.Id }, CourierId = 1 }));
+
+            Assert.IsType<OkObjectResult>(result);
+            var attached = await Load(order.Id);
+            Assert.Equal(1, attached.CourierId);
+            Assert.NotEqual(DateTime.MinValue, attached.DeliverStart);
+        }
+
+        [Fact]
+        public async Task CourierHistory_ListsTheCallCentreOrders()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.CallCenter, menu.Tea, 1, more: o => o.ArticulId = 900000 + Random.Shared.Next(90000));
+
+            var page = await Call<OrderController, PaginationObject<CallCenterOrderDTO>>(c => c.GetCallCenterOrders(1, 1000));
+
+            Assert.Equal(order.ArticulId, Assert.Single(page.Items, t => t.OrderId == order.Id).ArticulId);
+        }
+
+        [Fact]
+        public async Task TvItems_ListTheNotReadyOrdersOfTheAskedKinds()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.TakeAway, menu.Tea, 2);
+
+            var takeAway = await Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder { GetTakeAwayOrder = true }));
+            var none = await Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder()));
+
+            Assert.Equal(2, Assert.Single(Assert.Single(takeAway, t => t.OrderId == order.Id).NewCreatedItems).Count);
+            Assert.DoesNotContain(none, t => t.OrderId == order.Id);
+        }
+
+        [Fact]
+        public async Task SaveOrderPayments_StoresThePaymentsAndDropsTheCanceledOnes()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.TakeAway, menu.Tea, 1, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 2, PaymentAmount = 100 } });
+            var old = order.OrderPayments.Single().Id;
+
+            var result = await Call<OrderV3Controller, IActionResult>(c => c.HandleOrderPayments(order.Id, new OrderPrepaymentRequest
+            {
+                OrderId = order.Id,
+                Prepayments = new[] { new PaymentOrderDto { PaymentMethodId = 1, PaymentAmount = 60 }, new PaymentOrderDto { PaymentMethodId = 2, PaymentAmount = 40 } },
+                DeletedPrepaymentsListId = new[] { old }
+            }));
+
+            Assert.True(Value<Result>(result).IsSuccess);
+            var payments = (await Load(order.Id)).OrderPayments.OrderBy(t => t.PaymentMethodId).Select(t => (t.PaymentMethodId, t.PaymentAmount, t.IsPrepay));
+            Assert.Equal(new[] { (1, 60m, false), (2, 40m, false) }, payments);
+        }
+
+        [Fact]
+        public async Task PreCheque_GivesTheReceiptDataOfTheOrder()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 1, PaymentAmount = 50, IsPrepay = true } });
+
+            var result = await Call<OrderController, IActionResult>(c => c.GetPrintOrderDto(order.Id));
+
+            var print = Value<Result<OrderPrintDto>>(result).Value;
+            Assert.Equal((200m, order.OrderNumber, menu.Table), (print.Total, print.OrderNumber, print.TableId));
+            Assert.StartsWith("H ", print.HallTitle);
+            var item = Assert.Single(print.OrderItems);
+            Assert.Equal((2m, 200m), (item.Count, item.Total));
+            Assert.StartsWith("Soup ", item.ProductItemDto.Title);
+            Assert.Equal(50m, Assert.Single(print.Payments).PaymentAmount);
+        }
+
+        [Fact]
+        public async Task TableChildOrders_AreTheOpenOrdersOnTheTable()
+        {
+            var menu = await NewMenu();
+            var open = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
+            await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table, DateTime.Now);
+
+            var children = await Call<OrderController, IEnumerable<TableModelDTO>>(c => c.GetActiveTablesForWorkerAll(menu.Table));
+
+            Assert.Equal(open.Id, Assert.Single(children).OrderId);
+        }
+
+        [Fact]
+        public async Task OrderLabels_GiveTheLabelsOfTheOrdersItems()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
+
+            var labels = Value<GetOrderLabelDto>(await Call<OrderController, IActionResult>(c => c.GetOrderLabels(order.Id)));
+
+            Assert.Equal(new[] { "L-" + menu.Soup }, Assert.Single(labels.AddedLabels).Labels);
+        }
+
+        [Fact]
+        public async Task UnpaidCourierOrders_ListTheOnlineOrdersOfTheCourier()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Online, menu.Tea, 1, more: o => { o.ArticulId = 1; o.CourierId = 1; });
+
+            var page = await Call<OrderController, PaginationObjectWithTotal<CallCenterOrderDTO>>(c => c.GetActiveOrdersWithCourier(1, 1000, 1));
+
+            Assert.Equal(1, Assert.Single(page.Items, t => t.OrderId == order.Id).CourierId);
+        }
+
+        [Fact]
+        public async Task ActiveTakeAwayDeliveryAndHallOrders_ListTheOpenOrdersOfEachKind()
+        {
+            var menu = await NewMenu();
+            var takeAway = await NewOrder(OrderType.TakeAway, menu.Tea, 1);
+            var delivery = await NewOrder(OrderType.Delivery, menu.Tea, 1);
+            var hall = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
+
+            var takeAways = await Call<OrderController, List<TakeAwayOrderDTO>>(c => c.GetTakeAwayOrders());
+            var deliveries = await Call<OrderController, List<DeliverOrderDTO>>(c => c.GetDeliverOrders());
+            var halls = await Call<OrderController, IEnumerable<HallOrderDTO>>(c => c.GetHallOrdersAsync());
+
+            Assert.Contains(takeAways, t => t.OrderId == takeAway.Id);
+            Assert.Contains(deliveries, t => t.OrderId == delivery.Id);
+            Assert.Contains(halls, t => t.OrderId == hall.Id);
+            Assert.DoesNotContain(halls, t => t.OrderId == takeAway.Id);
+        }
+
+        [Fact]
+        public async Task ServicePercentage_RecomputesTheTotal_AndCancellingThePreChequeUnlocksTheOrder()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table, more: o => o.ChequePrinted = true);
+
+            Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.SetServicePercentage(order.Id, new SetServicePercentageDto { ServicePercentage = 15 })));
+            Assert.Equal((15m, 230m), ((await Load(order.Id)).ServicePercentage, (await Load(order.Id)).Total));
+
+            await Db(db => db.Orders.Where(t => t.Id == order.Id).ExecuteUpdateAsync(s => s.SetProperty(t => t.ChequePrinted, true)));
+            Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.CancelPrecheque(order.Id)));
+            Assert.False((await Load(order.Id)).ChequePrinted);
+        }
+
+        [Fact]
+        public async Task QuavonoSms_ForAnOrderWithoutAQuavonoPayment_IsRefused()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.TakeAway, menu.Tea, 1);
+
+            var result = await Call<OrderV3Controller, IActionResult>(c => c.SendQuavonoSms(order.Id));
+
+            Assert.IsType<BadRequestObjectResult>(result);
+            Assert.Equal(Constants.QuavonoError, Value<Result>(result).ErrorCode);
+        }
+
+        [Fact]
+        public async Task TransferToAFreeTable_OpensATableOrderThere()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table);
+
+            var result = await Call<OrderV3Controller, IActionResult>(c => c.MoveOrderItemIntoNewOrder(order.Id,
+                new TransferOrderItemsToAnotherTableDto { ToTableId = menu.FreeTable, ProductId = menu.Soup, QuantityToMove = 1, Labels = Array.Empty<string>() }));
+
+            Assert.IsType<OkObjectResult>(result);
+            var moved = await Db(db => db.Orders.AsNoTracking().SingleAsync(t => t.TableModelId == menu.FreeTable));
+            Assert.Equal(OrderType.Table, moved.OrderType);
+            Assert.Equal(1, (await Call<OrderController, Result<int>>(c => c.GetTableChildActiveOrdersCount(menu.FreeTable))).Value);
+        }
+
+        [Fact]
+        public async Task CreateOrder_KeepsTheGuestCount()
+        {
+            var menu = await NewMenu();
+            var dto = new CreateOrderDto
+            {
+                OrderType = OrderType.Table, TableModelId = menu.Table, GuestCount = 3, ItemTotal = 100, Total = 100,
+                OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
+            };
+
+            var result = await Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto));
+
+            var created = Value<CreatedOrUpdatedOrderResult>(result);
+            Assert.Equal(3, (await Load(created.Value.OrderId)).GuestCount);
+        }
+
+        [Fact]
+        public async Task ReturnOrder_OfAClosedPaidOrder_ReturnsTheItems_ButNotMoreThanWereSold()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.TakeAway, menu.Tea, 2, closed: DateTime.Now, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 1, PaymentAmount = 200 } });
+            var shift = await Db(async db =>
+            {
+                var open = new WorkerShift { WorkerId = 1, Created = DateTime.Now };
+                db.WorkerShifts.Add(open);
+                await db.SaveChangesAsync();
+                return open.Id;
+            });
+            try
+            {
+                ReturnOrderDto Return(decimal qty) => new() { OrderId = order.Id, Reason = "cold", PaymentMethodId = 1, Items = new[] { new ReturnOrderItemDto(menu.Tea, qty) } };
+
+                Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(1))));
+                var tooMany = await Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(2)));
+
+                Assert.Equal(Constants.UnableReturnOrder_NotEnoughProducts, Value<Result>(tooMany).ErrorCode);
+                var line = await Db(db => db.OrderReturnLines.AsNoTracking().SingleAsync(t => t.OrderReturn.OrderId == order.Id));
+                Assert.Equal((1m, 100m), (line.Quantity, line.Amount));
+            }
+            finally
+            {
+                await Db(db => db.WorkerShifts.Where(t => t.Id == shift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
+            }
+        }
+
+        // DorroRa (worker payments) is an outside server; this one keeps what it is sent.
+        private class DorroRa : IDorroRaWorkerOrderPaymentService
+        {
+            public List<DorroRaWorkerOrderPaymentDto> Sent { get; } = new();
+            public Task<bool> CreateOrUpdateWorkerPayment(DorroRaWorkerOrderPaymentDto dto) { Sent.Add(dto); return Task.FromResult(true); }
+            public Task<bool> OrderCanceld(int orderId) => Task.FromResult(true);
+        }
+
+        [Fact]
+        public async Task StaffOrder_StaysOpenUntilCompleted_AndCanBeUpdatedMeanwhile()
+        {
+            var menu = await NewMenu();
+            var dorroRa = new DorroRa();
+            var order = new CreateUpdateWorkerPersonalOrderDto { Total = 100, WorkerArticulId = 7, Comment = "lunch", Items = new[] { new CreateWorkerPersonalOrderItemDto { ProductId = menu.Soup, Price = 100, Count = 1 } } };
+            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.CreateOrder(new CreateWorkerPersonalOrderRequest { Order = order }), dorroRa));
+            var id = dorroRa.Sent.Single().OrderId;
+            Assert.Contains(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
+
+            var item = (await Call<WorkerPersonalOrderController, PersonalWorkerOrderAsObjectDto>(c => c.GetOrder(id))).Items.Single();
+            order.Id = id;
+            order.Total = 160;
+            order.Items = new[] { new CreateWorkerPersonalOrderItemDto { Id = item.Id, ProductId = menu.Soup, Price = 100, Count = 1 }, new CreateWorkerPersonalOrderItemDto { ProductId = menu.Tea, Price = 30, Count = 2 } };
+            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.UpdateOrder(new UpdateWorkerPersonalOrderRequest { Order = order }), dorroRa));
+            Assert.Equal(new[] { 100m, 60m }, dorroRa.Sent.Last().PaymentOrderItemDtos.Select(t => t.Total));
+
+            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.CompleteOrder(id), dorroRa));
+            Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
+            var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
+            Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
+        }
+    }
+}
