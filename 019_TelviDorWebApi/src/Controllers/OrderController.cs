@@ -45,7 +45,6 @@ namespace TelviDor.WebApi.Controllers
             ISynchronizationApiClient synchronizationApiClient, ISynchronizationSender synchronizationSender, IOrderGetService orderGetService, IOrderServiceService orderServiceService, ICallCenterOrderHandler callCenterOrderHandler, IShiftService shiftService,
             IHubContext<CommonHub> context, ILogger<OrderController> logger, TelviDor.WebApi.Services.IApplicationStateProvider applicationStateProvider)
         {
-            _applicationStateProvider = applicationStateProvider;
             _dbContext = dbContext;
             _refStore = removedOrderItemKDSReferenceStore;
             _smsService = smsService;
@@ -60,6 +59,7 @@ namespace TelviDor.WebApi.Controllers
             _shiftService = shiftService;
             _hubContext = context;
             _logger = logger;
+            _applicationStateProvider = applicationStateProvider;
         }
         [HttpGet("with-removed-item/{id}")]
         public async Task<OrderWithRemovedOrderItemDto> GetOrderById(int id)
