@@ -90,12 +90,10 @@ namespace TelviDor.API.Services
             bool excludeWPO = false,
             bool skipPagination = false)
         {
-            // This is a verbatim string that spans two lines. The line break and leading spaces
-            // before "&orderType" become part of the request text. Null orderNumber or shiftId
-            // become empty values. The defaults of -1 and 0 are sent as they are, not left out.
+            // Null orderNumber or shiftId become empty values. The defaults of -1 and 0 are sent as
+            // they are, not left out.
             var query =
-                $@"report/payment/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}
-            &orderType={orderType}&tableId={tableId}&workerCreatedId={workerCreatedId}&skipPagination={skipPagination}&hallId={hallId}&workerClosedId={workerClosedId}&orderNumber={orderNumber}&shiftId={shiftId}&excludeWPO={excludeWPO}";
+                $@"report/payment/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&orderType={orderType}&tableId={tableId}&workerCreatedId={workerCreatedId}&skipPagination={skipPagination}&hallId={hallId}&workerClosedId={workerClosedId}&orderNumber={orderNumber}&shiftId={shiftId}&excludeWPO={excludeWPO}";
 
             return await _client.GetAsync<ReportPaymentRoot>(query);
         }
@@ -265,8 +263,7 @@ namespace TelviDor.API.Services
         public async Task<PaginationPaymentTransactionObject<PaymentTransactionReport>> GetPaymentTransactions(DateTime from, DateTime to, int currentPage, int pageSize,
             int categoryId, int transactionType, bool skipPagination)
         {
-            // The bool is sent under an empty key, so it arrives as "&=True" or "&=False".
-            var query = $"report/transaction/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&transactionType={transactionType}&={skipPagination}";
+            var query = $"report/transaction/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&transactionType={transactionType}&skipPagination={skipPagination}";
 
             return await _client.GetAsync<PaginationPaymentTransactionObject<PaymentTransactionReport>>(query);
         }

@@ -342,7 +342,7 @@ namespace Telvidor.Application.Extensions
             }
         }
 
-        public static async Task<(decimal waiterPercent, decimal workerCreatedPercent, decimal workerClosedPercent)> GetWorkersPercent(
+        public static async Task<(decimal workerCreatedPercent, decimal workerClosedPercent, decimal waiterPercent)> GetWorkersPercent(
            this TelviDorDbContext dbContext, int? waiterId, int? workerCreatedId, int? workerClosedId, OrderType orderType,
            string? customerPhoneNumber)
         {
@@ -378,7 +378,8 @@ namespace Telvidor.Application.Extensions
                 return (orderTypePercentValue, orderTypePercentValue, orderTypePercentValue);
             }
 
-            return (waiterPercent, workerCreatedPercent, workerClosedPercent);
+            // In the order its callers read: creator's, closer's, waiter's.
+            return (workerCreatedPercent, workerClosedPercent, waiterPercent);
         }
 
         public static Task<List<PreOrderPrePaymentGetDto>>? GetAcceptedOrCreatedPreOrderPrepayments(this TelviDorDbContext dbContext, int preOrderId)

@@ -116,7 +116,7 @@ namespace Telvidor.Application.Services
         public async Task<ReportOrderDetailDto> GetOrderDetail(int orderId)
         {
             // Service total is the order's percentage of the items flagged for service.
-            return await _dbContext.Orders.AsNoTracking()
+            var detail = await _dbContext.Orders.AsNoTracking()
                 .Where(x => x.Id == orderId)
                 .Select(x => new ReportOrderDetailDto
                 {
@@ -136,6 +136,51 @@ namespace Telvidor.Application.Services
                     DeliverEnd = x.DeliverEnd,
                     DeliveryPriceIncluded = x.DeliveryPriceIncluded,
                     DeliverPrice = x.DeliverPrice,
+                    VCRSale = x.VCRSale != null
+                        ? new OrderVCRSaleReportDto
+                        {
+                            FiscalSign = x.VCRSale.FiscalSign, TerminalId = x.VCRSale.TerminalId, DateTime = x.VCRSale.DateTime,
+                            QrPath = x.VCRSale.QrPath, QrCodeURL = x.VCRSale.QrCodeURL, RecipeNumber = x.VCRSale.RecipeNumber
+                        }
+                        : null,
+                    // The service item's and its intervals' projection of GetServiceItemDetailed.
+                    ServiceItem = x.ServiceItem != null
+                        ? new OrderServiceItemReportDto
+                        {
+                            Cost = x.ServiceItem.Cost, ElapsedTime = x.ServiceItem.ElapsedTime, TimeLimit = x.ServiceItem.TimeLimit,
+                            MinimumDuration = x.ServiceItem.MinimumDuration, CreatedAt = x.ServiceItem.CreatedAt,
+                            WorkerStartedName = x.ServiceItem.WorkerStarted.Name,
+                            WorkerStoppedName = x.ServiceItem.WorkerStoppedId.HasValue ? x.ServiceItem.WorkerStopped.Name : null,
+                            UseServicePercentage = x.ServiceItem.UseServicePercentage
+                        }
+                        : null,
+                    ServiceTitle = x.ServiceItem != null ? x.ServiceItem.Service.Title : null,
+                    ServiceItemId = x.ServiceItem != null ? x.ServiceItem.Id : 0,
+                    IsServiceItemCanceled = x.ServiceItem != null && x.ServiceItem.IsCanceled,
+                    Intervals = x.ServiceItem != null
+                        ? x.ServiceItem.Intervals.Select(i => new ServiceItemIntervalDto
+                        {
+                            Id = i.Id, StartedAt = i.StartedAt, CompletedAt = i.CompletedAt, Cost = i.Cost, Price = i.Price,
+                            ModificationPrice = i.ModificationPrice, ModificationTitle = i.TariffModification == null ? null : i.TariffModification.Title,
+                            ElapsedTime = i.ElapsedTime, TariffId = i.TariffId, TariffTitle = i.Tariff.Title, IsCanceled = i.IsCanceled,
+                            CanceledWorkerName = i.CanceledWorkerId.HasValue ? i.CanceledWorker.Name : null, CanceledAt = i.CanceledAt
+                        }).ToList()
+                        : null,
+                    CreatedFromTerminal = x.CreatedTerminalId != null
+                        ? new OrderTerminalDto { TerminalName = x.CreatedTerminal.Title, TerminalShortName = x.CreatedTerminal.DisplayShortName,
+                            OSFamily = x.CreatedTerminal.OSFamily, OSVersion = x.CreatedTerminal.OSVersion, DeviceName = x.CreatedTerminal.DeviceName }
+                        : null,
+                    LastUpdatedFromTerminal = x.LastUpdatedTerminalId != null
+                        ? new OrderTerminalDto { TerminalName = x.LastUpdatedTerminal.Title, TerminalShortName = x.LastUpdatedTerminal.DisplayShortName,
+                            OSFamily = x.LastUpdatedTerminal.OSFamily, OSVersion = x.LastUpdatedTerminal.OSVersion, DeviceName = x.LastUpdatedTerminal.DeviceName }
+                        : null,
+                    ReturnDto = _dbContext.OrderReturns.Where(r => r.OrderId == x.Id && r.Status != OrderReturnStatus.Canceled)
+                        .Select(r => new OrderDetailOrderReturnDto { Id = r.Id, ReturnAmount = r.OrderReturnLines.Sum(l => l.Amount) }).FirstOrDefault(),
+                    Noor = x.DeliveryDetail != null && x.DeliveryDetail.AggregatorType == DeliveryAggregatorType.Noor
+                        ? new NoorReportDto { Stage = (NoorStage)x.DeliveryDetail.Stage, NoorOrderId = x.DeliveryDetail.ExternalOrderId,
+                            NoorDisplayId = x.DeliveryDetail.ExternalDisplayId }
+                        : null,
+                    UnionedTablesIdJson = x.UnionedTablesIdList,
                     Total = x.Total,
                     ItemTotal = x.ItemTotal,
                     TotalDiscount = x.TotalDiscount,
@@ -210,6 +255,14 @@ namespace Telvidor.Application.Services
                         IsTakeAway = i.IsTakeAway,
                         UsedInServicePercentage = i.UseInServicePercentage,
                         Created = i.Created,
+                        CreatedFromTerminal = i.CreatedTerminalId != null
+                            ? new OrderTerminalDto { TerminalName = i.CreatedTerminal.Title, TerminalShortName = i.CreatedTerminal.DisplayShortName,
+                                OSFamily = i.CreatedTerminal.OSFamily, OSVersion = i.CreatedTerminal.OSVersion, DeviceName = i.CreatedTerminal.DeviceName }
+                            : null,
+                        LastUpdatedFromTerminal = i.LastUpdatedTerminalId != null
+                            ? new OrderTerminalDto { TerminalName = i.LastUpdatedTerminal.Title, TerminalShortName = i.LastUpdatedTerminal.DisplayShortName,
+                                OSFamily = i.LastUpdatedTerminal.OSFamily, OSVersion = i.LastUpdatedTerminal.OSVersion, DeviceName = i.LastUpdatedTerminal.DeviceName }
+                            : null,
                         Modifiers = i.OrderItemModifiers.Select(m => new OrderItemModifierReportDto
                         {
                             ModifierId = m.ModifierProductId,
@@ -220,9 +273,45 @@ namespace Telvidor.Application.Services
                         }).ToList()
                     }).ToList(),
                     Payments = x.OrderPayments.Select(p => new PaymentAmountAndType(p.PaymentMethod.Type, p.PaymentMethod.Title,
-                        p.PaymentMethodId, p.PaymentAmount)).ToList()
+                        p.PaymentMethodId, p.PaymentAmount)).ToList(),
+                    DebtPayments = x.OrderDebt != null
+                        ? x.OrderDebt.PayedOrderDebts.Select(p => new PaymentAmountAndType(p.PaymentMethod.Type, p.PaymentMethod.Title,
+                            p.PaymentMethodId, p.Amount)).ToList()
+                        : null
                 })
                 .FirstOrDefaultAsync();
+            if (detail == null)
+            {
+                return null;
+            }
+
+            // The items removed from the order (in every removed state, as the canceled report reads
+            // them) with their cancel reason; the pre-order's paid prepayments; the titles of the
+            // tables united with it.
+            detail.OrderItems = detail.OrderItems.Concat(await _dbContext.RemovedOrderItems.AsNoTracking()
+                .Where(i => i.OrderId == orderId)
+                .Select(i => new OrderItemReportDto
+                {
+                    Id = i.Id, GuestIdentity = i.GuestIdentity, ProductTitle = i.Product.Title, Count = i.Count, Price = i.Price, Total = i.Total,
+                    WorkerFIO = i.WorkerId != null ? i.Worker.Name : null, IsRemoved = true, IsTakeAway = i.IsTakeAway, Created = i.RemovedDate,
+                    CancelReason = i.CancelReasonId != null
+                        ? new CancelReasonInOrderDto { Id = i.CancelReason.Id, ReasonName = i.CancelReason.Title, Comment = i.CancelComment,
+                            WithWriteoff = i.ShouldWriteOffStock }
+                        : null,
+                    Modifiers = i.RemovedOrderItemModifiers.Select(m => new OrderItemModifierReportDto
+                    {
+                        ModifierId = m.ModifierProductId, Title = m.ModifierProduct.Title, Amount = m.Amount, Price = m.Price, Total = m.Total
+                    }).ToList()
+                })
+                .ToListAsync()).ToList();
+            detail.PreOrderPrePayments = detail.PreOrder ? await _dbContext.GetOrderPreorderPrepayments(orderId) : null;
+            if (detail.IsUnioned && !string.IsNullOrWhiteSpace(detail.UnionedTablesIdJson))
+            {
+                var tablesId = System.Text.Json.JsonSerializer.Deserialize<List<int>>(detail.UnionedTablesIdJson);
+                detail.UnionedTablesTitle = await _dbContext.Tables.Where(t => tablesId.Contains(t.Id)).Select(t => t.Title).ToListAsync();
+            }
+
+            return detail;
         }
     }
 }

@@ -12,7 +12,6 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
-#if false // other version (ReportTableOrderModel debt fields, Order.TotalOrderCost); no client calls POST report/GetOrders
         [HttpPost, Route("GetOrders")]
         public async Task<PaginationTableOrderObject<ReportTableOrderModel>> GetReportGridOrders(
             [FromBody] ReportOrderDebtQuery requestQuery)
@@ -57,17 +56,13 @@ namespace TelviDor.WebApi.Controllers
                 .OrderByDescending(x => x.Created)
                 .Select(x => new ReportTableOrderModel
                 {
-                    Amount = x.Amount,
+                    DebtTotal = x.Amount,
                     Created = x.Created,
-                    CustomerFIO = x.Customer.FIO,
-                    CustomerPhone = x.Customer.PhoneNumber,
-                    Id = x.Id,
-                    PayedAmount = x.PayedOrderDebts.Sum(x=>x.Amount),
+                    HasDebt = true,
+                    PayedTotal = x.PayedOrderDebts.Sum(x=>x.Amount),
                     OrderId = x.OrderId,
-                    WorkerName = x.Worker.Name,
-                    WorkerId = x.WorkerId,
-                    FullyPayed = x.FullyPaid,
-                    Comment = x.Comment
+                    WorkerCreatedName = x.Worker.Name,
+                    WorkerCreatedId = x.WorkerId
                 })
                 .Skip((requestQuery.CurrentPage - 1) * requestQuery.PageSize)
                 .Take(requestQuery.PageSize)
@@ -82,12 +77,10 @@ namespace TelviDor.WebApi.Controllers
                 Items = await orders,
                 ItemsCount = await ordersIQuerable.CountAsync(),
                 TotalDebt = await ordersIQuerable.SumAsync(x=>x.Amount),
-                TotalPayedDebt = await ordersIQuerable.SelectMany(t=>t.PayedOrderDebts).SumAsync(x=>x.Amount),
-                TotalOrderAmount = await ordersIQuerable.SumAsync(t=>t.Order.TotalOrderCost)
+                Total = await ordersIQuerable.SumAsync(t=>t.Order.Total)
             };
             return paginationOrder;
         }
-#endif
 
         /// <summary>
         /// Mirrors GetOrders with the same filters, order and paging, but returns ReportDebt rows

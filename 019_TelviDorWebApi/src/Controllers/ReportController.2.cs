@@ -159,7 +159,6 @@ namespace TelviDor.WebApi.Controllers
             return Ok(result);
         }
 
-#if false // other version (PayedOrderDebt.Customer, DebtDetailDto.Payment); no client calls it
         [HttpGet("debt/payment/{id}")]
         public async Task<IActionResult> GenerateDebtReportByPaymentId(int id)
         {
@@ -172,14 +171,14 @@ namespace TelviDor.WebApi.Controllers
                 {
                     DebtAmount = x.Amount,
                     CreatedAt = x.Created,
-                    CustomerName = x.Customer.FIO,
-                    CustomerPhoneNumber = x.Customer.PhoneNumber,
+                    CustomerName = x.OrderDebt.Customer.FIO,
+                    CustomerPhoneNumber = x.OrderDebt.Customer.PhoneNumber,
                     OrderId = x.OrderDebt.OrderId,
                     Comment = x.OrderDebt.Comment,
                     DebtId = x.Id,
                     FullyPayed = x.OrderDebt.FullyPaid,
                     WorkerName = x.OrderDebt.Worker.Name,
-                    Payment = new OrderdDebtPaymentDto
+                    Payments = new[] { new OrderdDebtPaymentDto
                     {
                         Amount = x.Amount,
                         PaymentMethodId = x.PaymentMethodId,
@@ -187,13 +186,12 @@ namespace TelviDor.WebApi.Controllers
                         PaymentMethodTitle = x.PaymentMethod.Title,
                         WorkerId = x.WorkerId,
                         WorkerName = x.Worker.Name
-                    }
+                    } }
                 })
                 .FirstOrDefaultAsync(t => t.DebtId == id);
 
             return Ok(result);
         }
-#endif
 
         [HttpGet("canceled-items")]
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GenerateCancelOrderAndOrderItems([FromQuery]ReportCanceledQuery query)

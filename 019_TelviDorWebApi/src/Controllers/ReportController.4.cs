@@ -11,18 +11,20 @@ using Microsoft.EntityFrameworkCore;
 
 namespace TelviDor.WebApi.Controllers
 {
+#if false // other program's JWT scheme: a class-level [Authorize] would lock every report route
     /// <summary>
     /// Every action in this controller requires an authenticated caller.
     /// </summary>
     [Authorize]
     [Produces("application/json")]
+#endif
     public partial class ReportController : BaseController
     {
         /// <summary>
         /// Totals sold items per category for one shift, skipping canceled orders. Returns are not
         /// included.
         /// </summary>
-        [NonAction]
+        [HttpGet("categories/shift/{shiftId}")]
         public async Task<List<CategoryReportModel>> CategoryReportForShift(int shiftId)
         {
             var list = await _dbContext.OrderItems
@@ -43,7 +45,7 @@ namespace TelviDor.WebApi.Controllers
             return list;
         }
 
-
+#if false // other program (CategoryReportQuery.DateFrom/CassaId/BranchId, OrderReturn.CreateTime/Return, Order.CreateDate/OrderMoveType, OrderReportQuery); no route, nothing calls them
         [NonAction]
         public async Task<CategoryReportRoot> CategoryReport(CategoryReportQuery query)
         {
@@ -220,5 +222,6 @@ namespace TelviDor.WebApi.Controllers
 
             return report;
         }
+#endif
     }
 }

@@ -19,26 +19,7 @@ namespace TelviDor.WebApi.Controllers
         [HttpGet("worker/{workerId}/detail")]
         public async Task<IActionResult> WorkerReports([FromQuery] WorkerReportQuery request, int workerId)
         {
-            // A null category list becomes empty, and an empty list applies no category filter.
-            request.C ??= new List<int>();
-            // The flag is inverted here, so choosing to include excluded items relaxes the
-            // OnlyPayed filter on UseInServicePercentage.
-            var mustInclude = !request.IncludeExcludedSP;
-            var orderType = (OrderType)request.OrderType;
-            // A missing or non-numeric shift number parses to 0, and 0 turns the shift filter off
-            // rather than matching nothing.
-            int.TryParse(request.ShiftNumber, out var shiftId);
-            var query = _dbContext.OrderItems
-                .Where(x => x.Order.Closed >= request.From && x.Order.Closed <= request.To)
-                .Where(x=> !x.IsTakeAway)
-                .Where(x => x.WorkerId == workerId)
-                .OnlyPayed(mustInclude, x => x.UseInServicePercentage)
-                .WhereIf(request.ExcludeTableWithoutServicePercentage, x=> x.Order.OrderType != 0 || x.Order.ServicePercentage > 0)
-                .WhereIf(request.C.Any(),x=>request.C.Contains(x.Product.ProductCategoryId))
-                .WhereIf(request.ProductGroupId > 0, x => x.Order.ProductGroupId == request.ProductGroupId)
-                .WhereIf(request.OrderType >= 0, x => x.Order.OrderType == orderType)
-                .WhereIf(shiftId > 0, x => x.Order.WorkerShiftId == shiftId)
-                .WhereIf(request.OnlyFiskal, x => x.Order.SendedToTax || (x.Order.QuavonoOrder != null && x.Order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentAccepted));
+            var query = WorkerItems(request, workerId);
             
             // GaveTotal is the waiter's share computed in the query: Total 1500 at WorkerPercent
             // 10 gives 150. The 100M literal keeps the division decimal, so fractions are not
@@ -58,6 +39,44 @@ namespace TelviDor.WebApi.Controllers
                 .ToListAsync();
 
             return Ok(data);
+        }
+
+        /// <summary>
+        /// The worker's items of the detail report above, one row per product.
+        /// </summary>
+        [HttpGet("worker/{workerId}/grouped")]
+        public Task<List<WorkerDetailGroupedDto>> WorkerReportsGrouped([FromQuery] WorkerReportQuery request, int workerId)
+            => WorkerItems(request, workerId)
+                .GroupBy(x => new { x.ProductId, x.Product.Title, x.Product.ProductCategoryId, Category = x.Product.ProductCategory.Title })
+                .Select(x => new WorkerDetailGroupedDto
+                {
+                    ProductId = x.Key.ProductId, ProductTitle = x.Key.Title, CategoryId = x.Key.ProductCategoryId, CategoryTitle = x.Key.Category,
+                    Count = x.Sum(t => t.Count), Total = x.Sum(t => t.Total), AveragePrice = x.Average(t => t.Price)
+                })
+                .ToListAsync();
+
+        private IQueryable<OrderItem> WorkerItems(WorkerReportQuery request, int workerId)
+        {
+            // A null category list becomes empty, and an empty list applies no category filter.
+            request.C ??= new List<int>();
+            // The flag is inverted here, so choosing to include excluded items relaxes the
+            // OnlyPayed filter on UseInServicePercentage.
+            var mustInclude = !request.IncludeExcludedSP;
+            var orderType = (OrderType)request.OrderType;
+            // A missing or non-numeric shift number parses to 0, and 0 turns the shift filter off
+            // rather than matching nothing.
+            int.TryParse(request.ShiftNumber, out var shiftId);
+            return _dbContext.OrderItems
+                .Where(x => x.Order.Closed >= request.From && x.Order.Closed <= request.To)
+                .Where(x=> !x.IsTakeAway)
+                .Where(x => x.WorkerId == workerId)
+                .OnlyPayed(mustInclude, x => x.UseInServicePercentage)
+                .WhereIf(request.ExcludeTableWithoutServicePercentage, x=> x.Order.OrderType != 0 || x.Order.ServicePercentage > 0)
+                .WhereIf(request.C.Any(),x=>request.C.Contains(x.Product.ProductCategoryId))
+                .WhereIf(request.ProductGroupId > 0, x => x.Order.ProductGroupId == request.ProductGroupId)
+                .WhereIf(request.OrderType >= 0, x => x.Order.OrderType == orderType)
+                .WhereIf(shiftId > 0, x => x.Order.WorkerShiftId == shiftId)
+                .WhereIf(request.OnlyFiskal, x => x.Order.SendedToTax || (x.Order.QuavonoOrder != null && x.Order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentAccepted));
         }
 
 #if false // other version (WorkerShift.Opened/CashDelta/SessionId/..., ReportShiftModel.Id/Opened); nothing calls it

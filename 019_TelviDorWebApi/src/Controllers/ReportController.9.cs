@@ -49,7 +49,8 @@ namespace TelviDor.WebApi.Controllers
                 query = query.OrderByDescending(x => x.Created).Skip((currentPage - 1) * pageSize).Take(pageSize).AsNoTracking();
             
             var list = await query.ToListAsync();
-            var result = new PaginationObjectWithTotal<ReportShiftModel> {ItemsCount = await allShifts.CountAsync(), Items = list, Total = total};
+            var result = new PaginationObjectWithTotal<ReportShiftModel> {ItemsCount = await allShifts.CountAsync(), Items = list, Total = total,
+                TotalCash = await allShifts.SumAsync(x => x.TotalCash), TotalCard = await allShifts.SumAsync(x => x.TotalCard), TotalOrdersCount = await allShifts.SumAsync(x => x.OrdersCount)};
             return result;
         }
     }

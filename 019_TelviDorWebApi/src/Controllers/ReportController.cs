@@ -60,7 +60,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
 
-#if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); no screen calls it
+#if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); GET report/categories/shift/{shiftId} is served by CategoryReportForShift in ReportController.4.cs
         [HttpGet("categories/shift/{shiftId}")]
         public async Task<List<CategoryReportModel>> GetCategoriesReportByShiftId(int shiftId)
         {
@@ -469,7 +469,7 @@ namespace TelviDor.WebApi.Controllers
             return aggregate;
         }
         
-#if false // other version (WorkerShift.End/Metadata holding a serialized WorkerReportModel); GET report/worker/{workerId}/detail is served by WorkerReports in ReportController.8.cs
+#if false // other version (WorkerShift.End/Metadata holding a serialized WorkerReportModel); GET report/worker/{workerId}/detail and /grouped are served by WorkerReports and WorkerReportsGrouped in ReportController.8.cs
         [HttpGet("worker/{workerId}/detail")]
         public async Task<IActionResult> GenerateWorkerDetailReport([FromRoute] int workerId, [FromQuery] WorkerReportQuery request)
         {
@@ -613,6 +613,17 @@ namespace TelviDor.WebApi.Controllers
                                 Day = z.Key.day, Year = z.Key.year, Month = z.Key.month
                             }).ToList()
                     }).ToListAsync();
+
+                // Count above counts item lines; the orders' number and sums come from the orders
+                // themselves.
+                var orders = await _dbContext.Orders.Where(x => x.Closed >= from && x.Closed <= to).OnlyPayed()
+                    .GroupBy(x => x.OrderType).Select(x => new { x.Key, Count = x.Count(), Total = x.Sum(t => t.Total),
+                        Delivery = x.Where(t => t.DeliveryPriceIncluded).Sum(t => t.DeliverPrice) }).ToListAsync();
+                foreach (var item in query)
+                {
+                    var order = orders.FirstOrDefault(t => t.Key == item.OrderType);
+                    (item.OrderCount, item.Total, item.DeliveryPriceTotal) = (order?.Count ?? 0, order?.Total ?? 0, order?.Delivery ?? 0);
+                }
 
                 return query;
             }
