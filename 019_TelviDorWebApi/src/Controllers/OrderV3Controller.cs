@@ -559,8 +559,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
         /// <summary>
-        /// Takes the printed pre-cheque back: the order is no longer locked by it. With the lock
-        /// after pre-cheque on, only a worker who may change a locked order may do this.
+        /// Takes the printed pre-cheque back: the order is no longer locked by it.
         /// </summary>
         [HttpDelete("{orderId}/precheque")]
         public async Task<IActionResult> CancelPrecheque([FromRoute] int orderId)
@@ -569,14 +568,6 @@ namespace TelviDor.WebApi.Controllers
             if (order == null)
             {
                 return BadRequest(Result.CreateFail(Constants.EntityNotFound));
-            }
-
-            var worker = await _dbContext.Workers.Select(t => new Worker { Id = t.Id, Permissions = t.Permissions })
-                .FirstOrDefaultAsync(t => t.Id == GetWorkerIdFromRequestHeader());
-            if (await _dbContext.ApplicationSetting.AnyAsync(t => t.LockOrderAfterChequePrinted)
-                && worker?.HasPermission("Order.CanModifyOrderBeignOrderLocked") != true)
-            {
-                return BadRequest(Result.CreateFail(Constants.WorkerDoesntHavePermission));
             }
 
             order.ChequePrinted = false;
