@@ -15,6 +15,7 @@ namespace TelviDor.API.Interfaces
         Task<ActiveShiftDto> GetCurrentWorkerShift();
         Task<Result<CloseShiftDto>> CloseWorkerShift(WorkerShiftRequest workerShiftRequest);
         Task<Shift> GetCurrentGlobalShift();
+        Task<Result<Shift>> CreateGlobalShift(CreateShiftModel createShiftModel);
         Task<Result<Shift>> CloseGlobalShift();
         Task<ShiftOverallResponse> GenerateOverallGlobalShfit(int id);
         Task<Result<ShiftOverallResponse>> GenerateOverallWorkerShfit(int id);

@@ -11,6 +11,8 @@ namespace TelviDor.API.Interfaces
     /// </summary>
     public interface IShiftApiService
     {
+        Task<Result<Shift>> CreateGlobalShift(CreateShiftModel createShiftModel);
+
         Task<Result<Shift>> CloseGlobalShift();
 
         /// <summary>

@@ -25,6 +25,13 @@ namespace TelviDor.API.Services
             _client = client;
         }
 
+        public async Task<Result<Shift>> CreateGlobalShift(CreateShiftModel createShiftModel)
+        {
+            var stringContent = new StringContent(JsonConvert.SerializeObject(createShiftModel), Encoding.UTF8, "application/json");
+            var response = await _client.PostAsync("shift", stringContent);
+            return JsonConvert.DeserializeObject<Result<Shift>>(await response.Content.ReadAsStringAsync());
+        }
+
         public async Task<Result<Shift>> CloseGlobalShift()
         {
             var url = $"shift/close";

@@ -44,11 +44,11 @@ namespace Telvidor.Application.Services
 
             // IgnoreQueryFilters makes incoming transfers count even where the context's global
             // filters would hide the transaction, so money moved in still lands on the target
-            // account.
+            // account; an encashment (collection) lands on the collection account the same way.
             var transferIncomes = await _dbContext.AccountTransactions.IgnoreQueryFilters()
                 .Where(t => t.ToAccountId != null)
                 .Where(t => t.State == TransactionState.Success)
-                .Where(t => t.TransactionType == PaymentTransactionType.Transfer)
+                .Where(t => t.TransactionType == PaymentTransactionType.Transfer || t.TransactionType == PaymentTransactionType.Collection)
                 .GroupBy(t => t.ToAccountId!.Value)
                 .Select(g => new {
                     AccountId = g.Key,

@@ -242,6 +242,12 @@ namespace Telvidor.Application.Services
                     )).ToList();
 
                     CalculateShiftTotals(workerShift, paymentDuringShifts);
+                    // The cash the cashier counted is kept with its difference from the cash total,
+                    // the sign in ShiftDifferenceType and the amount non-negative.
+                    workerShift.CashAtEndOfShift = amountInCash;
+                    workerShift.Difference = Math.Abs(amountInCash - workerShift.TotalCash);
+                    workerShift.ShiftDifferenceType = amountInCash == workerShift.TotalCash ? ShiftDifferenceType.None
+                        : amountInCash > workerShift.TotalCash ? ShiftDifferenceType.Plus : ShiftDifferenceType.Minus;
 
                     await CreateShiftClosingTransactions(paymentDuringShifts, workerShift.Id, workerId);
                     await _dbContext.SaveChangesAsync().ConfigureAwait(false);
@@ -296,10 +302,11 @@ namespace Telvidor.Application.Services
             {
                 item.State = TransactionState.Accepted;
             }
-            // Income and collection count as money coming in. Accounts are grouped by type, and
-            // any account that is not cash is reported as card.
+            // Income counts as money coming in; collection (encashment) is money leaving the
+            // cash box and is counted below, as the shift view counts it. Accounts are grouped by
+            // type, and any account that is not cash is reported as card.
             var account1 = transactions
-                  .Where(t => t.TransactionType == PaymentTransactionType.Income || t.TransactionType == PaymentTransactionType.Collection)
+                  .Where(t => t.TransactionType == PaymentTransactionType.Income)
                   .GroupBy(t => t.Account.Type)
                 .Select(t => new PaymentDuringShift(t.Sum(f => f.Amount), t.Key == AccountType.Cash ? PaymentType.Cash : PaymentType.Card)).ToList();
 
@@ -332,10 +339,11 @@ namespace Telvidor.Application.Services
             var returns = await CreateReturnOrderTransaction(workerShift.Id, category.Id);
 
 
+            // Refunds and returns come back already negative, so they are added as they are.
             return orderPayments.Concat(debtPayments)
                 .Concat(prePayments)
-                .Concat(refunds.Select(t => new PaymentDuringShift(-t.Amount, t.PaymentType)))
-                .Concat(returns.Select(t => new PaymentDuringShift(-t.Amount, t.PaymentType)))
+                .Concat(refunds)
+                .Concat(returns)
                 .GroupBy(t => t.PaymentType).Select(t => new PaymentDuringShift(
                         t.Sum(f => f.Amount),
                         t.Key

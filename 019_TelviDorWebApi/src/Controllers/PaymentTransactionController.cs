@@ -88,7 +88,8 @@ namespace TelviDor.WebApi.Controllers
                 CreatedAt = createUpdatePaymentOutcomeDto.CreatedAt,
                 CreatedWorkerId = createUpdatePaymentOutcomeDto.CreatedWorkerId,
                 PaymentTransactionCategoryItemId = createUpdatePaymentOutcomeDto.PaymentTransactionCategoryItemId,
-                PaymentMethod = createUpdatePaymentOutcomeDto.PaymentMethod,
+                // The chosen method is stored as a link to the existing row, not inserted anew.
+                PaymentMethod = await FindPaymentMethod(createUpdatePaymentOutcomeDto),
                 PaymentTransactionType = createUpdatePaymentOutcomeDto.PaymentTransactionType,
                 ShiftId = shift.Id
             };
@@ -114,7 +115,7 @@ namespace TelviDor.WebApi.Controllers
             paymentTransaction.AssignedToWorkerId = createUpdatePaymentOutcomeDto.AssignedToWorkerId;
             paymentTransaction.PaymentTransactionCategoryItemId =
                 createUpdatePaymentOutcomeDto.PaymentTransactionCategoryItemId;
-            paymentTransaction.PaymentMethod = createUpdatePaymentOutcomeDto.PaymentMethod;
+            paymentTransaction.PaymentMethod = await FindPaymentMethod(createUpdatePaymentOutcomeDto);
             paymentTransaction.Comment = createUpdatePaymentOutcomeDto.Comment;
             paymentTransaction.PaymentTransactionType = createUpdatePaymentOutcomeDto.PaymentTransactionType;
             paymentTransaction.CreatedAt = createUpdatePaymentOutcomeDto.CreatedAt;
@@ -137,6 +138,11 @@ namespace TelviDor.WebApi.Controllers
             _dbContext.PaymentTransactions.Remove(paymentTransaction);
             await _dbContext.SaveChangesAsync();
             return NoContent();
+        }
+
+        private async Task<PaymentMethod> FindPaymentMethod(CreateUpdatePaymentTransactionDto dto)
+        {
+            return dto.PaymentMethod is null ? null : await _dbContext.PaymentMethods.FindAsync(dto.PaymentMethod.Id);
         }
 
     }

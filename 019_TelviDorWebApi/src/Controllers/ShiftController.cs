@@ -247,6 +247,78 @@ namespace TelviDor.WebApi.Controllers
             return Ok(Result<CloseShiftDto>.CreateSuccess(closeShiftDto));
         }
 
+        /// <summary>
+        /// Opens the day shift (a Shifts row); only one is open at a time.
+        /// </summary>
+        [HttpPost]
+        public async Task<IActionResult> CreateGlobalShift(CreateShiftModel createShiftModel)
+        {
+            if (await _dbContext.GetActiveShift() is not null)
+            {
+                return BadRequest(Result<Shift>.CreateFail(Constants.CannotCreateNewShiftPreviousOneIsOpened));
+            }
+
+            var shift = new Shift { Created = createShiftModel.Created, CreatedShiftWorkerId = createShiftModel.WorkerCreatedId, NeedSync = true };
+            _dbContext.Shifts.Add(shift);
+            await _dbContext.SaveChangesAsync();
+            return Ok(Result<Shift>.CreateSuccess(shift));
+        }
+
+        /// <summary>
+        /// The open day shift, or no content when none is open.
+        /// </summary>
+        [HttpGet("current")]
+        public Task<Shift> GetCurrentGlobalShift()
+        {
+            return _dbContext.GetActiveShift();
+        }
+
+        [HttpPut("close")]
+        public async Task<IActionResult> CloseGlobalShift()
+        {
+            var shift = await _dbContext.GetActiveShift();
+            if (shift is null)
+            {
+                return BadRequest(Result<Shift>.CreateFail(Constants.ActiveShiftDoesntExist));
+            }
+
+            shift.Closed = DateTime.Now;
+            shift.ClosedShiftWorkerId = GetWorkerIdFromRequestHeader();
+            shift.NeedSync = true;
+            await _dbContext.SaveChangesAsync();
+            return Ok(Result<Shift>.CreateSuccess(shift));
+        }
+
+        /// <summary>
+        /// The day shift's orders (by ShiftId, canceled left out) with their payments per method,
+        /// and its payment transactions' incomes and outcomes.
+        /// </summary>
+        [HttpGet("overall/{id}")]
+        public async Task<IActionResult> GenerateOverallGlobalShfit(int id)
+        {
+            var response = await _dbContext.Shifts.Where(t => t.Id == id).Select(t => new ShiftOverallResponse
+            {
+                Id = t.Id, Created = t.Created, CreatedBy = t.CreatedShiftWorker.Name, Closed = t.Closed, ClosedBy = t.ClosedShiftWorker.Name
+            }).FirstOrDefaultAsync();
+            if (response is null)
+            {
+                return NotFound();
+            }
+
+            var orders = _dbContext.Orders.Where(t => t.ShiftId == id && !t.IsCanceled);
+            response.TotalOrdersCount = await orders.CountAsync();
+            response.DeliveryPrice = await orders.SumAsync(t => t.DeliverPrice);
+            response.PaymentsAmount = await _dbContext.OrderPayments.Where(t => t.Order.ShiftId == id && !t.Order.IsCanceled)
+                .GroupBy(t => new { t.PaymentMethodId, t.PaymentMethod.Title, t.PaymentMethod.Type })
+                .Select(t => new PaymentAmountAndType(t.Key.Type, t.Key.Title, t.Key.PaymentMethodId, t.Sum(f => f.PaymentAmount)))
+                .ToListAsync();
+            response.TotalRevenue = response.PaymentsAmount.Sum(t => t.Amount);
+            var transactions = _dbContext.PaymentTransactions.Where(t => t.ShiftId == id);
+            response.TotalIncome = await transactions.Where(t => t.PaymentTransactionType == PaymentTransactionType.Income).SumAsync(t => t.Amount);
+            response.TotalOutcome = await transactions.Where(t => t.PaymentTransactionType == PaymentTransactionType.Outcome).SumAsync(t => t.Amount);
+            return Ok(response);
+        }
+
         [HttpGet("overall/worker/{id}")]
         public async Task<IActionResult> GenerateOverallWorkerShfit(int id)
         {
@@ -266,7 +338,7 @@ namespace TelviDor.WebApi.Controllers
         {
             int workerId = GetWorkerIdFromRequestHeader();
             Result<VCRDevice> deviceResult = await _dbContext.GetVCRDeviceByIPAndToken(HttpContext);
-            if (deviceResult is null)
+            if (!deviceResult.IsSuccess)
             {
                 return BadRequest(Result.CreateFail(Constants.TerminalWasNotConfiguredForTheFiscalModule));
             }

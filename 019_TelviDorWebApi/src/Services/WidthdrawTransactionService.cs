@@ -49,13 +49,14 @@ namespace TelviDor.WebApi.Services
             var vcrDevice = await _dbContext.GetVCRDeviceByIPAndToken(_httpContextAccessor.HttpContext);
             var vcrSetting = await _dbContext.VCRSettings.FirstOrDefaultAsync();
 
-            IVCRProvider vCRService = _vCRFactory.GetVCRService(vcrSetting.VCR);
-            // Falls through to the local-only path when the register is not Smartone, the device
-            // lookup failed, or the device lacks a Url or MerchantId.
-            if (vcrSetting.VCR == VCRType.Smartone && vcrDevice.IsSuccess)
+            // Falls through to the local-only path when the register is not an active Smartone,
+            // the device lookup failed, or the device lacks a Url or MerchantId. The register's
+            // client is asked for only then: the factory has none for some types (the seeded one).
+            if (vcrSetting.IsActive && vcrSetting.VCR == VCRType.Smartone && vcrDevice.IsSuccess)
             {
                 if (vcrDevice.Value.Url != null && vcrDevice.Value.MerchantId != null)
                 {
+                    IVCRProvider vCRService = _vCRFactory.GetVCRService(vcrSetting.VCR);
                     vCRService.SetBaseUri(vcrDevice.Value.Url);
 
                     // The local transaction and the register call share one database transaction,

@@ -2,7 +2,9 @@ namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
     /// Built-in kind of a transaction category; the seed data fixes 1 shift opening, 4 transfers, 6
-    /// external sources and 7 supplier debts. None (Out) is a category the user made.
+    /// external sources and 7 supplier debts, and seeds 2 shift closing and 3 the cash operations
+    /// that closing a shift books its payments under (WithOrder, OrderAmount, Shift). None (Out) is
+    /// a category the user made.
     /// </summary>
     public enum PaymentTransactionCategoryType
     {
@@ -11,7 +13,6 @@ namespace TelviDor.Domain.Enumerations
         CloseShift = 2,
         CashTransaction = 3,
         AccountTransfer = 4,
-        WithOrder = 5,
         ExternalPaymentSource = 6,
         Debts = 7,
         PostponedOrder = 8,
@@ -21,6 +22,7 @@ namespace TelviDor.Domain.Enumerations
         ShiftClosing = CloseShift,
         ClosingShift = CloseShift,
         Transfer = AccountTransfer,
+        WithOrder = CashTransaction,
         OrderAmount = WithOrder,
         Shift = WithOrder,
     }

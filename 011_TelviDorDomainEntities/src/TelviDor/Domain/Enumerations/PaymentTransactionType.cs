@@ -1,8 +1,8 @@
 namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
-    /// Kind of money movement on an account. ShiftOpening is stored as 4. The other names the code
-    /// uses for the same kinds are aliases.
+    /// Kind of money movement on an account. ShiftOpening is stored as 4 (WorkerShift: the opening
+    /// float a worker shift books). The other names the code uses for the same kinds are aliases.
     /// </summary>
     public enum PaymentTransactionType
     {
@@ -19,10 +19,10 @@ namespace TelviDor.Domain.Enumerations
         OrderCorrectionIncome = 10,
         OrderCorrectionOutcome = 11,
         ShiftClosing = 12,
-        WorkerShift = 13,
         Correction = 14,
         CorrectionPayment = 15,
         Payroll = 16,
+        WorkerShift = ShiftOpening,
         WorkerShiftClose = ShiftClosing,
         Transfer = Movement,
         Move = Movement,

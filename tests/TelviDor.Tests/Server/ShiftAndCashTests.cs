@@ -1,0 +1,160 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Telvidor.Application.Contract.Services;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Shared;
+using TelviDor.Shared.DTO;
+using TelviDor.Shared.Request;
+using TelviDor.Shared.Responses;
+using TelviDor.Shared.Services;
+using TelviDor.Tests.Application;
+using TelviDor.WebApi.Controllers;
+using Xunit;
+
+namespace TelviDor.Tests.Server
+{
+    // Issue 16: the worker shift's close, the day shift, cash in/out, payment transactions and
+    // accounts, through the controllers as the server builds them (their HTTP routes are refused
+    // while the licence is expired). The day shift test leaves one day shift open.
+    [Collection("server")]
+    public class ShiftAndCashTests(ServerFixture fixture)
+    {
+        private IServiceProvider Services => fixture.Services;
+
+        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, int workerId = 0, string terminal = null) where TController : ControllerBase
+        {
+            using var scope = fixture.CreateScope();
+            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider);
+            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
+            context.Request.Headers["worker-id"] = workerId.ToString();
+            if (terminal != null) context.Request.Headers["terminal-id"] = terminal;
+            controller.ControllerContext = new ControllerContext { HttpContext = context };
+            scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
+            return await action(controller);
+        }
+
+        private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
+
+        // A float of 100, an order paid 100 in cash with 40 of it returned, cash-box income 1000,
+        // encashment 300 and outcome 50: the close books 100 + 100 - 40 + 1000 - 300 - 50 = 810 in
+        // cash, as the X report counts the cash box, keeps the 800 counted (10 short) and moves the
+        // encashment to the collection account.
+        [Fact]
+        public async Task CloseWorkerShift_TotalsAgreeWithTheXReport_AndKeepTheCountedCash()
+        {
+            var worker = await Services.Add(new Worker
+            {
+                Name = "Shift cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
+                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
+            });
+            var terminal = await Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
+            var category = await Services.Add(new PaymentTransactionCategory
+            {
+                Title = "Cash ops " + Guid.NewGuid().ToString("N")[..6],
+                PaymentTransactionCategoryItems = new List<PaymentTransactionCategoryItem> { new() { Title = "Misc", DisplayInTheCash = true } }
+            });
+            var itemId = category.PaymentTransactionCategoryItems.Single().Id;
+            await Services.Use<IAccountBalanceService, int>(async s => { await s.RecalculateAccountBalances(); return 0; });
+            var collectionBefore = await Services.Db(db => db.Accounts.Where(t => t.Type == AccountType.Collection && t.IsMain).Select(t => t.Balance).FirstAsync());
+            var canClose = await Services.Db(async db => { var s = await db.ApplicationSetting.FirstAsync(); var was = s.CanCloseShiftIfAnyOrderOpenState; s.CanCloseShiftIfAnyOrderOpenState = true; await db.SaveChangesAsync(); return was; });
+            try
+            {
+                var opened = await Call<ShiftController, IActionResult>(c => c.OpenWorkerShift(new WorkerShiftRequest(100m, "start")), worker.Id, terminal.Token);
+                var shiftId = Value<Result<ActiveShiftExDto>>(opened).Value.Shift.Id;
+
+                var cash = await Services.MethodId(AppData.Cash);
+                var order = await Services.CreateOrder(new CreateOrderDto
+                {
+                    WorkerId = worker.Id, OrderType = OrderType.TakeAway, InstantlyCompleteOrder = true,
+                    OrderItems = new[] { AppData.Item(await Services.AddProduct(100m), 1) }, OrderPayments = new[] { AppData.Pay(cash, 100m) }
+                });
+                await Services.Add(new OrderReturn
+                {
+                    OrderId = order.OrderId, ReturnDate = DateTime.Now, Status = OrderReturnStatus.Accepted, CreatedById = worker.Id, WorkerShiftId = shiftId,
+                    OrderReturnPayment = new OrderReturnPayment { Amount = 40m, PaymentMethodId = cash }
+                });
+                foreach (var (type, amount) in new[] { (PaymentTransactionType.Income, 1000m), (PaymentTransactionType.Collection, 300m), (PaymentTransactionType.WithDraw, 50m) })
+                {
+                    var dto = new CreateShiftTransactionDto { CreatedAt = DateTime.Now, Amount = amount, TransactionType = type, PaymentTransactionCategoryItemId = itemId };
+                    Assert.IsType<OkObjectResult>(await Call<TransactionController, IActionResult>(c => c.CreateShiftCashboxTransaction(worker.Id, dto), worker.Id, terminal.Token));
+                }
+                var xReport = Value<Result<ShiftOverallResponse>>(await Call<ShiftController, IActionResult>(c => c.GenerateOverallWorkerShfit(shiftId), worker.Id)).Value;
+
+                var closed = await Call<ShiftController, IActionResult>(c => c.CloseWorkerShift(new WorkerShiftRequest(800m, "end")), worker.Id, terminal.Token);
+
+                Assert.True(Value<Result<CloseShiftDto>>(closed).IsSuccess);
+                var shift = await Services.Db(db => db.WorkerShifts.AsNoTracking().FirstAsync(t => t.Id == shiftId));
+                Assert.Equal((810m, 810m), (xReport.AmountInCashbox, shift.TotalCash));
+                Assert.Equal((800m, 10m, ShiftDifferenceType.Minus), (shift.CashAtEndOfShift, shift.Difference, shift.ShiftDifferenceType));
+                var collectionAfter = await Services.Db(db => db.Accounts.Where(t => t.Type == AccountType.Collection && t.IsMain).Select(t => t.Balance).FirstAsync());
+                Assert.Equal(300m, collectionAfter - collectionBefore);
+            }
+            finally
+            {
+                await Services.Db(async db => { (await db.ApplicationSetting.FirstAsync()).CanCloseShiftIfAnyOrderOpenState = canClose; return await db.SaveChangesAsync(); });
+            }
+        }
+
+        [Fact]
+        public async Task CloseZReport_WithNoFiscalDevice_IsRefused()
+        {
+            var result = await Call<ShiftController, IActionResult>(c => c.CloseCurrentZReport());
+            Assert.Equal(Constants.TerminalWasNotConfiguredForTheFiscalModule, ((Result)Assert.IsType<BadRequestObjectResult>(result).Value).ErrorCode);
+        }
+
+        // Opens a day shift (a second is refused), records payment transactions in it with the
+        // chosen payment method, closes it and reports it; then opens a new one and leaves it open.
+        [Fact]
+        public async Task DayShift_OpensTakesPaymentTransactionsClosesAndReports()
+        {
+            var admin = await Services.AdminId();
+            if (await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift()) is not null)
+                Assert.IsType<OkObjectResult>(await Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin));
+            var open = new CreateShiftModel { Created = DateTime.Now, WorkerCreatedId = admin };
+            var shift = Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open))).Value;
+            Assert.Equal(Constants.CannotCreateNewShiftPreviousOneIsOpened, Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open))).ErrorCode);
+            Assert.Equal(shift.Id, (await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift())).Id);
+
+            var card = await Services.Db(db => db.PaymentMethods.AsNoTracking().FirstAsync(t => t.GuidId == AppData.Card));
+            var methodsCount = await Services.Db(db => db.PaymentMethods.CountAsync());
+            var itemId = await Services.Db(db => db.PaymentTransactionCategoryItems.Select(t => t.Id).FirstAsync());
+            foreach (var (type, amount) in new[] { (PaymentTransactionType.Outcome, 10m), (PaymentTransactionType.Income, 25m), (PaymentTransactionType.Outcome, 5m) })
+            {
+                var dto = new CreateUpdatePaymentTransactionDto { CreatedAt = DateTime.Now, Amount = amount, PaymentTransactionType = type, PaymentMethod = card, PaymentTransactionCategoryItemId = itemId, CreatedWorkerId = admin };
+                Assert.IsType<OkObjectResult>(await Call<PaymentTransactionController, IActionResult>(c => c.CreateOutcome(dto)));
+            }
+            Assert.Equal(methodsCount, await Services.Db(db => db.PaymentMethods.CountAsync()));
+            Assert.All(await Services.Db(db => db.PaymentTransactions.Where(t => t.ShiftId == shift.Id).Select(t => t.PaymentMethod.Id).ToListAsync()), id => Assert.Equal(card.Id, id));
+
+            var closed = Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin)).Value;
+            Assert.Equal((shift.Id, admin), (closed.Id, closed.ClosedShiftWorkerId));
+            Assert.NotEqual(DateTime.MinValue, closed.Closed);
+            Assert.Null(await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift()));
+            var overall = Value<ShiftOverallResponse>(await Call<ShiftController, IActionResult>(c => c.GenerateOverallGlobalShfit(shift.Id)));
+            Assert.Equal((25m, 15m, "Admin"), (overall.TotalIncome, overall.TotalOutcome, overall.ClosedBy));
+
+            Assert.IsType<OkObjectResult>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open)));
+        }
+
+        [Fact]
+        public async Task Accounts_CreateListUpdateAndDelete()
+        {
+            var dto = new AccountDto { Title = "Safe " + Guid.NewGuid().ToString("N")[..6], Type = AccountType.Cash };
+            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.CreateAccount(dto)));
+            var duplicate = new AccountDto { Title = dto.Title + " ", Type = AccountType.Card };
+            Assert.Equal(Constants.TitleUniqueConstraint, Value<Result>(await Call<AccountController, IActionResult>(c => c.CreateAccount(duplicate))).ErrorCode);
+
+            var created = Assert.Single(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Title == dto.Title);
+            var update = new AccountDto { Id = created.Id, Title = dto.Title + "-2", Type = AccountType.Card };
+            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.UpdateAccount(update)));
+            Assert.Contains(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Id == created.Id && t.Title == update.Title && t.Type == AccountType.Card);
+
+            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.DeleteAccount(created.Id)));
+            Assert.DoesNotContain(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Id == created.Id);
+        }
+    }
+}
