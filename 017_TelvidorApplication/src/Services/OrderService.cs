@@ -95,7 +95,9 @@ namespace Telvidor.Application.Services
                 WaiterId = createOrderDto.WaiterId is null or 0 ? createOrderDto.WorkerId : createOrderDto.WaiterId,
                 LastAppliedVersion = 1,
                 LoyaltyDiscount = createOrderDto.LoyaltyDiscount,
-                GuestCount = createOrderDto.GuestCount
+                GuestCount = createOrderDto.GuestCount,
+                // the open day shift, as the mobile order route of the earlier version stamped it
+                ShiftId = (await _dbContext.Shifts.OrderByDescending(x => x.Id).FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue))?.Id
             };
 
             createOrderDto.OrderPayments ??= new List<PaymentOrderDto>();
