@@ -113,6 +113,9 @@ public class FiscalRegister
     public static long Num(JsonNode node) =>
         node is JsonValue value ? value.TryGetValue(out long l) ? l : value.TryGetValue(out decimal d) ? (long)d : 0 : 0;
 
+    // The VAT in a net amount at a rate sent as percent × 100 (1200 = 12 %; -1 or 0: none).
+    public static long Vat(long net, long rate) => rate <= 0 ? 0 : (long)Math.Round(net * rate / (10000m + rate), MidpointRounding.AwayFromZero);
+
     public static long Sum(JsonNode array, Func<JsonNode, long> select) => array is JsonArray items ? items.Sum(i => i == null ? 0 : select(i)) : 0;
 
     // Maps a register under prefix and (unless it is the root) under prefix/{device}, one device per path;

@@ -1,6 +1,8 @@
 // Stand-in for the panel: the licence, activation and update server (root of port 5081).
 // Every licence check and activation is refused; the update routes serve the patches kept in
-// {content root}/patches/{patch_type}/{version}.zip (or the folder the setting "patches" names).
+// {content root}/patches/{patch_type}/{version}.zip (or the folder the setting "patches" names); the database
+// clearing log accepts the user name and password of its settings (appsettings.json).
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace TelviDor.Stubs;
@@ -18,7 +20,17 @@ public static class Panel
             ["is_expired"] = true, ["time_left"] = -1, ["active_to"] = null, ["is_debt"] = false, ["org_data"] = null
         }));
         panel.MapPost("/organization/points/", () => Results.Json(new JsonObject { ["message"] = "refused" }));
-        panel.MapPost("/organization/create-clear-database-action-log/", () => Results.StatusCode(403));
+        // The database page's sign-in (no licence check): accepted for the user name and password of the settings
+        // Panel:UserName and Panel:Password (Basic authentication), refused for any other or when none is set.
+        panel.MapPost("/organization/create-clear-database-action-log/", async (HttpRequest request) =>
+        {
+            var user = app.Configuration["Panel:UserName"];
+            var basic = Convert.ToBase64String(Encoding.UTF8.GetBytes($"{user}:{app.Configuration["Panel:Password"]}"));
+            if (string.IsNullOrEmpty(user) || request.Headers.Authorization.ToString() != "Basic " + basic) return Results.StatusCode(403);
+            store.Add("organization/create-clear-database-action-log", await Store.ReadBody(request));
+            return Results.Ok(new JsonObject { ["message"] = "ok" });
+        });
+        panel.MapGet("/organization/create-clear-database-action-log/", () => Results.Json(new JsonArray(store.Get("organization/create-clear-database-action-log").Select(n => n?.DeepClone()).ToArray())));
         panel.MapGet("/api/app-settings/image/", () => Results.NotFound());
 
         panel.MapGet("/software/last-patch/", (string patch_type, HttpRequest request) =>

@@ -1,6 +1,7 @@
 // Stand-in for the Evnovik fiscal register (prefix /vcr/evnovik, or /vcr/evnovik/{device} for one more device):
 // POST api/health, api/zreport/open|close|info, api/sale, api/refund, each answered as EvnovikVCRResult {Code, Description, Success, Data}.
-// Payments of Type 1 are cash, the others card; the VAT is the sum of the items' VatValue.
+// Payments of Type 1 are cash, the others card. An item's VatValue is its VAT rate × 100 (1200 = 12 %, -1 = none), so the
+// receipt's VAT is the sum over the items of (Amount - Discount) × rate / (100 + rate).
 using System.Text.Json.Nodes;
 
 namespace TelviDor.Stubs;
@@ -41,7 +42,7 @@ public static class VcrEvnovik
                     var body = await Store.ReadBody(context.Request);
                     var cash = FiscalRegister.Sum(body?["Payments"], p => FiscalRegister.Num(p["Type"]) == 1 ? FiscalRegister.Num(p["Amount"]) : 0);
                     var card = FiscalRegister.Sum(body?["Payments"], p => FiscalRegister.Num(p["Type"]) == 1 ? 0 : FiscalRegister.Num(p["Amount"]));
-                    var vat = FiscalRegister.Sum(body?["Items"], i => FiscalRegister.Num(i["VatValue"]));
+                    var vat = FiscalRegister.Sum(body?["Items"], i => FiscalRegister.Vat(FiscalRegister.Num(i["Amount"]) - FiscalRegister.Num(i["Discount"]), FiscalRegister.Num(i["VatValue"])));
                     var register = device(context);
                     var receipt = register.Add(context.Request, kind, cash, card, vat, body, out var error);
                     if (receipt == null) return Fail(error);

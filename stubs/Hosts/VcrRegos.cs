@@ -1,6 +1,6 @@
 // Stand-in for the Regos / "Cube" fiscal register (prefix /vcr/regos, or /vcr/regos/{device}): JSON-RPC posts to the base,
 // {id, method, auth, params}: Sys.GetInfo, Receipt.Sale, Receipt.Refund, Receipt.GetInfo, Receipt.duplicate.
-// Answers {id, ok, jsonrpc, result}. This register keeps its Z-report itself: a receipt opens one when none is open.
+// Answers {id, ok, jsonrpc, result}. A position's vat_value is its VAT rate × 100, as the Evnovik register's. This register keeps its Z-report itself: a receipt opens one when none is open.
 using System.Text.Json.Nodes;
 
 namespace TelviDor.Stubs;
@@ -26,7 +26,7 @@ public static class VcrRegos
                 case "Receipt.Refund":
                     var cash = FiscalRegister.Sum(param?["payments"], p => FiscalRegister.Num(p["type"]) == 1 ? FiscalRegister.Num(p["value"]) : 0);
                     var card = FiscalRegister.Sum(param?["payments"], p => FiscalRegister.Num(p["type"]) == 1 ? 0 : FiscalRegister.Num(p["value"]));
-                    var vat = FiscalRegister.Sum(param?["positions"], p => FiscalRegister.Num(p["vat_value"]));
+                    var vat = FiscalRegister.Sum(param?["positions"], p => FiscalRegister.Vat(FiscalRegister.Num(p["amount"]) - FiscalRegister.Num(p["discount"]), FiscalRegister.Num(p["vat_value"])));
                     var receipt = register.Add(context.Request, method == "Receipt.Sale" ? "sale" : "refund", cash, card, vat, body, out _, open: true);
                     return Answer(body, true, new JsonObject
                     {

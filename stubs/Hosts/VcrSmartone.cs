@@ -2,7 +2,7 @@
 // the root of port 8008 only: POST /sale, /refund, /open_shift, /close_shift, /check_shift, /withdraw with the form body
 // data=base64(json)&sign=... (the sign is not checked). Answers {status, code, message, ...}; code 6: the shift is closed,
 // 26: the shift has no receipts, 27: the cash must be withdrawn before closing. A receipt's cash is payments.cashAmount,
-// its card the sum of extraPayments.
+// its card the sum of extraPayments, its VAT taken out of each item at its itemTaxes' taxPrc (percent × 100).
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -60,7 +60,8 @@ public static class VcrSmartone
                     var register = device(context);
                     var cash = FiscalRegister.Num(kind == "withdraw" ? body?["amount"] : body?["payments"]?["cashAmount"]);
                     var card = FiscalRegister.Sum(body?["extraPayments"], p => FiscalRegister.Num(p["amount"]));
-                    var receipt = register.Add(context.Request, kind, cash, kind == "withdraw" ? 0 : card, 0, body, out var error);
+                    var vat = FiscalRegister.Sum(body?["items"], i => FiscalRegister.Vat(FiscalRegister.Num(i["itemAmount"]) - FiscalRegister.Num(i["discount"]), FiscalRegister.Sum(i["itemTaxes"], t => FiscalRegister.Num(t["taxPrc"]))));
+                    var receipt = register.Add(context.Request, kind, cash, kind == "withdraw" ? 0 : card, vat, body, out var error);
                     if (receipt == null) return Fail(6, error);
                     if (kind == "withdraw") return Answer(new JsonObject { ["documentID"] = receipt.Seq, ["fiscalID"] = receipt.FiscalSign });
                     return Answer(new JsonObject

@@ -18,7 +18,8 @@ namespace Telvidor.Application.Extensions
 {
     public static partial class DbContextExtensions
     {
-        public static VCRType[] ConfiguredTypes;
+        // The register types the server drives: those with an IVCRProvider (019, VCRFactory).
+        public static VCRType[] ConfiguredTypes = { VCRType.Cube, VCRType.Evnovik, VCRType.Smartone, VCRType.EPOS, VCRType.YesPos };
 
         /// <summary>
         /// Loads all referenced products in one query, then maps each item in input order, so the

@@ -25,7 +25,8 @@ namespace TelviDor.WebApi.Extenstions
         {
             service.AddScoped<IRelayService, RelayService>();
             service.AddSingleton<RelayStore>();
-            service.AddHostedService<RelayStore>();
+            // The hosted service is the same instance as the singleton, so stopping closes the port it opened.
+            service.AddHostedService(provider => provider.GetRequiredService<RelayStore>());
             return service;
         }
     }

@@ -37,9 +37,8 @@ public class KDSOutboxCleanupHostedService : BackgroundService
                 var outboxService = scope.ServiceProvider
                     .GetRequiredService<IKDSOutboxService>();
 
-                // The argument is in minutes: 4 * 60 = 240, meaning delivered messages older than
-                // four hours.
-                await outboxService.CleanupDeliveredMessages(4 * 60);
+                // The argument is in hours: delivered messages older than four hours.
+                await outboxService.CleanupDeliveredMessages(4);
 
                 _logger.LogDebug("KDS Outbox cleanup completed");
             }

@@ -61,9 +61,9 @@ namespace TelviDor.WebApi.Services
                           ?? throw new ArgumentNullException("Server key not found");
 
                 var patch = await GetLastPatch(serverKey);
-                // Only a patch whose Software is Unknown is treated as the terminal patch; any
-                // other value, or a failed fetch, yields null.
-                if (patch is null || patch.Software != Software.Unknown)
+                // Only a client patch is treated as the terminal patch; any other software, or a
+                // failed fetch, yields null.
+                if (patch is null || patch.Software != Software.Client)
                     return null;
 
                 var newVersion = patch.PatchVersion;
