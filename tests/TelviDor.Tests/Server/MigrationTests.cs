@@ -49,15 +49,25 @@ namespace TelviDor.Tests.Server
             Assert.Contains("20261214000000_Baseline", await db.Database.GetAppliedMigrationsAsync());
         }
 
-        // Rows per table of the database.
+        // The tables the seed writes (other tables may change meanwhile: the server's background jobs run on).
+        private static readonly string[] SeededTables = { "Accounts", "ApplicationSetting", "HallLayoutGlobalSetting", "KioskProductPackageSetting", "KioskUISetting",
+            "KitchenAndDistributionUISetting", "OrderNumberProviders", "OrderTypePercents", "PaymentMethods", "PaymentTransactionCategories", "PaymentTransactionCategoryItems",
+            "PreOrderSetting", "PrinterKitchenSetting", "PrinterSettings", "SmsTemplates", "SynchronizationSetting", "TelegramSettings", "TvControlsStyle", "UnitTypes",
+            "VCRSettings", "WorkerPercentSettings", "Workers", "WorkerPermissions" };
+
+        // Rows per seeded table of the database.
         private async Task<SortedDictionary<string, long>> RowCounts()
         {
             await using var connection = new NpgsqlConnection(fixture.ConnectionString);
             await connection.OpenAsync();
             var tables = new List<string>();
-            await using (var command = new NpgsqlCommand("select table_name from information_schema.tables where table_schema = 'public' and table_type = 'BASE TABLE'", connection))
-            await using (var reader = await command.ExecuteReaderAsync())
+            await using (var command = new NpgsqlCommand("select table_name from information_schema.tables where table_schema = 'public' and table_type = 'BASE TABLE' and table_name = any(@tables)", connection))
+            {
+                command.Parameters.AddWithValue("tables", SeededTables);
+                await using var reader = await command.ExecuteReaderAsync();
                 while (await reader.ReadAsync()) tables.Add(reader.GetString(0));
+            }
+            Assert.Equal(SeededTables.Length, tables.Count);
             var counts = new SortedDictionary<string, long>();
             foreach (var table in tables)
             {
