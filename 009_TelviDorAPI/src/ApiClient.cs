@@ -1350,8 +1350,7 @@ namespace TelviDor.API
 
         public async Task<Result<GetLoyaltyCustomerDto>> GetLoyaltyCustomer(string phone)
         {
-            // phone is inserted unescaped into the query.
-            return await GetRequestAsync<Result<GetLoyaltyCustomerDto>>($"loyalty/customer?phone={phone}");
+            return await GetRequestAsync<Result<GetLoyaltyCustomerDto>>($"loyalty/customer?phone={Uri.EscapeDataString(phone)}");
         }
 
         public async Task<Result<GetLoyaltyCustomerDto>> LookupCustomer(LookupCustomerRequestDto lookupCustomerRequestDto)

@@ -82,6 +82,7 @@ namespace Telvidor.Application
             services.AddScoped<IOrderOutcomeService, OrderOutcomeService>();
             services.AddScoped<IOrderCancelService, OrderCancelService>();
             services.AddScoped<IStopListService, StopListService>();
+            services.AddScoped<IStopListSettingService, StopListSettingService>();
             // Time is read through this service, so a different provider can be registered in its
             // place without touching callers.
             services.AddScoped<IDateTimeService, DefaultDateTimeProvider>();

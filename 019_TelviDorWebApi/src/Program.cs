@@ -56,6 +56,8 @@ using TelviDor.WebApi.Services.DeliveryAggregator;
 using TelviDor.WebApi.Services.FoodPoint;
 using TelviDor.WebApi.Services.Http;
 using TelviDor.WebApi.Services.Image;
+using TelviDor.WebApi.Services.Loyalty;
+using TelviDor.WebApi.Services.Qrchik;
 using TelviDor.WebApi.Services.Kiosk;
 using TelviDor.WebApi.Services.Regos;
 using TelviDor.WebApi.Services.Synchronization;
@@ -72,6 +74,9 @@ using TelviDor.WebApi.WebSocketClient;
 
 // The database columns are "timestamp without time zone" and the code writes DateTime.Now.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+// DateTime.MinValue ("not closed yet") is stored as 0001-01-01, the value the raw SQL of
+// TableOrderService compares with, not as -infinity. Npgsql reads it once, on its first use.
+AppContext.SetSwitch("Npgsql.DisableDateTimeInfinityConversions", true);
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddServer(builder.Configuration);
@@ -222,6 +227,7 @@ namespace TelviDor.WebApi
             services.AddScoped<DeviceManager>();
             services.AddScoped<KioskMenuProvider>();
             services.AddScoped<KioskSettingPuller>();
+            services.AddScoped<QrchikSettingPuller>();
             services.AddScoped<KioskPaymentService>();
             services.AddScoped<PrinterUploader>();
             services.AddScoped<IBeforeSyncSender, BeforeSyncSender>();
@@ -231,6 +237,7 @@ namespace TelviDor.WebApi
             services.AddScoped<ICallCenterOrderManager, CallCenterOrderManager>();
             services.AddScoped<IDesktopOrderManager, DesktopOrderManager>();
             services.AddScoped<IExternalOrderHandler, ExternalOrderHandler>();
+            services.AddScoped<ILoyaltyService, LoyaltyService>();
             services.AddScoped<IMPSynchronizationService, MPSynchronizationService>();
             services.AddScoped<IMxikCacheService, MxikCacheService>();
             services.AddScoped<INotificationManager, NotificationManager>();

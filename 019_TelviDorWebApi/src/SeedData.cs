@@ -922,14 +922,14 @@ namespace TelviDor.WebApi
                 _dbContext.SmsTemplates.Add(new SmsTemplate()
                 {
                     IsActive = false,
-                    Type = SmsTemplateType.ClientSendInformation,
+                    Type = SmsTemplateType.InformationOfOrderIsCompleted,
                     Template = $"Vash nomer zakaza:{{OrderNumber}},Summa:{{Total}}"
                 });
 
                 _dbContext.SmsTemplates.Add(new SmsTemplate()
                 {
                     IsActive = false,
-                    Type = SmsTemplateType.CourierSendInformation,
+                    Type = SmsTemplateType.OrderReceived,
                     Template = $"Kuerer viexal"
                 });
 

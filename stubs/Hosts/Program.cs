@@ -12,6 +12,7 @@ var app = builder.Build();
 app.UseWebSockets();
 app.MapPanel();
 app.MapSync();
+app.MapLoyalty();
 app.MapCallCenter();
 app.MapVcrEvnovik();
 app.MapVcrEpos();

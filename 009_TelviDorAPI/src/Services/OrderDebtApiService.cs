@@ -31,7 +31,7 @@ namespace TelviDor.API.Services
             // Unlike the write-off list, both bounds keep hours and minutes. The phone number is
             // inserted without URL encoding, so a "+" or space in it reaches the server altered.
             string url = $"debt/payed-debt-list/?from={from:yyyy/MM/dd HH:mm}&to={to:yyyy/MM/dd HH:mm}" +
-                $"&currentPage={currentPage}&pageSize={pageSize}&phoneNumber={customerPhone}&workerId={workerId}";
+                $"&currentPage={currentPage}&pageSize={pageSize}&customerPhone={customerPhone}&workerId={workerId}";
 
             return await _client.GetAsync<PaginationObject<PayedDebtOpeartion>>(url);
         }
@@ -48,7 +48,7 @@ namespace TelviDor.API.Services
 
         public async Task<bool> UpdatePayedDebt(PayedDebtDto model)
         {
-            string url = "debt/update-payed-debt";
+            string url = $"debt/{model.OrderDebtId}/update-payed-debt";
             var data = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
             var response = await _client.PutAsync(url, data);
 

@@ -107,6 +107,10 @@ namespace Telvidor.Application.Services
         public async Task Create(ServiceRequestDto serviceDto, Action<Service> beforeSave = null)
         {
             var service = _mapper.Map<Service>(serviceDto);
+            // The schedule's slots come as RateScheduleItems, a name the mapper does not match.
+            service.RateSchedule.RateScheduleIntervals = serviceDto.RateSchedule.RateScheduleItems?
+                .Select(t => new RateScheduleInterval { Day = t.Day, Start = t.Start, End = t.End, TariffId = t.TariffId })
+                .ToList();
 
             if (service.RateSchedule.MinimumDuration.HasValue)
             {

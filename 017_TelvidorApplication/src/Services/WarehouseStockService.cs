@@ -17,12 +17,15 @@ namespace Telvidor.Application.Services
         private readonly IOptions<StopListOption> _options;
         private readonly IStopListOutboxService _stopListOutboxService;
         private readonly TelviDorDbContext _dbContext;
+        private readonly IStopListSettingService _stopListSettingService;
 
         public WarehouseStockService(IOptions<StopListOption> options,
             IStopListOutboxService stopListOutboxService,
-            TelviDorDbContext dbContext)
+            TelviDorDbContext dbContext,
+            IStopListSettingService stopListSettingService)
         {
             _options = options;
+            _stopListSettingService = stopListSettingService;
             _stopListOutboxService = stopListOutboxService;
             _dbContext = dbContext;
         }
@@ -112,7 +115,7 @@ namespace Telvidor.Application.Services
                 await _dbContext.SaveChangesAsync();
 
                 // Если параметр для отправки уведомления о стоп листе включен
-                if (_options.Value.NotifyWebEvnovik)
+                if ((await _stopListSettingService.GetAsync()).NotifyWebEvnovik)
                 {
                     // The outbox entry is queued only after the remainders are saved, so nothing
                     // is queued for a reservation that is not stored.

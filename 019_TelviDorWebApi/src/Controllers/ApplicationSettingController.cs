@@ -15,6 +15,8 @@ using TelviDor.Synchronization.Api.Contracts;
 using TelviDor.WebApi.Hubs;
 using TelviDor.WebApi.Mapper;
 using TelviDor.WebApi.Services;
+using TelviDor.WebApi.Services.Qrchik;
+using TelviDor.WebApi.WebSocketClient;
 using Telvidor.Application.Common.Services;
 using Telvidor.Application.Contract.Services;
 using Microsoft.AspNetCore.Mvc;
@@ -610,6 +612,71 @@ namespace TelviDor.WebApi.Controllers
             return Ok(result);
         }
 
+        // Qrchik and stop-list settings (the desktop's QrchikSettingModelViewModel and
+        // StopListSettingViewModel).
+        [HttpGet("qrchik")]
+        public Task<QrchikSetting> GetQrchikSetting()
+        {
+            return _dbContext.QrchikSettings.AsNoTracking().FirstOrDefaultAsync();
+        }
 
+        [HttpPost("qrchik")]
+        public async Task<IActionResult> UpdateQrchikSetting([FromBody] QrchikSetting dto, [FromServices] IntegratorWebSocketClient integratorWebSocketClient)
+        {
+            var setting = await _dbContext.QrchikSettings.FirstOrDefaultAsync();
+            if (setting == null)
+            {
+                setting = new QrchikSetting();
+                _dbContext.QrchikSettings.Add(setting);
+            }
+
+            setting.IsActive = dto.IsActive;
+            setting.OrgId = dto.OrgId;
+            setting.HostUrl = dto.HostUrl;
+            setting.WebSocketUrl = dto.WebSocketUrl;
+            setting.Token = dto.Token;
+            setting.PrechequeTimeout = dto.PrechequeTimeout;
+            await _dbContext.SaveChangesAsync();
+
+            await ReloadQrchikSocket(integratorWebSocketClient);
+            return Ok(Result.Success);
+        }
+
+        [HttpPost("qrchik/pull")]
+        public async Task<IActionResult> PullQrchikSetting([FromServices] QrchikSettingPuller qrchikSettingPuller, [FromServices] IntegratorWebSocketClient integratorWebSocketClient)
+        {
+            if (!await qrchikSettingPuller.PullAsync())
+            {
+                return BadRequest(Result<QrchikSetting>.CreateFail(Constants.SomethingWentWrong));
+            }
+
+            await ReloadQrchikSocket(integratorWebSocketClient);
+            return Ok(Result<QrchikSetting>.CreateSuccess(await GetQrchikSetting()));
+        }
+
+        /// <summary>
+        /// A running Qrchik socket is restarted on the new settings; one not started yet is left
+        /// to its hosted service, which starts it once the settings allow.
+        /// </summary>
+        private static async Task ReloadQrchikSocket(IntegratorWebSocketClient integratorWebSocketClient)
+        {
+            if (integratorWebSocketClient.IsConnected)
+            {
+                await integratorWebSocketClient.ReconnectAsync();
+            }
+        }
+
+        [HttpGet("stoplist")]
+        public Task<StopListSetting> GetStopListSetting([FromServices] IStopListSettingService stopListSettingService)
+        {
+            return stopListSettingService.GetAsync();
+        }
+
+        [HttpPut("stoplist")]
+        public async Task<IActionResult> UpdateStopListSetting([FromBody] StopListSetting setting, [FromServices] IStopListSettingService stopListSettingService)
+        {
+            await stopListSettingService.UpdateAsync(setting);
+            return Ok(Result.Success);
+        }
     }
 }

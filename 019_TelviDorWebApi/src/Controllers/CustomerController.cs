@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
@@ -94,6 +95,25 @@ namespace TelviDor.WebApi.Controllers
                 .FirstOrDefaultAsync(x => x.PhoneNumber == phoneNumber);
 
             return Ok(customer);
+        }
+
+        [HttpGet("search")]
+        public async Task<IEnumerable<Customer>> SearchCustomers(string query, int limit)
+        {
+            return await _dbContext.Customers
+                .Where(x => !x.IsDeleted)
+                .Where(x => EF.Functions.ILike(x.FIO, $"%{query}%") || EF.Functions.ILike(x.PhoneNumber, $"%{query}%"))
+                .Include(x => x.CustomerAddresses)
+                .OrderBy(x => x.FIO)
+                .Take(limit)
+                .AsNoTracking()
+                .ToListAsync();
+        }
+
+        [HttpGet("check-phone/{phoneNumber}")]
+        public Task<bool> CheckPhoneExists(string phoneNumber)
+        {
+            return _dbContext.Customers.AnyAsync(x => !x.IsDeleted && x.PhoneNumber == phoneNumber);
         }
     }
 }

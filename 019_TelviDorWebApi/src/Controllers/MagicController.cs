@@ -8,6 +8,7 @@ using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Enumerations;
 using TelviDor.Shared.Services;
+using TelviDor.WebApi.Services;
 using TelviDor.WebApi.Services.Activation;
 using TelviDor.WebApi.Services.SynchronizationServer;
 using TelviDor.WebApi.Stores;
@@ -229,6 +230,22 @@ namespace TelviDor.WebApi.Controllers
         {
             _logger.LogError("Не удалось синхронизировать {TableName}", tableName);
         }
+        /// <summary>
+        /// Reconnects the running websocket to the call-centre server; one that was never started
+        /// (websockets off) is not started here.
+        /// </summary>
+        [HttpGet("restart-ws")]
+        public async Task<IActionResult> RestartWebsocket([FromServices] WebSocketClientProvider webSocketClientProvider)
+        {
+            if (!webSocketClientProvider.IsRunning)
+            {
+                return BadRequest(Result.Fail);
+            }
+
+            await webSocketClientProvider.Reconnect();
+            return Ok(Result.Success);
+        }
+
         [HttpGet("relay/{channelId}")]
         public IActionResult ManageRelay([FromServices] RelayStore relayStore,
             [FromRoute] int channelId, [FromQuery] bool on = false)

@@ -29,6 +29,9 @@ namespace TelviDor.WebApi.Controllers
         }
 
         [HttpGet("check")]
+        // A KDS is a terminal in KDS mode (Terminal.IsKDS) of the same desktop program, so it takes
+        // the same patch.
+        [HttpGet("kds/check")]
         public async Task<IActionResult> DownloadUpdate()
         {
             try

@@ -100,7 +100,7 @@ namespace TelviDor.WebApi.Controllers
             token.UsedToday = 0;
             token.ResetAt = DateTime.Now.Date.AddDays(1);
             await _dbContext.SaveChangesAsync();
-            return Ok(Result.Success);
+            return Ok(token);
         }
 
         [HttpPut("{id}/toggle-disabled")]
@@ -115,7 +115,7 @@ namespace TelviDor.WebApi.Controllers
             // through Update when it must be exact.
             token.IsDisabled = !token.IsDisabled;
             await _dbContext.SaveChangesAsync();
-            return Ok(Result.Success);
+            return Ok(token);
         }
     }
 }

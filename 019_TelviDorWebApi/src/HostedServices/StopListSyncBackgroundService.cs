@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvidor.Application.Common.Options;
 using Telvidor.Application.Contract.Models;
+using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.WebApi.Services;
@@ -38,7 +39,14 @@ namespace TelviDor.WebApi.HostedServices
 
         protected override async Task ExecuteAsync(CancellationToken stoppingToken)
         {
-            if (!_options.Value.NotifyWebEvnovik)
+            // The saved stop-list setting (the configuration's until one is saved), read at start.
+            StopListSetting options;
+            using (var scope = _serviceScopeFactory.CreateScope())
+            {
+                options = await scope.ServiceProvider.GetRequiredService<IStopListSettingService>().GetAsync();
+            }
+
+            if (!options.NotifyWebEvnovik)
             {
                 return;
             }
@@ -84,8 +92,8 @@ namespace TelviDor.WebApi.HostedServices
             // Out-of-range settings fall back to defaults. The interval stays as set only for
             // values from 6 to 100, otherwise 5 seconds; the throttle stays as set for 11 to 100,
             // otherwise 15. For example, Interval 3 gives 5 and Throttle 30 stays 30.
-            var delay = _options.Value.Interval <= 5 || _options.Value.Interval > 100 ? 5 : _options.Value.Interval;
-            var throttle = _options.Value.Throttle <= 10 || _options.Value.Throttle > 100 ? 15 : _options.Value.Throttle;
+            var delay = options.Interval <= 5 || options.Interval > 100 ? 5 : options.Interval;
+            var throttle = options.Throttle <= 10 || options.Throttle > 100 ? 15 : options.Throttle;
 
             _logger.LogInformation("Stop list webalipos configured interval {Seconds} seconds Throttle: {Throttle} seconds", delay, throttle);
 

@@ -38,6 +38,8 @@ namespace TelviDor.Tests.Server
 
         public async Task InitializeAsync()
         {
+            // What the server's Program does before Npgsql's first use (here, the next line).
+            AppContext.SetSwitch("Npgsql.DisableDateTimeInfinityConversions", true);
             await Execute($"CREATE DATABASE \"{_database}\"");
 
             // The machine settings of a plain offline food point; no server key and no activation cipher.

@@ -166,6 +166,8 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<ReadyProductOutCome> ReadyProductOutComes { get; set; }
         public DbSet<ReadyProductRemoving> ReadyProductRemovings { get; set; }
         public DbSet<TableState> TableStates { get; set; }
+        public DbSet<UserCard> UserCards { get; set; }
+        public DbSet<StopListSetting> StopListSettings { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

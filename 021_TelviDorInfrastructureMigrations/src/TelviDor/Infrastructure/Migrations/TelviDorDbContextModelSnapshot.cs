@@ -5801,6 +5801,28 @@ namespace TelviDor.Infrastructure.Migrations
                     b.ToTable("StopListOutboxes");
                 });
 
+            modelBuilder.Entity("TelviDor.Domain.Entities.StopListSetting", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<int>("Interval")
+                        .HasColumnType("integer");
+
+                    b.Property<bool>("NotifyWebEvnovik")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("Throttle")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("StopListSettings");
+                });
+
             modelBuilder.Entity("TelviDor.Domain.Entities.SuggestionComment", b =>
                 {
                     b.Property<int>("Id")
@@ -6331,6 +6353,34 @@ namespace TelviDor.Infrastructure.Migrations
                     b.HasKey("Id");
 
                     b.ToTable("UnitTypes");
+                });
+
+            modelBuilder.Entity("TelviDor.Domain.Entities.UserCard", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<bool>("AutoWithdrawal")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("CardNumber")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ExpiredAt")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("IsDeleted")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("Title")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("UserCards");
                 });
 
             modelBuilder.Entity("TelviDor.Domain.Entities.VCRDevice", b =>

@@ -1,0 +1,183 @@
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
+using Telvidor.Application.Contract.Services;
+using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Shared;
+using TelviDor.Shared.DTO;
+using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
+using TelviDor.WebApi.Controllers;
+using TelviDor.WebApi.Services;
+using Xunit;
+
+namespace TelviDor.Tests.Server
+{
+    // Issue 18: user cards, waiter percentages, customers, settings, Yandex map tokens, halls and
+    // tables, SMS templates and time-billed services, through the controllers as the server
+    // builds them (their HTTP routes are refused while the licence is expired).
+    [Collection("server")]
+    public class CustomersAreaTests(ServerFixture fixture)
+    {
+        private readonly string _tag = Guid.NewGuid().ToString("N")[..8];
+
+        private async Task<T> Call<TController, T>(Func<TController, IServiceProvider, Task<T>> action)
+        {
+            using var scope = fixture.CreateScope();
+            return await action(ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider), scope.ServiceProvider);
+        }
+
+        private Task<T> Call<TController, T>(Func<TController, Task<T>> action) => Call<TController, T>((c, _) => action(c));
+
+        [Fact]
+        public async Task UserCards_AreCreatedListedUpdatedAndDeleted()
+        {
+            await Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Main " + _tag, CardNumber = "8600123412341234", ExpiredAt = "12/27", AutoWithdrawal = true }));
+            await Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Reserve " + _tag, CardNumber = "9860123412345678", ExpiredAt = "01/28" }));
+            var mine = (await Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)).ToList();
+            Assert.Equal(new[] { "8600123412341234", "9860123412345678" }, mine.Select(t => t.CardNumber));
+
+            await Call<UserCardController, IActionResult>(c => c.Update(new UserCardUpdateDto { Id = mine[0].Id, Title = "Salary " + _tag, AutoWithdrawal = false }));
+            await Call<UserCardController, IActionResult>(c => c.Delete(mine[1].Id));
+
+            var left = Assert.Single((await Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)));
+            Assert.Equal(("Salary " + _tag, false, "12/27"), (left.Title, left.AutoWithdrawal, left.ExpiredAt));
+        }
+
+        // Progress counts the waiter's orders of the active shift above MinimumOrderValue; the
+        // share of them at or above OrderValue is the progress. The setting (one row) is put
+        // back at the end: an active one changes the percents of every shift that closes.
+        [Fact]
+        public async Task WaiterProgress_IsTheShareOfValuableOrders_UnderTheUpdatedSetting()
+        {
+            var saved = await Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
+            try
+            {
+                await Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(new WorkerPercentSetting
+                {
+                    MinimumOrdersCount = 1, OrderValue = 50m, PercentageOrders = 40, MinimumOrderValue = 10m, IsActive = true,
+                    WorkerPercentSettingItems = new[] { new WorkerPercentSettingItem { OrderType = OrderType.DineIn, IncreasedPercentage = 7.5m } }
+                }));
+                var setting = await Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
+                Assert.Equal(7.5m, setting.WorkerPercentSettingItems.Single(t => t.OrderType == OrderType.DineIn).IncreasedPercentage);
+                Assert.Equal(0m, setting.WorkerPercentSettingItems.Single(t => t.OrderType == OrderType.TakeAway).IncreasedPercentage);
+
+                var (cashierId, _) = await fixture.Services.OpenShiftOfNewWorker();
+                var waiter = await fixture.Services.Add(new Worker { Name = "Waiter " + _tag, Code = Random.Shared.Next(100000, 999999).ToString(), WorkerType = WorkerType.Waiter });
+                var cash = await fixture.Services.MethodId(AppData.Cash);
+                foreach (var price in new[] { 60m, 30m, 5m })
+                    await fixture.Services.CreateOrder(new CreateOrderDto
+                    {
+                        WorkerId = cashierId, WaiterId = waiter.Id, OrderType = OrderType.TakeAway, InstantlyCompleteOrder = true,
+                        OrderItems = new[] { AppData.Item(await fixture.Services.AddProduct(price), 1) }, OrderPayments = new[] { AppData.Pay(cash, price) }
+                    });
+
+                var progress = (Result<WorkerOrderProgress>)((ObjectResult)await Call<WorkerPercentageController, IActionResult>(c => c.GetProgress(waiter.Id))).Value;
+                Assert.Equal((2, 1, 50d), (progress.Value.TotalOrdersCount, progress.Value.MoreThanMaxOrdersCount, progress.Value.CurrentProgress));
+            }
+            finally
+            {
+                await Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(saved));
+            }
+        }
+
+        [Fact]
+        public async Task Customers_AreFoundByNameOrPhone_AndTheirPhonesChecked()
+        {
+            var phone = "+99890" + Random.Shared.Next(1000000, 9999999);
+            await Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Alisher Karimov " + _tag, PhoneNumber = phone }));
+            await Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Dilnoza Karimova " + _tag, PhoneNumber = "+99891" + Random.Shared.Next(1000000, 9999999) }));
+
+            Assert.Equal(2, (await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 7))).Count());
+            Assert.Single(await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 1)));
+            Assert.Equal("Alisher Karimov " + _tag, Assert.Single(await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(phone[1..], 7))).FIO);
+            Assert.True(await Call<CustomerController, bool>(c => c.CheckPhoneExists(phone)));
+            Assert.False(await Call<CustomerController, bool>(c => c.CheckPhoneExists(phone + "0")));
+        }
+
+        // The stop-list setting reads the configuration's values until one is saved; a saved one
+        // is what the stock reservation reads. Put back to the configuration's values at the end.
+        [Fact]
+        public async Task StopListAndQrchikSettings_AreSavedAndServed()
+        {
+            var saved = await Call<ApplicationSettingController, StopListSetting>((c, s) => c.GetStopListSetting(s.GetRequiredService<IStopListSettingService>()));
+            try
+            {
+                await Call<ApplicationSettingController, IActionResult>((c, s) => c.UpdateStopListSetting(new StopListSetting { NotifyWebEvnovik = true, Interval = 10, Throttle = 20 }, s.GetRequiredService<IStopListSettingService>()));
+                var stopList = await fixture.Services.Use<IStopListSettingService, StopListSetting>(s => s.GetAsync());
+                Assert.Equal((true, 10, 20), (stopList.NotifyWebEvnovik, stopList.Interval, stopList.Throttle));
+            }
+            finally
+            {
+                await fixture.Services.Use<IStopListSettingService, StopListSetting>(s => s.UpdateAsync(saved));
+            }
+
+            await Call<ApplicationSettingController, IActionResult>((c, s) => c.UpdateQrchikSetting(new QrchikSetting
+            {
+                IsActive = false, OrgId = "org-" + _tag, HostUrl = "http://127.0.0.1:5080/qrchik/", WebSocketUrl = "ws://127.0.0.1:5080/qrchik/ws", Token = "tok", PrechequeTimeout = 5
+            }, s.GetRequiredService<TelviDor.WebApi.WebSocketClient.IntegratorWebSocketClient>()));
+            var qrchik = await Call<ApplicationSettingController, QrchikSetting>(c => c.GetQrchikSetting());
+            Assert.Equal(("org-" + _tag, "ws://127.0.0.1:5080/qrchik/ws", 5), (qrchik.OrgId, qrchik.WebSocketUrl, qrchik.PrechequeTimeout));
+        }
+
+        [Fact]
+        public async Task YandexToken_ToggleAndReset_AnswerTheToken()
+        {
+            var token = await fixture.Services.Add(new YandexMapToken { Token = "yx-" + _tag, UsedToday = 7, DailyLimit = 10 });
+
+            var toggled = (YandexMapToken)((ObjectResult)await Call<YandexMapTokenController, IActionResult>(c => c.ToggleDisabled(token.Id))).Value;
+            Assert.Equal(("yx-" + _tag, true), (toggled.Token, toggled.IsDisabled));
+            var reset = (YandexMapToken)((ObjectResult)await Call<YandexMapTokenController, IActionResult>(c => c.ResetCounter(token.Id))).Value;
+            Assert.Equal((0, true), (reset.UsedToday, reset.IsDisabled));
+        }
+
+        // An open dine-in order is "not closed" (Closed = DateTime.MinValue), which the table
+        // query's SQL reads as 0001-01-01.
+        [Fact]
+        public async Task Table_ShowsItsOpenOrder()
+        {
+            var hall = await fixture.Services.Add(new Hall { Title = "Hall " + _tag, IsActive = true, TableModels = new List<TableModel> { new() { Title = "T1", IsActive = true } } });
+            var table = hall.TableModels.Single();
+            var product = await fixture.Services.AddProduct(25m);
+            var order = await fixture.Services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = await fixture.Services.AdminId(), OrderType = OrderType.DineIn, TableModelId = table.Id, OrderItems = new[] { AppData.Item(product, 2) }
+            });
+
+            var shown = await Call<TableController, TableModelDTO>(c => c.GetTableWithActiveOrders(table.Id));
+            Assert.Equal((true, order.OrderId, 50m), (shown.HasOrder, shown.OrderId, shown.Total));
+        }
+
+        // The seeded templates are of the types the server sends: the order's number and total on
+        // completion, and the courier's leaving.
+        [Fact]
+        public async Task SeededSmsTemplates_AreTheTypesTheServerSends()
+        {
+            var types = (await Call<SmsConfigController, IEnumerable<SmsTemplateDto>>(c => c.GetAllTemplates())).Select(t => t.Type);
+            Assert.Contains(SmsTemplateType.InformationOfOrderIsCompleted, types);
+            Assert.Contains(SmsTemplateType.OrderReceived, types);
+        }
+
+        [Fact]
+        public async Task Service_KeepsTheTariffsOfItsSchedule()
+        {
+            var day = await fixture.Services.Add(new Tariff { Title = "Day " + _tag, Price = 60m });
+            var evening = await fixture.Services.Add(new Tariff { Title = "Evening " + _tag, Price = 90m });
+            await Call<ServiceController, IActionResult>(c => c.Create(new ServiceRequestDto
+            {
+                Title = "Billiard " + _tag, IsActive = true, RateSchedule = new RateScheduleDto
+                {
+                    TimingStep = TimeSpan.FromMinutes(1), MinimumDuration = TimeSpan.FromMinutes(30), RateScheduleItems = new[]
+                    {
+                        new RateScheduleItemDto { Day = DayOfWeek.Monday, Start = TimeSpan.Zero, End = TimeSpan.FromHours(18), TariffId = day.Id },
+                        new RateScheduleItemDto { Day = DayOfWeek.Monday, Start = TimeSpan.FromHours(18), End = TimeSpan.Zero, TariffId = evening.Id }
+                    }
+                }
+            }));
+            var service = (await Call<ServiceController, List<GetServiceDto>>(c => c.GetAll())).Single(t => t.Title == "Billiard " + _tag);
+
+            var schedule = await Call<ServiceController, RateScheduleDto>(c => c.GetServiceRateSchedule(service.Id));
+            Assert.Equal(new[] { (TimeSpan.Zero, 60m), (TimeSpan.FromHours(18), 90m) }, schedule.RateScheduleItems.OrderBy(t => t.Start).Select(t => (t.Start, t.TariffPrice)));
+        }
+    }
+}
