@@ -120,6 +120,13 @@ namespace TelviDor.Tests.Server
             Assert.Equal(("org-" + _tag, "ws://127.0.0.1:5080/qrchik/ws", 5), (qrchik.OrgId, qrchik.WebSocketUrl, qrchik.PrechequeTimeout));
         }
 
+        // Websockets are off here (UseWebsockets unset), so there is no running socket to restart.
+        [Fact]
+        public async Task RestartWebsocket_WithNoRunningSocket_IsRefused()
+        {
+            Assert.IsType<BadRequestObjectResult>(await Call<MagicController, IActionResult>((c, s) => c.RestartWebsocket(s.GetRequiredService<WebSocketClientProvider>())));
+        }
+
         [Fact]
         public async Task YandexToken_ToggleAndReset_AnswerTheToken()
         {
