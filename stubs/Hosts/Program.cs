@@ -12,6 +12,8 @@ var app = builder.Build();
 app.UseWebSockets();
 app.MapPanel();
 app.MapSync();
+app.MapYumio();
+app.MapNoor();
 app.MapCallCenter();
 app.MapVcrEvnovik();
 app.MapVcrEpos();

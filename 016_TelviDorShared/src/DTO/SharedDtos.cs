@@ -163,7 +163,9 @@ namespace TelviDor.Shared.DTO
 
     public class NoorEvalRequestAddress
     {
+        public string Address { get; set; }
         public double Latitude { get; set; }
+        public double Longitude { get; set; }
     }
 
     public class GetMobileOrderItemDto

@@ -215,6 +215,12 @@ namespace TelviDor.WebApi.Controllers
         [HttpPost("{orderId}/close")]
         public async Task<IActionResult> CloseCallCenterOrder(int orderId)
         {
+            // As on cancel: an id the server does not hold is refused (attaching it would fail the save).
+            if (!await _dbContext.Orders.AnyAsync(x => x.Id == orderId))
+            {
+                return BadRequest(Result.CreateFail(Constants.EntityNotFound));
+            }
+
             var workerId = GetWorkerIdFromRequestHeader();
             var shiftResult = await _shiftService.GetAppropriateShift(workerId);
             if (!shiftResult.IsSuccess) {

@@ -15,11 +15,12 @@ namespace TelviDor.WebApi.Controllers
             _deliveryAggregator = deliveryAggregator;
         }
 
+        // What ApiClient.EvaluateNoorOrder sends; a whole order is quoted by DeliveryAggregator/Noor/evaluate.
         [HttpPost("evaluate")]
-        public async Task<IActionResult> Evaluate(CompleteOrderDto completeOrderDto)
+        public async Task<IActionResult> Evaluate(NoorEvaluateRequestDto request)
         {
             var result =
-                await _deliveryAggregator.Evaluate(completeOrderDto);
+                await _deliveryAggregator.Evaluate(request);
 
             return result.IsSuccess ? Ok(result) : BadRequest(result);
         }

@@ -18,6 +18,7 @@ namespace TelviDor.WebApi.HostBuilders
             services.AddHostedService<MemoryCacheHostedService>();
             services.AddHostedService<BackupHostedService>();
             services.AddHostedService<SynchronizationOnlineTypeHostedService>();
+            services.AddHostedService<SynchronizationHostedService>();
             services.AddHostedService<AutoLicenceCheckHostedService>();
             services.AddHostedService<OrderNumberHostedService>();
             services.AddHostedService<ServiceQuartzHostedService>();

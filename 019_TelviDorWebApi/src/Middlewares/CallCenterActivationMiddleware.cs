@@ -6,8 +6,8 @@ using Microsoft.AspNetCore.Http;
 namespace TelviDor.WebApi.Middlewares
 {
     /// <summary>
-    /// Subscribes to call-centre WebSocket messages on each request when the server is a call
-    /// centre or food point. Otherwise it only passes the request on.
+    /// Asks for the call-centre WebSocket subscription on each request when the server is a call
+    /// centre or food point (the service subscribes once). Otherwise it only passes the request on.
     /// </summary>
     public class CallCenterActivationMiddleware : IMiddleware
     {

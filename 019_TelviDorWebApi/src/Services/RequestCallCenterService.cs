@@ -30,6 +30,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Threading;
 using System.Threading.Tasks;
 using Telvidor.Printing.Services;
 
@@ -64,6 +65,7 @@ namespace TelviDor.WebApi.Services
         public bool AutoCompleteOrder { get; }
 
         private readonly string _addressForPing = "google.com";
+        private int _subscribed;
 
         public RequestCallCenterService(WebSocketClientProvider webSocketClientProvider,
             IServiceScopeFactory serviceScopeFactory,
@@ -105,9 +107,14 @@ namespace TelviDor.WebApi.Services
                 }
             }
         }
+        /// <summary>
+        /// Called on every request by CallCenterActivationMiddleware and once by the websocket
+        /// job; only the first call subscribes, so each message is handled once.
+        /// </summary>
         public void SubscribeWebSocketMessages()
         {
-            _webSocketClientProvider.OnMessageReceivedEvent += WebSocketClientProvider_OnMessageReceivedEvent;
+            if (Interlocked.Exchange(ref _subscribed, 1) == 0)
+                _webSocketClientProvider.OnMessageReceivedEvent += WebSocketClientProvider_OnMessageReceivedEvent;
         }
         /// <summary>
         /// Handles each text frame from the call-center websocket. A literal "pong" is a keep-alive
@@ -131,7 +138,14 @@ namespace TelviDor.WebApi.Services
 
                 Task task = null;
 
-#if false // order create/update paths below are from another version (left out)
+                // An order arrives with its items in a separate list; it takes the path of the
+                // sync hub's orders (HandleOrderComingFromServer below).
+                if (model.Order != null)
+                {
+                    model.Order.OrderItems = model.OrderItem;
+                    task = HandleOrderComingFromServer(model);
+                }
+#if false // the old order paths of another version (left out below); HandleOrderComingFromServer serves them
                 if (model.Order != null)
                 {
                     // The order arrives with its items in a separate list. They are attached here
@@ -175,7 +189,7 @@ namespace TelviDor.WebApi.Services
                         task = _websocketFoodPointOrderStatusChangedMessageHandler.FoodPointOrderChangedStatusOnTheWay(root.OrderIdFromCallCenter);
                     }
                 }
-#if false // left out with the order paths below
+#if false // left out with the order paths below: Order.NotEnoughInFoodPointProductsId does not exist in this version
                 if (!string.IsNullOrWhiteSpace(root.NoProductsInSaleMessage))
                 {
                     task = ProductNotInSaleInFoodPoint(root);
@@ -394,7 +408,71 @@ namespace TelviDor.WebApi.Services
             _webSocketClientProvider.SendMessage(json);
             _logger.LogInformation("Order sended {0}", json);
         }
-#if false // order create/update from the call-centre websocket: old order model (PayedTotal, PaymentMethod enum, SendTax, RegosDevices/OrderIdForVCR, NotEnoughInFoodPointProductsId); orders now come in via FoodPoint/CallCenterOrderReciever
+        /// <summary>
+        /// An order pushed over the websocket becomes a local order the way the sync hub's orders
+        /// do (FoodPoint.ICallCenterOrderHandler.UpdateOrder: created, or updated when an order with
+        /// its id as OnlineOrderId exists; as for the hub's orders, the order validation refuses an
+        /// update that changes an online order's totals). Totals come from its lines: the discount is the percent
+        /// of the lines when set, else the amount; the one payment (the method of its payment type,
+        /// none if there is no such method) is lines + delivery - discount. The local order keeps
+        /// the call-centre id as ArticulId, by which the later websocket messages find it. A food
+        /// point answers the call centre over the websocket; a call centre reports it received.
+        /// </summary>
+        private async Task HandleOrderComingFromServer(FromCallCenterModel callCenterModel)
+        {
+            var order = callCenterModel.Order;
+            try
+            {
+                using var scope = _serviceScopeFactory.CreateScope();
+                var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
+                var items = order.OrderItems ?? new List<CallCenterFoodPointOrderItem>();
+                var itemTotal = items.Sum(x => x.Total);
+                var discount = order.DiscountPercent != 0 ? itemTotal * order.DiscountPercent / 100 : order.DiscountAmount;
+                var payedTotal = itemTotal + order.DeliverPrice - discount;
+                var paymentMethod = await db.PaymentMethods.Where(x => x.Type == order.PaymentMethod).Select(x => x.GuidId).FirstOrDefaultAsync();
+                var result = await scope.ServiceProvider.GetRequiredService<FoodPoint.ICallCenterOrderHandler>().UpdateOrder(new OrderFromCallCenter
+                {
+                    Id = order.Id,
+                    IdempotencyId = Guid.NewGuid().ToString(),
+                    Total = itemTotal,
+                    TotalDiscount = discount,
+                    PayedTotal = payedTotal,
+                    PhoneNumber = order.CustomerPhone,
+                    CustomerAddress = order.CustomerAddress,
+                    DiscountPercent = order.DiscountPercent,
+                    DiscountAmount = order.DiscountAmount,
+                    CommentToCheque = order.Comment,
+                    SendTax = order.SendTax,
+                    DeliverPrice = order.DeliverPrice,
+                    ToTheDoor = order.ToTheDoor,
+                    OrderType = order.OrderType,
+                    OrderItems = items.Select(x => new CallCenterOrderItem { ProductId = x.ProductId, Price = x.Price, Count = (decimal)x.Count, Total = x.Total, UseInServicePercentage = true }).ToList(),
+                    OrderPayments = paymentMethod == null ? new List<CallCenterOrderPayment>()
+                        : new List<CallCenterOrderPayment> { new() { PaymentMethodGuidId = paymentMethod, PaymentAmount = payedTotal } }
+                });
+                if (!result.IsSuccess)
+                {
+                    _logger.LogError("Order {0} from the call centre is not taken: {1} {2}", order.Id, result.ErrorCode, result.Message);
+                    return;
+                }
+
+                await db.Orders.Where(x => x.Id == result.Value.Id).ExecuteUpdateAsync(x => x.SetProperty(t => t.ArticulId, order.Id));
+                if (callCenterModel.OrgType == CallCenterConstants.FoodPoint)
+                {
+                    _foodPointComingOrderStore.AddOrder(order.Id);
+                    _webSocketClientProvider.SendMessage(JsonConvert.SerializeObject(new { IsSuccess = true, result.Value.OrderNumber, OrderArticulId = order.Id }));
+                }
+                if (callCenterModel.OrgType == CallCenterConstants.CallCenter)
+                {
+                    await _callCenterOrderApiService.ChangeCallCenterOrderStatus(order.Id, CallCenterConstants.Received);
+                }
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError("Error in HandleOrderComingFromServer {0}", ex.ToString());
+            }
+        }
+#if false // order create/update from the call-centre websocket: old order model (PayedTotal, PaymentMethod enum, SendTax, RegosDevices/OrderIdForVCR, NotEnoughInFoodPointProductsId); HandleOrderComingFromServer above serves these messages through FoodPoint/CallCenterOrderReciever
         /// <summary>
         /// Handles an order pushed to this food point. If an order with the same call-center id
         /// already exists it is updated, otherwise it is created and printed. Screens are then
@@ -1455,7 +1533,7 @@ namespace TelviDor.WebApi.Services
                 }
             }
         }
-#if false // NotifyOrderChangedOrCreated: OrderedProductDto/Product of another version (ProductGroupId, OrderItems); only the order paths left out above call it
+#if false // NotifyOrderChangedOrCreated: OrderedProductDto/Product of another version (ProductGroupId, OrderItems); only the old order paths left out above call it (CallCenterOrderReciever notifies screens)
         /// <summary>
         /// Pushes the full item list of the order plus the changed lines to all screens. Each line
         /// looks up its product by local id, so a missing product throws a NullReferenceException.

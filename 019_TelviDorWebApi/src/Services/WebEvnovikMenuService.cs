@@ -62,7 +62,9 @@ namespace TelviDor.WebApi.Services
 			// Built after categories and printers are saved, so categories new in this snapshot
 			// resolve to their local Ids.
 			var categoriesDict = await _dbContext.ProductCategories.AsNoTracking().Select(t => new { t.SyncId, t.Id }).ToDictionaryAsync(t => t.SyncId, t => t.Id);
-			var warehouses = await _dbContext.Warehouses.ToDictionaryAsync(t => t.ArticulId);
+			// Only warehouses the cloud knows (ArticulId > 0) can be named by a product; local ones all
+			// have ArticulId 0, and two of them made this dictionary throw.
+			var warehouses = await _dbContext.Warehouses.Where(t => t.ArticulId > 0).ToDictionaryAsync(t => t.ArticulId);
 			var localProducts = await _dbContext.Products.ToListAsync();
 			var productPrinters = await _dbContext.ProductPrinterPlaces.AsNoTracking().ToListAsync();
 
@@ -264,7 +266,10 @@ namespace TelviDor.WebApi.Services
 
 		private async Task HandleComboItems(IEnumerable<WebEvnovikProduct> webEvnovikProducts)
 		{
+			// Products made here keep a null SyncId (Product.SyncId has no default) and cannot be named
+			// by the cloud; a null key made this dictionary throw.
 			var productsDict = await _dbContext.Products
+				.Where(t => t.SyncId != null)
 				.Select(t => new { t.SyncId, t.Id })
 				.ToDictionaryAsync(t => t.SyncId, t => t.Id);
 			foreach (var webProduct in webEvnovikProducts.Where(t => t.IsCombo))

@@ -31,12 +31,13 @@ namespace TelviDor.Tests.Server
         }
 
         [Fact]
-        public async Task Start_OnADatabaseWithTheLegacyMigrationHistory_RecordsTheBaselineInsteadOfBuildingIt()
+        public async Task Start_OnADatabaseWithTheLegacyMigrationHistory_RecordsTheBaselineInsteadOfBuildingIt_ThenAppliesTheNewerMigrations()
         {
             await using (var connection = new NpgsqlConnection(fixture.ConnectionString))
             {
                 await connection.OpenAsync();
-                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\"; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0')", connection);
+                // A legacy database has no RegosDevices table (its legacy migration renamed it VCRDevices).
+                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\"; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0'); drop table \"RegosDevices\"", connection);
                 await command.ExecuteNonQueryAsync();
             }
 
@@ -46,6 +47,8 @@ namespace TelviDor.Tests.Server
             using var scope = fixture.CreateScope();
             var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
             Assert.Contains("20261214000000_Baseline", await db.Database.GetAppliedMigrationsAsync());
+            Assert.Empty(await db.Database.GetPendingMigrationsAsync());
+            Assert.False(await db.RegosDevices.AnyAsync());
         }
 
         // Rows per table of the database.

@@ -14,6 +14,7 @@ namespace TelviDor.WebApi.Services.Noor
         /// </summary>
         Task<Result<NoorOrderCreatedResponse>> CreateAsync(IOrderCreateDto orderCreateDto, CancellationToken ct);
         Task<Result> Evaluate(IOrderCreateDto orderCreateDto);
+        Task<Result> Evaluate(NoorEvaluateRequestDto request);
         Task HandleStageChanged(AggregatorDeliveryStatusChangedDto noorStatusChangedDto);
         Task<Result<ReOrderNoorResponse>> ReorderAsync(int orderId, CancellationToken ct);
         /// <summary>

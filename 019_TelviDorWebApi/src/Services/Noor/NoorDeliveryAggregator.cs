@@ -66,7 +66,7 @@ namespace TelviDor.WebApi.Services.Noor
             DeliveryAggregatorDto? requestNoor,
             CancellationToken ct)
         {
-            var preparedModel = await PrepareModel(updatedOrderResponse, requestNoor);
+            var preparedModel = await PrepareModel(updatedOrderResponse.OrderId, requestNoor);
 
             var onlineOrderId = await _dbContext.Orders
                 .Where(t => t.Id == updatedOrderResponse.OrderId)
@@ -87,18 +87,38 @@ namespace TelviDor.WebApi.Services.Noor
         /// </summary>
         private static SemaphoreSlim _slim = new(1);
 
+        public Task<Result> Evaluate(IOrderCreateDto orderCreateDto) => Evaluate(() => PrepareModel(orderCreateDto));
+
+        /// <summary>
+        /// The desktop's quote (as Yumio's): with UseDatabase from the stored order (its address,
+        /// customer, items and delivery detail, the request's courier options over the stored
+        /// ones), else for the address given, with no items.
+        /// </summary>
+        public Task<Result> Evaluate(NoorEvaluateRequestDto request) => Evaluate(async () => request.UseDatabase
+            ? await PrepareModel(request.OrderId!.Value, request.DeliveryAggregator)
+            : new NoorEvalRequest
+            {
+                DeliveryAddress = new DeliveryAddressDto { Address = request.AddressData?.Address, Latitude = request.AddressData?.Latitude ?? 0, Longitude = request.AddressData?.Longitude ?? 0 },
+                CommentToDestination = request.DeliveryAggregator?.CommentToDestination,
+                CommentToOrigin = request.DeliveryAggregator?.CommentToOrigin,
+                PaymentType = request.DeliveryAggregator?.PaymentType,
+                DeliveryOption = new DeliveryOptionsDto { ProductPaid = request.DeliveryAggregator?.ProductPaid ?? false },
+                Items = Array.Empty<BaseOrderItemRequest>()
+            });
+
         /// <summary>
         /// Asks the provider for a delivery quote without creating a delivery. Any failure,
-        /// including a null or unsuccessful response, is returned as a generic fail and never as an
-        /// exception.
+        /// including a null or unsuccessful response or a request that cannot be built, is
+        /// returned as a generic fail and never as an exception (building it inside the try lets
+        /// the finally free the gate).
         /// </summary>
-        public async Task<Result> Evaluate(IOrderCreateDto orderCreateDto)
+        private async Task<Result> Evaluate(Func<Task<NoorEvalRequest>> prepareModel)
         {
             await _slim.WaitAsync(TimeSpan.FromSeconds(30));
-            var model = await PrepareModel(orderCreateDto);
 
             try
             {
+                var model = await prepareModel();
                 var rs = await _client.EvaluateNoorOrder(model);
 
                 if (rs?.Success != true)
@@ -155,13 +175,13 @@ namespace TelviDor.WebApi.Services.Noor
         /// payment and comment fields replace the stored ones for this request only.
         /// </summary>
         private async Task<NoorEvalRequest> PrepareModel(
-            Telvidor.Application.Contract.Models.UpdatedOrderResponse updatedOrderResponse,
+            int orderId,
             DeliveryAggregatorDto? requestNoor)
         {
             // Read without tracking, so the overrides applied below never reach the database.
             var order = await _dbContext.Orders
                 .AsNoTracking()
-                .Where(t => t.Id == updatedOrderResponse.OrderId)
+                .Where(t => t.Id == orderId)
                 .Select(t => new { t.Customer, t.CustomerAddress, t.DeliveryDetail, t.OrderItems })
                 .FirstOrDefaultAsync();
 

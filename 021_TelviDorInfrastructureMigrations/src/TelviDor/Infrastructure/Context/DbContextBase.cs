@@ -72,6 +72,7 @@ namespace TelviDor.Infrastructure.Context
         public DbSet<ProductComboItem> ProductComboItems { get; set; }
         public DbSet<OrderPayment> OrderPayments { get; set; }
         public DbSet<VCRDevice> VCRDevices { get; set; }
+        public DbSet<RegosDevice> RegosDevices { get; set; }
         public DbSet<TelegramSetting> TelegramSettings { get; set; }
         public DbSet<ProductPriceSchedule> ProductPriceSchedules { get; set; }
         public DbSet<WorkerPercentSetting> WorkerPercentSettings { get; set; }

@@ -5208,6 +5208,37 @@ namespace TelviDor.Infrastructure.Migrations
                     b.ToTable("RecipeSnapshoots");
                 });
 
+            modelBuilder.Entity("TelviDor.Domain.Entities.RegosDevice", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<string>("HashedPassword")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IpAddress")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Login")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Title")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Token")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Url")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("RegosDevices");
+                });
+
             modelBuilder.Entity("TelviDor.Domain.Entities.RemovedEntity", b =>
                 {
                     b.Property<int>("Id")

@@ -1,0 +1,256 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TelviDor.Domain.Entities;
+using TelviDor.Shared;
+using TelviDor.Shared.DTO;
+using TelviDor.Shared.Models;
+using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
+using TelviDor.WebApi.Controllers;
+using TelviDor.WebApi.HostedServices;
+using TelviDor.WebApi.Middlewares;
+using TelviDor.WebApi.Services;
+using Websocket.Client;
+using Xunit;
+
+namespace TelviDor.Tests.Server
+{
+    // Issues 19 and 20: call-centre and food-point orders, the cloud's call-centre order, menu and courier routes, the
+    // periodic push, Regos devices. Where the server asks the synchronization cloud, a listener of the test answers
+    // in the cloud's shapes (SynchronizationOption:Url points at it for the test, and back after).
+    [Collection("server")]
+    public class CallCenterTests(ServerFixture fixture)
+    {
+        private IServiceProvider Services => fixture.Services;
+
+        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, int workerId = 0)
+        {
+            using var scope = fixture.CreateScope();
+            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider);
+            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
+            context.Request.Headers["worker-id"] = workerId.ToString();
+            ((ControllerBase)(object)controller).ControllerContext = new ControllerContext { HttpContext = context };
+            return await action(controller);
+        }
+
+        private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
+
+        // A food point's order pushed over the call-centre websocket is created like the sync hub's orders: lines of
+        // 2 x 12000, 10% off, delivery 8000, paid in cash; it keeps the call centre's id. The middleware asks for the
+        // subscription on every request, and the message is still handled by one subscriber.
+        [Fact]
+        public async Task WebsocketOrder_BecomesALocalOrder_SubscribedOnceHoweverManyRequests()
+        {
+            var middleware = Services.GetRequiredService<CallCenterActivationMiddleware>();
+            var activate = middleware.Activate;
+            middleware.Activate = true;
+            for (var i = 0; i < 3; i++)
+                await middleware.InvokeAsync(new DefaultHttpContext(), _ => Task.CompletedTask);
+            middleware.Activate = activate;
+            var provider = Services.GetRequiredService<WebSocketClientProvider>();
+            var handlers = (Delegate)typeof(WebSocketClientProvider).GetField(nameof(WebSocketClientProvider.OnMessageReceivedEvent), BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(provider);
+            Assert.Single(handlers!.GetInvocationList());
+
+            var product = await Services.AddProduct(12000m);
+            var articul = Random.Shared.Next(100000, 900000);
+            await Services.Db(db => db.Products.Where(t => t.Id == product.Id).ExecuteUpdateAsync(t => t.SetProperty(p => p.ArticulId, articul)));
+            var callCenterId = Random.Shared.Next(100000, 900000);
+            provider.OnMessageReceivedHandler(ResponseMessage.TextMessage(JsonConvert.SerializeObject(new
+            {
+                org_type = "food_point", call_center_order_id = callCenterId,
+                order = new[] { new { id = callCenterId, customer_phone = "+99890" + callCenterId, customer_address = "Olmazor 3", order_type = "deliver", payment_method = "cash", delivery_price = 8000, discount_percent = 10 } },
+                order_items = new[] { new { product_id = articul, price = 12000, count = 2, total = 24000 } }
+            })));
+
+            Order order = null;
+            for (var i = 0; i < 100 && order == null; i++, await Task.Delay(100))
+                order = await Services.Db(db => db.Orders.Include(t => t.OrderItems).Include(t => t.OrderPayments).ThenInclude(t => t.PaymentMethod).Include(t => t.Customer)
+                    .FirstOrDefaultAsync(t => t.ArticulId == callCenterId));
+            Assert.NotNull(order);
+            Assert.Equal((callCenterId, OrderType.Delivery, "+99890" + callCenterId), (order.OnlineOrderId, order.OrderType, order.Customer.PhoneNumber));
+            Assert.Equal((24000m, 2400m, 8000m, 29600m), (order.ItemTotal, order.TotalDiscount, order.DeliverPrice, order.Total));
+            Assert.Equal((product.Id, 2m), (order.OrderItems.Single().ProductId, order.OrderItems.Single().Count));
+            Assert.Equal((AppData.Cash, 29600m), (order.OrderPayments.Single().PaymentMethod.GuidId, order.OrderPayments.Single().PaymentAmount));
+        }
+
+        // The desktop closes a call-centre order it holds; an id the server does not hold is refused (it gave 500).
+        [Fact]
+        public async Task CloseCallCenterOrder_ClosesAHeldOrder_AndRefusesAnUnknownId()
+        {
+            var (workerId, shiftId) = await Services.OpenShiftOfNewWorker();
+            var order = await Services.Add(new Order { OrderType = OrderType.CallCenter, Created = DateTime.Now, OrderNumber = "cc-close" });
+
+            Assert.IsType<OkObjectResult>(await Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(order.Id), workerId));
+            var closed = await Services.Db(db => db.Orders.AsNoTracking().FirstAsync(t => t.Id == order.Id));
+            Assert.Equal((OrderStatus.Completed, workerId, shiftId), (closed.OrderStatus, closed.WorkerCloseId, closed.WorkerShiftId));
+            Assert.NotEqual(DateTime.MinValue, closed.Closed);
+
+            var unknown = await Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(int.MaxValue), workerId);
+            Assert.Equal(Constants.EntityNotFound, Value<Result>(Assert.IsType<BadRequestObjectResult>(unknown)).ErrorCode);
+        }
+
+        // The call centre's order goes to the cloud with the product's articul; the id the cloud answers becomes the
+        // order's ArticulId and its outbox row.
+        [Fact]
+        public async Task CreateCallCenterOrder_IsNumberedByTheCloud()
+        {
+            var (workerId, _) = await Services.OpenShiftOfNewWorker();
+            var product = await Services.AddProduct(100m);
+            var articul = Random.Shared.Next(100000, 900000);
+            await Services.Db(db => db.Products.Where(t => t.Id == product.Id).ExecuteUpdateAsync(t => t.SetProperty(p => p.ArticulId, articul)));
+            await using var cloud = new Cloud(Services, (path, body) => path == "/api/v2/call-center-order"
+                ? new { Success = true, Value = new { OrderId = 70000 + (int)(decimal)body["PayedTotal"] } } : null);
+
+            var cash = await Services.MethodId(AppData.Cash);
+            var result = await Call<CallCenterOrderController, IActionResult>(c => c.CreateCallCenterOrder(new CompleteCallCenterOrderDto
+            {
+                IdempotencyId = Guid.NewGuid().ToString(), FoodPointId = 5, OrderType = OrderType.CallCenter, DeliveryPriceIncluded = true,
+                CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770001", CustomerAddress = "Mirobod 1" },
+                OrderItems = new[] { AppData.Item(product, 2) },
+                OrderPayments = new[] { AppData.Pay(cash, 200m) }
+            }), workerId);
+
+            var orderId = Value<Result<OrderDtoResponse>>(Assert.IsType<OkObjectResult>(result)).Value.OrderId;
+            var (path, sent) = Assert.Single(cloud.Requests);
+            Assert.Equal(200m, (decimal)sent["PayedTotal"]);
+            Assert.Equal(articul, (int)sent["OrderItems"]![0]!["ProductId"]);
+            var order = await Services.Db(db => db.Orders.AsNoTracking().FirstAsync(t => t.Id == orderId));
+            Assert.Equal((70200, 5), (order.ArticulId, order.FoodPointId));
+            Assert.True(await Services.Db(db => db.CallCenterOrdersOutbox.AnyAsync(t => t.OrderId == orderId && t.WebEvnovikOrderId == 70200)));
+        }
+
+        // The cloud's menu (an object of categories and products) becomes local categories and products, also beside
+        // local warehouses (ArticulId 0) and a local product without SyncId (each made the pull throw).
+        [Fact]
+        public async Task UpdateCategoriesAndProducts_TakesTheCloudsMenu()
+        {
+            await Services.Add(new Warehouse { Title = "Local 1" });
+            await Services.Add(new Warehouse { Title = "Local 2" });
+            await Services.AddProduct(1m);
+            var (category, product, id) = (Guid.NewGuid(), Guid.NewGuid(), Random.Shared.Next(100000, 900000));
+            await using var cloud = new Cloud(Services, (path, _) => path == "/api/v1/category/v2" ? new
+            {
+                Categories = new[] { new { Id = id, SyncId = category, Title = "Cloud drinks", InSale = true } },
+                Products = new[] { new { Id = id, SyncId = product, Title = "Cloud cola", Price = 12000, InSale = true, ProductCategorySyncId = category, PrintersId = Array.Empty<Guid>() } },
+                Printers = Array.Empty<object>(), FavouriteProducts = Array.Empty<object>()
+            } : null);
+
+            var result = await Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()));
+
+            Assert.IsType<OkObjectResult>(result);
+            var stored = await Services.Db(db => db.Products.Include(t => t.ProductCategory).AsNoTracking().FirstAsync(t => t.SyncId == product));
+            Assert.Equal(("Cloud cola", 12000m, category), (stored.Title, stored.Price, stored.ProductCategory.SyncId));
+        }
+
+        // Yumio and Noor quote the address the desktop gives (what ApiClient.EvaluateYumioOrder/EvaluateNoorOrder
+        // send); the price is the courier's. Noor's request carried CompleteOrderDto's binding before (400).
+        [Fact]
+        public async Task YumioAndNoorEvaluate_QuoteTheAddressGiven()
+        {
+            await using var cloud = new Cloud(Services, (path, body) => path switch
+            {
+                "/api/v1/desktop/yumio/evaluate" => new { Value = new { DeliveringPrice = decimal.Parse((string)body["AddressTo"]!["latitude"]!, System.Globalization.CultureInfo.InvariantCulture) * 1000 } },
+                "/api/v1/desktop/noor/evaluate" => new { Success = true, Value = new { TotalDeliveryPrice = (decimal)body["DeliveryAddress"]!["Latitude"]! * 1000, OrderDistance = 7084 } },
+                _ => null
+            });
+
+            var yumio = await Call<YumioController, IActionResult>(c => c.Evaluate(new YumioEvaluateRequestDto { CustomerAddress = "Chilonzor 9", Latitude = "41.25", Longitude = "69.2" }, default));
+            Assert.Equal(41250m, Value<Result<DeliveryEvaluationResponse>>(Assert.IsType<OkObjectResult>(yumio)).Value.TotalDeliveryPrice);
+
+            var noor = await Call<NoorController, IActionResult>(c => c.Evaluate(new NoorEvaluateRequestDto
+            {
+                AddressData = new NoorEvalRequestAddress { Address = "Yunusobod 4", Latitude = 41.5, Longitude = 69.3 },
+                DeliveryAggregator = new DeliveryAggregatorDto(TelviDor.Domain.Enumerations.DeliveryAggregatorType.Noor, true, "door 2", null, "cash")
+            }));
+            var quote = Value<Result<NoorEvaluationResponse>>(Assert.IsType<OkObjectResult>(noor)).Value;
+            Assert.Equal((41500m, 7084), (quote.TotalDeliveryPrice, quote.OrderDistance));
+            var sent = cloud.Requests.Single(t => t.Path == "/api/v1/desktop/noor/evaluate").Body;
+            Assert.Equal(("Yunusobod 4", 69.3, "door 2", true), ((string)sent["DeliveryAddress"]!["Address"], (double)sent["DeliveryAddress"]!["Longitude"], (string)sent["CommentToDestination"], (bool)sent["DeliveryOption"]!["ProductPaid"]));
+        }
+
+        // The push to the cloud on a schedule is one of the server's jobs.
+        [Fact]
+        public void SynchronizationHostedService_IsAJobOfTheServer() =>
+            Assert.Contains(Services.GetServices<IHostedService>(), t => t is SynchronizationHostedService);
+
+        // The desktop registers a Regos device by token and IP address, changes it, and reads it back.
+        [Fact]
+        public async Task RegosDevice_CreateOrUpdate_ThenGet()
+        {
+            var token = Guid.NewGuid().ToString();
+            Assert.IsType<OkResult>(await Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(new RegosDevice { Title = "Kassa 1", Token = token, IpAddress = "10.0.0.7", Url = "http://127.0.0.1:5080/vcr/regos" })));
+            var created = await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"));
+            created.Title = "Kassa 2";
+            Assert.IsType<OkResult>(await Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(created)));
+
+            var read = await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"));
+            Assert.Equal((created.Id, "Kassa 2", "http://127.0.0.1:5080/vcr/regos"), (read.Id, read.Title, read.Url));
+            Assert.Null(await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.8")));
+        }
+
+        /// <summary>
+        /// The synchronization cloud for one test: answers what answer gives for a path (404 for null) and keeps
+        /// the requests; SynchronizationOption:Url points at it until disposed.
+        /// </summary>
+        private sealed class Cloud : IAsyncDisposable
+        {
+            private readonly HttpListener _listener = new();
+            private readonly IConfiguration _configuration;
+            private readonly string _url;
+            private readonly Func<string, JObject, object> _answer;
+            public List<(string Path, JObject Body)> Requests { get; } = new();
+
+            public Cloud(IServiceProvider services, Func<string, JObject, object> answer)
+            {
+                var free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                var prefix = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
+                free.Stop();
+                _listener.Prefixes.Add(prefix);
+                _listener.Start();
+                _answer = answer;
+                _configuration = services.GetRequiredService<IConfiguration>();
+                _url = _configuration["SynchronizationOption:Url"];
+                _configuration["SynchronizationOption:Url"] = prefix + "api/v1/";
+                _ = Task.Run(Serve);
+            }
+
+            private async Task Serve()
+            {
+                while (_listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = await _listener.GetContextAsync(); } catch { return; }
+                    using (var reader = new StreamReader(context.Request.InputStream))
+                    {
+                        var text = await reader.ReadToEndAsync();
+                        var body = text.StartsWith('{') ? JObject.Parse(text) : new JObject();
+                        var answer = _answer(context.Request.Url!.AbsolutePath, body);
+                        if (answer != null) lock (Requests) Requests.Add((context.Request.Url.AbsolutePath, body));
+                        context.Response.StatusCode = answer == null ? 404 : 200;
+                        context.Response.ContentType = "application/json";
+                        await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer == null ? "" : JsonConvert.SerializeObject(answer)));
+                    }
+                    context.Response.Close();
+                }
+            }
+
+            public ValueTask DisposeAsync()
+            {
+                _configuration["SynchronizationOption:Url"] = _url;
+                _listener.Stop();
+                return ValueTask.CompletedTask;
+            }
+        }
+    }
+}
