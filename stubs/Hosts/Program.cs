@@ -13,6 +13,8 @@ app.UseWebSockets();
 app.MapPanel();
 app.MapSync();
 app.MapLoyalty();
+app.MapYumio();
+app.MapNoor();
 app.MapCallCenter();
 app.MapVcrEvnovik();
 app.MapVcrEpos();

@@ -31,13 +31,14 @@ namespace TelviDor.Tests.Server
         }
 
         [Fact]
-        public async Task Start_OnADatabaseWithTheLegacyMigrationHistory_RecordsTheBaselineInsteadOfBuildingIt()
+        public async Task Start_OnADatabaseWithTheLegacyMigrationHistory_RecordsTheBaselineInsteadOfBuildingIt_ThenAppliesTheNewerMigrations()
         {
             await using (var connection = new NpgsqlConnection(fixture.ConnectionString))
             {
                 await connection.OpenAsync();
-                // The migrations after the baseline stay recorded: their tables are in this database.
-                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\" where \"MigrationId\" <= '20261214000000_Baseline'; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0')", connection);
+                // A legacy database has the legacy migration history and tables: no RegosDevices (its legacy migration
+                // renamed it VCRDevices), TasnifSettings or StopListSettings, but UserCards.
+                await using var command = new NpgsqlCommand("delete from \"__EFMigrationsHistory\"; insert into \"__EFMigrationsHistory\" values ('20261028102119_TerminalThemeLocalSettings', '7.0.0'); drop table \"RegosDevices\", \"TasnifSettings\", \"StopListSettings\"", connection);
                 await command.ExecuteNonQueryAsync();
             }
 
@@ -47,6 +48,8 @@ namespace TelviDor.Tests.Server
             using var scope = fixture.CreateScope();
             var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
             Assert.Contains("20261214000000_Baseline", await db.Database.GetAppliedMigrationsAsync());
+            Assert.Empty(await db.Database.GetPendingMigrationsAsync());
+            Assert.False(await db.RegosDevices.AnyAsync());
         }
 
         // The tables the seed writes (other tables may change meanwhile: the server's background jobs run on).
