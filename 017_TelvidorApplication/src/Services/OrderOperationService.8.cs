@@ -58,7 +58,9 @@ namespace Telvidor.Application.Services
                     OrderNumber = await _orderNumberProvider.GetOrderNumber(0),
                     OrderType = OrderType.Table,
                     OrderStatus = OrderStatus.Created,
-                    ServicePercentage = table.Percent
+                    ServicePercentage = table.Percent,
+                    // the open day shift, as OrderService stamps every new order
+                    ShiftId = (await _dbContext.Shifts.OrderByDescending(x => x.Id).FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue))?.Id
                 };
 
                 _dbContext.Orders.Add(destinationOrder);

@@ -17,8 +17,8 @@ namespace TelviDor.WebApi.Controllers
         {
             // Only closed shifts created in [from, to] are reported; a shift whose Closed date
             // equals DateTime.MinValue's date is treated as still open. Card and cash each add
-            // settled debt payments of that method to the order payments, and Total adds all
-            // settled debts to order totals. Canceled orders count nowhere.
+            // settled debt payments of that method to the order payments; Total is the order
+            // totals, which already hold the debts. Canceled orders count nowhere.
             var query = _dbContext.Shifts.Where(x => x.Created >= from && x.Created <= to).Where(x => x.Closed.Date != DateTime.MinValue.Date)
                 .Select(shift => new ReportShiftModel
                 {
@@ -30,7 +30,7 @@ namespace TelviDor.WebApi.Controllers
                     ShiftId = shift.Id,
                     TotalCard = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(payment => payment.PaymentMethod.Type == PaymentType.Card).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentType.Card).Sum(x => x.Amount)).Sum(f => f),
                     TotalCash = _dbContext.OrderPayments.Where(z => z.Order.ShiftId == shift.Id && !z.Order.IsCanceled).Where(x => x.PaymentMethod.Type == PaymentType.Cash).Sum(z => z.PaymentAmount) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Where(x => x.PaymentMethod.Type == PaymentType.Cash).Sum(x => x.Amount)).Sum(f => f),
-                    Total = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.Total) + _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Select(f => f.OrderDebt.PayedOrderDebts.Sum(x => x.Amount)).Sum(f => f),
+                    Total = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.Total),
                     Discount = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.TotalDiscount),
                     DeliverPrice = _dbContext.Orders.Where(z => z.ShiftId == shift.Id && !z.IsCanceled).Sum(z => z.DeliverPrice)
 

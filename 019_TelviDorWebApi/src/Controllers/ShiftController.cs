@@ -290,8 +290,9 @@ namespace TelviDor.WebApi.Controllers
         }
 
         /// <summary>
-        /// The day shift's orders (by ShiftId, canceled left out) with their payments per method,
-        /// and its payment transactions' incomes and outcomes.
+        /// The day shift's orders (by ShiftId, canceled left out) with their payments and paid debts
+        /// per method, their debts, returns and canceled total, and its payment transactions'
+        /// incomes and outcomes.
         /// </summary>
         [HttpGet("overall/{id}")]
         public async Task<IActionResult> GenerateOverallGlobalShfit(int id)
@@ -308,11 +309,21 @@ namespace TelviDor.WebApi.Controllers
             var orders = _dbContext.Orders.Where(t => t.ShiftId == id && !t.IsCanceled);
             response.TotalOrdersCount = await orders.CountAsync();
             response.DeliveryPrice = await orders.SumAsync(t => t.DeliverPrice);
-            response.PaymentsAmount = await _dbContext.OrderPayments.Where(t => t.Order.ShiftId == id && !t.Order.IsCanceled)
-                .GroupBy(t => new { t.PaymentMethodId, t.PaymentMethod.Title, t.PaymentMethod.Type })
-                .Select(t => new PaymentAmountAndType(t.Key.Type, t.Key.Title, t.Key.PaymentMethodId, t.Sum(f => f.PaymentAmount)))
-                .ToListAsync();
-            response.TotalRevenue = response.PaymentsAmount.Sum(t => t.Amount);
+            var payments = await _dbContext.OrderPayments.Where(t => t.Order.ShiftId == id && !t.Order.IsCanceled)
+                .Select(t => new PaymentAmountAndType(t.PaymentMethod.Type, t.PaymentMethod.Title, t.PaymentMethodId, t.PaymentAmount)).ToListAsync();
+            // Debts of the day's orders, the ones paid (with their method, as the day shift report and
+            // the X report count them), returns and canceled orders; revenue is takings less returns,
+            // as in the X report.
+            var payedDebts = await _dbContext.PayedOrderDebts.Where(t => t.OrderDebt.Order.ShiftId == id)
+                .Select(t => new PaymentAmountAndType(t.PaymentMethod.Type, t.PaymentMethod.Title, t.PaymentMethodId, t.Amount)).ToListAsync();
+            response.PaymentsAmount = payments.Concat(payedDebts).GroupBy(t => new { t.PaymentMethodId, t.PaymentMethodTitle, t.PaymentType })
+                .Select(t => new PaymentAmountAndType(t.Key.PaymentType, t.Key.PaymentMethodTitle, t.Key.PaymentMethodId, t.Sum(f => f.Amount))).ToList();
+            response.Debt = await _dbContext.OrderDebts.Where(t => t.Order.ShiftId == id).SumAsync(t => t.Amount);
+            response.PayedDebt = payedDebts.Sum(t => t.Amount);
+            response.TotalCancel = await _dbContext.Orders.Where(t => t.ShiftId == id && t.IsCanceled).SumAsync(t => t.Total);
+            response.TotalReturnedPrePayment = await _dbContext.OrderReturnPayments
+                .Where(t => t.OrderReturn.Order.ShiftId == id && t.OrderReturn.Status == OrderReturnStatus.Accepted).SumAsync(t => t.Amount);
+            response.TotalRevenue = response.PaymentsAmount.Sum(t => t.Amount) - response.TotalReturnedPrePayment;
             var transactions = _dbContext.PaymentTransactions.Where(t => t.ShiftId == id);
             response.TotalIncome = await transactions.Where(t => t.PaymentTransactionType == PaymentTransactionType.Income).SumAsync(t => t.Amount);
             response.TotalOutcome = await transactions.Where(t => t.PaymentTransactionType == PaymentTransactionType.Outcome).SumAsync(t => t.Amount);

@@ -142,15 +142,15 @@ namespace TelviDor.Tests.Server
             Assert.Equal((3m, 69000m, 23000m), grouped.Where(t => t.ProductId == d.Products[0].Id).Select(t => (t.Count, t.Total, t.AveragePrice)).Single());
         }
 
-        // report/shift sums the day shift's orders and paid debts; POST report/GetOrders and
-        // report/debt/payment/{id} list the debt and its payment.
+        // report/shift sums the day shift's orders (their totals hold the debts) and adds paid debts
+        // to cash and card; POST report/GetOrders and report/debt/payment/{id} list the debt and its payment.
         [Fact]
         public async Task ShiftAndDebtReports()
         {
             var d = await Orders();
             var shifts = await Call(c => c.GenerateShiftReport(d.From.AddDays(-1), d.To, 1, 10, false));
             var shift = Assert.Single(shifts.Items);
-            Assert.Equal((4, 295000m, 70000m, 175000m), (shift.OrdersCount, shift.Total, shift.TotalCash, shift.TotalCard));
+            Assert.Equal((4, 275000m, 70000m, 175000m), (shift.OrdersCount, shift.Total, shift.TotalCash, shift.TotalCard));
             Assert.Equal((4, 70000m, 175000m), (shifts.TotalOrdersCount, shifts.TotalCash, shifts.TotalCard));
 
             var debts = await Call(c => c.GetReportGridOrders(new ReportOrderDebtQuery { From = d.From, To = d.To, WorkerId = d.CashierId, OrderType = -1, CurrentPage = 1, PageSize = 10 }));
