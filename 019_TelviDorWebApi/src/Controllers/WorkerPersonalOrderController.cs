@@ -153,34 +153,8 @@ namespace TelviDor.WebApi.Controllers
             _dbContext.WorkerPersonalOrders.Add(preparedModel);
             await _dbContext.SaveChangesAsync();
 
-            var paymentOrderItemDtos = new List<PaymentOrderItemDto>();
-            foreach (var item in preparedModel.WorkerPersonalOrderItems)
-            {
-                var product = await _dbContext.Products.FindAsync(item.ProductId);
-                paymentOrderItemDtos.Add(new PaymentOrderItemDto
-                {
-                    Count = item.Count,
-                    Id = item.Id,
-                    Price = item.Price,
-                    ProductTitle = product.Title,
-                    Total = item.Total,
-                    ProductId = product.Id,
-                    PrintProductPropertyItem = product.PrintProductPropertyItem
-                });
-            }
-
-            var paymentResult = await _dorroRaWorkerOrderPaymentService.CreateOrUpdateWorkerPayment(new DorroRaWorkerOrderPaymentDto
-            {
-                OrderId = preparedModel.Id,
-                Total = preparedModel.Total,
-                WorkerId = preparedModel.WorkerArticulId,
-                OrderNumber = preparedModel.OrderNumber,
-                PaymentOrderItemDtos = paymentOrderItemDtos,
-                DiscountPercent = preparedModel.DiscountPercent,
-                TotalDiscount = preparedModel.TotalDiscount
-            });
-
-            if (!paymentResult)
+            var paymentOrderItemDtos = await SendWorkerPayment(preparedModel);
+            if (paymentOrderItemDtos == null)
             {
                 _dbContext.WorkerPersonalOrders.Remove(preparedModel);
                 await _dbContext.SaveChangesAsync();
@@ -224,6 +198,41 @@ namespace TelviDor.WebApi.Controllers
                 WorkerCreatedId = worker.Id,
                 OrderNumber = preparedModel.OrderNumber
             }));
+        }
+
+        /// <summary>
+        /// Sends the order's items to DorroRa as the worker's payment; null when DorroRa refuses it.
+        /// </summary>
+        private async Task<List<PaymentOrderItemDto>> SendWorkerPayment(WorkerPersonalOrder order)
+        {
+            var paymentOrderItemDtos = new List<PaymentOrderItemDto>();
+            foreach (var item in order.WorkerPersonalOrderItems)
+            {
+                var product = await _dbContext.Products.FindAsync(item.ProductId);
+                paymentOrderItemDtos.Add(new PaymentOrderItemDto
+                {
+                    Count = item.Count,
+                    Id = item.Id,
+                    Price = item.Price,
+                    ProductTitle = product.Title,
+                    Total = item.Total,
+                    ProductId = product.Id,
+                    PrintProductPropertyItem = product.PrintProductPropertyItem
+                });
+            }
+
+            var paymentResult = await _dorroRaWorkerOrderPaymentService.CreateOrUpdateWorkerPayment(new DorroRaWorkerOrderPaymentDto
+            {
+                OrderId = order.Id,
+                Total = order.Total,
+                WorkerId = order.WorkerArticulId,
+                OrderNumber = order.OrderNumber,
+                PaymentOrderItemDtos = paymentOrderItemDtos,
+                DiscountPercent = order.DiscountPercent,
+                TotalDiscount = order.TotalDiscount
+            });
+
+            return paymentResult ? paymentOrderItemDtos : null;
         }
 
         /// <summary>
@@ -285,34 +294,8 @@ namespace TelviDor.WebApi.Controllers
             using var transaction = await _dbContext.Database.BeginTransactionAsync();
             await _dbContext.SaveChangesAsync();
 
-            var paymentOrderItemDtos = new List<PaymentOrderItemDto>();
-            foreach (var item in order.WorkerPersonalOrderItems)
-            {
-                var product = await _dbContext.Products.FindAsync(item.ProductId);
-                paymentOrderItemDtos.Add(new PaymentOrderItemDto
-                {
-                    Count = item.Count,
-                    Id = item.Id,
-                    Price = item.Price,
-                    ProductTitle = product.Title,
-                    Total = item.Total,
-                    ProductId = product.Id,
-                    PrintProductPropertyItem = product.PrintProductPropertyItem
-                });
-            }
-
-            var paymentResult = await _dorroRaWorkerOrderPaymentService.CreateOrUpdateWorkerPayment(new DorroRaWorkerOrderPaymentDto
-            {
-                OrderId = order.Id,
-                Total = order.Total,
-                WorkerId = order.WorkerArticulId,
-                OrderNumber = order.OrderNumber,
-                PaymentOrderItemDtos = paymentOrderItemDtos,
-                DiscountPercent = order.DiscountPercent,
-                TotalDiscount = order.TotalDiscount
-            });
-
-            if (!paymentResult)
+            var paymentOrderItemDtos = await SendWorkerPayment(order);
+            if (paymentOrderItemDtos == null)
             {
                 return BadRequest(Result.Fail);
             }
