@@ -339,5 +339,20 @@ GROUP BY t.""IngredientId"";", new { ingredientIds = idList });
         {
             return dbContext.PaymentTransactionCategoryItems.FirstOrDefaultAsync(x => x.TransactionCategoryType == PaymentTransactionCategoryType.ShiftOpening);
         }
+
+        /// <summary>
+        /// Метод возвращает активную смену
+        /// </summary>
+        /// <param name="dbContext"></param>
+        /// <returns></returns>
+        public static async Task<Shift> GetActiveShift(this TelviDorDbContext dbContext)
+        {
+            // An open shift is one whose Closed value is still DateTime.MinValue. If several are
+            // open, the one with the highest Id is returned. If none is open, the result is null.
+            var shift = await dbContext.Shifts.OrderByDescending(x => x.Id)
+                .FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue);
+
+            return shift;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Telvidor.Application.Extensions;
 using Telvidor.Application.Contract.Models;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
@@ -60,7 +61,7 @@ namespace Telvidor.Application.Services
                     OrderStatus = OrderStatus.Created,
                     ServicePercentage = table.Percent,
                     // the open day shift, as OrderService stamps every new order
-                    ShiftId = (await _dbContext.Shifts.OrderByDescending(x => x.Id).FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue))?.Id
+                    ShiftId = (await _dbContext.GetActiveShift())?.Id
                 };
 
                 _dbContext.Orders.Add(destinationOrder);

@@ -97,7 +97,7 @@ namespace Telvidor.Application.Services
                 LoyaltyDiscount = createOrderDto.LoyaltyDiscount,
                 GuestCount = createOrderDto.GuestCount,
                 // the open day shift, as the mobile order route of the earlier version stamped it
-                ShiftId = (await _dbContext.Shifts.OrderByDescending(x => x.Id).FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue))?.Id
+                ShiftId = (await _dbContext.GetActiveShift())?.Id
             };
 
             createOrderDto.OrderPayments ??= new List<PaymentOrderDto>();

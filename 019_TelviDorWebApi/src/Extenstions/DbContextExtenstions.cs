@@ -249,21 +249,6 @@ namespace TelviDor.WebApi.Extenstions
         }
 
         /// <summary>
-        /// Метод возвращает активную смену
-        /// </summary>
-        /// <param name="dbContext"></param>
-        /// <returns></returns>
-        public static async Task<Shift> GetActiveShift(this TelviDorDbContext dbContext)
-        {
-            // An open shift is one whose Closed value is still DateTime.MinValue. If several are
-            // open, the one with the highest Id is returned. If none is open, the result is null.
-            var shift = await dbContext.Shifts.OrderByDescending(x => x.Id)
-                .FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue);
-
-            return shift;
-        }
-
-        /// <summary>
         /// Попытка идентификации ВКР-модуля на текущей АРМ по IP-Адресу и ключу
         /// </summary>
         /// <param name="dbContext"></param>
