@@ -2,6 +2,8 @@ using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -35,6 +37,22 @@ namespace TelviDor.Tests.Server
         public HttpClient Client { get; private set; }
 
         public IServiceScope CreateScope() => Services.CreateScope();
+
+        /// <summary>
+        /// An action called as a request reaches it: the controller from a request scope (with the given services
+        /// handed in besides), the request carrying the worker-id and terminal-id headers.
+        /// </summary>
+        public async Task<T> Call<TController, T>(Func<TController, Task<T>> action, int workerId = 1, string terminal = null, params object[] services) where TController : ControllerBase
+        {
+            using var scope = CreateScope();
+            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider, services);
+            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
+            context.Request.Headers["worker-id"] = workerId.ToString();
+            if (terminal != null) context.Request.Headers["terminal-id"] = terminal;
+            controller.ControllerContext = new ControllerContext { HttpContext = context };
+            scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
+            return await action(controller);
+        }
 
         public async Task InitializeAsync()
         {
