@@ -167,15 +167,13 @@ namespace TelviDor.WebApi.Controllers
 
                 //apply debt to order
                 _dbContext.OrderDebts.Add(orderDebt);
-                
-                validatedOrder.Value.DebtAmount = createDebtOrderDto.DebtAmount;
-                // The customer's total debt is read before SaveChanges, so the debt row just added
-                // is not yet saved when this query runs.
-                validatedOrder.Value.TotalDebtAmount = await _dbContext.GetCustomerTotalDebtAmount(completedOrder.CustomerId.Value);
 
                 // The debt is saved in a separate step after the order has already been completed,
                 // so a failure here leaves a completed order with no debt row.
                 await _dbContext.SaveChangesAsync();
+
+                validatedOrder.Value.DebtAmount = createDebtOrderDto.DebtAmount;
+                validatedOrder.Value.TotalDebtAmount = await _dbContext.GetCustomerTotalDebtAmount(completedOrder.CustomerId.Value);
             }
 
             return validatedOrder.IsSuccess ? Ok(validatedOrder) : BadRequest(validatedOrder);

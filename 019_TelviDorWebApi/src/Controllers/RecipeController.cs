@@ -45,7 +45,7 @@ namespace TelviDor.WebApi.Controllers
                 Id = x.Id,
                 Product = new ProductDisplayDto
                 {
-                    Id = x.Product.Id,
+                    Id = x.ProductId ?? 0,
                     Title = x.Product.Title
                 },
                 RecipeItems = x.RecipeItems.Select(item => new RecipeItemDto()
@@ -96,7 +96,7 @@ namespace TelviDor.WebApi.Controllers
                 Id = x.Id,
                 Product = new ProductDisplayDto
                 {
-                    Id = x.Product.Id,
+                    Id = x.ProductId ?? 0,
                     Title = x.Product.Title
                 },
                 RecipeItems = x.RecipeItems.Select(item => new RecipeItemDto()

@@ -214,7 +214,7 @@ namespace TelviDor.WebApi.Controllers
                         Title = x.Ingredient.Title,
                         UnitType = x.Ingredient.UnitType
                     },
-                    WarehouseId = x.Id
+                    WarehouseId = x.WarehouseId.Value
                 })
                 .ToListAsync();
 

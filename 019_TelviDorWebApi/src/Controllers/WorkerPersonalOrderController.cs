@@ -273,7 +273,7 @@ namespace TelviDor.WebApi.Controllers
 
             foreach (var item in items)
             {
-                var orderItem = order.WorkerPersonalOrderItems.FirstOrDefault(x => x.Id == item.Id);
+                var orderItem = item.Id == 0 ? null : order.WorkerPersonalOrderItems.FirstOrDefault(x => x.Id == item.Id);
                 if (orderItem == null)
                 {
                     orderItem = new WorkerPersonalOrderItem { Created = DateTime.Now, GroupNumber = item.GroupNumber, ProductId = item.ProductId, WorkerId = worker.Id };

@@ -250,5 +250,29 @@ namespace TelviDor.Tests.Server
             var admin = await fixture.Services.AdminId();
             Assert.Equal(new[] { admin, admin }, await fixture.Services.Db(db => db.ReadyProductCreations.Where(t => t.ReadyProductCreationItems.Any(i => i.ProductId == product.Id)).Select(t => t.WorkerId).ToListAsync()));
         }
+
+        [Fact]
+        public async Task Recipes_OfASemiProduct_AreListedAndShown()
+        {
+            var semi = await fixture.Services.Add(new Ingredient { Title = "S-" + _tag });
+            var milk = await fixture.Services.Add(new Ingredient { Title = "M-" + _tag });
+            var recipe = await fixture.Services.Add(new Recipe { IngredientId = semi.Id, Created = DateTime.Now, RecipeItems = new List<RecipeItem> { new() { IngredientId = milk.Id, QuantityInPackaging = 0.3m } } });
+
+            var page = await fixture.Call<RecipeController, TelviDor.Domain.Entities.DTO.PaginationObject<RecipeDto>>(c => c.GetRecipes(1, 1000));
+            Assert.Contains(page.Items, t => t.Id == recipe.Id);
+            var shown = Value<RecipeDto>(await fixture.Call<RecipeController, IActionResult>(c => c.GetRecipeWithProducts(recipe.Id)));
+            Assert.Equal(("M-" + _tag, 0.3m), shown.RecipeItems.Select(t => (t.Ingredient.Title, t.QuantityInPackaging)).Single());
+        }
+
+        [Fact]
+        public async Task CurrentRemainder_OfEveryWarehouse_GivesEachRowItsWarehouse()
+        {
+            var (first, ingredient) = await WarehouseWithIngredient(4m);
+            var second = await fixture.Services.Add(new Warehouse { Title = "W2-" + _tag });
+            await fixture.Services.Add(new IngredientWarehouse { IngredientId = ingredient, WarehouseId = second.Id, Count = 6m });
+
+            var all = await fixture.Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(0));
+            Assert.Equal(new[] { (first, 4m), (second.Id, 6m) }, all.Where(t => t.Ingredient.Id == ingredient).Select(t => (t.WarehouseId, t.Count)).OrderBy(t => t.Count));
+        }
     }
 }

@@ -10,6 +10,7 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Request;
 using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
 using TelviDor.WebApi.Services.Http;
 using Xunit;
@@ -315,6 +316,37 @@ namespace TelviDor.Tests.Server
             Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
             var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
+        }
+
+        [Fact]
+        public async Task StaffOrder_Update_AddsEverySentNewLine()
+        {
+            var menu = await NewMenu();
+            var dorroRa = new DorroRa();
+            var order = new CreateUpdateWorkerPersonalOrderDto { Total = 100, WorkerArticulId = 7, Items = new[] { new CreateWorkerPersonalOrderItemDto { ProductId = menu.Soup, Price = 100, Count = 1 } } };
+            await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.CreateOrder(new CreateWorkerPersonalOrderRequest { Order = order }), 1, null, dorroRa);
+            order.Id = dorroRa.Sent.Single().OrderId;
+            var kept = (await fixture.Call<WorkerPersonalOrderController, PersonalWorkerOrderAsObjectDto>(c => c.GetOrder(order.Id))).Items.Single().Id;
+
+            order.Total = 320;
+            order.Items = new[] { new CreateWorkerPersonalOrderItemDto { Id = kept, ProductId = menu.Soup, Price = 100, Count = 1 }, new CreateWorkerPersonalOrderItemDto { ProductId = menu.Soup, Price = 85, Count = 2 }, new CreateWorkerPersonalOrderItemDto { ProductId = menu.Tea, Price = 50, Count = 1 } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.UpdateOrder(new UpdateWorkerPersonalOrderRequest { Order = order }), 1, null, dorroRa));
+
+            var items = (await fixture.Call<WorkerPersonalOrderController, PersonalWorkerOrderAsObjectDto>(c => c.GetOrder(order.Id))).Items.OrderBy(t => t.Id);
+            Assert.Equal(new[] { (menu.Soup, 1m, 100m), (menu.Soup, 2m, 170m), (menu.Tea, 1m, 50m) }, items.Select(t => (t.ProductId, t.Count, t.Total)));
+        }
+
+        [Fact]
+        public async Task CompleteWithDebt_AnswersTheCustomersDebtWithTheNewOne()
+        {
+            var (worker, _) = await fixture.Services.OpenShiftOfNewWorker();
+            var product = await fixture.Services.AddProduct(500m);
+            var phone = "+99890" + Random.Shared.Next(1000000, 9999999);
+            CreateDebtOrderDto Debt(decimal amount) => new() { DebtAmount = amount, CompleteOrderDto = new CompleteOrderDto { OrderType = OrderType.TakeAway, Total = 500m, ItemTotal = 500m, OrderItems = new[] { AppData.Item(product, 1) }, CustomerOrderDto = new CustomerOrderDto { CustomerName = "Debtor", CustomerPhoneNumber = phone } } };
+
+            var first = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateAndThenCompleteOrderWitDebt(Debt(500m)), worker));
+            var second = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateAndThenCompleteOrderWitDebt(Debt(380m)), worker));
+            Assert.Equal((500m, 880m), (first.Value.TotalDebtAmount, second.Value.TotalDebtAmount));
         }
     }
 }
