@@ -15,6 +15,7 @@ app.MapSync();
 app.MapLoyalty();
 app.MapYumio();
 app.MapNoor();
+app.MapQuavono();
 app.MapCallCenter();
 app.MapVcrEvnovik();
 app.MapVcrEpos();

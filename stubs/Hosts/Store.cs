@@ -29,8 +29,10 @@ public class Store
         catch (System.Text.Json.JsonException) { return JsonValue.Create(text); }
     }
 
-    // Keeps what a POST/PUT/DELETE sends and answers it back; a GET answers what was sent to the path before.
-    public void MapEcho(RouteGroupBuilder group)
+    // Keeps what a POST/PUT/DELETE sends and answers it back; a GET answers what was sent to the path before: one item as
+    // itself, several as an array. A path of lists (one the program reads as a list) always answers an array of every
+    // item sent there (a list sent counts as its items).
+    public void MapEcho(RouteGroupBuilder group, params string[] lists)
     {
         group.MapMethods("/{**path}", new[] { "POST", "PUT", "PATCH", "DELETE" }, async (string path, HttpRequest request) =>
         {
@@ -42,6 +44,8 @@ public class Store
         group.MapGet("/{**path}", (string path) =>
         {
             var items = Get(path);
+            if (lists.Contains(path.Trim('/'), StringComparer.OrdinalIgnoreCase))
+                return Results.Json(new JsonArray(items.SelectMany(i => i is JsonArray list ? list.ToArray() : new[] { i }).Select(i => i?.DeepClone()).ToArray()));
             return items.Count == 1 ? Results.Json(items[0]) : Results.Json(new JsonArray(items.Select(i => i?.DeepClone()).ToArray()));
         });
     }

@@ -12,7 +12,9 @@
 // POST keeps the order under a new id (Value.OrderId), PUT {id} replaces it (pending again), PUT {id}/accept keeps the
 // food point's answer, PUT {id}/cancel marks it canceled, GET {id}/status?version= answers Pending until an answer for
 // that version came, then OK with its order number or Rejected with its error; GET filter/ pages the kept orders by
-// order number and customer phone.
+// order number and customer phone (with or without a leading '+').
+// The lists the program reads (api/v1/worker/, paymentMethod/list, ...) answer an array of what was sent there, also
+// when one item was sent.
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -106,7 +108,7 @@ public static class Sync
         app.MapGet(path + "/filter", (int pageSize, int page, string orderNumber, string customerPhoneNumber) =>
         {
             var found = orders.Values.Where(t => string.IsNullOrEmpty(orderNumber) || (string)t["OrderNumber"] == orderNumber)
-                .Where(t => string.IsNullOrEmpty(customerPhoneNumber) || ((string)t["Customer"]?["PhoneNumber"] ?? "").Contains(customerPhoneNumber.Trim()))
+                .Where(t => string.IsNullOrEmpty(customerPhoneNumber) || ((string)t["Customer"]?["PhoneNumber"] ?? "").TrimStart('+').Contains(customerPhoneNumber.Trim().TrimStart('+')))
                 .OrderByDescending(t => (int)t["Id"]).ToList();
             var size = Math.Max(pageSize, 1);
             return Results.Json(new JsonObject
@@ -124,6 +126,8 @@ public static class Sync
                 ["pages_count"] = (found.Count + size - 1) / size
             });
         });
-        store.MapEcho(app.MapGroup("/sync"));
+        store.MapEcho(app.MapGroup("/sync"), "api/v1/worker", "api/v1/worker/all-dto", "api/v1/category", "api/v1/paymentMethod/list",
+            "api/v1/paymentTransactionCategory/list", "api/v1/ingredientCategory/list", "api/v1/ingredient/list2", "api/v1/recipe/list",
+            "api/v1/unitType/list", "api/v1/company/connections", "api/v1/desktop/cancelReason/all");
     }
 }
