@@ -618,6 +618,9 @@ namespace TelviDor.WebApi.Services
             }
 
             var order = await _dbContext.Orders.FindAsync(orderId);
+            // The order's ArticulId is the synchronisation order id the payment was made under, which the
+            // later status, cancel and SMS calls name.
+            order.ArticulId = quavonoOrderResult.Value.OrderId;
             order.ExternalPaymentStatus = ExternalPaymentStatus.Payed;
             order.OrderStatus = OrderStatus.Completed;
 

@@ -316,5 +316,33 @@ namespace TelviDor.Tests.Server
             var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
         }
+    
+
+        [Fact]
+        public async Task QuavonoCreateAndPay_KeepsTheCloudOrderId_ThatLaterCallsName()
+        {
+            var menu = await NewMenu();
+            await Db(db => db.Products.Where(t => t.Id == menu.Soup).ExecuteUpdateAsync(s => s.SetProperty(t => t.Icps, "10101001001000000")));
+            // The cloud numbers the order it pays as 5000 + the order's own id.
+            using var cloud = new LocalHost((request, body) => LocalHost.Json(request.Url.AbsolutePath.EndsWith("create-and-pay/")
+                ? new { Success = true, Value = new { OrderId = 5000 + (int)Newtonsoft.Json.Linq.JObject.Parse(body)["Order"]["Id"], EvnovikOrderId = "e", PaymentStatus = "success" } }
+                : new { Success = true }));
+            using var scope = fixture.CreateScope();
+            var api = new TelviDor.Synchronization.Api.Services.SynchronizationOrderApiService(new TelviDor.Synchronization.Api.SynchronizationHttpClient(cloud.CreateClient("")),
+                scope.ServiceProvider.GetRequiredService<Microsoft.Extensions.Logging.ILogger<TelviDor.Synchronization.Api.Services.SynchronizationOrderApiService>>());
+            var manager = ActivatorUtilities.CreateInstance<TelviDor.WebApi.Services.DesktopOrderManager>(scope.ServiceProvider,
+                ActivatorUtilities.CreateInstance<TelviDor.WebApi.Services.QuavonoManager>(scope.ServiceProvider, api));
+            var dto = new CreateOrderDto
+            {
+                OrderType = OrderType.TakeAway, ItemTotal = 100, Total = 100, IsQuavono = true,
+                QuavonoCreation = new QuavonoCreationDto { CreationMethod = TelviDor.Domain.Enumerations.QuavonoCreationMethod.Otp, OTP = "123456" },
+                OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
+            };
+
+            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto), 1, null, manager);
+
+            var id = Value<CreatedOrUpdatedOrderResult>(result).Value.OrderId;
+            Assert.Equal(5000 + id, (await Load(id)).ArticulId);
+        }
     }
 }
