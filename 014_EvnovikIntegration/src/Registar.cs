@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Evnovik.Integration.EvnovikLoyalty;
 using Evnovik.Integration.PlayMobile;
 using Evnovik.Integration.Panel;
+using Evnovik.Integration.Qrchik;
 using Evnovik.Integration.Yumio;
 using Evnovik.Integration.Tilla;
 using TelviDor.Shared.Services;
@@ -38,6 +39,7 @@ namespace Evnovik.Integration
             services.AddScoped<IYumioApiService, YumioApiService>();
             services.AddScoped<ITillaApiService, TillaApiService>();
             services.AddScoped<IEvnovikLoyaltyApiService, EvnovikLoyaltyApiService>();
+            services.AddScoped<IQrchikApiService, QrchikApiService>();
             return services;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net.Http;
 using Evnovik.Integration;
+using Evnovik.Integration.Qrchik;
 using Mapster;
 using MapsterMapper;
 using Microsoft.AspNetCore.Builder;
@@ -206,6 +207,7 @@ namespace TelviDor.WebApi
             // Stateless helpers
             services.AddSingleton<IImageService, ImageService>();
             services.AddSingleton<IWorkerImageService, WorkerImageService>();
+            services.AddSingleton<IQrchikSettingsProvider, QrchikSettingsProvider>();
             services.AddSingleton<IHallLayoutImageService, HallLayoutImageService>();
             services.AddSingleton<IKioskMediaService, KioskMediaService>();
             services.AddSingleton<ICustomerScreenMediaService, CustomerScreenMediaService>();

@@ -1,4 +1,6 @@
 using TelviDor.Domain.Entities.Common;
+using Evnovik.Integration.Qrchik;
+using Evnovik.Integration.Qrchik.Models;
 using Telvidor.Application.Contract.Services;
 using Telvidor.Application.Extensions;
 using TelviDor.Infrastructure.Context;
@@ -26,13 +28,16 @@ namespace Telvidor.Application.Services
     {
         private readonly TelviDorDbContext _dbContext;
         private readonly IHttpContextAccessor _httpContextAccessor;
+        private readonly IQrchikApiService _qrchikApiService;
 
         public OrderGetService(
             TelviDorDbContext dbContext,
-            IHttpContextAccessor httpContextAccessor)
+            IHttpContextAccessor httpContextAccessor,
+            IQrchikApiService qrchikApiService)
         {
             _dbContext = dbContext;
             _httpContextAccessor = httpContextAccessor;
+            _qrchikApiService = qrchikApiService;
         }
 
 #if false // another version of this read (kitchen stop lists, pre-order payment items, image urls of another program); rebuilt below on this program's order
@@ -829,6 +834,23 @@ namespace Telvidor.Application.Services
                 order.IsServiceItemCanceled = service.IsCanceled;
                 order.UseServicePercentageInServiceItem = service.UseServicePercengate;
                 order.MinimumDuration = service.MinimumDuration;
+            }
+
+            // A table order carries the payment link that Qrchik answers for it; with Qrchik off
+            // or failing it has none.
+            if (order.TableSyncId.HasValue && QrchikTableNumber.TryExtract(order.TableTitle, out var tableNumber))
+            {
+                var syncIds = await _dbContext.Orders.Where(x => x.Id == id).Select(o => new { o.SyncId, WaiterSyncId = o.Waiter.SyncId }).FirstAsync();
+                var qrchik = await _qrchikApiService.GetPrecheckUrlAsync(new QrchikPrecheckRequest(order.HallTitle, tableNumber, order.TableSyncId.Value, syncIds.SyncId.GetValueOrDefault())
+                {
+                    OrderNumber = order.OrderNumber,
+                    OrderAmount = order.Total,
+                    OrderCreatedTime = order.CreatedAt,
+                    WaiterSyncId = syncIds.WaiterSyncId,
+                    WaiterName = order.WaiterName
+                });
+                if (qrchik.IsSuccess)
+                    order.QrPaymentData = new QrPaymentOrderResponseDto(qrchik.Value.LongUrl);
             }
 
             return Result<OrderPrintDto>.CreateSuccess(order);

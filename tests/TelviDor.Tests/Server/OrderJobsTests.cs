@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Infrastructure.Context;
@@ -10,8 +11,10 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Request;
 using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
 using TelviDor.WebApi.Services.Http;
+using TelviDor.WebApi.WebSocketClient;
 using Xunit;
 
 namespace TelviDor.Tests.Server
@@ -315,6 +318,28 @@ namespace TelviDor.Tests.Server
             Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
             var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
+        }
+
+        // Qrchik (a host here that answers a link of the table number and amount it is sent) is
+        // active: the pre-cheque of a table order carries that link. Qrchik is turned off again at the end.
+        [Fact]
+        public async Task PreCheque_OfATableOrder_CarriesTheQrchikPaymentLink()
+        {
+            using var qrchik = new LocalHost((request, body) => LocalHost.Json(new { payload = new { long_url = $"https://pay/{JObject.Parse(body)["tableNumber"]}/{JObject.Parse(body)["orderAmount"]}" } }));
+            var menu = await NewMenu();
+            var table = await fixture.Services.Add(new TableModel { Title = "Table 7", Hall = new Hall { Title = "Terrace", IsActive = true }, IsActive = true });
+            var order = await NewOrder(OrderType.Table, menu.Soup, 2, table.Id);
+            Task<IActionResult> Qrchik(bool active) => fixture.Call<ApplicationSettingController, IActionResult>(c => c.UpdateQrchikSetting(new QrchikSetting { IsActive = active, HostUrl = qrchik.Url }, fixture.Services.GetRequiredService<IntegratorWebSocketClient>()));
+            try
+            {
+                await Qrchik(true);
+                var printed = Value<Result<OrderPrintDto>>(await fixture.Call<OrderController, IActionResult>(c => c.GetPrintOrderDto(order.Id)));
+                Assert.Equal("https://pay/7/200", printed.Value.QrPaymentData.QrCodeUrl);
+            }
+            finally
+            {
+                await Qrchik(false);
+            }
         }
     }
 }
