@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Models.Integrator;
+using TelviDor.WebApi.Services;
 using Telvidor.Application.Contract.Services;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -204,7 +205,7 @@ public class IntegratorWebSocketClient : IDisposable
                     break;
 
                 case "OrderClosed":
-                    await HandleOrderClosedAsync(message, orderHandler);
+                    await HandleOrderClosedAsync(message, orderHandler, scope.ServiceProvider.GetRequiredService<IVCRManager>());
                     break;
 
                 default:
@@ -255,7 +256,7 @@ public class IntegratorWebSocketClient : IDisposable
     /// <summary>
     /// Обработка закрытия заказа (OrderClosed)
     /// </summary>
-    private async Task HandleOrderClosedAsync(string message, IIntegratorOrderHandler handler)
+    private async Task HandleOrderClosedAsync(string message, IIntegratorOrderHandler handler, IVCRManager vcrManager)
     {
         var closeMessage = JsonConvert.DeserializeObject<IntegratorMessage<IntegratorCloseOrderData>>(message);
         
@@ -277,6 +278,15 @@ public class IntegratorWebSocketClient : IDisposable
         if (!result.IsSuccess)
         {
             _logger.LogWarning("Failed to close order: {Message}", result.Message);
+            return;
+        }
+
+        // The closed order's receipt goes to the register set for orders closed from outside; a
+        // failed sale is logged only.
+        var sale = await vcrManager.SaleFromExternal(data.OrderId);
+        if (!sale.Success)
+        {
+            _logger.LogWarning("Failed to send order {OrderId} to the register: {Error}", data.OrderId, sale.Error);
         }
     }
 

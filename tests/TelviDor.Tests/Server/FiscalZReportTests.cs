@@ -3,12 +3,14 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using System.Reflection;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
+using TelviDor.WebApi.WebSocketClient;
 using Xunit;
 
 namespace TelviDor.Tests.Server
@@ -123,6 +125,37 @@ namespace TelviDor.Tests.Server
         {
             using var scope = fixture.CreateScope();
             Assert.IsType<OkObjectResult>(await ActivatorUtilities.CreateInstance<ApplicationSettingController>(scope.ServiceProvider).UpdateVCRSetting(setting));
+        }
+
+        // Qrchik closes a paid order over its web socket (the message handed to the server's Qrchik client as the
+        // socket hands it): the order is completed and its receipt goes to the register set for external orders.
+        [Fact]
+        public async Task OrderClosedByQrchik_GetsItsReceiptOnTheExternalRegister()
+        {
+            var (workerId, _) = await fixture.Services.OpenShiftOfNewWorker();
+            var device = await fixture.Services.Add(new VCRDevice { Title = "Qrchik kassa", Token = Guid.NewGuid().ToString(), IpAddress = "10.0.0.10", Url = _register.Url });
+            var cashAccount = await fixture.Services.Db(db => db.PaymentMethods.Where(t => t.GuidId == AppData.Cash).Select(t => t.AccountId).FirstAsync());
+            var cash = await fixture.Services.Add(new PaymentMethod { Title = "Fiscal cash", GuidId = Guid.NewGuid().ToString(), Type = PaymentType.Cash, AccountId = cashAccount, IsFiscal = true });
+            var order = await fixture.Services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, OrderItems = new[] { AppData.Item(await fixture.Services.AddProduct(450m), 2) }, OrderPayments = new[] { AppData.Pay(cash.Id, 900m) }
+            });
+            Assert.IsType<OkObjectResult>(await Controller<ShiftController>(workerId, device, c => c.OpenZReport()));
+            Task External(int? id) => fixture.Services.Db(db => db.ApplicationSetting.ExecuteUpdateAsync(s => s.SetProperty(t => t.ExternalVCRDeviceId, id)));
+            await External(device.Id);
+            try
+            {
+                var client = fixture.Services.GetRequiredService<IntegratorWebSocketClient>();
+                await (Task)typeof(IntegratorWebSocketClient).GetMethod("HandleMessageAsync", BindingFlags.NonPublic | BindingFlags.Instance)!
+                    .Invoke(client, new object[] { $"{{\"Type\":\"OrderClosed\",\"Data\":{{\"OrderId\":{order.OrderId}}}}}" })!;
+            }
+            finally
+            {
+                await External(null);
+            }
+
+            Assert.True(await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.Closed != DateTime.MinValue && t.SendedToTax).FirstAsync()));
+            Assert.Equal(new[] { (1, 90000L, 0L) }, _receipts);
         }
     }
 }
