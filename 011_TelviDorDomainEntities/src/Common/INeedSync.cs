@@ -19,8 +19,7 @@ namespace TelviDor.Domain.Entities.Common
     /// <summary>
     /// Has NeedSync, but the context leaves it alone; the code sets it by hand.
     /// </summary>
-    public interface INeedSyncManual
+    public interface INeedSyncManual : ISyncable
     {
-        bool NeedSync { get; set; }
     }
 }

@@ -20,6 +20,7 @@ using TelviDor.WebApi.Controllers;
 using TelviDor.WebApi.HostedServices;
 using TelviDor.WebApi.Middlewares;
 using TelviDor.WebApi.Services;
+using TelviDor.WebApi.Services.SynchronizationServer;
 using Websocket.Client;
 using Xunit;
 
@@ -196,6 +197,27 @@ namespace TelviDor.Tests.Server
             var read = await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"));
             Assert.Equal((created.Id, "Kassa 2", "http://127.0.0.1:5080/vcr/regos"), (read.Id, read.Title, read.Url));
             Assert.Null(await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.8")));
+        }
+
+        // The push sends a registered terminal and everything queued after it; the terminal is marked sent.
+        [Fact]
+        public async Task SendAllStoredData_SendsARegisteredTerminal()
+        {
+            var token = Guid.NewGuid().ToString();
+            await fixture.Call<TerminalController, IActionResult>(c => c.RegisterOrUpdate(new TerminalInfoDto { Token = token, OSName = "Windows 11" }));
+            // Inventory sheets other tests leave without a warehouse cannot be mapped for the cloud; they are set aside.
+            await Services.Db(db => db.InventoryWriteoffs.Where(t => t.WarehouseId == null).ExecuteUpdateAsync(s => s.SetProperty(t => t.NeedSync, false)));
+            using var cloud = new LocalHost((_, _) => LocalHost.Json(new { Id = 0 }));
+            var configuration = Services.GetRequiredService<IConfiguration>();
+            var url = configuration["SynchronizationOption:Url"];
+            configuration["SynchronizationOption:Url"] = cloud.Url + "api/v1/";
+            try
+            {
+                using var scope = fixture.CreateScope();
+                Assert.True((await scope.ServiceProvider.GetRequiredService<ISynchronizationSender>().SendAllStoredData()).IsSuccess);
+            }
+            finally { configuration["SynchronizationOption:Url"] = url; }
+            Assert.False(await Services.Db(db => db.Terminals.Where(t => t.Token == token).Select(t => t.NeedSync).SingleAsync()));
         }
 
         /// <summary>
