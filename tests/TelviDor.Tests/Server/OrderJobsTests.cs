@@ -1,9 +1,11 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
@@ -315,6 +317,30 @@ namespace TelviDor.Tests.Server
             Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
             var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
+        }
+
+        // A delivery order given to Noor keeps the delivery price the desktop sends; Noor's answer carries no price.
+        [Fact]
+        public async Task CreateOrder_WithNoor_KeepsTheDeliveryPrice()
+        {
+            var menu = await NewMenu();
+            using var noor = new LocalHost((_, _) => LocalHost.Json(new { Success = true, Value = new { OnlineOrderId = 7, NoorOrderId = "n-7", NoorDisplayId = "7" } }));
+            var configuration = fixture.Services.GetRequiredService<IConfiguration>();
+            var url = configuration["SynchronizationOption:Url"];
+            configuration["SynchronizationOption:Url"] = noor.Url + "api/v1/";
+            var dto = new CreateOrderDto
+            {
+                OrderType = OrderType.Delivery, DeliverPrice = 19000, ItemTotal = 100, Total = 100,
+                CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770024", CustomerAddress = "Yunusobod 4", Latitude = "41.5", Longitude = "69.3" },
+                DeliveryAggregator = new DeliveryAggregatorDto(DeliveryAggregatorType.Noor, true, "door 2", null, "cash"),
+                OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
+            };
+            try
+            {
+                var created = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto)));
+                Assert.Equal(19000m, (await Load(created.Value.OrderId)).DeliverPrice);
+            }
+            finally { configuration["SynchronizationOption:Url"] = url; }
         }
     }
 }
