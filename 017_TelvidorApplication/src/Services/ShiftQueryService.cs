@@ -275,12 +275,12 @@ namespace Telvidor.Application.Services
         /// <summary>
         /// isMigrated picks which link to the shift is used. When true, the filter is the
         /// WorkerShiftId column; when false, it is the polymorphic
-        /// TransactionModelId/TransactionModelType pair. Invalid transactions are always excluded.
+        /// TransactionModelId/TransactionModelType pair. Canceled and disabled transactions are always excluded.
         /// </summary>
         private IQueryable<AccountTransaction> BuildShiftTransactionQuery(int shiftId, bool isMigrated)
         {
             var transactionsQuery = _dbContext.AccountTransactions
-                .Where(t => t.State != TransactionState.Disabled);
+                .Where(t => t.State != TransactionState.Disabled && t.State != TransactionState.Canceled);
 
             return isMigrated
                 ? transactionsQuery.Where(f => f.WorkerShiftId == shiftId)

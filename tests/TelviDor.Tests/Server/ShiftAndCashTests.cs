@@ -156,5 +156,28 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.DeleteAccount(created.Id)));
             Assert.DoesNotContain(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Id == created.Id);
         }
+
+        // A cash-box income of 20000 and an outcome of 7000 that is then cancelled: the X report leaves the
+        // cancelled outcome out, as the close does, so 20000 is in the box.
+        [Fact]
+        public async Task XReport_LeavesOutACancelledCashBoxEntry()
+        {
+            var (workerId, shiftId) = await Services.OpenShiftOfNewWorker();
+            var category = await Services.Add(new PaymentTransactionCategory
+            {
+                Title = "Cash ops " + Guid.NewGuid().ToString("N")[..6],
+                PaymentTransactionCategoryItems = new List<PaymentTransactionCategoryItem> { new() { Title = "Misc", DisplayInTheCash = true } }
+            });
+            foreach (var (type, amount) in new[] { (PaymentTransactionType.Income, 20000m), (PaymentTransactionType.Outcome, 7000m) })
+            {
+                var dto = new CreateShiftTransactionDto { CreatedAt = DateTime.Now, Amount = amount, TransactionType = type, PaymentTransactionCategoryItemId = category.PaymentTransactionCategoryItems.Single().Id };
+                Assert.IsType<OkObjectResult>(await fixture.Call<TransactionController, IActionResult>(c => c.CreateShiftCashboxTransaction(workerId, dto), workerId));
+            }
+            var outcomeId = await Services.Db(db => db.AccountTransactions.Where(t => t.WorkerShiftId == shiftId && t.TransactionType == PaymentTransactionType.Outcome).Select(t => t.Id).SingleAsync());
+            Assert.IsType<OkObjectResult>(await fixture.Call<TransactionController, IActionResult>(c => c.CancelTransaction(workerId, outcomeId), workerId));
+
+            var xReport = Value<Result<ShiftOverallResponse>>(await fixture.Call<ShiftController, IActionResult>(c => c.GenerateOverallWorkerShfit(shiftId), workerId)).Value;
+            Assert.Equal((20000m, 0m, 20000m), (xReport.TotalIncome, xReport.TotalOutcome, xReport.AmountInCashbox));
+        }
     }
 }
