@@ -71,7 +71,9 @@ namespace TelviDor.Shared.Models
 
         public decimal TotalDiscount { get; set; }
 
-        public IEnumerable<IPaymentMethodData> Payments { get; set; }
+        public IEnumerable<ReportOrderPaymentType> Payments { get; set; }
+
+        IEnumerable<IPaymentMethodData> IPaymentMethodCollection.Payments => Payments;
 
         public ExternalOrderType ExternalOrderType { get; set; }
         public string ExternalName { get; set; }

@@ -2,10 +2,13 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
 using Telvidor.Application.Contract.Model;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.DTO;
+using TelviDor.Shared.Models;
 using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
 using Xunit;
@@ -202,6 +205,17 @@ namespace TelviDor.Tests.Server
 
             var debt = await Call(c => c.GetOrderDetail(d.DebtOrder));
             Assert.Equal(20000m, Assert.Single(debt.DebtPayments).Amount);
+        }
+
+        // report/orders as the server writes it and 009's GenerateOrdersReport reads it (JsonConvert, default settings).
+        [Fact]
+        public async Task OrdersReport_IsReadByTheClient_WithEachOrdersPayments()
+        {
+            var d = await Orders();
+            var report = await fixture.Call<ReportController, OrderPagination>(c => c.GenerateOrdersReport(new ReportOrderQuery { From = d.From, To = d.To, OrderType = -1, IgnorePagination = true }));
+            var json = JsonConvert.SerializeObject(report, Services.GetRequiredService<IOptions<MvcNewtonsoftJsonOptions>>().Value.SerializerSettings);
+            var a = JsonConvert.DeserializeObject<OrderPagination>(json).Items.Single(t => t.OrderId == d.OrderA);
+            Assert.Equal(new[] { 50000m, 19000m }, a.Payments.Select(p => p.Amount).OrderDescending());
         }
     }
 }
