@@ -599,8 +599,8 @@ namespace TelviDor.WebApi
         }
 
         /// <summary>
-        /// Each default category is created only when no item of its type value exists (1, 4, 6 and
-        /// 7). Checking items, not category titles, means a renamed category still counts as
+        /// Each default category is created only when no item of its type value exists (1, 4, 6, 7,
+        /// 8 and 9). Checking items, not category titles, means a renamed category still counts as
         /// present.
         /// </summary>
         private async Task AddDefaultTranscationCategoies()
@@ -716,6 +716,56 @@ namespace TelviDor.WebApi
                             DisplayInTheCash = false,
                             NeedSync = true,
                             Title = "Взаиморасчеты с поставщиками"
+                        }
+                    }
+                };
+
+                _dbContext.PaymentTransactionCategories.Add(defaultCategory);
+            }
+            #endregion
+
+            #region PostponedOrder Transaction category
+
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 8))
+            {
+                var defaultCategory = new PaymentTransactionCategory()
+                {
+                    Title = "Отложенные заказы",
+                    NeedSync = true,
+                    IsMain = true,
+                    PaymentTransactionCategoryItems = new List<PaymentTransactionCategoryItem>()
+                    {
+                        new PaymentTransactionCategoryItem()
+                        {
+                            TransactionCategoryType = PaymentTransactionCategoryType.PostponedOrder,
+                            DisplayInTheCash = false,
+                            NeedSync = true,
+                            Title = "Отложенные заказы"
+                        }
+                    }
+                };
+
+                _dbContext.PaymentTransactionCategories.Add(defaultCategory);
+            }
+            #endregion
+
+            #region OrderCancelReasons Transaction category
+
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 9))
+            {
+                var defaultCategory = new PaymentTransactionCategory()
+                {
+                    Title = "Отмена заказов",
+                    NeedSync = true,
+                    IsMain = true,
+                    PaymentTransactionCategoryItems = new List<PaymentTransactionCategoryItem>()
+                    {
+                        new PaymentTransactionCategoryItem()
+                        {
+                            TransactionCategoryType = PaymentTransactionCategoryType.OrderCancelReasons,
+                            DisplayInTheCash = false,
+                            NeedSync = true,
+                            Title = "Отмена заказа"
                         }
                     }
                 };

@@ -305,11 +305,15 @@ namespace TelviDor.WebApi.Controllers
                 return BadRequest(Result.CreateFail(Constants.OrderCanceled));
             }
 
-            var assignedResult = await _callCenterOrderHandler.UnAssignOrder(new []{order.ArticulId});
-
-            if (!assignedResult.IsSuccess)
+            // An offline server has no call centre: the order is un-assigned locally only.
+            if (_applicationStateProvider.SynchronizationType != TelviDor.Shared.Enumerations.SynchronizationType.Offline)
             {
-                return BadRequest(Result.CreateFail(Constants.ExternalServerError));
+                var assignedResult = await _callCenterOrderHandler.UnAssignOrder(new []{order.ArticulId});
+
+                if (!assignedResult.IsSuccess)
+                {
+                    return BadRequest(Result.CreateFail(Constants.ExternalServerError));
+                }
             }
 
 

@@ -2,14 +2,17 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Request;
 using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
 using TelviDor.WebApi.Services.Http;
 using Xunit;
@@ -315,6 +318,36 @@ namespace TelviDor.Tests.Server
             Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
             var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
+        }
+
+        // An open order prepaid 10000 in its worker's shift, which is then closed: cancelling it in the worker's
+        // next shift books a correction outcome of 10000 into that shift.
+        [Fact]
+        public async Task Cancel_OfAnOrderPrepaidInAClosedShift_BooksTheCorrectionIntoTheNewShift()
+        {
+            var menu = await NewMenu();
+            var (workerId, closedShift) = await fixture.Services.OpenShiftOfNewWorker();
+            var cash = await fixture.Services.MethodId(AppData.Cash);
+            var order = await NewOrder(OrderType.TakeAway, menu.Soup, 1, more: o => { o.WorkerShiftId = closedShift; o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = cash, PaymentAmount = 10000, IsPrepay = true } }; });
+            await Db(db => db.WorkerShifts.Where(t => t.Id == closedShift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
+            var terminal = await fixture.Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
+            var newShift = (await fixture.Services.Use<IShiftService, Result<ActiveShiftDto>>(s => s.OpenWorkerShift(workerId, terminal.Token, 0m))).Value.Id;
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CancelOrder(order.Id, null), workerId));
+            var correction = await Db(db => db.AccountTransactions.AsNoTracking().SingleAsync(t => t.TransactionModelId == order.Id && t.TransactionType == PaymentTransactionType.OrderCorrectionOutcome));
+            Assert.Equal((10000m, newShift, closedShift), (correction.Amount, correction.WorkerShiftId, correction.FromWorkerShiftId));
+        }
+
+        // The offline server has no call centre: resetting the delivery start takes the courier off the order.
+        [Fact]
+        public async Task ResetDeliverStart_OnTheOfflineServer_TakesTheCourierOff()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.Delivery, menu.Tea, 1, more: o => { o.CourierId = 1; o.DeliverStart = DateTime.Now; });
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderController, IActionResult>(c => c.ResetDeliverStart(order.Id)));
+            var reset = await Load(order.Id);
+            Assert.Equal(((int?)null, DateTime.MinValue), (reset.CourierId, reset.DeliverStart));
         }
     }
 }
