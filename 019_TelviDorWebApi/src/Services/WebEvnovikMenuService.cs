@@ -63,7 +63,7 @@ namespace TelviDor.WebApi.Services
 			// resolve to their local Ids.
 			var categoriesDict = await _dbContext.ProductCategories.AsNoTracking().Select(t => new { t.SyncId, t.Id }).ToDictionaryAsync(t => t.SyncId, t => t.Id);
 			// Only warehouses the cloud knows (ArticulId > 0) can be named by a product; local ones all
-			// have ArticulId 0, and two of them made this dictionary throw.
+			// have ArticulId 0 and are left out.
 			var warehouses = await _dbContext.Warehouses.Where(t => t.ArticulId > 0).ToDictionaryAsync(t => t.ArticulId);
 			var localProducts = await _dbContext.Products.ToListAsync();
 			var productPrinters = await _dbContext.ProductPrinterPlaces.AsNoTracking().ToListAsync();
@@ -267,7 +267,7 @@ namespace TelviDor.WebApi.Services
 		private async Task HandleComboItems(IEnumerable<WebEvnovikProduct> webEvnovikProducts)
 		{
 			// Products made here keep a null SyncId (Product.SyncId has no default) and cannot be named
-			// by the cloud; a null key made this dictionary throw.
+			// by the cloud; they are left out.
 			var productsDict = await _dbContext.Products
 				.Where(t => t.SyncId != null)
 				.Select(t => new { t.SyncId, t.Id })
