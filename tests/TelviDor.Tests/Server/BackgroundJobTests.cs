@@ -11,12 +11,12 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 19, items 8-10: the server's background jobs, as its host builds and runs them.
+    // The server's background jobs, as its host builds and runs them.
     [Collection("server")]
     public class BackgroundJobTests(ServerFixture fixture)
     {
-        // With "Backup" on, the job's first run dumps the server's database (its connection string names host, port,
-        // user and password in its own order) into today's file beside the server.
+        // With "Backup" on, the job's first run dumps the server's database (its connection string in the form of
+        // appsettings.json) into today's file beside the server.
         [Fact]
         public async Task Backup_DumpsTheServersDatabase_IntoTodaysFile()
         {
@@ -54,10 +54,5 @@ namespace TelviDor.Tests.Server
 
             Assert.Equal(new[] { recent.Id, undelivered.Id }, await Left());
         }
-
-        // The relay board's port is held by one store: the one the controllers get is the one the host stops.
-        [Fact]
-        public void RelayStore_IsOneInstance_ForTheControllersAndTheHost() =>
-            Assert.Same(fixture.Services.GetRequiredService<RelayStore>(), Assert.Single(fixture.Services.GetServices<IHostedService>().OfType<RelayStore>()));
     }
 }

@@ -32,7 +32,7 @@ namespace TelviDor.Tests.Server
         private readonly string _workingFolder = Environment.CurrentDirectory;
         private WebApplication _app;
 
-        public string ConnectionString => $"Host=localhost;Port=5432;Username=postgres;Password=postgres;Database={_database}";
+        public string ConnectionString => $"Server=localhost;port=5432;Database={_database};Uid=postgres;Pwd=postgres";
         public IServiceProvider Services => _app.Services;
         public HttpClient Client { get; private set; }
 

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using Npgsql;
 using System;
 using System.Data.Common;
 using System.Diagnostics;
@@ -19,14 +18,16 @@ namespace TelviDor.WebApi.Services.BackupService
         private readonly string _host;
         public DataBaseBackUpService(IConfiguration configuration)
         {
-            // Parts are read by key, in any order and under any of Npgsql's names (Server/Host,
-            // Pwd/Password); host and port are passed on, so pg_dump connects over
-            // TCP as the program does rather than through the local socket.
-            var connectionString = new NpgsqlConnectionStringBuilder(configuration.GetConnectionString("con"));
-            this._host = connectionString.Host;
-            this._port = connectionString.Port.ToString();
-            this._database = connectionString.Database;
-            this._password = connectionString.Password;
+            var connectionString = configuration.GetConnectionString("con");
+            // Parts are taken by position, not by key: the port must be the second entry, the
+            // database the third and the password the fifth. For example,
+            // "Host=h;port=5432;Database=pos;..." gives port "5432".
+            var splitted = connectionString.Split(";", StringSplitOptions.RemoveEmptyEntries);
+            // The host is the first entry, written "Server=..." as in appsettings.json.
+            this._host = splitted[0].Replace("Server=", "").Trim();
+            this._port = splitted[1].Replace("port=", "").Trim();
+            this._database = splitted[2].Replace("Database=", "").Trim();
+            this._password = splitted[4].Replace("Pwd=", "").Trim();
         }
 
         public void BackupDataBase(string postgrePath, string fileName)
