@@ -25,23 +25,13 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issues 19 and 20: call-centre and food-point orders, the cloud's call-centre order, menu and courier routes, the
-    // periodic push, Regos devices. Where the server asks the synchronization cloud, a listener of the test answers
+    // Call-centre and food-point orders, the cloud's call-centre order, menu and courier routes, Regos
+    // devices. Where the server asks the synchronization cloud, a listener of the test answers
     // in the cloud's shapes (SynchronizationOption:Url points at it for the test, and back after).
     [Collection("server")]
     public class CallCenterTests(ServerFixture fixture)
     {
         private IServiceProvider Services => fixture.Services;
-
-        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, int workerId = 0)
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider);
-            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
-            context.Request.Headers["worker-id"] = workerId.ToString();
-            ((ControllerBase)(object)controller).ControllerContext = new ControllerContext { HttpContext = context };
-            return await action(controller);
-        }
 
         private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
 
@@ -83,19 +73,19 @@ namespace TelviDor.Tests.Server
             Assert.Equal((AppData.Cash, 29600m), (order.OrderPayments.Single().PaymentMethod.GuidId, order.OrderPayments.Single().PaymentAmount));
         }
 
-        // The desktop closes a call-centre order it holds; an id the server does not hold is refused (it gave 500).
+        // The desktop closes a call-centre order it holds; an id the server does not hold is refused.
         [Fact]
         public async Task CloseCallCenterOrder_ClosesAHeldOrder_AndRefusesAnUnknownId()
         {
             var (workerId, shiftId) = await Services.OpenShiftOfNewWorker();
             var order = await Services.Add(new Order { OrderType = OrderType.CallCenter, Created = DateTime.Now, OrderNumber = "cc-close" });
 
-            Assert.IsType<OkObjectResult>(await Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(order.Id), workerId));
+            Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(order.Id), workerId));
             var closed = await Services.Db(db => db.Orders.AsNoTracking().FirstAsync(t => t.Id == order.Id));
             Assert.Equal((OrderStatus.Completed, workerId, shiftId), (closed.OrderStatus, closed.WorkerCloseId, closed.WorkerShiftId));
             Assert.NotEqual(DateTime.MinValue, closed.Closed);
 
-            var unknown = await Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(int.MaxValue), workerId);
+            var unknown = await fixture.Call<CallCenterOrderController, IActionResult>(c => c.CloseCallCenterOrder(int.MaxValue), workerId);
             Assert.Equal(Constants.EntityNotFound, Value<Result>(Assert.IsType<BadRequestObjectResult>(unknown)).ErrorCode);
         }
 
@@ -112,7 +102,7 @@ namespace TelviDor.Tests.Server
                 ? new { Success = true, Value = new { OrderId = 70000 + (int)(decimal)body["PayedTotal"] } } : null);
 
             var cash = await Services.MethodId(AppData.Cash);
-            var result = await Call<CallCenterOrderController, IActionResult>(c => c.CreateCallCenterOrder(new CompleteCallCenterOrderDto
+            var result = await fixture.Call<CallCenterOrderController, IActionResult>(c => c.CreateCallCenterOrder(new CompleteCallCenterOrderDto
             {
                 IdempotencyId = Guid.NewGuid().ToString(), FoodPointId = 5, OrderType = OrderType.CallCenter, DeliveryPriceIncluded = true,
                 CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770001", CustomerAddress = "Mirobod 1" },
@@ -130,7 +120,7 @@ namespace TelviDor.Tests.Server
         }
 
         // The cloud's menu (an object of categories and products) becomes local categories and products, also beside
-        // local warehouses (ArticulId 0) and a local product without SyncId (each made the pull throw).
+        // local warehouses (ArticulId 0) and a local product without SyncId.
         [Fact]
         public async Task UpdateCategoriesAndProducts_TakesTheCloudsMenu()
         {
@@ -145,7 +135,7 @@ namespace TelviDor.Tests.Server
                 Printers = Array.Empty<object>(), FavouriteProducts = Array.Empty<object>()
             } : null);
 
-            var result = await Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()));
+            var result = await fixture.Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()), 0);
 
             Assert.IsType<OkObjectResult>(result);
             var stored = await Services.Db(db => db.Products.Include(t => t.ProductCategory).AsNoTracking().FirstAsync(t => t.SyncId == product));
@@ -153,7 +143,7 @@ namespace TelviDor.Tests.Server
         }
 
         // Yumio and Noor quote the address the desktop gives (what ApiClient.EvaluateYumioOrder/EvaluateNoorOrder
-        // send); the price is the courier's. Noor's request carried CompleteOrderDto's binding before (400).
+        // send); the price is the courier's.
         [Fact]
         public async Task YumioAndNoorEvaluate_QuoteTheAddressGiven()
         {
@@ -164,38 +154,33 @@ namespace TelviDor.Tests.Server
                 _ => null
             });
 
-            var yumio = await Call<YumioController, IActionResult>(c => c.Evaluate(new YumioEvaluateRequestDto { CustomerAddress = "Chilonzor 9", Latitude = "41.25", Longitude = "69.2" }, default));
+            var yumio = await fixture.Call<YumioController, IActionResult>(c => c.Evaluate(new YumioEvaluateRequestDto { CustomerAddress = "Chilonzor 9", Latitude = "41.25", Longitude = "69.2" }, default), 0);
             Assert.Equal(41250m, Value<Result<DeliveryEvaluationResponse>>(Assert.IsType<OkObjectResult>(yumio)).Value.TotalDeliveryPrice);
 
-            var noor = await Call<NoorController, IActionResult>(c => c.Evaluate(new NoorEvaluateRequestDto
+            var noor = await fixture.Call<NoorController, IActionResult>(c => c.Evaluate(new NoorEvaluateRequestDto
             {
                 AddressData = new NoorEvalRequestAddress { Address = "Yunusobod 4", Latitude = 41.5, Longitude = 69.3 },
                 DeliveryAggregator = new DeliveryAggregatorDto(TelviDor.Domain.Enumerations.DeliveryAggregatorType.Noor, true, "door 2", null, "cash")
-            }));
+            }), 0);
             var quote = Value<Result<NoorEvaluationResponse>>(Assert.IsType<OkObjectResult>(noor)).Value;
             Assert.Equal((41500m, 7084), (quote.TotalDeliveryPrice, quote.OrderDistance));
             var sent = cloud.Requests.Single(t => t.Path == "/api/v1/desktop/noor/evaluate").Body;
             Assert.Equal(("Yunusobod 4", 69.3, "door 2", true), ((string)sent["DeliveryAddress"]!["Address"], (double)sent["DeliveryAddress"]!["Longitude"], (string)sent["CommentToDestination"], (bool)sent["DeliveryOption"]!["ProductPaid"]));
         }
 
-        // The push to the cloud on a schedule is one of the server's jobs.
-        [Fact]
-        public void SynchronizationHostedService_IsAJobOfTheServer() =>
-            Assert.Contains(Services.GetServices<IHostedService>(), t => t is SynchronizationHostedService);
-
         // The desktop registers a Regos device by token and IP address, changes it, and reads it back.
         [Fact]
         public async Task RegosDevice_CreateOrUpdate_ThenGet()
         {
             var token = Guid.NewGuid().ToString();
-            Assert.IsType<OkResult>(await Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(new RegosDevice { Title = "Kassa 1", Token = token, IpAddress = "10.0.0.7", Url = "http://127.0.0.1:5080/vcr/regos" })));
-            var created = await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"));
+            Assert.IsType<OkResult>(await fixture.Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(new RegosDevice { Title = "Kassa 1", Token = token, IpAddress = "10.0.0.7", Url = "http://127.0.0.1:5080/vcr/regos" }), 0));
+            var created = await fixture.Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"), 0);
             created.Title = "Kassa 2";
-            Assert.IsType<OkResult>(await Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(created)));
+            Assert.IsType<OkResult>(await fixture.Call<RegosDeviceController, IActionResult>(c => c.CreateOrUpdate(created), 0));
 
-            var read = await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"));
+            var read = await fixture.Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.7"), 0);
             Assert.Equal((created.Id, "Kassa 2", "http://127.0.0.1:5080/vcr/regos"), (read.Id, read.Title, read.Url));
-            Assert.Null(await Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.8")));
+            Assert.Null(await fixture.Call<RegosDeviceController, RegosDevice>(c => c.GetRegosDevice(token, "10.0.0.8"), 0));
         }
 
         /// <summary>
@@ -204,51 +189,30 @@ namespace TelviDor.Tests.Server
         /// </summary>
         private sealed class Cloud : IAsyncDisposable
         {
-            private readonly HttpListener _listener = new();
+            private readonly LocalHost _host;
             private readonly IConfiguration _configuration;
             private readonly string _url;
-            private readonly Func<string, JObject, object> _answer;
             public List<(string Path, JObject Body)> Requests { get; } = new();
 
             public Cloud(IServiceProvider services, Func<string, JObject, object> answer)
             {
-                var free = new TcpListener(IPAddress.Loopback, 0);
-                free.Start();
-                var prefix = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
-                free.Stop();
-                _listener.Prefixes.Add(prefix);
-                _listener.Start();
-                _answer = answer;
+                _host = new LocalHost((request, text) =>
+                {
+                    var body = text.StartsWith('{') ? JObject.Parse(text) : new JObject();
+                    var value = answer(request.Url!.AbsolutePath, body);
+                    if (value == null) return (404, "application/json", Array.Empty<byte>());
+                    lock (Requests) Requests.Add((request.Url.AbsolutePath, body));
+                    return LocalHost.Json(value);
+                });
                 _configuration = services.GetRequiredService<IConfiguration>();
                 _url = _configuration["SynchronizationOption:Url"];
-                _configuration["SynchronizationOption:Url"] = prefix + "api/v1/";
-                _ = Task.Run(Serve);
-            }
-
-            private async Task Serve()
-            {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = await _listener.GetContextAsync(); } catch { return; }
-                    using (var reader = new StreamReader(context.Request.InputStream))
-                    {
-                        var text = await reader.ReadToEndAsync();
-                        var body = text.StartsWith('{') ? JObject.Parse(text) : new JObject();
-                        var answer = _answer(context.Request.Url!.AbsolutePath, body);
-                        if (answer != null) lock (Requests) Requests.Add((context.Request.Url.AbsolutePath, body));
-                        context.Response.StatusCode = answer == null ? 404 : 200;
-                        context.Response.ContentType = "application/json";
-                        await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(answer == null ? "" : JsonConvert.SerializeObject(answer)));
-                    }
-                    context.Response.Close();
-                }
+                _configuration["SynchronizationOption:Url"] = _host.Url + "api/v1/";
             }
 
             public ValueTask DisposeAsync()
             {
                 _configuration["SynchronizationOption:Url"] = _url;
-                _listener.Stop();
+                _host.Dispose();
                 return ValueTask.CompletedTask;
             }
         }

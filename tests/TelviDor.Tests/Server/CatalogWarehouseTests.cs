@@ -19,24 +19,13 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 17: catalogue, marketplace menu and warehouse calls of the 009 client, through the
+    // Catalogue, marketplace menu and warehouse calls of the 009 client, through the
     // controllers as the server builds them, with the worker-id header the desktop app sends
     // (their HTTP routes are refused while the licence is expired; the plan filter does not run).
     [Collection("server")]
     public class CatalogWarehouseTests(ServerFixture fixture)
     {
         private readonly string _tag = Guid.NewGuid().ToString("N")[..8];
-
-        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, string terminal = null, params object[] services) where TController : ControllerBase
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider, services);
-            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
-            context.Request.Headers["worker-id"] = (await fixture.Services.AdminId()).ToString();
-            if (terminal != null) context.Request.Headers["terminal-id"] = terminal;
-            controller.ControllerContext = new ControllerContext { HttpContext = context };
-            return await action(controller);
-        }
 
         private static T Service<T>(ControllerBase controller) => controller.HttpContext.RequestServices.GetRequiredService<T>();
 
@@ -63,13 +52,13 @@ namespace TelviDor.Tests.Server
             Assert.Contains("api/v1/map/geocode", routes);
 
             var product = await fixture.Services.AddProduct(10m);
-            await Call<MarkertPlaceController, IActionResult>(c => c.CreateGroup(new MPGroupDto { Title = "MP-" + _tag }));
+            await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateGroup(new MPGroupDto { Title = "MP-" + _tag }));
             var group = await fixture.Services.Db(db => db.MarketPlaceGroups.SingleAsync(t => t.Title == "MP-" + _tag));
-            var category = Value<MPCategoryDto>(await Call<MarkertPlaceController, IActionResult>(c => c.CreateCategory(new MPCategoryDto { Title = "Drinks", MarketPlaceGroupId = group.Id })));
-            var mpProduct = Value<MPProductDto>(await Call<MarkertPlaceController, IActionResult>(c => c.CreateProduct(new MPProductDto { Title = "Cola", Price = 5, CategoryId = category.Id, ProductId = product.Id })));
-            await Call<MarkertPlaceController, IActionResult>(c => c.CreateModifierGroup(new MPProductModifierGroupDto { Title = "Size", MarketPlaceProductId = mpProduct.Id }));
+            var category = Value<MPCategoryDto>(await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateCategory(new MPCategoryDto { Title = "Drinks", MarketPlaceGroupId = group.Id })));
+            var mpProduct = Value<MPProductDto>(await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateProduct(new MPProductDto { Title = "Cola", Price = 5, CategoryId = category.Id, ProductId = product.Id })));
+            await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateModifierGroup(new MPProductModifierGroupDto { Title = "Size", MarketPlaceProductId = mpProduct.Id }));
 
-            var groups = await Call<MarkertPlaceController, IEnumerable<MPProductModifierGroupDto>>(c => c.GetAllModifierGroups(group.Id));
+            var groups = await fixture.Call<MarkertPlaceController, IEnumerable<MPProductModifierGroupDto>>(c => c.GetAllModifierGroups(group.Id));
             Assert.Equal(("Size", "Cola"), groups.Select(t => (t.Title, t.MarketPlaceProduct)).Single());
         }
 
@@ -77,10 +66,10 @@ namespace TelviDor.Tests.Server
         public async Task TasnifSetting_IsKeptInOneRow_AndGivenBackAsSent()
         {
             // The one settings row of the server (nothing else reads it).
-            Assert.IsType<OkObjectResult>(await Call<ApplicationSettingController, IActionResult>(c => c.UpdateTasnifSetting(new TasnifSetting { Url = "http://a/", Login = "l1", Password = "p1" }, Service<ITasnifSettingService>(c))));
-            Assert.IsType<OkObjectResult>(await Call<ApplicationSettingController, IActionResult>(c => c.UpdateTasnifSetting(new TasnifSetting { Url = "http://b/", Login = "l2", Password = "p2", IgnoreLabelValidation = true }, Service<ITasnifSettingService>(c))));
+            Assert.IsType<OkObjectResult>(await fixture.Call<ApplicationSettingController, IActionResult>(c => c.UpdateTasnifSetting(new TasnifSetting { Url = "http://a/", Login = "l1", Password = "p1" }, Service<ITasnifSettingService>(c))));
+            Assert.IsType<OkObjectResult>(await fixture.Call<ApplicationSettingController, IActionResult>(c => c.UpdateTasnifSetting(new TasnifSetting { Url = "http://b/", Login = "l2", Password = "p2", IgnoreLabelValidation = true }, Service<ITasnifSettingService>(c))));
 
-            var setting = await Call<ApplicationSettingController, TasnifSetting>(c => c.GetTasnifSetting(Service<ITasnifSettingService>(c)));
+            var setting = await fixture.Call<ApplicationSettingController, TasnifSetting>(c => c.GetTasnifSetting(Service<ITasnifSettingService>(c)));
             Assert.Equal(("http://b/", "l2", "p2", true), (setting.Url, setting.Login, setting.Password, setting.IgnoreLabelValidation));
             Assert.Equal(1, await fixture.Services.Db(db => db.TasnifSettings.CountAsync()));
         }
@@ -103,7 +92,7 @@ namespace TelviDor.Tests.Server
 
             using var scope = fixture.CreateScope();
             var cache = ActivatorUtilities.CreateInstance<MxikCacheService>(scope.ServiceProvider, client);
-            Assert.IsType<OkObjectResult>(await Call<MxikPrefixController, IActionResult>(c => c.LoadMixk(), null, cache));
+            Assert.IsType<OkObjectResult>(await fixture.Call<MxikPrefixController, IActionResult>(c => c.LoadMixk(), 1, null, cache));
 
             var prefixes = await fixture.Services.Db(db => db.MxikPrefixes.OrderBy(t => t.Value).Select(t => t.Value + " " + t.Title).ToListAsync());
             Assert.Equal(new[] { "0190 Bread", "0240 Milk" }, prefixes);
@@ -116,13 +105,13 @@ namespace TelviDor.Tests.Server
             var second = await fixture.Services.Add(new Warehouse { Title = "W2-" + _tag });
             await fixture.Services.Add(new IngredientWarehouse { IngredientId = ingredient, WarehouseId = second.Id, Count = 6m });
 
-            var all = await Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(0));
+            var all = await fixture.Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(0));
             Assert.Equal(new[] { 4m, 6m }, all.Where(t => t.Ingredient.Id == ingredient).Select(t => t.Count).Order());
-            var one = await Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(second.Id));
+            var one = await fixture.Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(second.Id));
             Assert.Equal(6m, Assert.Single(one).Count);
 
             // GetUnionedWarehouses: the list of every warehouse, no category, found by the title.
-            var list = await Call<WarehouseController, TelviDor.Domain.Entities.DTO.PaginationObjectWithTotal<UnionedWarehousesDto>>(c => c.GetWarehouseRemainder(1, 20, 0, 0, "I-" + _tag, false, false));
+            var list = await fixture.Call<WarehouseController, TelviDor.Domain.Entities.DTO.PaginationObjectWithTotal<UnionedWarehousesDto>>(c => c.GetWarehouseRemainder(1, 20, 0, 0, "I-" + _tag, false, false));
             Assert.Equal(new[] { ("W-" + _tag, 4m), ("W2-" + _tag, 6m) }, list.Items.Select(t => (t.WarehouseTitle, t.Remainder)).OrderBy(t => t.Remainder));
         }
 
@@ -132,13 +121,13 @@ namespace TelviDor.Tests.Server
             var provider = await fixture.Services.Add(new Provider { Name = "Farm-" + _tag, Balance = 100m });
             var account = await fixture.Services.Add(new Account { Title = "A-" + _tag, Balance = 500m });
 
-            var paid = Value<Result<ProviderDto>>(await Call<ProviderController, IActionResult>(c => c.MakePayment(new ProviderPaymentDto { ProviderId = provider.Id, AccountId = account.Id, Amount = 40m, Date = DateTime.Today, Comment = "pay" })));
+            var paid = Value<Result<ProviderDto>>(await fixture.Call<ProviderController, IActionResult>(c => c.MakePayment(new ProviderPaymentDto { ProviderId = provider.Id, AccountId = account.Id, Amount = 40m, Date = DateTime.Today, Comment = "pay" })));
             Assert.Equal(60m, paid.Value.Balance);
-            var transaction = Assert.Single(await Call<ProviderController, IEnumerable<ProviderPaymentTransactionDto>>(c => c.GetProviderPaymentTransactions(provider.Id, DateTime.Today, DateTime.Today)));
+            var transaction = Assert.Single(await fixture.Call<ProviderController, IEnumerable<ProviderPaymentTransactionDto>>(c => c.GetProviderPaymentTransactions(provider.Id, DateTime.Today, DateTime.Today)));
             Assert.Equal((40m, "A-" + _tag, "Admin"), (transaction.Amount, transaction.Account, transaction.WorkerName));
             Assert.Equal(460m, await fixture.Services.Db(db => db.Accounts.Where(t => t.Id == account.Id).Select(t => t.Balance).SingleAsync()));
 
-            Assert.IsType<OkObjectResult>(await Call<ProviderController, IActionResult>(c => c.CancelTransaction(transaction.Id)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<ProviderController, IActionResult>(c => c.CancelTransaction(transaction.Id)));
             Assert.Equal((100m, 500m), await fixture.Services.Db(async db => (await db.Providers.Where(t => t.Id == provider.Id).Select(t => t.Balance).SingleAsync(), await db.Accounts.Where(t => t.Id == account.Id).Select(t => t.Balance).SingleAsync())));
         }
 
@@ -147,7 +136,7 @@ namespace TelviDor.Tests.Server
         {
             var (warehouse, ingredient) = await WarehouseWithIngredient(0m);
             var created = DateTime.Now.AddMinutes(-5);
-            var income = Value<Result<Income>>(await Call<IncomeController, IActionResult>(c => c.CapitalizeIncomeToWarehouse(new IncomeDto
+            var income = Value<Result<Income>>(await fixture.Call<IncomeController, IActionResult>(c => c.CapitalizeIncomeToWarehouse(new IncomeDto
             {
                 Title = "In-" + _tag, Created = created, WarehouseId = warehouse, IncomeItems = new[] { new IncomeItemDto { IngredientId = ingredient, Quantity = 10, Price = 5 } }
             }))).Value;
@@ -155,17 +144,17 @@ namespace TelviDor.Tests.Server
 
             // What UpdateWarehouseIncomeViewModel sends: the income id and its items, a removed one with -1.
             var items = new[] { new IncomeItemDto { Id = income.IncomeItems.Single().Id, IngredientId = ingredient, Quantity = 7, Price = 6 }, new IncomeItemDto { IngredientId = ingredient, Quantity = -1, Price = 1 } };
-            var edited = Value<Result<Income>>(await Call<IncomeController, IActionResult>(c => c.RecapitalizeIncome(new IncomeDto { Id = income.Id, Title = "In-" + _tag, IncomeItems = items }))).Value;
+            var edited = Value<Result<Income>>(await fixture.Call<IncomeController, IActionResult>(c => c.RecapitalizeIncome(new IncomeDto { Id = income.Id, Title = "In-" + _tag, IncomeItems = items }))).Value;
             Assert.Equal(7m, await Stock(ingredient, warehouse));
-            var stored = await Call<IncomeController, IncomeDto>(c => c.GetIncomeHistory(edited.Id));
+            var stored = await fixture.Call<IncomeController, IncomeDto>(c => c.GetIncomeHistory(edited.Id));
             Assert.Equal((warehouse, IncomeStatus.Active, 6m), (stored.WarehouseId, stored.IncomeStatus, Assert.Single(stored.IncomeItems).Price));
             Assert.Equal(created, stored.Created, TimeSpan.FromMilliseconds(1));
-            Assert.Equal(IncomeStatus.Canceled, (await Call<IncomeController, IncomeDto>(c => c.GetIncomeHistory(income.Id))).IncomeStatus);
+            Assert.Equal(IncomeStatus.Canceled, (await fixture.Call<IncomeController, IncomeDto>(c => c.GetIncomeHistory(income.Id))).IncomeStatus);
 
-            Assert.IsType<OkObjectResult>(await Call<IncomeController, IActionResult>(c => c.CancelIncome(edited.Id)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<IncomeController, IActionResult>(c => c.CancelIncome(edited.Id)));
             Assert.Equal(0m, await Stock(ingredient, warehouse));
             // A cancelled income is not edited: nothing is capitalized again.
-            Assert.IsType<BadRequestObjectResult>(await Call<IncomeController, IActionResult>(c => c.RecapitalizeIncome(new IncomeDto { Id = edited.Id, IncomeItems = items })));
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<IncomeController, IActionResult>(c => c.RecapitalizeIncome(new IncomeDto { Id = edited.Id, IncomeItems = items })));
             Assert.Equal(0m, await Stock(ingredient, warehouse));
         }
 
@@ -173,13 +162,13 @@ namespace TelviDor.Tests.Server
         public async Task IngredientWriteoff_CreateAndCancel_MoveTheStock()
         {
             var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
-            await Call<IngredientWriteoffController, IActionResult>(c => c.Create(new IngredientWriteoffDto { Ingredient = new IngredientDto { Id = ingredient }, WarehouseId = warehouse, WriteoffCount = 3, Comment = _tag }));
+            await fixture.Call<IngredientWriteoffController, IActionResult>(c => c.Create(new IngredientWriteoffDto { Ingredient = new IngredientDto { Id = ingredient }, WarehouseId = warehouse, WriteoffCount = 3, Comment = _tag }));
             Assert.Equal(17m, await Stock(ingredient, warehouse));
 
             var id = await fixture.Services.Db(db => db.IngredientWriteoffs.Where(t => t.Comment == _tag).Select(t => t.Id).SingleAsync());
-            Assert.IsType<OkObjectResult>(await Call<IngredientWriteoffController, IActionResult>(c => c.Cancel(id)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<IngredientWriteoffController, IActionResult>(c => c.Cancel(id)));
             Assert.Equal(20m, await Stock(ingredient, warehouse));
-            Assert.IsType<BadRequestResult>(await Call<IngredientWriteoffController, IActionResult>(c => c.Cancel(id)));
+            Assert.IsType<BadRequestResult>(await fixture.Call<IngredientWriteoffController, IActionResult>(c => c.Cancel(id)));
             Assert.Equal(20m, await Stock(ingredient, warehouse));
         }
 
@@ -187,17 +176,17 @@ namespace TelviDor.Tests.Server
         public async Task Inventory_CreateAcceptAndCancel_MoveTheStock_AndTheInventorySheetSetsTheCountedStock()
         {
             var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
-            await Call<InventoryController, IActionResult>(c => c.CreateInventory(new CreateInventoryRequest { WarehouseId = warehouse }));
+            await fixture.Call<InventoryController, IActionResult>(c => c.CreateInventory(new CreateInventoryRequest { WarehouseId = warehouse }));
             var id = await fixture.Services.Db(db => db.InventoryWriteoffs.Where(t => t.WarehouseId == warehouse).Select(t => t.Id).SingleAsync());
             var counted = new InventoryWriteoffDto { Id = id, InventoryStatus = InventoryStatus.Accepted, Items = new[] { new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 18, WarehouseCount = 20, WriteoffCount = -2 } } };
-            Assert.IsType<OkObjectResult>(await Call<InventoryController, IActionResult>(c => c.ManageInventory(id, counted)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, counted)));
             Assert.Equal(18m, await Stock(ingredient, warehouse));
-            Assert.IsType<OkObjectResult>(await Call<InventoryController, IActionResult>(c => c.CancelInventory(id)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.CancelInventory(id)));
             Assert.Equal(20m, await Stock(ingredient, warehouse));
 
             // IInventoryWriteoffApiService.Create/Update (CreateUpdateInventaryViewModel): the counts become the stock.
             var sheet = new InventoryWriteoffDto { Comment = _tag, WorkerId = await fixture.Services.AdminId(), Items = new[] { new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 15, WarehouseCount = 20, WriteoffCount = -5 } } };
-            Assert.IsType<OkObjectResult>(await Call<InventoryWriteoffController, IActionResult>(c => c.Create(sheet)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Create(sheet)));
             Assert.Equal(15m, await Stock(ingredient, warehouse));
         }
 
@@ -206,7 +195,7 @@ namespace TelviDor.Tests.Server
         {
             await fixture.Services.Add(new DeliveryPrice { Price = 9001m });
             await fixture.Services.Add(new DeliveryPrice { Price = 9002m });
-            var page = await Call<DeliveryPriceController, TelviDor.Domain.Entities.DTO.PaginationObject<DeliveryPrice>>(c => c.Get(1, 1000));
+            var page = await fixture.Call<DeliveryPriceController, TelviDor.Domain.Entities.DTO.PaginationObject<DeliveryPrice>>(c => c.Get(1, 1000));
             Assert.Equal(page.ItemsCount, page.Items.Count());
             Assert.Equal(new[] { 9001m, 9002m }, page.Items.Select(t => t.Price).Where(t => t is 9001m or 9002m));
         }
@@ -215,7 +204,7 @@ namespace TelviDor.Tests.Server
         public async Task KdsRelease_FreesTheSeatOfTheCallingScreen()
         {
             var terminal = await fixture.Services.Add(new Terminal { Title = "KDS", Token = "kds-" + _tag, IsKDS = true, IsActive = true, ConnectionId = "c-" + _tag });
-            Assert.IsType<OkObjectResult>(await Call<KDSController, IActionResult>(c => c.ReleaseSlot(Service<ITerminalService>(c)), terminal.Token));
+            Assert.IsType<OkObjectResult>(await fixture.Call<KDSController, IActionResult>(c => c.ReleaseSlot(Service<ITerminalService>(c)), 1, terminal.Token));
             var released = await fixture.Services.Db(db => db.Terminals.AsNoTracking().SingleAsync(t => t.Id == terminal.Id));
             Assert.Equal((null, false), (released.ConnectionId, released.IsActive));
         }
@@ -227,14 +216,14 @@ namespace TelviDor.Tests.Server
             var ingredient = await fixture.Services.Add(new Ingredient { Title = "R-" + _tag });
             var recipe = await fixture.Services.Add(new Recipe { ProductId = product.Id, Created = DateTime.Now, RecipeItems = new List<RecipeItem> { new() { IngredientId = ingredient.Id, QuantityInPackaging = 0.2m } } });
 
-            var page = await Call<RecipeController, TelviDor.Domain.Entities.DTO.PaginationObject<RecipeDto>>(c => c.GetRecipes(1, 10, product.Title));
+            var page = await fixture.Call<RecipeController, TelviDor.Domain.Entities.DTO.PaginationObject<RecipeDto>>(c => c.GetRecipes(1, 10, product.Title));
             Assert.Equal(recipe.Id, Assert.Single(page.Items).Id);
-            var shown = Value<RecipeDto>(await Call<RecipeController, IActionResult>(c => c.GetRecipeWithProducts(recipe.Id)));
+            var shown = Value<RecipeDto>(await fixture.Call<RecipeController, IActionResult>(c => c.GetRecipeWithProducts(recipe.Id)));
             Assert.Equal(("R-" + _tag, 0.2m), shown.RecipeItems.Select(t => (t.Ingredient.Title, t.QuantityInPackaging)).Single());
-            Assert.Equal(product.Title, Value<GetProductDto>(await Call<ProductController, IActionResult>(c => c.GetProductDto(product.Id))).Title);
+            Assert.Equal(product.Title, Value<GetProductDto>(await fixture.Call<ProductController, IActionResult>(c => c.GetProductDto(product.Id))).Title);
 
-            Assert.IsType<OkResult>(await Call<RecipeController, IActionResult>(c => c.DeleteRecipe(recipe.Id)));
-            Assert.Empty((await Call<RecipeController, TelviDor.Domain.Entities.DTO.PaginationObject<RecipeDto>>(c => c.GetRecipes(1, 10, product.Title))).Items);
+            Assert.IsType<OkResult>(await fixture.Call<RecipeController, IActionResult>(c => c.DeleteRecipe(recipe.Id)));
+            Assert.Empty((await fixture.Call<RecipeController, TelviDor.Domain.Entities.DTO.PaginationObject<RecipeDto>>(c => c.GetRecipes(1, 10, product.Title))).Items);
         }
 
         [Fact]
@@ -242,9 +231,9 @@ namespace TelviDor.Tests.Server
         {
             var product = await fixture.Services.AddProduct(10m);
             var request = new CreateReadyProductFromIngredientRequest { ReadyProductWarehouses = new[] { new ReadyProductWarehouse { ProductId = product.Id, Remainder = 4, IsActive = true } } };
-            Assert.IsType<OkResult>(await Call<ReadyProductWarehouseController, IActionResult>(c => c.CreateOrUpdateReadyProduct(request)));
+            Assert.IsType<OkResult>(await fixture.Call<ReadyProductWarehouseController, IActionResult>(c => c.CreateOrUpdateReadyProduct(request)));
             request.ReadyProductWarehouses.Single().Remainder = 2;
-            Assert.IsType<OkResult>(await Call<ReadyProductWarehouseController, IActionResult>(c => c.CreateOrUpdateReadyProduct(request)));
+            Assert.IsType<OkResult>(await fixture.Call<ReadyProductWarehouseController, IActionResult>(c => c.CreateOrUpdateReadyProduct(request)));
 
             Assert.Equal(6m, await fixture.Services.Db(db => db.ReadyProductWarehouses.Where(t => t.ProductId == product.Id).Select(t => t.Remainder).SingleAsync()));
             var admin = await fixture.Services.AdminId();

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 18: user cards, waiter percentages, customers, settings, Yandex map tokens, halls and
+    // User cards, waiter percentages, customers, settings, Yandex map tokens, halls and
     // tables, SMS templates and time-billed services, through the controllers as the server
     // builds them (their HTTP routes are refused while the licence is expired).
     [Collection("server")]
@@ -21,26 +21,18 @@ namespace TelviDor.Tests.Server
     {
         private readonly string _tag = Guid.NewGuid().ToString("N")[..8];
 
-        private async Task<T> Call<TController, T>(Func<TController, IServiceProvider, Task<T>> action)
-        {
-            using var scope = fixture.CreateScope();
-            return await action(ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider), scope.ServiceProvider);
-        }
-
-        private Task<T> Call<TController, T>(Func<TController, Task<T>> action) => Call<TController, T>((c, _) => action(c));
-
         [Fact]
         public async Task UserCards_AreCreatedListedUpdatedAndDeleted()
         {
-            await Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Main " + _tag, CardNumber = "8600123412341234", ExpiredAt = "12/27", AutoWithdrawal = true }));
-            await Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Reserve " + _tag, CardNumber = "9860123412345678", ExpiredAt = "01/28" }));
-            var mine = (await Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)).ToList();
+            await fixture.Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Main " + _tag, CardNumber = "8600123412341234", ExpiredAt = "12/27", AutoWithdrawal = true }));
+            await fixture.Call<UserCardController, IActionResult>(c => c.Create(new UserCardDto { Title = "Reserve " + _tag, CardNumber = "9860123412345678", ExpiredAt = "01/28" }));
+            var mine = (await fixture.Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)).ToList();
             Assert.Equal(new[] { "8600123412341234", "9860123412345678" }, mine.Select(t => t.CardNumber));
 
-            await Call<UserCardController, IActionResult>(c => c.Update(new UserCardUpdateDto { Id = mine[0].Id, Title = "Salary " + _tag, AutoWithdrawal = false }));
-            await Call<UserCardController, IActionResult>(c => c.Delete(mine[1].Id));
+            await fixture.Call<UserCardController, IActionResult>(c => c.Update(new UserCardUpdateDto { Id = mine[0].Id, Title = "Salary " + _tag, AutoWithdrawal = false }));
+            await fixture.Call<UserCardController, IActionResult>(c => c.Delete(mine[1].Id));
 
-            var left = Assert.Single((await Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)));
+            var left = Assert.Single((await fixture.Call<UserCardController, IEnumerable<UserCardDto>>(c => c.GetAll())).Where(t => t.Title.EndsWith(_tag)));
             Assert.Equal(("Salary " + _tag, false, "12/27"), (left.Title, left.AutoWithdrawal, left.ExpiredAt));
         }
 
@@ -50,15 +42,15 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task WaiterProgress_IsTheShareOfValuableOrders_UnderTheUpdatedSetting()
         {
-            var saved = await Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
+            var saved = await fixture.Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
             try
             {
-                await Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(new WorkerPercentSetting
+                await fixture.Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(new WorkerPercentSetting
                 {
                     MinimumOrdersCount = 1, OrderValue = 50m, PercentageOrders = 40, MinimumOrderValue = 10m, IsActive = true,
                     WorkerPercentSettingItems = new[] { new WorkerPercentSettingItem { OrderType = OrderType.DineIn, IncreasedPercentage = 7.5m } }
                 }));
-                var setting = await Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
+                var setting = await fixture.Call<WorkerPercentageController, WorkerPercentSetting>(c => c.GetSetting());
                 Assert.Equal(7.5m, setting.WorkerPercentSettingItems.Single(t => t.OrderType == OrderType.DineIn).IncreasedPercentage);
                 Assert.Equal(0m, setting.WorkerPercentSettingItems.Single(t => t.OrderType == OrderType.TakeAway).IncreasedPercentage);
 
@@ -72,12 +64,12 @@ namespace TelviDor.Tests.Server
                         OrderItems = new[] { AppData.Item(await fixture.Services.AddProduct(price), 1) }, OrderPayments = new[] { AppData.Pay(cash, price) }
                     });
 
-                var progress = (Result<WorkerOrderProgress>)((ObjectResult)await Call<WorkerPercentageController, IActionResult>(c => c.GetProgress(waiter.Id))).Value;
+                var progress = (Result<WorkerOrderProgress>)((ObjectResult)await fixture.Call<WorkerPercentageController, IActionResult>(c => c.GetProgress(waiter.Id))).Value;
                 Assert.Equal((2, 1, 50d), (progress.Value.TotalOrdersCount, progress.Value.MoreThanMaxOrdersCount, progress.Value.CurrentProgress));
             }
             finally
             {
-                await Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(saved));
+                await fixture.Call<WorkerPercentageController, IActionResult>(c => c.UpdateSetting(saved));
             }
         }
 
@@ -85,14 +77,14 @@ namespace TelviDor.Tests.Server
         public async Task Customers_AreFoundByNameOrPhone_AndTheirPhonesChecked()
         {
             var phone = "+99890" + Random.Shared.Next(1000000, 9999999);
-            await Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Alisher Karimov " + _tag, PhoneNumber = phone }));
-            await Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Dilnoza Karimova " + _tag, PhoneNumber = "+99891" + Random.Shared.Next(1000000, 9999999) }));
+            await fixture.Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Alisher Karimov " + _tag, PhoneNumber = phone }));
+            await fixture.Call<CustomerController, IActionResult>(c => c.CreateCustomer(new Customer { FIO = "Dilnoza Karimova " + _tag, PhoneNumber = "+99891" + Random.Shared.Next(1000000, 9999999) }));
 
-            Assert.Equal(2, (await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 7))).Count());
-            Assert.Single(await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 1)));
-            Assert.Equal("Alisher Karimov " + _tag, Assert.Single(await Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(phone[1..], 7))).FIO);
-            Assert.True(await Call<CustomerController, bool>(c => c.CheckPhoneExists(phone)));
-            Assert.False(await Call<CustomerController, bool>(c => c.CheckPhoneExists(phone + "0")));
+            Assert.Equal(2, (await fixture.Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 7))).Count());
+            Assert.Single(await fixture.Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(_tag, 1)));
+            Assert.Equal("Alisher Karimov " + _tag, Assert.Single(await fixture.Call<CustomerController, IEnumerable<Customer>>(c => c.SearchCustomers(phone[1..], 7))).FIO);
+            Assert.True(await fixture.Call<CustomerController, bool>(c => c.CheckPhoneExists(phone)));
+            Assert.False(await fixture.Call<CustomerController, bool>(c => c.CheckPhoneExists(phone + "0")));
         }
 
         // The stop-list setting reads the configuration's values until one is saved; a saved one
@@ -100,10 +92,10 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task StopListAndQrchikSettings_AreSavedAndServed()
         {
-            var saved = await Call<ApplicationSettingController, StopListSetting>((c, s) => c.GetStopListSetting(s.GetRequiredService<IStopListSettingService>()));
+            var saved = await fixture.Call<ApplicationSettingController, StopListSetting>(c => c.GetStopListSetting(c.HttpContext.RequestServices.GetRequiredService<IStopListSettingService>()));
             try
             {
-                await Call<ApplicationSettingController, IActionResult>((c, s) => c.UpdateStopListSetting(new StopListSetting { NotifyWebEvnovik = true, Interval = 10, Throttle = 20 }, s.GetRequiredService<IStopListSettingService>()));
+                await fixture.Call<ApplicationSettingController, IActionResult>(c => c.UpdateStopListSetting(new StopListSetting { NotifyWebEvnovik = true, Interval = 10, Throttle = 20 }, c.HttpContext.RequestServices.GetRequiredService<IStopListSettingService>()));
                 var stopList = await fixture.Services.Use<IStopListSettingService, StopListSetting>(s => s.GetAsync());
                 Assert.Equal((true, 10, 20), (stopList.NotifyWebEvnovik, stopList.Interval, stopList.Throttle));
             }
@@ -112,11 +104,11 @@ namespace TelviDor.Tests.Server
                 await fixture.Services.Use<IStopListSettingService, StopListSetting>(s => s.UpdateAsync(saved));
             }
 
-            await Call<ApplicationSettingController, IActionResult>((c, s) => c.UpdateQrchikSetting(new QrchikSetting
+            await fixture.Call<ApplicationSettingController, IActionResult>(c => c.UpdateQrchikSetting(new QrchikSetting
             {
                 IsActive = false, OrgId = "org-" + _tag, HostUrl = "http://127.0.0.1:5080/qrchik/", WebSocketUrl = "ws://127.0.0.1:5080/qrchik/ws", Token = "tok", PrechequeTimeout = 5
-            }, s.GetRequiredService<TelviDor.WebApi.WebSocketClient.IntegratorWebSocketClient>()));
-            var qrchik = await Call<ApplicationSettingController, QrchikSetting>(c => c.GetQrchikSetting());
+            }, c.HttpContext.RequestServices.GetRequiredService<TelviDor.WebApi.WebSocketClient.IntegratorWebSocketClient>()));
+            var qrchik = await fixture.Call<ApplicationSettingController, QrchikSetting>(c => c.GetQrchikSetting());
             Assert.Equal(("org-" + _tag, "ws://127.0.0.1:5080/qrchik/ws", 5), (qrchik.OrgId, qrchik.WebSocketUrl, qrchik.PrechequeTimeout));
         }
 
@@ -124,7 +116,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task RestartWebsocket_WithNoRunningSocket_IsRefused()
         {
-            Assert.IsType<BadRequestObjectResult>(await Call<MagicController, IActionResult>((c, s) => c.RestartWebsocket(s.GetRequiredService<WebSocketClientProvider>())));
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<MagicController, IActionResult>(c => c.RestartWebsocket(c.HttpContext.RequestServices.GetRequiredService<WebSocketClientProvider>())));
         }
 
         [Fact]
@@ -132,9 +124,9 @@ namespace TelviDor.Tests.Server
         {
             var token = await fixture.Services.Add(new YandexMapToken { Token = "yx-" + _tag, UsedToday = 7, DailyLimit = 10 });
 
-            var toggled = (YandexMapToken)((ObjectResult)await Call<YandexMapTokenController, IActionResult>(c => c.ToggleDisabled(token.Id))).Value;
+            var toggled = (YandexMapToken)((ObjectResult)await fixture.Call<YandexMapTokenController, IActionResult>(c => c.ToggleDisabled(token.Id))).Value;
             Assert.Equal(("yx-" + _tag, true), (toggled.Token, toggled.IsDisabled));
-            var reset = (YandexMapToken)((ObjectResult)await Call<YandexMapTokenController, IActionResult>(c => c.ResetCounter(token.Id))).Value;
+            var reset = (YandexMapToken)((ObjectResult)await fixture.Call<YandexMapTokenController, IActionResult>(c => c.ResetCounter(token.Id))).Value;
             Assert.Equal((0, true), (reset.UsedToday, reset.IsDisabled));
         }
 
@@ -151,7 +143,7 @@ namespace TelviDor.Tests.Server
                 WorkerId = await fixture.Services.AdminId(), OrderType = OrderType.DineIn, TableModelId = table.Id, OrderItems = new[] { AppData.Item(product, 2) }
             });
 
-            var shown = await Call<TableController, TableModelDTO>(c => c.GetTableWithActiveOrders(table.Id));
+            var shown = await fixture.Call<TableController, TableModelDTO>(c => c.GetTableWithActiveOrders(table.Id));
             Assert.Equal((true, order.OrderId, 50m), (shown.HasOrder, shown.OrderId, shown.Total));
         }
 
@@ -160,7 +152,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task SeededSmsTemplates_AreTheTypesTheServerSends()
         {
-            var types = (await Call<SmsConfigController, IEnumerable<SmsTemplateDto>>(c => c.GetAllTemplates())).Select(t => t.Type);
+            var types = (await fixture.Call<SmsConfigController, IEnumerable<SmsTemplateDto>>(c => c.GetAllTemplates())).Select(t => t.Type);
             Assert.Contains(SmsTemplateType.InformationOfOrderIsCompleted, types);
             Assert.Contains(SmsTemplateType.OrderReceived, types);
         }
@@ -170,7 +162,7 @@ namespace TelviDor.Tests.Server
         {
             var day = await fixture.Services.Add(new Tariff { Title = "Day " + _tag, Price = 60m });
             var evening = await fixture.Services.Add(new Tariff { Title = "Evening " + _tag, Price = 90m });
-            await Call<ServiceController, IActionResult>(c => c.Create(new ServiceRequestDto
+            await fixture.Call<ServiceController, IActionResult>(c => c.Create(new ServiceRequestDto
             {
                 Title = "Billiard " + _tag, IsActive = true, RateSchedule = new RateScheduleDto
                 {
@@ -181,9 +173,9 @@ namespace TelviDor.Tests.Server
                     }
                 }
             }));
-            var service = (await Call<ServiceController, List<GetServiceDto>>(c => c.GetAll())).Single(t => t.Title == "Billiard " + _tag);
+            var service = (await fixture.Call<ServiceController, List<GetServiceDto>>(c => c.GetAll())).Single(t => t.Title == "Billiard " + _tag);
 
-            var schedule = await Call<ServiceController, RateScheduleDto>(c => c.GetServiceRateSchedule(service.Id));
+            var schedule = await fixture.Call<ServiceController, RateScheduleDto>(c => c.GetServiceRateSchedule(service.Id));
             Assert.Equal(new[] { (TimeSpan.Zero, 60m), (TimeSpan.FromHours(18), 90m) }, schedule.RateScheduleItems.OrderBy(t => t.Start).Select(t => (t.Start, t.TariffPrice)));
         }
     }

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 19, items 1-2: a paid order gets its fiscal receipt inside an open Z-report. The cashier's terminal has
+    // A paid order gets its fiscal receipt inside an open Z-report. The cashier's terminal has
     // an Evnovik register (a register here that keeps Z-reports and receipts), the register setting is saved as the
     // settings page saves it; the Z-report is opened and closed and the order completed through the controllers.
     [Collection("server")]

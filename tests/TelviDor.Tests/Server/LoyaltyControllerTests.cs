@@ -14,19 +14,16 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 18.1: the desktop's loyalty calls through LoyaltyController and the server's
+    // The desktop's loyalty calls through LoyaltyController and the server's
     // LoyaltyService, with the cloud's loyalty service answering from what it is sent.
     [Collection("server")]
     public class LoyaltyControllerTests(ServerFixture fixture)
     {
         private readonly Cloud _cloud = new();
 
-        private async Task<T> Call<T>(Func<LoyaltyController, Task<T>> action)
-        {
-            using var scope = fixture.CreateScope();
-            var service = ActivatorUtilities.CreateInstance<LoyaltyService>(scope.ServiceProvider, (IEvnovikLoyaltyApiService)_cloud);
-            return await action(ActivatorUtilities.CreateInstance<LoyaltyController>(scope.ServiceProvider, (ILoyaltyService)service));
-        }
+        // The controller over a LoyaltyService of the request's scope that asks the cloud here.
+        private Task<T> Call<T>(Func<LoyaltyController, Task<T>> action) => fixture.Call<LoyaltyController, T>(c =>
+            action(new LoyaltyController(ActivatorUtilities.CreateInstance<LoyaltyService>(c.HttpContext.RequestServices, (IEvnovikLoyaltyApiService)_cloud))));
 
         private static Result<T> Value<T>(IActionResult result) => (Result<T>)((ObjectResult)result).Value;
 

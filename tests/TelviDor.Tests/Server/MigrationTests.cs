@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 7: the server's own migration and seed on a fresh database.
+    // The server's own migration and seed on a fresh database.
     [Collection("server")]
     public class MigrationTests(ServerFixture fixture)
     {

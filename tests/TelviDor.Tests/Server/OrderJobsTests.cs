@@ -10,13 +10,14 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
 using TelviDor.Shared.Request;
 using TelviDor.Shared.Responses;
+using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
 using TelviDor.WebApi.Services.Http;
 using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 15 / 20: the order and payment jobs of the 009 client, through the controllers as the
+    // The order and payment jobs of the 009 client, through the controllers as the
     // server builds them (their HTTP routes are refused while the licence is expired). Each test
     // makes its own hall, tables and products; the seeded admin (id 1) is the logged-in worker.
     [Collection("server")]
@@ -24,25 +25,9 @@ namespace TelviDor.Tests.Server
     {
         private record Menu(int Table, int FreeTable, int Soup, int Tea);
 
-        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, params object[] args) where TController : ControllerBase
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider, args);
-            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
-            context.Request.Headers["worker-id"] = "1";
-            controller.ControllerContext = new ControllerContext { HttpContext = context };
-            return await action(controller);
-        }
-
-        private async Task<T> Db<T>(Func<TelviDorDbContext, Task<T>> query)
-        {
-            using var scope = fixture.CreateScope();
-            return await query(scope.ServiceProvider.GetRequiredService<TelviDorDbContext>());
-        }
-
         private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
 
-        private Task<Menu> NewMenu() => Db(async db =>
+        private Task<Menu> NewMenu() => fixture.Services.Db(async db =>
         {
             var name = Guid.NewGuid().ToString("N")[..6];
             var warehouse = new Warehouse { Title = "W " + name };
@@ -58,7 +43,7 @@ namespace TelviDor.Tests.Server
         });
 
         // An order as the desktop leaves it: open (Closed = MinValue) unless closed is given.
-        private Task<Order> NewOrder(OrderType type, int product, decimal count, int? table = null, DateTime closed = default, Action<Order> more = null) => Db(async db =>
+        private Task<Order> NewOrder(OrderType type, int product, decimal count, int? table = null, DateTime closed = default, Action<Order> more = null) => fixture.Services.Db(async db =>
         {
             var order = new Order
             {
@@ -72,7 +57,7 @@ namespace TelviDor.Tests.Server
             return order;
         });
 
-        private Task<Order> Load(int id) => Db(db => db.Orders.AsNoTracking().Include(t => t.OrderItems).Include(t => t.OrderPayments).FirstAsync(t => t.Id == id));
+        private Task<Order> Load(int id) => fixture.Services.Db(db => db.Orders.AsNoTracking().Include(t => t.OrderItems).Include(t => t.OrderPayments).FirstAsync(t => t.Id == id));
 
         [Fact]
         public async Task AttachCourier_OnTheOfflineServer_GivesTheOrdersToTheCourier()
@@ -80,7 +65,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Delivery, menu.Tea, 1);
 
-            var result = await Call<OrderController, IActionResult>(c => c.AttachOrdersToCourier(new AttachingOrderToCourierRequest { OrderIds = new[] { order.Id }, CourierId = 1 }));
+            var result = await fixture.Call<OrderController, IActionResult>(c => c.AttachOrdersToCourier(new AttachingOrderToCourierRequest { OrderIds = new[] { order.Id }, CourierId = 1 }));
 
             Assert.IsType<OkObjectResult>(result);
             var attached = await Load(order.Id);
@@ -94,7 +79,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.CallCenter, menu.Tea, 1, more: o => o.ArticulId = 900000 + Random.Shared.Next(90000));
 
-            var page = await Call<OrderController, PaginationObject<CallCenterOrderDTO>>(c => c.GetCallCenterOrders(1, 1000));
+            var page = await fixture.Call<OrderController, PaginationObject<CallCenterOrderDTO>>(c => c.GetCallCenterOrders(1, 1000));
 
             Assert.Equal(order.ArticulId, Assert.Single(page.Items, t => t.OrderId == order.Id).ArticulId);
         }
@@ -105,8 +90,8 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.TakeAway, menu.Tea, 2);
 
-            var takeAway = await Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder { GetTakeAwayOrder = true }));
-            var none = await Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder()));
+            var takeAway = await fixture.Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder { GetTakeAwayOrder = true }));
+            var none = await fixture.Call<OrderController, IEnumerable<OrderedProductDto>>(c => c.GetNotReadyOrder(new GetNotReadyOrder()));
 
             Assert.Equal(2, Assert.Single(Assert.Single(takeAway, t => t.OrderId == order.Id).NewCreatedItems).Count);
             Assert.DoesNotContain(none, t => t.OrderId == order.Id);
@@ -119,7 +104,7 @@ namespace TelviDor.Tests.Server
             var order = await NewOrder(OrderType.TakeAway, menu.Tea, 1, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 2, PaymentAmount = 100 } });
             var old = order.OrderPayments.Single().Id;
 
-            var result = await Call<OrderV3Controller, IActionResult>(c => c.HandleOrderPayments(order.Id, new OrderPrepaymentRequest
+            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.HandleOrderPayments(order.Id, new OrderPrepaymentRequest
             {
                 OrderId = order.Id,
                 Prepayments = new[] { new PaymentOrderDto { PaymentMethodId = 1, PaymentAmount = 60 }, new PaymentOrderDto { PaymentMethodId = 2, PaymentAmount = 40 } },
@@ -137,7 +122,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 1, PaymentAmount = 50, IsPrepay = true } });
 
-            var result = await Call<OrderController, IActionResult>(c => c.GetPrintOrderDto(order.Id));
+            var result = await fixture.Call<OrderController, IActionResult>(c => c.GetPrintOrderDto(order.Id));
 
             var print = Value<Result<OrderPrintDto>>(result).Value;
             Assert.Equal((200m, order.OrderNumber, menu.Table), (print.Total, print.OrderNumber, print.TableId));
@@ -155,7 +140,7 @@ namespace TelviDor.Tests.Server
             var open = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
             await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table, DateTime.Now);
 
-            var children = await Call<OrderController, IEnumerable<TableModelDTO>>(c => c.GetActiveTablesForWorkerAll(menu.Table));
+            var children = await fixture.Call<OrderController, IEnumerable<TableModelDTO>>(c => c.GetActiveTablesForWorkerAll(menu.Table));
 
             Assert.Equal(open.Id, Assert.Single(children).OrderId);
         }
@@ -166,7 +151,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
 
-            var labels = Value<GetOrderLabelDto>(await Call<OrderController, IActionResult>(c => c.GetOrderLabels(order.Id)));
+            var labels = Value<GetOrderLabelDto>(await fixture.Call<OrderController, IActionResult>(c => c.GetOrderLabels(order.Id)));
 
             Assert.Equal(new[] { "L-" + menu.Soup }, Assert.Single(labels.AddedLabels).Labels);
         }
@@ -177,7 +162,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Online, menu.Tea, 1, more: o => { o.ArticulId = 1; o.CourierId = 1; });
 
-            var page = await Call<OrderController, PaginationObjectWithTotal<CallCenterOrderDTO>>(c => c.GetActiveOrdersWithCourier(1, 1000, 1));
+            var page = await fixture.Call<OrderController, PaginationObjectWithTotal<CallCenterOrderDTO>>(c => c.GetActiveOrdersWithCourier(1, 1000, 1));
 
             Assert.Equal(1, Assert.Single(page.Items, t => t.OrderId == order.Id).CourierId);
         }
@@ -190,9 +175,9 @@ namespace TelviDor.Tests.Server
             var delivery = await NewOrder(OrderType.Delivery, menu.Tea, 1);
             var hall = await NewOrder(OrderType.Table, menu.Soup, 1, menu.Table);
 
-            var takeAways = await Call<OrderController, List<TakeAwayOrderDTO>>(c => c.GetTakeAwayOrders());
-            var deliveries = await Call<OrderController, List<DeliverOrderDTO>>(c => c.GetDeliverOrders());
-            var halls = await Call<OrderController, IEnumerable<HallOrderDTO>>(c => c.GetHallOrdersAsync());
+            var takeAways = await fixture.Call<OrderController, List<TakeAwayOrderDTO>>(c => c.GetTakeAwayOrders());
+            var deliveries = await fixture.Call<OrderController, List<DeliverOrderDTO>>(c => c.GetDeliverOrders());
+            var halls = await fixture.Call<OrderController, IEnumerable<HallOrderDTO>>(c => c.GetHallOrdersAsync());
 
             Assert.Contains(takeAways, t => t.OrderId == takeAway.Id);
             Assert.Contains(deliveries, t => t.OrderId == delivery.Id);
@@ -206,11 +191,11 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table, more: o => o.ChequePrinted = true);
 
-            Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.SetServicePercentage(order.Id, new SetServicePercentageDto { ServicePercentage = 15 })));
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.SetServicePercentage(order.Id, new SetServicePercentageDto { ServicePercentage = 15 })));
             Assert.Equal((15m, 230m), ((await Load(order.Id)).ServicePercentage, (await Load(order.Id)).Total));
 
-            await Db(db => db.Orders.Where(t => t.Id == order.Id).ExecuteUpdateAsync(s => s.SetProperty(t => t.ChequePrinted, true)));
-            Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.CancelPrecheque(order.Id)));
+            await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.Id).ExecuteUpdateAsync(s => s.SetProperty(t => t.ChequePrinted, true)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CancelPrecheque(order.Id)));
             Assert.False((await Load(order.Id)).ChequePrinted);
         }
 
@@ -220,7 +205,7 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.TakeAway, menu.Tea, 1);
 
-            var result = await Call<OrderV3Controller, IActionResult>(c => c.SendQuavonoSms(order.Id));
+            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.SendQuavonoSms(order.Id));
 
             Assert.IsType<BadRequestObjectResult>(result);
             Assert.Equal(Constants.QuavonoError, Value<Result>(result).ErrorCode);
@@ -231,14 +216,24 @@ namespace TelviDor.Tests.Server
         {
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.Table, menu.Soup, 2, menu.Table);
+            // The new order takes the open day shift: one is opened for the test if none is, and closed after.
+            var day = await fixture.Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift());
+            var opened = day is null;
+            day ??= Value<Result<Shift>>(await fixture.Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(new CreateShiftModel { Created = DateTime.Now, WorkerCreatedId = 1 }))).Value;
+            try
+            {
+                var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.MoveOrderItemIntoNewOrder(order.Id,
+                    new TransferOrderItemsToAnotherTableDto { ToTableId = menu.FreeTable, ProductId = menu.Soup, QuantityToMove = 1, Labels = Array.Empty<string>() }));
 
-            var result = await Call<OrderV3Controller, IActionResult>(c => c.MoveOrderItemIntoNewOrder(order.Id,
-                new TransferOrderItemsToAnotherTableDto { ToTableId = menu.FreeTable, ProductId = menu.Soup, QuantityToMove = 1, Labels = Array.Empty<string>() }));
-
-            Assert.IsType<OkObjectResult>(result);
-            var moved = await Db(db => db.Orders.AsNoTracking().SingleAsync(t => t.TableModelId == menu.FreeTable));
-            Assert.Equal(OrderType.Table, moved.OrderType);
-            Assert.Equal(1, (await Call<OrderController, Result<int>>(c => c.GetTableChildActiveOrdersCount(menu.FreeTable))).Value);
+                Assert.IsType<OkObjectResult>(result);
+                var moved = await fixture.Services.Db(db => db.Orders.AsNoTracking().SingleAsync(t => t.TableModelId == menu.FreeTable));
+                Assert.Equal((OrderType.Table, day.Id), (moved.OrderType, moved.ShiftId));
+                Assert.Equal(1, (await fixture.Call<OrderController, Result<int>>(c => c.GetTableChildActiveOrdersCount(menu.FreeTable))).Value);
+            }
+            finally
+            {
+                if (opened) await fixture.Call<ShiftController, IActionResult>(c => c.CloseGlobalShift());
+            }
         }
 
         [Fact]
@@ -251,7 +246,7 @@ namespace TelviDor.Tests.Server
                 OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
             };
 
-            var result = await Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto));
+            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto));
 
             var created = Value<CreatedOrUpdatedOrderResult>(result);
             Assert.Equal(3, (await Load(created.Value.OrderId)).GuestCount);
@@ -262,7 +257,7 @@ namespace TelviDor.Tests.Server
         {
             var menu = await NewMenu();
             var order = await NewOrder(OrderType.TakeAway, menu.Tea, 2, closed: DateTime.Now, more: o => o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = 1, PaymentAmount = 200 } });
-            var shift = await Db(async db =>
+            var shift = await fixture.Services.Db(async db =>
             {
                 var open = new WorkerShift { WorkerId = 1, Created = DateTime.Now };
                 db.WorkerShifts.Add(open);
@@ -273,16 +268,16 @@ namespace TelviDor.Tests.Server
             {
                 ReturnOrderDto Return(decimal qty) => new() { OrderId = order.Id, Reason = "cold", PaymentMethodId = 1, Items = new[] { new ReturnOrderItemDto(menu.Tea, qty) } };
 
-                Assert.IsType<OkObjectResult>(await Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(1))));
-                var tooMany = await Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(2)));
+                Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(1))));
+                var tooMany = await fixture.Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(2)));
 
                 Assert.Equal(Constants.UnableReturnOrder_NotEnoughProducts, Value<Result>(tooMany).ErrorCode);
-                var line = await Db(db => db.OrderReturnLines.AsNoTracking().SingleAsync(t => t.OrderReturn.OrderId == order.Id));
+                var line = await fixture.Services.Db(db => db.OrderReturnLines.AsNoTracking().SingleAsync(t => t.OrderReturn.OrderId == order.Id));
                 Assert.Equal((1m, 100m), (line.Quantity, line.Amount));
             }
             finally
             {
-                await Db(db => db.WorkerShifts.Where(t => t.Id == shift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
+                await fixture.Services.Db(db => db.WorkerShifts.Where(t => t.Id == shift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
             }
         }
 
@@ -300,20 +295,20 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             var dorroRa = new DorroRa();
             var order = new CreateUpdateWorkerPersonalOrderDto { Total = 100, WorkerArticulId = 7, Comment = "lunch", Items = new[] { new CreateWorkerPersonalOrderItemDto { ProductId = menu.Soup, Price = 100, Count = 1 } } };
-            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.CreateOrder(new CreateWorkerPersonalOrderRequest { Order = order }), dorroRa));
+            Assert.IsType<OkObjectResult>(await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.CreateOrder(new CreateWorkerPersonalOrderRequest { Order = order }), 1, null, dorroRa));
             var id = dorroRa.Sent.Single().OrderId;
-            Assert.Contains(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
+            Assert.Contains(await fixture.Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
 
-            var item = (await Call<WorkerPersonalOrderController, PersonalWorkerOrderAsObjectDto>(c => c.GetOrder(id))).Items.Single();
+            var item = (await fixture.Call<WorkerPersonalOrderController, PersonalWorkerOrderAsObjectDto>(c => c.GetOrder(id))).Items.Single();
             order.Id = id;
             order.Total = 160;
             order.Items = new[] { new CreateWorkerPersonalOrderItemDto { Id = item.Id, ProductId = menu.Soup, Price = 100, Count = 1 }, new CreateWorkerPersonalOrderItemDto { ProductId = menu.Tea, Price = 30, Count = 2 } };
-            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.UpdateOrder(new UpdateWorkerPersonalOrderRequest { Order = order }), dorroRa));
+            Assert.IsType<OkObjectResult>(await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.UpdateOrder(new UpdateWorkerPersonalOrderRequest { Order = order }), 1, null, dorroRa));
             Assert.Equal(new[] { 100m, 60m }, dorroRa.Sent.Last().PaymentOrderItemDtos.Select(t => t.Total));
 
-            Assert.IsType<OkObjectResult>(await Call<WorkerPersonalOrderController, IActionResult>(c => c.CompleteOrder(id), dorroRa));
-            Assert.DoesNotContain(await Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
-            var cancel = await Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), dorroRa);
+            Assert.IsType<OkObjectResult>(await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.CompleteOrder(id), 1, null, dorroRa));
+            Assert.DoesNotContain(await fixture.Call<WorkerPersonalOrderController, IEnumerable<PersonalWorkerOrderDto>>(c => c.GetActiveOrders()), t => t.Id == id);
+            var cancel = await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.CancelOrder(id), 1, null, dorroRa);
             Assert.Equal(Constants.CannotCancelOrderOrderAlreadyClosed, Value<Result>(cancel).ErrorCode);
         }
     }

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 19, items 11-12: the jobs that ask the panel (the update server; a panel here, reached through the
+    // The jobs that ask the panel (the update server; a panel here, reached through the
     // server's named HTTP clients): the terminal update check and the database page.
     [Collection("server")]
     public class PanelJobTests(ServerFixture fixture)

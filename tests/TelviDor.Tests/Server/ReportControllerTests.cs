@@ -12,21 +12,14 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issues 18 and 20: the reports the client asks for, through ReportController as the server
+    // The reports the client asks for, through ReportController as the server
     // builds it (its HTTP routes are refused while the licence is expired).
     [Collection("server")]
     public class ReportControllerTests(ServerFixture fixture)
     {
         private IServiceProvider Services => fixture.Services;
 
-        private async Task<T> Call<T>(Func<ReportController, Task<T>> action)
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<ReportController>(scope.ServiceProvider);
-            controller.ControllerContext = new ControllerContext { HttpContext = new DefaultHttpContext() };
-            controller.Request.Headers["worker-id"] = "1";
-            return await action(controller);
-        }
+        private Task<T> Call<T>(Func<ReportController, Task<T>> action) => fixture.Call<ReportController, T>(action);
 
         private sealed record Data(DateTime From, DateTime To, int CashierId, int WaiterId, int WorkerShiftId, int OrderA, int OrderD, int DebtOrder,
             int DebtPaymentId, int CategoryId, Product[] Products);
@@ -118,7 +111,7 @@ namespace TelviDor.Tests.Server
                 byShift.Select(t => (t.CategoryId, t.Total)).OrderBy(t => t.CategoryId));
         }
 
-        // report/report-ordertype gave Count (item lines) but no OrderCount or Total.
+        // report/report-ordertype counts the orders of each type and sums their totals.
         [Fact]
         public async Task OrderTypeReport_CountsTheOrdersAndSumsThemPerType()
         {
@@ -128,7 +121,7 @@ namespace TelviDor.Tests.Server
                 report.Select(t => (t.OrderType, t.OrderCount, t.Total)).OrderBy(t => t.Item1));
         }
 
-        // GetWorkersPercent gave the waiter's percent to the creator and the closer's to the waiter.
+        // GetWorkersPercent gives the waiter his percent, and the creator and the closer theirs.
         [Fact]
         public async Task WorkerReports_GiveTheWaiterHisPercent_AndGroupTheWorkersItems()
         {

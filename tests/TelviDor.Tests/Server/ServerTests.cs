@@ -15,7 +15,7 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 9: the server's service collection and request pipeline.
+    // The server's service collection and request pipeline.
     [Collection("server")]
     public class ServerTests(ServerFixture fixture)
     {

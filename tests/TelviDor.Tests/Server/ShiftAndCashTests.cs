@@ -17,25 +17,13 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 16: the worker shift's close, the day shift, cash in/out, payment transactions and
+    // The worker shift's close, the day shift, cash in/out, payment transactions and
     // accounts, through the controllers as the server builds them (their HTTP routes are refused
     // while the licence is expired). The day shift test leaves one day shift open.
     [Collection("server")]
     public class ShiftAndCashTests(ServerFixture fixture)
     {
         private IServiceProvider Services => fixture.Services;
-
-        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action, int workerId = 0, string terminal = null) where TController : ControllerBase
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider);
-            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
-            context.Request.Headers["worker-id"] = workerId.ToString();
-            if (terminal != null) context.Request.Headers["terminal-id"] = terminal;
-            controller.ControllerContext = new ControllerContext { HttpContext = context };
-            scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
-            return await action(controller);
-        }
 
         private static T Value<T>(IActionResult result) => (T)((ObjectResult)result).Value;
 
@@ -63,7 +51,7 @@ namespace TelviDor.Tests.Server
             var canClose = await Services.Db(async db => { var s = await db.ApplicationSetting.FirstAsync(); var was = s.CanCloseShiftIfAnyOrderOpenState; s.CanCloseShiftIfAnyOrderOpenState = true; await db.SaveChangesAsync(); return was; });
             try
             {
-                var opened = await Call<ShiftController, IActionResult>(c => c.OpenWorkerShift(new WorkerShiftRequest(100m, "start")), worker.Id, terminal.Token);
+                var opened = await fixture.Call<ShiftController, IActionResult>(c => c.OpenWorkerShift(new WorkerShiftRequest(100m, "start")), worker.Id, terminal.Token);
                 var shiftId = Value<Result<ActiveShiftExDto>>(opened).Value.Shift.Id;
 
                 var cash = await Services.MethodId(AppData.Cash);
@@ -80,11 +68,11 @@ namespace TelviDor.Tests.Server
                 foreach (var (type, amount) in new[] { (PaymentTransactionType.Income, 1000m), (PaymentTransactionType.Collection, 300m), (PaymentTransactionType.WithDraw, 50m) })
                 {
                     var dto = new CreateShiftTransactionDto { CreatedAt = DateTime.Now, Amount = amount, TransactionType = type, PaymentTransactionCategoryItemId = itemId };
-                    Assert.IsType<OkObjectResult>(await Call<TransactionController, IActionResult>(c => c.CreateShiftCashboxTransaction(worker.Id, dto), worker.Id, terminal.Token));
+                    Assert.IsType<OkObjectResult>(await fixture.Call<TransactionController, IActionResult>(c => c.CreateShiftCashboxTransaction(worker.Id, dto), worker.Id, terminal.Token));
                 }
-                var xReport = Value<Result<ShiftOverallResponse>>(await Call<ShiftController, IActionResult>(c => c.GenerateOverallWorkerShfit(shiftId), worker.Id)).Value;
+                var xReport = Value<Result<ShiftOverallResponse>>(await fixture.Call<ShiftController, IActionResult>(c => c.GenerateOverallWorkerShfit(shiftId), worker.Id)).Value;
 
-                var closed = await Call<ShiftController, IActionResult>(c => c.CloseWorkerShift(new WorkerShiftRequest(800m, "end")), worker.Id, terminal.Token);
+                var closed = await fixture.Call<ShiftController, IActionResult>(c => c.CloseWorkerShift(new WorkerShiftRequest(800m, "end")), worker.Id, terminal.Token);
 
                 Assert.True(Value<Result<CloseShiftDto>>(closed).IsSuccess);
                 var shift = await Services.Db(db => db.WorkerShifts.AsNoTracking().FirstAsync(t => t.Id == shiftId));
@@ -102,7 +90,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task CloseZReport_WithNoFiscalDevice_IsRefused()
         {
-            var result = await Call<ShiftController, IActionResult>(c => c.CloseCurrentZReport());
+            var result = await fixture.Call<ShiftController, IActionResult>(c => c.CloseCurrentZReport(), 0);
             Assert.Equal(Constants.TerminalWasNotConfiguredForTheFiscalModule, ((Result)Assert.IsType<BadRequestObjectResult>(result).Value).ErrorCode);
         }
 
@@ -112,12 +100,12 @@ namespace TelviDor.Tests.Server
         public async Task DayShift_OpensTakesPaymentTransactionsClosesAndReports()
         {
             var admin = await Services.AdminId();
-            if (await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift()) is not null)
-                Assert.IsType<OkObjectResult>(await Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin));
+            if (await fixture.Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift(), 0) is not null)
+                Assert.IsType<OkObjectResult>(await fixture.Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin));
             var open = new CreateShiftModel { Created = DateTime.Now, WorkerCreatedId = admin };
-            var shift = Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open))).Value;
-            Assert.Equal(Constants.CannotCreateNewShiftPreviousOneIsOpened, Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open))).ErrorCode);
-            Assert.Equal(shift.Id, (await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift())).Id);
+            var shift = Value<Result<Shift>>(await fixture.Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open), 0)).Value;
+            Assert.Equal(Constants.CannotCreateNewShiftPreviousOneIsOpened, Value<Result<Shift>>(await fixture.Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open), 0)).ErrorCode);
+            Assert.Equal(shift.Id, (await fixture.Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift(), 0)).Id);
 
             var card = await Services.Db(db => db.PaymentMethods.AsNoTracking().FirstAsync(t => t.GuidId == AppData.Card));
             var methodsCount = await Services.Db(db => db.PaymentMethods.CountAsync());
@@ -125,36 +113,36 @@ namespace TelviDor.Tests.Server
             foreach (var (type, amount) in new[] { (PaymentTransactionType.Outcome, 10m), (PaymentTransactionType.Income, 25m), (PaymentTransactionType.Outcome, 5m) })
             {
                 var dto = new CreateUpdatePaymentTransactionDto { CreatedAt = DateTime.Now, Amount = amount, PaymentTransactionType = type, PaymentMethod = card, PaymentTransactionCategoryItemId = itemId, CreatedWorkerId = admin };
-                Assert.IsType<OkObjectResult>(await Call<PaymentTransactionController, IActionResult>(c => c.CreateOutcome(dto)));
+                Assert.IsType<OkObjectResult>(await fixture.Call<PaymentTransactionController, IActionResult>(c => c.CreateOutcome(dto), 0));
             }
             Assert.Equal(methodsCount, await Services.Db(db => db.PaymentMethods.CountAsync()));
             Assert.All(await Services.Db(db => db.PaymentTransactions.Where(t => t.ShiftId == shift.Id).Select(t => t.PaymentMethod.Id).ToListAsync()), id => Assert.Equal(card.Id, id));
 
-            var closed = Value<Result<Shift>>(await Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin)).Value;
+            var closed = Value<Result<Shift>>(await fixture.Call<ShiftController, IActionResult>(c => c.CloseGlobalShift(), admin)).Value;
             Assert.Equal((shift.Id, admin), (closed.Id, closed.ClosedShiftWorkerId));
             Assert.NotEqual(DateTime.MinValue, closed.Closed);
-            Assert.Null(await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift()));
-            var overall = Value<ShiftOverallResponse>(await Call<ShiftController, IActionResult>(c => c.GenerateOverallGlobalShfit(shift.Id)));
+            Assert.Null(await fixture.Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift(), 0));
+            var overall = Value<ShiftOverallResponse>(await fixture.Call<ShiftController, IActionResult>(c => c.GenerateOverallGlobalShfit(shift.Id), 0));
             Assert.Equal((25m, 15m, "Admin"), (overall.TotalIncome, overall.TotalOutcome, overall.ClosedBy));
 
-            Assert.IsType<OkObjectResult>(await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(open), 0));
         }
 
         [Fact]
         public async Task Accounts_CreateListUpdateAndDelete()
         {
             var dto = new AccountDto { Title = "Safe " + Guid.NewGuid().ToString("N")[..6], Type = AccountType.Cash };
-            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.CreateAccount(dto)));
+            Assert.IsType<OkObjectResult>(await fixture.Call<AccountController, IActionResult>(c => c.CreateAccount(dto), 0));
             var duplicate = new AccountDto { Title = dto.Title + " ", Type = AccountType.Card };
-            Assert.Equal(Constants.TitleUniqueConstraint, Value<Result>(await Call<AccountController, IActionResult>(c => c.CreateAccount(duplicate))).ErrorCode);
+            Assert.Equal(Constants.TitleUniqueConstraint, Value<Result>(await fixture.Call<AccountController, IActionResult>(c => c.CreateAccount(duplicate), 0)).ErrorCode);
 
-            var created = Assert.Single(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Title == dto.Title);
+            var created = Assert.Single(await fixture.Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts(), 0), t => t.Title == dto.Title);
             var update = new AccountDto { Id = created.Id, Title = dto.Title + "-2", Type = AccountType.Card };
-            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.UpdateAccount(update)));
-            Assert.Contains(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Id == created.Id && t.Title == update.Title && t.Type == AccountType.Card);
+            Assert.IsType<OkObjectResult>(await fixture.Call<AccountController, IActionResult>(c => c.UpdateAccount(update), 0));
+            Assert.Contains(await fixture.Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts(), 0), t => t.Id == created.Id && t.Title == update.Title && t.Type == AccountType.Card);
 
-            Assert.IsType<OkObjectResult>(await Call<AccountController, IActionResult>(c => c.DeleteAccount(created.Id)));
-            Assert.DoesNotContain(await Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts()), t => t.Id == created.Id);
+            Assert.IsType<OkObjectResult>(await fixture.Call<AccountController, IActionResult>(c => c.DeleteAccount(created.Id), 0));
+            Assert.DoesNotContain(await fixture.Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts(), 0), t => t.Id == created.Id);
         }
     }
 }

@@ -11,16 +11,12 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // Issue 12: worker log-in and the worker list, through the controller as the server builds it
+    // Worker log-in and the worker list, through the controller as the server builds it
     // (its HTTP route is refused while the licence is expired).
     [Collection("server")]
     public class WorkerControllerTests(ServerFixture fixture)
     {
-        private async Task<T> Call<T>(Func<WorkerController, Task<T>> action)
-        {
-            using var scope = fixture.CreateScope();
-            return await action(ActivatorUtilities.CreateInstance<WorkerController>(scope.ServiceProvider));
-        }
+        private Task<T> Call<T>(Func<WorkerController, Task<T>> action) => fixture.Call<WorkerController, T>(action);
 
         private static Result<AuthWorkerDto> LoginResult(IActionResult result) => (Result<AuthWorkerDto>)((ObjectResult)result).Value;
 

@@ -15,55 +15,12 @@ using Xunit;
 
 namespace TelviDor.Tests.Server
 {
-    // One user's working day run through the 009 client: the faults seen where the parts meet,
-    // through the controllers as the server builds them. The transfer test closes the day shift it
-    // opens (one left open by another test stays open).
+    // One user's working day run through the 009 client: the day shift's overall and the shift report,
+    // through the controllers as the server builds them.
     [Collection("server")]
     public class WorkingDayTests(ServerFixture fixture)
     {
         private IServiceProvider Services => fixture.Services;
-
-        private async Task<T> Call<TController, T>(Func<TController, Task<T>> action) where TController : ControllerBase
-        {
-            using var scope = fixture.CreateScope();
-            var controller = ActivatorUtilities.CreateInstance<TController>(scope.ServiceProvider);
-            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
-            context.Request.Headers["worker-id"] = "1";
-            controller.ControllerContext = new ControllerContext { HttpContext = context };
-            return await action(controller);
-        }
-
-        // Moving a table's items to a free table opened the new order without the open day shift,
-        // so the day shift's reports missed it.
-        [Fact]
-        public async Task TransferToAFreeTable_TheNewOrderTakesTheOpenDayShift()
-        {
-            var name = Guid.NewGuid().ToString("N")[..6];
-            var hall = new Hall { Title = "H " + name, IsActive = true };
-            var (table, free) = (new TableModel { Title = "T1 " + name, Hall = hall, IsActive = true }, new TableModel { Title = "T2 " + name, Hall = hall, IsActive = true });
-            var product = await Services.AddProduct(45000m);
-            await Services.Db(db => { db.AddRange(table, free); return db.SaveChangesAsync(); });
-            var order = await Services.Add(new Order
-            {
-                OrderType = OrderType.Table, TableModelId = table.Id, Created = DateTime.Now, WorkerCreateId = 1, WaiterId = 1, OrderNumber = "D" + name, ItemTotal = 90000, Total = 90000,
-                OrderItems = new List<OrderItem> { new() { ProductId = product.Id, Count = 2, Price = 45000, Total = 90000, Created = DateTime.Now, GroupNumber = 1 } }
-            });
-            var day = await Call<ShiftController, Shift>(c => c.GetCurrentGlobalShift());
-            var opened = day is null;
-            day ??= ((Result<Shift>)((ObjectResult)await Call<ShiftController, IActionResult>(c => c.CreateGlobalShift(new CreateShiftModel { Created = DateTime.Now, WorkerCreatedId = 1 }))).Value).Value;
-            try
-            {
-                var result = await Call<OrderV3Controller, IActionResult>(c => c.MoveOrderItemIntoNewOrder(order.Id,
-                    new TransferOrderItemsToAnotherTableDto { ToTableId = free.Id, ProductId = product.Id, QuantityToMove = 2, Labels = Array.Empty<string>() }));
-
-                Assert.IsType<OkObjectResult>(result);
-                Assert.Equal(day.Id, await Services.Db(db => db.Orders.Where(t => t.TableModelId == free.Id).Select(t => t.ShiftId).SingleAsync()));
-            }
-            finally
-            {
-                if (opened) await Call<ShiftController, IActionResult>(c => c.CloseGlobalShift());
-            }
-        }
 
         private sealed record Day(DateTime From, DateTime To, int ShiftId);
 
@@ -106,27 +63,27 @@ namespace TelviDor.Tests.Server
             finally { Lock.Release(); }
         }
 
-        // The day shift's overall counted only the orders' own payments: no paid debts, debts,
-        // returns or canceled orders, so it disagreed with the X report of the same day.
+        // The day shift's overall counts the orders' payments, paid debts, debts, returns and
+        // canceled orders, as the X report of the same day does.
         [Fact]
         public async Task DayShiftOverall_CountsPaidDebtsDebtsReturnsAndCancels()
         {
             var d = await DayShift();
 
-            var overall = (ShiftOverallResponse)((ObjectResult)await Call<ShiftController, IActionResult>(c => c.GenerateOverallGlobalShfit(d.ShiftId))).Value;
+            var overall = (ShiftOverallResponse)((ObjectResult)await fixture.Call<ShiftController, IActionResult>(c => c.GenerateOverallGlobalShfit(d.ShiftId))).Value;
 
             Assert.Equal(new[] { (PaymentType.Cash, 111000m), (PaymentType.Card, 64000m) }, overall.PaymentsAmount.Select(t => (t.PaymentType, t.Amount)).OrderBy(t => t.PaymentType));
             Assert.Equal((3, 30000m, 30000m, 16000m, 45000m, 159000m),
                 (overall.TotalOrdersCount, overall.Debt, overall.PayedDebt, overall.TotalReturnedPrePayment, overall.TotalCancel, overall.TotalRevenue));
         }
 
-        // report/shift added the paid debts to order totals that already hold them.
+        // report/shift counts a paid debt once: the order totals already hold it.
         [Fact]
         public async Task ShiftReport_CountsAPaidDebtOnceInTheTotal()
         {
             var d = await DayShift();
 
-            var report = await Call<ReportController, PaginationObjectWithTotal<ReportShiftModel>>(c => c.GenerateShiftReport(d.From, d.To, 1, 10, false));
+            var report = await fixture.Call<ReportController, PaginationObjectWithTotal<ReportShiftModel>>(c => c.GenerateShiftReport(d.From, d.To, 1, 10, false));
 
             var shift = Assert.Single(report.Items);
             Assert.Equal((175000m, 111000m, 64000m, 3), (shift.Total, shift.TotalCash, shift.TotalCard, shift.OrdersCount));

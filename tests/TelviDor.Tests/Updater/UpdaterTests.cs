@@ -1,9 +1,7 @@
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using Newtonsoft.Json;
+using TelviDor.Tests.Server;
 using TelviDor.Updater;
 using Xunit;
 
@@ -16,11 +14,15 @@ namespace TelviDor.Tests.Updater
         // Gives the server version the registry holds afterwards.
         private static async Task<string> RunServerUpdate(string registryVersion, byte[] patchZip)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var prefix = $"http://127.0.0.1:{port}/panel/";
+            string prefix = null;
+            using var panel = new LocalHost((request, _) =>
+            {
+                var path = request.Url.AbsolutePath;
+                return path.EndsWith(".zip") ? (200, "application/zip", patchZip)
+                    : path.Contains("last-patch") ? LocalHost.Json(new { id = 7, patch_version = "1.0.1", files = prefix + "patch.zip" })
+                    : LocalHost.Json(new { });
+            });
+            prefix = panel.Url + "panel/";
             var registry = Path.GetTempFileName();
             File.WriteAllText(registry, JsonConvert.SerializeObject(new Dictionary<string, string> { ["USA"] = prefix, ["SBV"] = registryVersion }));
             Environment.SetEnvironmentVariable("TELVIDOR_REGISTRY_FILE", registry);
@@ -30,27 +32,9 @@ namespace TelviDor.Tests.Updater
             stubs = Path.Combine(stubs, "stubs", "cmd");
             Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
 
-            using var listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            var serving = Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    var context = await listener.GetContextAsync();
-                    var path = context.Request.Url.AbsolutePath;
-                    var body = path.EndsWith(".zip") ? patchZip
-                        : path.Contains("last-patch") ? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { id = 7, patch_version = "1.0.1", files = prefix + "patch.zip" }))
-                        : Encoding.UTF8.GetBytes("{}");
-                    await context.Response.OutputStream.WriteAsync(body);
-                    context.Response.Close();
-                }
-            });
-
             var main = typeof(TelviDor.Updater.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             // The updater waits for a key at its end; with no console to read, that wait throws.
             await Assert.ThrowsAsync<InvalidOperationException>(() => (Task)main.Invoke(null, new object[] { Array.Empty<string>() }));
-            listener.Stop();
             return JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(registry))["SBV"];
         }
 

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
@@ -27,11 +25,10 @@ namespace TelviDor.Tests.VCR
     public class VcrSaleRequestTests : IAsyncLifetime
     {
         private readonly IServiceProvider _services;
-        private readonly HttpListener _register = new();
+        private LocalHost _register;
         private readonly List<(string Path, JObject Body)> _requests = new();
         private VCRSetting _setting;
         private (bool, VCRType, bool, decimal) _seeded;
-        private string _url;
 
         public VcrSaleRequestTests(ServerFixture fixture) => _services = fixture.Services;
 
@@ -155,7 +152,7 @@ namespace TelviDor.Tests.VCR
         {
             _setting.VCR = type;
             await _services.Db(async db => { (await db.VCRSettings.FindAsync(_setting.Id))!.VCR = type; return await db.SaveChangesAsync(); });
-            var device = await _services.Add(new VCRDevice { Title = "Register", Url = _url, Token = Guid.NewGuid().ToString() });
+            var device = await _services.Add(new VCRDevice { Title = "Register", Url = _register.Url, Token = Guid.NewGuid().ToString() });
             using var scope = _services.CreateScope();
             var completed = await scope.ServiceProvider.GetRequiredService<IOrderCompleteService>().CompleteOrder(orderId, workerId);
             Assert.True(completed.IsSuccess, completed.Message);
@@ -165,13 +162,11 @@ namespace TelviDor.Tests.VCR
         public async Task InitializeAsync()
         {
             await _services.OpenShiftOfNewWorker();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-            listener.Stop();
-            _register.Prefixes.Add(_url);
-            _register.Start();
-            _ = Task.Run(Answer);
+            _register = new LocalHost((request, body) =>
+            {
+                _requests.Add((request.Url!.AbsolutePath, JObject.Parse(body)));
+                return (200, "application/json", Encoding.UTF8.GetBytes("{\"Success\":true,\"Data\":{\"Id\":\"R-1\",\"TerminalID\":\"T-1\",\"FiscalSign\":\"FS-1\",\"ReceiptSeq\":\"7\",\"QRCodeURL\":\"https://qr\",\"DateTime\":\"20261214120000\"},\"Info\":{\"terminalId\":\"T-1\",\"receiptSeq\":\"7\",\"fiscalSign\":\"FS-1\",\"qrCodeURL\":\"https://qr\"}}"));
+            });
 
             // What PUT application-setting/vcr does: the active register setting, also in the cache.
             _setting = await _services.Db(async db =>
@@ -185,24 +180,9 @@ namespace TelviDor.Tests.VCR
             _services.GetRequiredService<IMemoryCache>().Set("VCR_Setting", _setting);
         }
 
-        private async Task Answer()
-        {
-            while (_register.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await _register.GetContextAsync(); } catch { return; }
-                using (var reader = new StreamReader(context.Request.InputStream))
-                    _requests.Add((context.Request.Url!.AbsolutePath, JObject.Parse(await reader.ReadToEndAsync())));
-                var body = Encoding.UTF8.GetBytes("{\"Success\":true,\"Data\":{\"Id\":\"R-1\",\"TerminalID\":\"T-1\",\"FiscalSign\":\"FS-1\",\"ReceiptSeq\":\"7\",\"QRCodeURL\":\"https://qr\",\"DateTime\":\"20261214120000\"},\"Info\":{\"terminalId\":\"T-1\",\"receiptSeq\":\"7\",\"fiscalSign\":\"FS-1\",\"qrCodeURL\":\"https://qr\"}}");
-                context.Response.ContentType = "application/json";
-                await context.Response.OutputStream.WriteAsync(body);
-                context.Response.Close();
-            }
-        }
-
         public async Task DisposeAsync()
         {
-            _register.Stop();
+            _register.Dispose();
             _services.GetRequiredService<IMemoryCache>().Remove("VCR_Setting");
             await _services.Db(async db =>
             {
