@@ -43,23 +43,9 @@ namespace TelviDor.Synchronization.Api.Services
 
         }
 
-        /// <summary>
-        /// Same as the shift overload, sent to the worker shift endpoint.
-        /// </summary>
-        public async Task<Result<WorkerShiftSync>> CreateOrUpdateShift(WorkerShiftSync shiftSync)
+        public Task<Result<WorkerShiftSync>> CreateOrUpdateShift(WorkerShiftSync shiftSync)
         {
-            try
-            {
-                var url = $"workerShift/";
-                string body = JsonConvert.SerializeObject(shiftSync);
-                var result = await _client.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json"));
-                JsonConvert.DeserializeObject(await result.Content.ReadAsStringAsync());
-                return Result<WorkerShiftSync>.CreateSuccess(shiftSync);
-            }
-            catch (Exception)
-            {
-                return Result<WorkerShiftSync>.CreateFail();
-            }
+            throw new NotImplementedException();
         }
     }
 }
