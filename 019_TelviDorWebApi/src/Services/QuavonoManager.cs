@@ -356,58 +356,26 @@ namespace TelviDor.WebApi.Services
                 return Result<QuavonoOrderStatusDto>.CreateFail(Constants.UnableExecuteQuavono_OrderDoesntHaveQuavonoPayment);
             }
 
-            try
+            return await RequestStatus(order, async status =>
             {
-                var response = await _synchronizationOrderApiService.GetQuavonoStatus(order.ArticulId);
-
-                if (response.Success)
+                // Canceled is checked after Paid, so if the provider reports both, the order
+                // ends up Canceled.
+                if (status.Paid)
                 {
-                    // Canceled is checked after Paid, so if the provider reports both, the order
-                    // ends up Canceled.
-                    if (response.Value.Paid)
-                    {
-                        order.ExternalPaymentStatus = ExternalPaymentStatus.Paid;
-                    }
-
-                    // If neither flag is set, the stored status stays as it was. The save still
-                    // runs, but it has nothing to write.
-                    if (response.Value.Canceled)
-                    {
-                        order.ExternalPaymentStatus = ExternalPaymentStatus.Canceled;
-                    }
-
-                    await _dbContext.SaveChangesAsync();
+                    order.ExternalPaymentStatus = ExternalPaymentStatus.Paid;
                 }
 
-                // An ErrorCode of zero from a failed response is replaced with SomethingWentWrong,
-                // so the failure always carries a non-zero code.
-                return !response.Success
-                    ? new Result<QuavonoOrderStatusDto>
-                      {
-                          ErrorCode = response.ErrorCode == 0 ? Constants.SomethingWentWrong : response.ErrorCode,
-                          Message = response.Error
-                      }
-                    : Result<QuavonoOrderStatusDto>.CreateSuccess(new QuavonoOrderStatusDto(order.ExternalPaymentStatus));
-            }
-            catch (HttpRequestException exception) when (exception.InnerException is TimeoutException)
-            {
-                return Result<QuavonoOrderStatusDto>.CreateFail(Constants.RequestTimeout, "Сервер не отвечает (таймаут)");
-            }
-            catch (TaskCanceledException)
-            {
-                return Result<QuavonoOrderStatusDto>.CreateFail(Constants.RequestTimeout, "Сервер долго не отвечает (возможен таймаут)");
-            }
-            catch (HttpRequestException)
-            {
-                return Result<QuavonoOrderStatusDto>.CreateFail(Constants.NoInternetConnection,
-                                                         "нет соединения с интернетом");
-            }
-            catch (Exception exception)
-            {
-                _logger.LogError(exception, "Что то пошло не так при попытке получить статус quavono заказа");
-            }
+                // If neither flag is set, the stored status stays as it was. The save still
+                // runs, but it has nothing to write.
+                if (status.Canceled)
+                {
+                    order.ExternalPaymentStatus = ExternalPaymentStatus.Canceled;
+                }
 
-            return Result<QuavonoOrderStatusDto>.CreateFail(Constants.SomethingWentWrong);
+                await _dbContext.SaveChangesAsync();
+
+                return Result<QuavonoOrderStatusDto>.CreateSuccess(new QuavonoOrderStatusDto(order.ExternalPaymentStatus));
+            });
         }
 
         /// <summary>
@@ -423,36 +391,48 @@ namespace TelviDor.WebApi.Services
                 return Result<QuavonoStatus>.CreateFail(Constants.EntityNotFound);
             }
 
+            return await RequestStatus(order, status => Task.FromResult(Result<QuavonoStatus>.CreateSuccess(status)));
+        }
+
+        /// <summary>
+        /// Asks the provider for the payment status of the order and gives what then makes of it. A
+        /// failed response, a timeout, no connection or an exception gives a fail result.
+        /// </summary>
+        private async Task<Result<T>> RequestStatus<T>(Order order, Func<QuavonoStatus, Task<Result<T>>> then)
+        {
             try
             {
                 var response = await _synchronizationOrderApiService.GetQuavonoStatus(order.ArticulId);
 
-                return response.Success
-                    ? Result<QuavonoStatus>.CreateSuccess(response.Value)
-                    : new Result<QuavonoStatus>
+                // An ErrorCode of zero from a failed response is replaced with SomethingWentWrong,
+                // so the failure always carries a non-zero code.
+                return !response.Success
+                    ? new Result<T>
                       {
                           ErrorCode = response.ErrorCode == 0 ? Constants.SomethingWentWrong : response.ErrorCode,
                           Message = response.Error
-                      };
+                      }
+                    : await then(response.Value);
             }
             catch (HttpRequestException exception) when (exception.InnerException is TimeoutException)
             {
-                return Result<QuavonoStatus>.CreateFail(Constants.RequestTimeout, "Сервер не отвечает (таймаут)");
+                return Result<T>.CreateFail(Constants.RequestTimeout, "Сервер не отвечает (таймаут)");
             }
             catch (TaskCanceledException)
             {
-                return Result<QuavonoStatus>.CreateFail(Constants.RequestTimeout, "Сервер долго не отвечает (возможен таймаут)");
+                return Result<T>.CreateFail(Constants.RequestTimeout, "Сервер долго не отвечает (возможен таймаут)");
             }
             catch (HttpRequestException)
             {
-                return Result<QuavonoStatus>.CreateFail(Constants.NoInternetConnection,
+                return Result<T>.CreateFail(Constants.NoInternetConnection,
                                                          "нет соединения с интернетом");
             }
             catch (Exception exception)
             {
                 _logger.LogError(exception, "Что то пошло не так при попытке получить статус quavono заказа");
-                return Result<QuavonoStatus>.CreateFail(Constants.SomethingWentWrong);
             }
+
+            return Result<T>.CreateFail(Constants.SomethingWentWrong);
         }
 
         /// <summary>
