@@ -14,21 +14,19 @@ namespace TelviDor.Synchronization.Api
          /// The synchronization address comes from "SynchronizationOption:Url" (shaped like
          /// "https://host/api/v1/"): the typed SynchronizationHttpClient uses it as given, the named
          /// client "WebEvnovik" gets the host root, because its paths start with "api/v1/" or
-         /// "api/v2/". An empty setting leaves the base address unset.
+         /// "api/v2/".
          /// </summary>
          public static IServiceCollection AddSynchronizationApiLayer(this IServiceCollection services)
          {
              services.AddHttpClient<SynchronizationHttpClient>((provider, client) =>
              {
                  var url = provider.GetRequiredService<IConfiguration>()["SynchronizationOption:Url"];
-                 if (!string.IsNullOrWhiteSpace(url))
-                     client.BaseAddress = new Uri(url.TrimEnd('/') + "/");
+                 client.BaseAddress = new Uri(url);
              });
              services.AddHttpClient("WebEvnovik", (provider, client) =>
              {
                  var url = provider.GetRequiredService<IConfiguration>()["SynchronizationOption:Url"];
-                 if (!string.IsNullOrWhiteSpace(url))
-                     client.BaseAddress = new Uri((url.TrimEnd('/') + "/").Replace("/api/v1/", "/"));
+                 client.BaseAddress = new Uri(url.Replace("/api/v1/", "/"));
              });
 
              services.AddScoped<ISynchronizationApiClient, SynchronizationApiClient>();
