@@ -21,17 +21,18 @@ namespace TelviDor.Shared.Services
         /// </summary>
         public static string ClientKey => throw new InvalidOperationException(SecretMissing);
 
+        // The ids are read through WMI; on an OS other than Windows they are empty.
         public static string CpuId() => OperatingSystem.IsWindows()
             ? Wmi("Win32_Processor", "ProcessorId")
-            : CpuInfoSerial();
+            : string.Empty;
 
         public static string BiosId() => OperatingSystem.IsWindows()
             ? Wmi("Win32_BIOS", "SerialNumber")
-            : ReadSysFile("/sys/class/dmi/id/product_uuid");
+            : string.Empty;
 
         public static string BaseId() => OperatingSystem.IsWindows()
             ? Wmi("Win32_BaseBoard", "SerialNumber")
-            : ReadSysFile("/sys/class/dmi/id/board_serial");
+            : string.Empty;
 
         /// <summary>
         /// Lower-case hex HMAC-SHA256 of the message under the key.
@@ -44,51 +45,20 @@ namespace TelviDor.Shared.Services
         }
 
         /// <summary>
-        /// First non-empty value of the property; empty when WMI is missing or refuses.
+        /// First non-empty value of the property; empty when none has one.
         /// </summary>
         private static string Wmi(string wmiClass, string property)
         {
-            try
+            using var searcher = new ManagementObjectSearcher($"SELECT {property} FROM {wmiClass}");
+            foreach (var item in searcher.Get())
             {
-                using var searcher = new ManagementObjectSearcher($"SELECT {property} FROM {wmiClass}");
-                foreach (var item in searcher.Get())
+                var value = item[property]?.ToString();
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    var value = item[property]?.ToString();
-                    if (!string.IsNullOrWhiteSpace(value))
-                    {
-                        return value;
-                    }
+                    return value;
                 }
             }
-            catch (Exception)
-            {
-            }
             return string.Empty;
-        }
-
-        /// <summary>
-        /// The "Serial" line of /proc/cpuinfo, which only some CPUs (e.g. ARM boards) expose.
-        /// </summary>
-        private static string CpuInfoSerial()
-        {
-            var line = ReadSysFile("/proc/cpuinfo").Split('\n')
-                .FirstOrDefault(l => l.StartsWith("Serial", StringComparison.OrdinalIgnoreCase));
-            return line == null ? string.Empty : line.Substring(line.IndexOf(':') + 1).Trim();
-        }
-
-        /// <summary>
-        /// Content of a file the OS exposes; empty when it is absent or not readable.
-        /// </summary>
-        private static string ReadSysFile(string path)
-        {
-            try
-            {
-                return File.Exists(path) ? File.ReadAllText(path).Trim() : string.Empty;
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
         }
     }
 }
