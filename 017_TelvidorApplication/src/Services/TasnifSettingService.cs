@@ -4,29 +4,37 @@ using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using Microsoft.EntityFrameworkCore;
 
-namespace Telvidor.Application.Services;
-
-/// <summary>
-/// The Tasnif settings row (at most one), kept as the settings dialog sends it.
-/// </summary>
-public class TasnifSettingService(TelviDorDbContext dbContext) : ITasnifSettingService
+namespace Telvidor.Application.Services
 {
-    public Task<TasnifSetting> GetAsync() => dbContext.TasnifSettings.AsNoTracking().FirstOrDefaultAsync();
-
-    public async Task<TasnifSetting> UpdateAsync(TasnifSetting setting)
+    /// <summary>
+    /// The Tasnif settings row (at most one), kept as the settings dialog sends it.
+    /// </summary>
+    public class TasnifSettingService : ITasnifSettingService
     {
-        var stored = await dbContext.TasnifSettings.FirstOrDefaultAsync();
-        if (stored == null)
+        private readonly TelviDorDbContext _dbContext;
+
+        public TasnifSettingService(TelviDorDbContext dbContext)
         {
-            stored = new TasnifSetting();
-            dbContext.TasnifSettings.Add(stored);
+            _dbContext = dbContext;
         }
 
-        stored.Url = setting.Url;
-        stored.Login = setting.Login;
-        stored.Password = setting.Password;
-        stored.IgnoreLabelValidation = setting.IgnoreLabelValidation;
-        await dbContext.SaveChangesAsync();
-        return stored;
+        public Task<TasnifSetting> GetAsync() => _dbContext.TasnifSettings.AsNoTracking().FirstOrDefaultAsync();
+
+        public async Task<TasnifSetting> UpdateAsync(TasnifSetting setting)
+        {
+            var stored = await _dbContext.TasnifSettings.FirstOrDefaultAsync();
+            if (stored == null)
+            {
+                stored = new TasnifSetting();
+                _dbContext.TasnifSettings.Add(stored);
+            }
+
+            stored.Url = setting.Url;
+            stored.Login = setting.Login;
+            stored.Password = setting.Password;
+            stored.IgnoreLabelValidation = setting.IgnoreLabelValidation;
+            await _dbContext.SaveChangesAsync();
+            return stored;
+        }
     }
 }

@@ -13,151 +13,161 @@ using TelviDor.Shared.Responses;
 using Mapster;
 using Microsoft.EntityFrameworkCore;
 
-namespace Telvidor.Application.Services;
-
-public class WorkerService(TelviDorDbContext dbContext, IWorkerImageService imageService) : IWorkerService
+namespace Telvidor.Application.Services
 {
-    /// <summary>
-    /// Deleted workers cannot log in. The Can* flags are copied from the worker as they are; the
-    /// named permissions come from its WorkerPermission rows.
-    /// </summary>
-    public async Task<Result<AuthWorkerDto>> Login(string code)
+    public class WorkerService : IWorkerService
     {
-        if (string.IsNullOrWhiteSpace(code))
+        private readonly TelviDorDbContext _dbContext;
+        private readonly IWorkerImageService _imageService;
+
+        public WorkerService(TelviDorDbContext dbContext, IWorkerImageService imageService)
         {
-            return Result<AuthWorkerDto>.CreateFail(Constants.EntityNotFound);
+            _dbContext = dbContext;
+            _imageService = imageService;
         }
 
-        var worker = await dbContext.Workers.AsNoTracking().Include(t => t.Permissions)
-            .FirstOrDefaultAsync(t => !t.IsDeleted && t.Code == code);
-        if (worker == null)
+        /// <summary>
+        /// Deleted workers cannot log in. The Can* flags are copied from the worker as they are; the
+        /// named permissions come from its WorkerPermission rows.
+        /// </summary>
+        public async Task<Result<AuthWorkerDto>> Login(string code)
         {
-            return Result<AuthWorkerDto>.CreateFail(Constants.EntityNotFound);
-        }
-
-        var authWorker = worker.Adapt<AuthWorkerDto>();
-        authWorker.Permissions = worker.Permissions.Select(t => t.Name).ToList();
-        return Result<AuthWorkerDto>.CreateSuccess(authWorker);
-    }
-
-    /// <summary>
-    /// The page carries the permissions, so a worker edited from it is sent back with them.
-    /// </summary>
-    public async Task<PaginationObject<Worker>> GetWorkers(int currentPage, int pageSize, string searchingString)
-    {
-        var items = dbContext.Workers.Where(t => !t.IsDeleted);
-        if (!string.IsNullOrWhiteSpace(searchingString))
-        {
-            items = items.Where(t => EF.Functions.ILike(t.Name, $"%{searchingString}%"));
-        }
-
-        return new PaginationObject<Worker>
-        {
-            ItemsCount = await items.CountAsync(),
-            Items = await items.OrderBy(t => t.Name).Skip((currentPage - 1) * pageSize).Take(pageSize)
-                .Include(t => t.Permissions).AsNoTracking().ToListAsync()
-        };
-    }
-
-    public async Task<IEnumerable<Worker>> GetAll()
-    {
-        return await dbContext.Workers.AsNoTracking().Where(t => !t.IsDeleted).OrderBy(t => t.Name).ToListAsync();
-    }
-
-    public async Task<IEnumerable<CourierDto>> GetCouriers()
-    {
-        return await dbContext.Workers.AsNoTracking().Where(t => !t.IsDeleted && t.WorkerType == WorkerType.Courier)
-            .Select(t => new CourierDto
+            if (string.IsNullOrWhiteSpace(code))
             {
-                Id = t.Id,
-                Name = t.Name,
-                Photo = t.ImagePath,
-                PhoneNumber = t.PhoneNumber,
-                CarTittle = t.Courier.CarTittle,
-                PlateNumber = t.Courier.CarPlateNumber
-            }).ToListAsync();
-    }
+                return Result<AuthWorkerDto>.CreateFail(Constants.EntityNotFound);
+            }
 
-    public async Task<Result> CreateWorker(WorkerDto dto)
-    {
-        if (await dbContext.Workers.AnyAsync(t => !t.IsDeleted && t.Code == dto.Code))
-        {
-            return Result.CreateFail(Constants.SameWorkerCodeError);
+            var worker = await _dbContext.Workers.AsNoTracking().Include(t => t.Permissions)
+                .FirstOrDefaultAsync(t => !t.IsDeleted && t.Code == code);
+            if (worker == null)
+            {
+                return Result<AuthWorkerDto>.CreateFail(Constants.EntityNotFound);
+            }
+
+            var authWorker = worker.Adapt<AuthWorkerDto>();
+            authWorker.Permissions = worker.Permissions.Select(t => t.Name).ToList();
+            return Result<AuthWorkerDto>.CreateSuccess(authWorker);
         }
 
-        var worker = new Worker { Permissions = new List<WorkerPermission>() };
-        Set(dto, worker);
-        if (dto.ImageBytes is { Length: > 0 })
+        /// <summary>
+        /// The page carries the permissions, so a worker edited from it is sent back with them.
+        /// </summary>
+        public async Task<PaginationObject<Worker>> GetWorkers(int currentPage, int pageSize, string searchingString)
         {
-            (worker.ImagePath, worker.ImageHash) = imageService.SaveImage(dto.ImageBytes, Path.GetExtension(dto.ImageName));
+            var items = _dbContext.Workers.Where(t => !t.IsDeleted);
+            if (!string.IsNullOrWhiteSpace(searchingString))
+            {
+                items = items.Where(t => EF.Functions.ILike(t.Name, $"%{searchingString}%"));
+            }
+
+            return new PaginationObject<Worker>
+            {
+                ItemsCount = await items.CountAsync(),
+                Items = await items.OrderBy(t => t.Name).Skip((currentPage - 1) * pageSize).Take(pageSize)
+                    .Include(t => t.Permissions).AsNoTracking().ToListAsync()
+            };
         }
 
-        dbContext.Workers.Add(worker);
-        await dbContext.SaveChangesAsync();
-        return Result.Success;
-    }
-
-    /// <summary>
-    /// The permissions are replaced wholesale by the ones sent. The image is touched only when
-    /// ImageChanged is set; a change without bytes leaves the worker without an image.
-    /// </summary>
-    public async Task<Result> UpdateWorker(WorkerDto dto)
-    {
-        var worker = await dbContext.Workers.Include(t => t.Permissions).FirstOrDefaultAsync(t => t.Id == dto.Id && !t.IsDeleted);
-        if (worker == null)
+        public async Task<IEnumerable<Worker>> GetAll()
         {
-            return Result.CreateFail(Constants.EntityNotFound);
+            return await _dbContext.Workers.AsNoTracking().Where(t => !t.IsDeleted).OrderBy(t => t.Name).ToListAsync();
         }
 
-        if (await dbContext.Workers.AnyAsync(t => !t.IsDeleted && t.Code == dto.Code && t.Id != dto.Id))
+        public async Task<IEnumerable<CourierDto>> GetCouriers()
         {
-            return Result.CreateFail(Constants.SameWorkerCodeError);
+            return await _dbContext.Workers.AsNoTracking().Where(t => !t.IsDeleted && t.WorkerType == WorkerType.Courier)
+                .Select(t => new CourierDto
+                {
+                    Id = t.Id,
+                    Name = t.Name,
+                    Photo = t.ImagePath,
+                    PhoneNumber = t.PhoneNumber,
+                    CarTittle = t.Courier.CarTittle,
+                    PlateNumber = t.Courier.CarPlateNumber
+                }).ToListAsync();
         }
 
-        dbContext.WorkerPermissions.RemoveRange(worker.Permissions);
-        Set(dto, worker);
-        if (dto.ImageChanged)
+        public async Task<Result> CreateWorker(WorkerDto dto)
         {
-            imageService.DeleteImages(new[] { worker.ImagePath });
-            (worker.ImagePath, worker.ImageHash) = (null, null);
+            if (await _dbContext.Workers.AnyAsync(t => !t.IsDeleted && t.Code == dto.Code))
+            {
+                return Result.CreateFail(Constants.SameWorkerCodeError);
+            }
+
+            var worker = new Worker { Permissions = new List<WorkerPermission>() };
+            Set(dto, worker);
             if (dto.ImageBytes is { Length: > 0 })
             {
-                (worker.ImagePath, worker.ImageHash) = imageService.SaveImage(dto.ImageBytes, Path.GetExtension(dto.ImageName));
+                (worker.ImagePath, worker.ImageHash) = _imageService.SaveImage(dto.ImageBytes, Path.GetExtension(dto.ImageName));
             }
+
+            _dbContext.Workers.Add(worker);
+            await _dbContext.SaveChangesAsync();
+            return Result.Success;
         }
 
-        await dbContext.SaveChangesAsync();
-        return Result.Success;
-    }
-
-    /// <summary>
-    /// Soft delete: the row stays for the orders and shifts that name the worker.
-    /// </summary>
-    public async Task<Result> DeleteWorker(int id)
-    {
-        var worker = await dbContext.Workers.FirstOrDefaultAsync(t => t.Id == id && !t.IsDeleted);
-        if (worker == null)
+        /// <summary>
+        /// The permissions are replaced wholesale by the ones sent. The image is touched only when
+        /// ImageChanged is set; a change without bytes leaves the worker without an image.
+        /// </summary>
+        public async Task<Result> UpdateWorker(WorkerDto dto)
         {
-            return Result.CreateFail(Constants.EntityNotFound);
+            var worker = await _dbContext.Workers.Include(t => t.Permissions).FirstOrDefaultAsync(t => t.Id == dto.Id && !t.IsDeleted);
+            if (worker == null)
+            {
+                return Result.CreateFail(Constants.EntityNotFound);
+            }
+
+            if (await _dbContext.Workers.AnyAsync(t => !t.IsDeleted && t.Code == dto.Code && t.Id != dto.Id))
+            {
+                return Result.CreateFail(Constants.SameWorkerCodeError);
+            }
+
+            _dbContext.WorkerPermissions.RemoveRange(worker.Permissions);
+            Set(dto, worker);
+            if (dto.ImageChanged)
+            {
+                _imageService.DeleteImages(new[] { worker.ImagePath });
+                (worker.ImagePath, worker.ImageHash) = (null, null);
+                if (dto.ImageBytes is { Length: > 0 })
+                {
+                    (worker.ImagePath, worker.ImageHash) = _imageService.SaveImage(dto.ImageBytes, Path.GetExtension(dto.ImageName));
+                }
+            }
+
+            await _dbContext.SaveChangesAsync();
+            return Result.Success;
         }
 
-        worker.IsDeleted = true;
-        await dbContext.SaveChangesAsync();
-        return Result.Success;
-    }
-
-    private static void Set(WorkerDto dto, Worker worker)
-    {
-        worker.Name = dto.Name;
-        worker.Code = dto.Code;
-        worker.SwipeCardCode = dto.SwipeCardCode;
-        worker.Percent = dto.Percent;
-        worker.PhoneNumber = dto.PhoneNumber;
-        worker.WorkerType = dto.WorkerType;
-        worker.Courier = new Courier { CarTittle = dto.CarTitle, CarPlateNumber = dto.CarPlate };
-        foreach (var permission in dto.Permissions ?? Enumerable.Empty<string>())
+        /// <summary>
+        /// Soft delete: the row stays for the orders and shifts that name the worker.
+        /// </summary>
+        public async Task<Result> DeleteWorker(int id)
         {
-            worker.Permissions.Add(new WorkerPermission { Name = permission });
+            var worker = await _dbContext.Workers.FirstOrDefaultAsync(t => t.Id == id && !t.IsDeleted);
+            if (worker == null)
+            {
+                return Result.CreateFail(Constants.EntityNotFound);
+            }
+
+            worker.IsDeleted = true;
+            await _dbContext.SaveChangesAsync();
+            return Result.Success;
+        }
+
+        private static void Set(WorkerDto dto, Worker worker)
+        {
+            worker.Name = dto.Name;
+            worker.Code = dto.Code;
+            worker.SwipeCardCode = dto.SwipeCardCode;
+            worker.Percent = dto.Percent;
+            worker.PhoneNumber = dto.PhoneNumber;
+            worker.WorkerType = dto.WorkerType;
+            worker.Courier = new Courier { CarTittle = dto.CarTitle, CarPlateNumber = dto.CarPlate };
+            foreach (var permission in dto.Permissions ?? Enumerable.Empty<string>())
+            {
+                worker.Permissions.Add(new WorkerPermission { Name = permission });
+            }
         }
     }
 }
