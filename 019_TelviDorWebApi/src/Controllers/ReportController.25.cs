@@ -33,11 +33,26 @@ namespace TelviDor.WebApi.Controllers
             decimal Paid(ReportOrderV2 order, PaymentType type) => order.Payments.Where(p => types.GetValueOrDefault(p.PaymentMethodId) == type).Sum(p => p.Amount);
             var items = report.Items.Select(t => new ReportPaymentModel
             {
-                OrderId = t.OrderId, OrderNumber = t.OrderNumber, OrderType = t.OrderType, ExternalOrderType = t.ExternalOrderType,
-                Total = t.Total, TotalDiscount = t.TotalDiscount, TotalCash = Paid(t, PaymentType.Cash), TotalCard = Paid(t, PaymentType.Card),
-                PayedTotal = t.Payments.Sum(p => p.Amount), Created = t.CreatedAt, Closed = t.ClosedAt, Canceled = t.IsCanceled,
-                WorkerCreatedId = t.WorkerCreatedId, WorkeClosedId = t.WorkerClosedId, TableModelId = t.TableId, TableTitle = t.TableTitle,
-                HallId = t.HallId ?? 0, HasDebt = t.IsDebt, FullyPayedDebt = t.IsDebtPayed, WorkerShiftId = t.WorkerShiftId
+                OrderId = t.OrderId,
+                OrderNumber = t.OrderNumber,
+                OrderType = t.OrderType,
+                ExternalOrderType = t.ExternalOrderType,
+                Total = t.Total,
+                TotalDiscount = t.TotalDiscount,
+                TotalCash = Paid(t, PaymentType.Cash),
+                TotalCard = Paid(t, PaymentType.Card),
+                PayedTotal = t.Payments.Sum(p => p.Amount),
+                Created = t.CreatedAt,
+                Closed = t.ClosedAt,
+                Canceled = t.IsCanceled,
+                WorkerCreatedId = t.WorkerCreatedId,
+                WorkeClosedId = t.WorkerClosedId,
+                TableModelId = t.TableId,
+                TableTitle = t.TableTitle,
+                HallId = t.HallId ?? 0,
+                HasDebt = t.IsDebt,
+                FullyPayedDebt = t.IsDebtPayed,
+                WorkerShiftId = t.WorkerShiftId
             }).ToList();
             var payed = items.Where(t => !t.Canceled).ToList();
             var ids = payed.Select(t => t.OrderId).ToList();
@@ -66,17 +81,33 @@ namespace TelviDor.WebApi.Controllers
         public async Task<CategoryReportRoot> GenerateCategoriesReport([FromQuery] CategoryReportQuery query, int currentPage, int pageSize)
         {
             var sold = await GetBaseCategoryQuery(query).GroupBy(x => new { x.Product.ProductCategoryId, x.Product.ProductCategory.Title })
-                .Select(x => new CategoryReportModel { CategoryId = x.Key.ProductCategoryId, Title = x.Key.Title, OrderedCount = x.Sum(t => t.Count),
-                    Total = x.Sum(t => t.Total), SelfPrice = x.Sum(t => t.SelfPrice * t.Count) })
+                .Select(x => new CategoryReportModel
+                {
+                    CategoryId = x.Key.ProductCategoryId,
+                    Title = x.Key.Title,
+                    OrderedCount = x.Sum(t => t.Count),
+                    Total = x.Sum(t => t.Total),
+                    SelfPrice = x.Sum(t => t.SelfPrice * t.Count)
+                })
                 .ToListAsync();
             var returned = await GetBaseReturnCategoryQuery(query).GroupBy(x => new { x.Product.ProductCategoryId, x.Product.ProductCategory.Title })
-                .Select(x => new CategoryReportModel { CategoryId = x.Key.ProductCategoryId, Title = x.Key.Title, ReturnedQty = x.Sum(t => t.Quantity),
-                    ReturnedTotal = x.Sum(t => Math.Abs(t.Amount)) })
+                .Select(x => new CategoryReportModel
+                {
+                    CategoryId = x.Key.ProductCategoryId,
+                    Title = x.Key.Title,
+                    ReturnedQty = x.Sum(t => t.Quantity),
+                    ReturnedTotal = x.Sum(t => Math.Abs(t.Amount))
+                })
                 .ToListAsync();
             var categories = sold.Concat(returned).GroupBy(t => t.CategoryId).Select(t => new CategoryReportModel
             {
-                CategoryId = t.Key, Title = t.First().Title, OrderedCount = t.Sum(f => f.OrderedCount), Total = t.Sum(f => f.Total),
-                SelfPrice = t.Sum(f => f.SelfPrice), ReturnedQty = t.Sum(f => f.ReturnedQty), ReturnedTotal = t.Sum(f => f.ReturnedTotal)
+                CategoryId = t.Key,
+                Title = t.First().Title,
+                OrderedCount = t.Sum(f => f.OrderedCount),
+                Total = t.Sum(f => f.Total),
+                SelfPrice = t.Sum(f => f.SelfPrice),
+                ReturnedQty = t.Sum(f => f.ReturnedQty),
+                ReturnedTotal = t.Sum(f => f.ReturnedTotal)
             }).OrderBy(t => t.Title).ToList();
             return new CategoryReportRoot
             {
@@ -93,7 +124,13 @@ namespace TelviDor.WebApi.Controllers
         public Task<List<ProductOrderedModel>> GenerateProductsReport(DateTime from, DateTime to)
             => _dbContext.OrderItems.Where(x => x.Order.Closed >= from && x.Order.Closed <= to).OnlyPayed()
                 .GroupBy(x => new { x.ProductId, x.Product.Title })
-                .Select(x => new ProductOrderedModel { Id = x.Key.ProductId, Title = x.Key.Title, OrderedCount = x.Sum(t => t.Count), Total = x.Sum(t => t.Total) })
+                .Select(x => new ProductOrderedModel
+                {
+                    Id = x.Key.ProductId,
+                    Title = x.Key.Title,
+                    OrderedCount = x.Sum(t => t.Count),
+                    Total = x.Sum(t => t.Total)
+                })
                 .OrderByDescending(x => x.Total)
                 .ToListAsync();
 
@@ -111,13 +148,26 @@ namespace TelviDor.WebApi.Controllers
                 .WhereIf(transactionType >= 0, x => x.PaymentTransactionType == type);
             var rows = query.OrderByDescending(x => x.CreatedAt).Select(x => new PaymentTransactionReport
             {
-                Id = x.Id, CreatedAt = x.CreatedAt, Comment = x.Comment, Amount = x.Amount, PaymentTransactionType = x.PaymentTransactionType,
-                CreatedWorkerId = x.CreatedWorkerId, CreatedWorkerName = x.CreatedWorker.Name,
-                AssignedToWorkerId = x.AssignedToWorkerId, AssignedToWorkerName = x.AssignedToWorker.Name,
-                PaymentTransactionCategoryItem = new PaymentTransactionCategoryItemDto { Id = x.PaymentTransactionCategoryItemId,
-                    PaymentTransactionCategoryId = x.PaymentTransactionCategoryItem.PaymentTransactionCategoryId, Title = x.PaymentTransactionCategoryItem.Title },
-                PaymentTransactionCategory = new PaymentTransactionCategoryDto { Id = x.PaymentTransactionCategoryItem.PaymentTransactionCategoryId,
-                    Title = x.PaymentTransactionCategoryItem.PaymentTransactionCategory.Title }
+                Id = x.Id,
+                CreatedAt = x.CreatedAt,
+                Comment = x.Comment,
+                Amount = x.Amount,
+                PaymentTransactionType = x.PaymentTransactionType,
+                CreatedWorkerId = x.CreatedWorkerId,
+                CreatedWorkerName = x.CreatedWorker.Name,
+                AssignedToWorkerId = x.AssignedToWorkerId,
+                AssignedToWorkerName = x.AssignedToWorker.Name,
+                PaymentTransactionCategoryItem = new PaymentTransactionCategoryItemDto
+                {
+                    Id = x.PaymentTransactionCategoryItemId,
+                    PaymentTransactionCategoryId = x.PaymentTransactionCategoryItem.PaymentTransactionCategoryId,
+                    Title = x.PaymentTransactionCategoryItem.Title
+                },
+                PaymentTransactionCategory = new PaymentTransactionCategoryDto
+                {
+                    Id = x.PaymentTransactionCategoryItem.PaymentTransactionCategoryId,
+                    Title = x.PaymentTransactionCategoryItem.PaymentTransactionCategory.Title
+                }
             });
             var income = await query.Where(x => x.PaymentTransactionType == PaymentTransactionType.Income).SumAsync(x => x.Amount);
             var outcome = await query.Where(x => x.PaymentTransactionType == PaymentTransactionType.Outcome).SumAsync(x => x.Amount);
@@ -147,8 +197,14 @@ namespace TelviDor.WebApi.Controllers
             {
                 Items = await (ignorePagination ? page : page.Skip((currentPage - 1) * pageSize).Take(pageSize)).Select(x => new CallCenterReportModel
                 {
-                    OrderId = x.Id, Created = x.Created, IsCanceled = x.IsCanceled, Total = x.Total, FoodPointId = x.FoodPointId,
-                    PhoneNumber = x.Customer.PhoneNumber, Address = x.CustomerAddress.Address, WorkerId = x.WorkerCreateId ?? 0,
+                    OrderId = x.Id,
+                    Created = x.Created,
+                    IsCanceled = x.IsCanceled,
+                    Total = x.Total,
+                    FoodPointId = x.FoodPointId,
+                    PhoneNumber = x.Customer.PhoneNumber,
+                    Address = x.CustomerAddress.Address,
+                    WorkerId = x.WorkerCreateId ?? 0,
                     WorkerFIO = _dbContext.Workers.Where(w => w.Id == x.WorkerCreateId).Select(w => w.Name).FirstOrDefault(),
                     WorkerTotal = x.Total * x.WorkerCreatedPercent / 100
                 }).ToListAsync(),
@@ -165,7 +221,13 @@ namespace TelviDor.WebApi.Controllers
         [HttpGet("call-center-detail/{orderId}")]
         public Task<List<CallCenterReportModelDetail>> GenerateCallCenterOrderDetail(int orderId)
             => _dbContext.OrderItems.Where(x => x.OrderId == orderId)
-                .Select(x => new CallCenterReportModelDetail { ProductTitle = x.Product.Title, Count = (double)x.Count, Price = x.Price, Total = x.Total })
+                .Select(x => new CallCenterReportModelDetail
+                {
+                    ProductTitle = x.Product.Title,
+                    Count = (double)x.Count,
+                    Price = x.Price,
+                    Total = x.Total
+                })
                 .ToListAsync();
 
         /// <summary>
@@ -176,8 +238,18 @@ namespace TelviDor.WebApi.Controllers
         {
             var items = await CallCenterOrders(from, to).Where(x => !x.IsCanceled).SelectMany(x => x.OrderItems)
                 .GroupBy(x => new { x.Order.FoodPointId, x.ProductId, x.Product.ProductCategoryId, x.Product.Title })
-                .Select(x => new { x.Key.FoodPointId, Product = new ProductGroupedInCategory { ProductId = x.Key.ProductId,
-                    CategoryId = x.Key.ProductCategoryId, ProductTitle = x.Key.Title, Count = x.Sum(t => t.Count), Total = x.Sum(t => t.Total) } })
+                .Select(x => new
+                {
+                    x.Key.FoodPointId,
+                    Product = new ProductGroupedInCategory
+                    {
+                        ProductId = x.Key.ProductId,
+                        CategoryId = x.Key.ProductCategoryId,
+                        ProductTitle = x.Key.Title,
+                        Count = x.Sum(t => t.Count),
+                        Total = x.Sum(t => t.Total)
+                    }
+                })
                 .ToListAsync();
             var categories = await _dbContext.ProductCategories.ToDictionaryAsync(t => t.Id, t => t.Title);
             return items.GroupBy(t => t.FoodPointId).Select(t => new FoodPointGrouped
