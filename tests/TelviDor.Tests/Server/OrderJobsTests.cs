@@ -353,7 +353,7 @@ namespace TelviDor.Tests.Server
         public async Task QuavonoCreateAndPay_KeepsTheCloudOrderId_ThatLaterCallsName()
         {
             var menu = await NewMenu();
-            await Db(db => db.Products.Where(t => t.Id == menu.Soup).ExecuteUpdateAsync(s => s.SetProperty(t => t.Icps, "10101001001000000")));
+            await fixture.Services.Db(db => db.Products.Where(t => t.Id == menu.Soup).ExecuteUpdateAsync(s => s.SetProperty(t => t.Icps, "10101001001000000")));
             // The cloud numbers the order it pays as 5000 + the order's own id.
             using var cloud = new LocalHost((request, body) => LocalHost.Json(request.Url.AbsolutePath.EndsWith("create-and-pay/")
                 ? new { Success = true, Value = new { OrderId = 5000 + (int)Newtonsoft.Json.Linq.JObject.Parse(body)["Order"]["Id"], EvnovikOrderId = "e", PaymentStatus = "success" } }
@@ -431,12 +431,12 @@ namespace TelviDor.Tests.Server
             var (workerId, closedShift) = await fixture.Services.OpenShiftOfNewWorker();
             var cash = await fixture.Services.MethodId(AppData.Cash);
             var order = await NewOrder(OrderType.TakeAway, menu.Soup, 1, more: o => { o.WorkerShiftId = closedShift; o.OrderPayments = new List<OrderPayment> { new() { PaymentMethodId = cash, PaymentAmount = 10000, IsPrepay = true } }; });
-            await Db(db => db.WorkerShifts.Where(t => t.Id == closedShift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
+            await fixture.Services.Db(db => db.WorkerShifts.Where(t => t.Id == closedShift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
             var terminal = await fixture.Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
             var newShift = (await fixture.Services.Use<IShiftService, Result<ActiveShiftDto>>(s => s.OpenWorkerShift(workerId, terminal.Token, 0m))).Value.Id;
 
             Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CancelOrder(order.Id, null), workerId));
-            var correction = await Db(db => db.AccountTransactions.AsNoTracking().SingleAsync(t => t.TransactionModelId == order.Id && t.TransactionType == PaymentTransactionType.OrderCorrectionOutcome));
+            var correction = await fixture.Services.Db(db => db.AccountTransactions.AsNoTracking().SingleAsync(t => t.TransactionModelId == order.Id && t.TransactionType == PaymentTransactionType.OrderCorrectionOutcome));
             Assert.Equal((10000m, newShift, closedShift), (correction.Amount, correction.WorkerShiftId, correction.FromWorkerShiftId));
         }
 
