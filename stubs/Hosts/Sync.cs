@@ -13,6 +13,8 @@
 // food point's answer, PUT {id}/cancel marks it canceled, GET {id}/status?version= answers Pending until an answer for
 // that version came, then OK with its order number or Rejected with its error; GET filter/ pages the kept orders by
 // order number and customer phone (with or without a leading '+').
+// PUT api/v1/callCenterOrder/assign-courier and unassign-courier keep the courier's orders sent (a GET gives them back)
+// and answer {Success: true}.
 // The lists the program reads (api/v1/worker/, paymentMethod/list, ...) answer an array of what was sent there, also
 // when one item was sent.
 using System.Collections.Concurrent;
@@ -125,6 +127,11 @@ public static class Sync
                 ["items_count"] = found.Count,
                 ["pages_count"] = (found.Count + size - 1) / size
             });
+        });
+        app.MapPut("/sync/api/v1/callCenterOrder/{action:regex(^(assign|unassign)-courier$)}", async (string action, HttpRequest request) =>
+        {
+            store.Add("api/v1/callCenterOrder/" + action, await Store.ReadBody(request));
+            return Results.Json(new JsonObject { ["Success"] = true });
         });
         store.MapEcho(app.MapGroup("/sync"), "api/v1/worker", "api/v1/worker/all-dto", "api/v1/category", "api/v1/paymentMethod/list",
             "api/v1/paymentTransactionCategory/list", "api/v1/ingredientCategory/list", "api/v1/ingredient/list2", "api/v1/recipe/list",
