@@ -192,16 +192,11 @@ namespace TelviDor.Tests.Server
             await fixture.Call<TerminalController, IActionResult>(c => c.RegisterOrUpdate(new TerminalInfoDto { Token = token, OSName = "Windows 11" }));
             // Inventory sheets other tests leave without a warehouse cannot be mapped for the cloud; they are set aside.
             await Services.Db(db => db.InventoryWriteoffs.Where(t => t.WarehouseId == null).ExecuteUpdateAsync(s => s.SetProperty(t => t.NeedSync, false)));
-            using var cloud = new LocalHost((_, _) => LocalHost.Json(new { Id = 0 }));
-            var configuration = Services.GetRequiredService<IConfiguration>();
-            var url = configuration["SynchronizationOption:Url"];
-            configuration["SynchronizationOption:Url"] = cloud.Url + "api/v1/";
-            try
+            await using (new Cloud(Services, (_, _) => new { Id = 0 }))
             {
                 using var scope = fixture.CreateScope();
                 Assert.True((await scope.ServiceProvider.GetRequiredService<ISynchronizationSender>().SendAllStoredData()).IsSuccess);
             }
-            finally { configuration["SynchronizationOption:Url"] = url; }
             Assert.False(await Services.Db(db => db.Terminals.Where(t => t.Token == token).Select(t => t.NeedSync).SingleAsync()));
         }
 
