@@ -355,14 +355,9 @@ namespace TelviDor.Tests.Server
             var menu = await NewMenu();
             await fixture.Services.Db(db => db.Products.Where(t => t.Id == menu.Soup).ExecuteUpdateAsync(s => s.SetProperty(t => t.Icps, "10101001001000000")));
             // The cloud numbers the order it pays as 5000 + the order's own id.
-            using var cloud = new LocalHost((request, body) => LocalHost.Json(request.Url.AbsolutePath.EndsWith("create-and-pay/")
-                ? new { Success = true, Value = new { OrderId = 5000 + (int)Newtonsoft.Json.Linq.JObject.Parse(body)["Order"]["Id"], EvnovikOrderId = "e", PaymentStatus = "success" } }
-                : new { Success = true }));
-            using var scope = fixture.CreateScope();
-            var api = new TelviDor.Synchronization.Api.Services.SynchronizationOrderApiService(new TelviDor.Synchronization.Api.SynchronizationHttpClient(cloud.CreateClient("")),
-                scope.ServiceProvider.GetRequiredService<Microsoft.Extensions.Logging.ILogger<TelviDor.Synchronization.Api.Services.SynchronizationOrderApiService>>());
-            var manager = ActivatorUtilities.CreateInstance<TelviDor.WebApi.Services.DesktopOrderManager>(scope.ServiceProvider,
-                ActivatorUtilities.CreateInstance<TelviDor.WebApi.Services.QuavonoManager>(scope.ServiceProvider, api));
+            await using var cloud = new Cloud(fixture.Services, (path, body) => path.EndsWith("create-and-pay/")
+                ? new { Success = true, Value = new { OrderId = 5000 + (int)body["Order"]["Id"], EvnovikOrderId = "e", PaymentStatus = "success" } }
+                : new { Success = true });
             var dto = new CreateOrderDto
             {
                 OrderType = OrderType.TakeAway, ItemTotal = 100, Total = 100, IsQuavono = true,
@@ -370,7 +365,7 @@ namespace TelviDor.Tests.Server
                 OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
             };
 
-            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto), 1, null, manager);
+            var result = await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto));
 
             var id = Value<CreatedOrUpdatedOrderResult>(result).Value.OrderId;
             Assert.Equal(5000 + id, (await Load(id)).ArticulId);
@@ -403,10 +398,7 @@ namespace TelviDor.Tests.Server
         public async Task CreateOrder_WithNoor_KeepsTheDeliveryPrice()
         {
             var menu = await NewMenu();
-            using var noor = new LocalHost((_, _) => LocalHost.Json(new { Success = true, Value = new { OnlineOrderId = 7, NoorOrderId = "n-7", NoorDisplayId = "7" } }));
-            var configuration = fixture.Services.GetRequiredService<IConfiguration>();
-            var url = configuration["SynchronizationOption:Url"];
-            configuration["SynchronizationOption:Url"] = noor.Url + "api/v1/";
+            await using var noor = new Cloud(fixture.Services, (_, _) => new { Success = true, Value = new { OnlineOrderId = 7, NoorOrderId = "n-7", NoorDisplayId = "7" } });
             var dto = new CreateOrderDto
             {
                 OrderType = OrderType.Delivery, DeliverPrice = 19000, ItemTotal = 100, Total = 100,
@@ -414,12 +406,9 @@ namespace TelviDor.Tests.Server
                 DeliveryAggregator = new DeliveryAggregatorDto(DeliveryAggregatorType.Noor, true, "door 2", null, "cash"),
                 OrderItems = new[] { new OrderitemDto { ProductId = menu.Soup, Count = 1, Price = 100, Total = 100 } }
             };
-            try
-            {
-                var created = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto)));
-                Assert.Equal(19000m, (await Load(created.Value.OrderId)).DeliverPrice);
-            }
-            finally { configuration["SynchronizationOption:Url"] = url; }
+
+            var created = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(dto)));
+            Assert.Equal(19000m, (await Load(created.Value.OrderId)).DeliverPrice);
         }
 
         // An open order prepaid 10000 in its worker's shift, which is then closed: cancelling it in the worker's
