@@ -157,5 +157,25 @@ namespace TelviDor.Tests.Server
             Assert.True(await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.Closed != DateTime.MinValue && t.SendedToTax).FirstAsync()));
             Assert.Equal(new[] { (1, 90000L, 0L) }, _receipts);
         }
+
+        // An order of two plovs of 450 paid through Quavono: completing it closes it, and its receipt of 900 is given
+        // on the cashier's register.
+        [Fact]
+        public async Task Complete_OfAQuavonoPaidOrder_ClosesIt_WithItsReceipt()
+        {
+            var (workerId, _) = await fixture.Services.OpenShiftOfNewWorker();
+            var device = await fixture.Services.Add(new VCRDevice { Title = "Kassa", Token = Guid.NewGuid().ToString(), IpAddress = "10.0.0.11", Url = _register.Url });
+            var quavono = await fixture.Services.MethodId("C4AAD2B3-8D99-4BD2-9647-8806136556CF");
+            var order = await fixture.Services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, OrderItems = new[] { AppData.Item(await fixture.Services.AddProduct(450m), 2) }, OrderPayments = new[] { AppData.Pay(quavono, 900m) }
+            });
+            await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).ExecuteUpdateAsync(s => s.SetProperty(t => t.ExternalPaymentStatus, ExternalPaymentStatus.Paid)));
+            Assert.IsType<OkObjectResult>(await Controller<ShiftController>(workerId, device, c => c.OpenZReport()));
+
+            Assert.IsType<OkObjectResult>(await Controller<OrderV3Controller>(workerId, device, c => c.FastCompleteOrder(order.OrderId)));
+            Assert.True(await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.Closed != DateTime.MinValue && t.SendedToTax).FirstAsync()));
+            Assert.Equal(new[] { (1, 0L, 90000L) }, _receipts);
+        }
     }
 }

@@ -2,7 +2,7 @@ namespace TelviDor.Domain.Enumerations
 {
     /// <summary>
     /// State of a payment made outside the register (online, QR). Paid orders are those with 0 or
-    /// 2; the other names the code uses are aliases of these stages.
+    /// 2. Closed has a value of its own; the other names the code uses are aliases of these stages.
     /// </summary>
     public enum ExternalPaymentStatus
     {
@@ -12,6 +12,7 @@ namespace TelviDor.Domain.Enumerations
         Canceled = 3,
         WaitingForSettlement = 4,
         NeedRefund = 5,
+        Closed = 6,
         NotSet = None,
         Created = NotPayed,
         Waiting = NotPayed,
@@ -31,7 +32,6 @@ namespace TelviDor.Domain.Enumerations
         Confirmed = Paid,
         Confiremd = Paid,
         Approved = Paid,
-        Closed = Paid,
         Failed = Canceled,
     }
 }
