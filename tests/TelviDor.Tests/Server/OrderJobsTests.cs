@@ -440,5 +440,26 @@ namespace TelviDor.Tests.Server
             var reset = await Load(order.Id);
             Assert.Equal(((int?)null, DateTime.MinValue), (reset.CourierId, reset.DeliverStart));
         }
+
+        // A Noor delivery order with delivery price 19000, updated from the desktop to items 52000 + 18000, keeps that price.
+        [Fact]
+        public async Task UpdateOrder_WithNoor_KeepsTheDeliveryPrice()
+        {
+            var (plov, salad) = (await fixture.Services.AddProduct(52000m), await fixture.Services.AddProduct(18000m));
+            await using var noor = new Cloud(fixture.Services, (_, _) => new { Success = true, Value = new { OnlineOrderId = 8, NoorOrderId = "n-8", NoorDisplayId = "8" } });
+            var aggregator = new DeliveryAggregatorDto(DeliveryAggregatorType.Noor, true, "door 2", null, "cash");
+            var created = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateOrder(new CreateOrderDto
+            {
+                OrderType = OrderType.Delivery, DeliverPrice = 19000, ItemTotal = 52000, Total = 52000, DeliveryAggregator = aggregator,
+                CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770025", CustomerAddress = "Yunusobod 4", Latitude = "41.5", Longitude = "69.3" },
+                OrderItems = new[] { AppData.Item(plov, 1) }
+            })));
+            var kept = AppData.Item(plov, 1);
+            kept.OrderItemId = (await Load(created.Value.OrderId)).OrderItems.Single().Id;
+
+            var updated = await fixture.Call<OrderV3Controller, IActionResult>(c => c.UpdateOrder(new UpdateOrderDto { OrderId = created.Value.OrderId, DeliverPrice = 19000, ItemTotal = 70000, Total = 70000, DeliveryAggregator = aggregator, OrderItems = new[] { kept, AppData.Item(salad, 1) } }));
+            Assert.IsType<OkObjectResult>(updated);
+            Assert.Equal(19000m, (await Load(created.Value.OrderId)).DeliverPrice);
+        }
     }
 }

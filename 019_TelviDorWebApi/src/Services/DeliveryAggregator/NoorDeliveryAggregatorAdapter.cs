@@ -57,7 +57,8 @@ public sealed class NoorDeliveryAggregatorAdapter : IDeliveryAggregatorProvider
             OnlineOrderId = result.Value.OnlineOrderId,
             ExternalOrderId = result.Value.NoorOrderId,
             ExternalDisplayId = result.Value.NoorDisplayId,
-            Stage = result.Value.Stage
+            Stage = result.Value.Stage,
+            DeliveryPrice = updatedOrderResponse.DeliverPrice
         };
         return Result<DeliveryOrderCreatedResponse>.CreateSuccess(response);
     }
