@@ -2,8 +2,11 @@
 // Answers {Success, Error, ErrorCode, Value}. The price and the times are computed from the delivery address sent:
 // price 5000 plus 2000 per started kilometre from the restaurant (Courier.Origin), courier at the restaurant in 10
 // minutes, at the customer 3 minutes per kilometre later; an address without coordinates is refused. POST create keeps
-// the order under a new online id (stage Created); POST cancel?onlineOrderId= cancels a kept order. GET on the prefix
-// lists them.
+// the order under a new online id (stage Created); POST update?onlineOrderId= keeps the address, items and comments
+// sent in place of a kept order's; GET detail?onlineOrderId= gives a kept order: its stage, the restaurant and the
+// customer's address, the price of its address (Total and Order) and the sum of its items (Products), its distance in
+// metres; POST cancel?onlineOrderId= cancels a kept order and POST reorder?onlineOrderId= puts a cancelled one back to
+// stage Created. GET on the prefix lists them.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Text.Json.Nodes;
@@ -48,6 +51,47 @@ public static class Noor
             if (!orders.TryGetValue(onlineOrderId, out var order)) return Answer(null, $"order {onlineOrderId} not found");
             order["Created"]!["Stage"] = 3;
             return Answer(null);
+        });
+        app.MapPost(path + "/update", async (int onlineOrderId, HttpRequest request) =>
+        {
+            if (!orders.TryGetValue(onlineOrderId, out var kept)) return Answer(null, $"order {onlineOrderId} not found");
+            var order = (JsonObject)await Store.ReadBody(request);
+            if (Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]) == null)
+                return Answer(null, "address without coordinates");
+            order["Created"] = kept["Created"]!.DeepClone();
+            orders[onlineOrderId] = order;
+            return Answer(order["Created"].DeepClone());
+        });
+        app.MapGet(path + "/detail", (int onlineOrderId) =>
+        {
+            if (!orders.TryGetValue(onlineOrderId, out var order)) return Answer(null, $"order {onlineOrderId} not found");
+            var destination = order["DeliveryAddress"]!.DeepClone();
+            destination["Comment"] = order["CommentToDestination"]?.DeepClone();
+            destination["Client"] = order["Client"]?.DeepClone();
+            var km = Courier.Kilometres(destination["Latitude"], destination["Longitude"])!.Value;
+            return Answer(new JsonObject
+            {
+                ["Id"] = onlineOrderId, ["DisplayId"] = onlineOrderId, ["Stage"] = order["Created"]!["Stage"]!.DeepClone(), ["PaymentType"] = order["PaymentType"]?.DeepClone(),
+                ["Origin"] = new JsonObject
+                {
+                    ["Address"] = FormattableString.Invariant($"{Courier.OriginLatitude}, {Courier.OriginLongitude}"),
+                    ["Comment"] = order["CommentToOrigin"]?.DeepClone(), ["Client"] = new JsonObject()
+                },
+                ["Destination"] = destination,
+                ["Pricing"] = new JsonObject
+                {
+                    ["Total"] = Courier.Price(km), ["Order"] = Courier.Price(km),
+                    ["Products"] = (int)(order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0)
+                },
+                ["Distance"] = new JsonObject { ["Order"] = (int)(km * 1000) }
+            });
+        });
+        app.MapPost(path + "/reorder", (int onlineOrderId) =>
+        {
+            if (!orders.TryGetValue(onlineOrderId, out var order)) return Answer(null, $"order {onlineOrderId} not found");
+            if ((int)order["Created"]!["Stage"] == 0) return Answer(null, $"order {onlineOrderId} is not cancelled");
+            order["Created"]["Stage"] = 0;
+            return Answer(order["Created"].DeepClone());
         });
         app.MapGet(path, () => Results.Json(new JsonArray(orders.Values.Select(t => t.DeepClone()).ToArray())));
     }

@@ -2,7 +2,9 @@
 // Answers in its envelope {Error, ErrorCode, Value} (no Error means success). The delivery price is computed from the
 // address sent: 5000 plus 2000 per started kilometre from the restaurant (Courier.Origin); an address without
 // coordinates is refused. POST create keeps the order under a new online id and answers it with the price and the sum
-// of its items; POST cancel?onlineOrderId= cancels a kept order (404 for an unknown one). GET on the prefix lists them.
+// of its items; POST update?onlineOrderId= keeps the address and items sent in place of a kept order's and answers it
+// priced again the same way; POST cancel?onlineOrderId= cancels a kept order (both 404 for an unknown one). GET on the
+// prefix lists them.
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
 
@@ -45,6 +47,19 @@ public static class Yumio
             order["Created"]!["Status"] = "canceled";
             order["Created"]["Stage"] = 0;
             return Answer(null);
+        });
+        app.MapPost(path + "/update", async (int onlineOrderId, HttpRequest request) =>
+        {
+            if (!orders.TryGetValue(onlineOrderId, out var kept)) return Results.NotFound();
+            var order = (JsonObject)await Store.ReadBody(request);
+            var km = Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]);
+            if (km == null) return Answer(null, "address without coordinates");
+            var price = Courier.Price(km.Value);
+            order["Created"] = kept["Created"]!.DeepClone();
+            order["Created"]["DeliveryPrice"] = price;
+            order["Created"]["TotalSum"] = price + (order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0);
+            orders[onlineOrderId] = order;
+            return Answer(order["Created"].DeepClone());
         });
         app.MapGet(path, () => Results.Json(new JsonArray(orders.Values.Select(t => t.DeepClone()).ToArray())));
     }
