@@ -678,11 +678,6 @@ namespace TelviDor.WebApi.Controllers
                 }
 
                 await HandleRecipeWhenUpdateProduct(productDto);
-
-                if (existedProduct.IsCombo && productDto.ProductComboItemsId.Any())
-                {
-                    await _dbContext.RecalculateComboByMainProductsId(new int[] { existedProduct.Id });
-                }
             }
 
             //есть вероятность, что продукт пришел с других таргетов
@@ -700,6 +695,11 @@ namespace TelviDor.WebApi.Controllers
             // This single save commits the photo, combo, printer and property changes together. It
             // is not wrapped in an explicit transaction.
             await _dbContext.SaveChangesAsync();
+
+            if (_applicationStateProvider.SynchronizationType == SynchronizationType.None && existedProduct.IsCombo && productDto.ProductComboItemsId.Any())
+            {
+                await _dbContext.RecalculateComboByMainProductsId(new int[] { existedProduct.Id });
+            }
 
             _logger.LogInformation($"Product Updated {existedProduct.Id}\n" +
                 $"{existedProduct.Title} --- {productDto.Title}\n" +

@@ -8,6 +8,7 @@ using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.DTO;
+using TelviDor.Shared.Models;
 using TelviDor.Shared.Request;
 using TelviDor.Shared.Responses;
 using TelviDor.Synchronization.Api.Contracts;
@@ -262,6 +263,28 @@ namespace TelviDor.Tests.Server
 
             var all = await fixture.Call<WarehouseController, IEnumerable<IngredienWarehouseCountDto>>(c => c.GetWarehouseAndCurrentCount(0));
             Assert.Equal(new[] { (first, 4m), (second.Id, 6m) }, all.Where(t => t.Ingredient.Id == ingredient).Select(t => (t.WarehouseId, t.Count)).OrderBy(t => t.Count));
+        }
+
+        [Fact]
+        public async Task Combo_EditedToOtherItems_TakesTheSelfPriceOfItsNewItems()
+        {
+            var category = await fixture.Services.Add(new ProductCategory { Title = "Combo-" + _tag, InSale = true });
+            var warehouse = await fixture.Services.Add(new Warehouse { Title = "W-" + _tag });
+            Task<Product> Item(string title, decimal selfPrice) => fixture.Services.Add(new Product { Title = title + "-" + _tag, SelfPrice = selfPrice, ProductCategoryId = category.Id });
+            var (borscht, bread, salad) = (await Item("Borscht", 9500m), await Item("Bread", 700m), await Item("Salad", 3000m));
+            Task<Product> Combo() => fixture.Services.Db(db => db.Products.AsNoTracking().SingleAsync(t => t.Title == "Combo-" + _tag));
+
+            // What the desktop app sends: the combo's items as id and count; the edit carries the self price it showed.
+            var combo = new ProductDto { Title = "Combo-" + _tag, IsCombo = true, ProductCategoryId = category.Id, WarehouseId = warehouse.Id, PrintersIds = new int[0], ProductComboItemsId = new[] { new IdAndCount<decimal> { Id = borscht.Id, Count = 1 }, new IdAndCount<decimal> { Id = bread.Id, Count = 3 }, new IdAndCount<decimal> { Id = salad.Id, Count = 1 } } };
+            await fixture.Call<ProductController, IActionResult>(c => c.CreateProduct(combo));
+            var created = await Combo();
+            Assert.Equal(borscht.SelfPrice + 3 * bread.SelfPrice + salad.SelfPrice, created.SelfPrice);
+
+            combo.Id = created.Id;
+            combo.SelfPrice = created.SelfPrice;
+            combo.ProductComboItemsId = new[] { new IdAndCount<decimal> { Id = borscht.Id, Count = 2 }, new IdAndCount<decimal> { Id = bread.Id, Count = 1 } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<ProductController, IActionResult>(c => c.UpdateProduct(combo)));
+            Assert.Equal(2 * borscht.SelfPrice + bread.SelfPrice, (await Combo()).SelfPrice);
         }
     }
 }
