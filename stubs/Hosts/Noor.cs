@@ -39,7 +39,7 @@ public static class Noor
         app.MapPost(path + "/create", async (HttpRequest request) =>
         {
             var order = (JsonObject)await Store.ReadBody(request);
-            if (Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]) == null)
+            if (Courier.Kilometres(order) == null)
                 return Answer(null, "address without coordinates");
             var id = store.NextId();
             order["Created"] = new JsonObject { ["OnlineOrderId"] = id, ["Stage"] = 0, ["NoorOrderId"] = Guid.NewGuid().ToString(), ["NoorDisplayId"] = id.ToString(CultureInfo.InvariantCulture) };
@@ -56,7 +56,7 @@ public static class Noor
         {
             if (!orders.TryGetValue(onlineOrderId, out var kept)) return Answer(null, $"order {onlineOrderId} not found");
             var order = (JsonObject)await Store.ReadBody(request);
-            if (Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]) == null)
+            if (Courier.Kilometres(order) == null)
                 return Answer(null, "address without coordinates");
             order["Created"] = kept["Created"]!.DeepClone();
             orders[onlineOrderId] = order;
@@ -68,7 +68,7 @@ public static class Noor
             var destination = order["DeliveryAddress"]!.DeepClone();
             destination["Comment"] = order["CommentToDestination"]?.DeepClone();
             destination["Client"] = order["Client"]?.DeepClone();
-            var km = Courier.Kilometres(destination["Latitude"], destination["Longitude"])!.Value;
+            var km = Courier.Kilometres(order)!.Value;
             return Answer(new JsonObject
             {
                 ["Id"] = onlineOrderId, ["DisplayId"] = onlineOrderId, ["Stage"] = order["Created"]!["Stage"]!.DeepClone(), ["PaymentType"] = order["PaymentType"]?.DeepClone(),
@@ -81,7 +81,7 @@ public static class Noor
                 ["Pricing"] = new JsonObject
                 {
                     ["Total"] = Courier.Price(km), ["Order"] = Courier.Price(km),
-                    ["Products"] = (int)(order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0)
+                    ["Products"] = (int)Courier.ItemSum(order)
                 },
                 ["Distance"] = new JsonObject { ["Order"] = (int)(km * 1000) }
             });
@@ -103,6 +103,11 @@ public static class Courier
     public const double OriginLatitude = 41.311081, OriginLongitude = 69.240562;
 
     public static int Price(double kilometres) => 5000 + 2000 * (int)Math.Ceiling(kilometres);
+
+    // Distance to an order's delivery address, and the sum of its items.
+    public static double? Kilometres(JsonNode order) => Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]);
+
+    public static decimal ItemSum(JsonNode order) => order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0;
 
     // Straight-line (haversine) distance from the restaurant; null when a coordinate is missing or not a number
     // (sent as a number or as a string with '.' or ',').

@@ -28,7 +28,7 @@ public static class Yumio
         app.MapPost(path + "/create", async (HttpRequest request) =>
         {
             var order = (JsonObject)await Store.ReadBody(request);
-            var km = Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]);
+            var km = Courier.Kilometres(order);
             if (km == null) return Answer(null, "address without coordinates");
             var id = store.NextId();
             var price = Courier.Price(km.Value);
@@ -36,7 +36,7 @@ public static class Yumio
             {
                 ["OnlineOrderId"] = id, ["ExternalId"] = Guid.NewGuid().ToString(), ["OrderUuid"] = Guid.NewGuid().ToString(),
                 ["Status"] = "created", ["YumioOrderNumber"] = $"Y-{id}", ["DeliveryPrice"] = price, ["Stage"] = 2, // 0 canceled, 1 failed
-                ["TotalSum"] = price + (order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0)
+                ["TotalSum"] = price + Courier.ItemSum(order)
             };
             orders[id] = order;
             return Answer(order["Created"].DeepClone());
@@ -52,12 +52,12 @@ public static class Yumio
         {
             if (!orders.TryGetValue(onlineOrderId, out var kept)) return Results.NotFound();
             var order = (JsonObject)await Store.ReadBody(request);
-            var km = Courier.Kilometres(order["DeliveryAddress"]?["Latitude"], order["DeliveryAddress"]?["Longitude"]);
+            var km = Courier.Kilometres(order);
             if (km == null) return Answer(null, "address without coordinates");
             var price = Courier.Price(km.Value);
             order["Created"] = kept["Created"]!.DeepClone();
             order["Created"]["DeliveryPrice"] = price;
-            order["Created"]["TotalSum"] = price + (order["Items"]?.AsArray().Sum(t => (decimal)t["Amount"]) ?? 0);
+            order["Created"]["TotalSum"] = price + Courier.ItemSum(order);
             orders[onlineOrderId] = order;
             return Answer(order["Created"].DeepClone());
         });
