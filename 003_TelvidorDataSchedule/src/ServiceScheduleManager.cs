@@ -211,7 +211,7 @@ namespace Telvidor.Data.Schedule
                 // interval carries no modification.
                 if (lastStartedAt.Hour != _scheduleDateTime.Now.Hour)
                 {
-                    while (_scheduleDateTime.Now >= lastStartedAt)
+                    while (_scheduleDateTime.Now >= lastStartedAt.Date.AddHours(lastStartedAt.Hour + 1))
                     {
                         lastStartedAt = lastStartedAt.AddHours(1);
                         TimeSpan from = new TimeSpan(lastStartedAt.Hour, 0, 0);
@@ -375,7 +375,7 @@ namespace Telvidor.Data.Schedule
                     gapDate = gapDate.AddHours(1);
                     TimeSpan from = new TimeSpan(gapDate.AddHours(-1).Hour, 0, 0);
                     TimeSpan to = new TimeSpan(gapDate.Hour, 0, 0);
-                    RateScheduleFilterResult gapRateSchedule = _filter.WithInterval(from, to).GetOrDefault(gapDate.DayOfWeek);
+                    RateScheduleFilterResult gapRateSchedule = _filter.WithInterval(from, to).GetOrDefault(gapDate.AddHours(-1).DayOfWeek);
 
                     tariffModifictionPrice = Modification == null || Modification.TariffId != gapRateSchedule.TariffId ? 0 : Modification.Price;
                     currentTotalHourCost = gapRateSchedule.Price + tariffModifictionPrice;

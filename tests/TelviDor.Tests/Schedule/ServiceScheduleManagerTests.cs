@@ -52,5 +52,33 @@ namespace TelviDor.Tests.Schedule
             // 80 min at 60/h = 80 and 20 min at 120/h = 40, each rounded up to the next hundred.
             Assert.Equal(200m, manager.Cost);
         }
+
+        [Fact]
+        public void ObserveSchedule_DoesNotSplitAtHourNotYetReached()
+        {
+            var monday = new DateTime(2026, 12, 14);
+            var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
+            var schedule = new Schedule
+            {
+                TimingStep = TimeSpan.FromMinutes(10),
+                RateScheduleItems = new[]
+                {
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(13), TimeSpan.FromHours(14), 1, 1, 60, "Day"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(14), TimeSpan.FromHours(15), 1, 1, 60, "Day"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(15), TimeSpan.FromHours(16), 1, 2, 120, "Evening"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(16), TimeSpan.FromHours(17), 1, 3, 180, "Night"),
+                }
+            };
+            var manager = new ServiceScheduleManager(schedule, false, null, null, clock);
+
+            manager.StartInterval();
+            clock.Now = monday.AddHours(15).AddMinutes(50);
+            manager.ObserveSchedule();
+
+            Assert.Equal(2, manager.Intervals.Count());
+            Assert.Equal(2, manager.CurrentInterval.TariffId);
+            Assert.Null(manager.CurrentInterval.EndedAt);
+            Assert.Equal(TimeSpan.FromMinutes(130), manager.ElapsedTimeSpan);
+        }
     }
 }
