@@ -62,7 +62,7 @@ namespace Telvidor.Application.Contract.Models
                                                     t.Total = -t.Total;
                                                     t.Price = -t.Price;
                                                     return t;
-                                                }));
+                                                })).ToList();
 
         /// <summary>
         /// Checks each list for null before calling Any, so lists set to null after construction do
