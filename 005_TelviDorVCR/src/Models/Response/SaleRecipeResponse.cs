@@ -45,11 +45,11 @@ namespace TelviDor.VCR.Models.Response
         public string Description { get; set; }
         
         /// <summary>
-        /// True only when Error holds non-whitespace text, so an empty or null Error reads as
+        /// True only when Error is null, empty or whitespace, so any error text reads as
         /// false.
         /// </summary>
         [JsonIgnore]
-        public bool IsSuccess => !string.IsNullOrWhiteSpace(Error);
+        public bool IsSuccess => string.IsNullOrWhiteSpace(Error);
     }
 
     /// <summary>
