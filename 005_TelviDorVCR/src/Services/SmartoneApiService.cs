@@ -82,9 +82,9 @@ namespace TelviDor.VCR.Services
             var json = JsonConvert.SerializeObject(request);
             var (dataBase64, sign) = CreateSignedPayload(json);
 
-            // Base64 can contain '=', '+' and '/', but only '=' is percent-encoded here.
-            var dataEnc = dataBase64.Replace("=", "%3D");
-            var signEnc = sign.Replace("=", "%3D");
+            // Base64 can contain '=', '+' and '/', all of which are percent-encoded here.
+            var dataEnc = Uri.EscapeDataString(dataBase64);
+            var signEnc = Uri.EscapeDataString(sign);
 
             var body = $"data={dataEnc}&sign={signEnc}";
             Console.WriteLine("Body: " + body);
