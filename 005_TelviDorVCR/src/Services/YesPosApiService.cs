@@ -123,8 +123,8 @@ namespace TelviDor.VCR.Services
 
             return new YesPosSaleResponseBase<CloseZReportResponse>
             {
-                Message = errResponse.Message,
-                Code = errResponse.Code,
+                Message = errResponse?.Message ?? result.ReasonPhrase,
+                Code = errResponse?.Code ?? (int)result.StatusCode,
                 Data = null
             };
         }
@@ -146,8 +146,8 @@ namespace TelviDor.VCR.Services
 
             return new YesPosSaleResponseBase<YesPosZReportInfo>
             {
-                Message = errResponse.Message,
-                Code = errResponse.Code,
+                Message = errResponse?.Message ?? result.ReasonPhrase,
+                Code = errResponse?.Code ?? (int)result.StatusCode,
                 Data = null
             };
         }
@@ -177,8 +177,8 @@ namespace TelviDor.VCR.Services
 
             return new YesPosSaleResponseBase<ZReportCount>
             {
-                Message = errResponse.Message,
-                Code = errResponse.Code,
+                Message = errResponse?.Message ?? result.ReasonPhrase,
+                Code = errResponse?.Code ?? (int)result.StatusCode,
                 Data = null
             };
         }
