@@ -47,7 +47,7 @@ public partial class DefaultMenuPresentation : UserControl
     }
 
     /// <summary>
-    /// Returns 0 when the list is empty or the first container is not a ContentPresenter or is not
+    /// Returns 0 when the list is empty or the first container is not a FrameworkElement or is not
     /// realized. In that case the up and down buttons do nothing.
     /// </summary>
     private double GetItemOffset(ItemsControl itemsControl)
@@ -55,7 +55,7 @@ public partial class DefaultMenuPresentation : UserControl
         if (itemsControl.Items == null || itemsControl.Items.Count == 0) return 0;
 
         // Получите первый контейнер (ContentPresenter в ItemsControl)
-        var container = itemsControl.ItemContainerGenerator.ContainerFromIndex(0) as ContentPresenter;
+        var container = itemsControl.ItemContainerGenerator.ContainerFromIndex(0) as FrameworkElement;
         if (container == null) return 0;
 
         // Получите высоту элемента, измерив контейнер
