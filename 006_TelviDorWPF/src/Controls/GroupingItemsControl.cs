@@ -13,11 +13,19 @@ namespace TelviDor.WPF.Controls
     public class GroupingItemsControl : System.Windows.Controls.ItemsControl
     {
         /// <summary>
-        /// New items are subscribed before old ones are unsubscribed. Every item in either
+        /// Old items are unsubscribed before new ones are subscribed. Every item in either
         /// collection must implement IGroupingNumber, or Cast throws.
         /// </summary>
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
+            if (oldValue != null)
+            {
+                var items = oldValue.Cast<IGroupingNumber>();
+                foreach (var item in items)
+                {
+                    item.PropertyChanged -= Item_PropertyChanged;
+                }
+            }
             if (newValue != null)
             {
                 var collection = newValue.Cast<IGroupingNumber>();
@@ -30,25 +38,25 @@ namespace TelviDor.WPF.Controls
                 // reported.
                 DefineLine(collection);
             }
-            if (oldValue != null)
-            {
-                var items = oldValue.Cast<IGroupingNumber>();
-                foreach (var item in items)
-                {
-                    item.PropertyChanged -= Item_PropertyChanged;
-                }
-            }
 
             base.OnItemsSourceChanged(oldValue, newValue);
         }
 
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
-            // Only additions are handled, and only the first entry of NewItems is subscribed
-            // before the flags are recalculated.
+            // Additions and removals are handled; for additions only the first entry of NewItems
+            // is subscribed before the flags are recalculated.
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 (e.NewItems[0] as IGroupingCount).PropertyChanged += Item_PropertyChanged;
+                DefineLine(Items as IEnumerable);
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Remove)
+            {
+                foreach (IGroupingCount item in e.OldItems)
+                {
+                    item.PropertyChanged -= Item_PropertyChanged;
+                }
                 DefineLine(Items as IEnumerable);
             }
 
@@ -57,9 +65,9 @@ namespace TelviDor.WPF.Controls
 
         private void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // A recalculation runs only when an item's Count drops to zero, because that is when
-            // it leaves its group.
-            if (e.PropertyName == "Count" && (sender as ICount).Count == 0)
+            // A recalculation runs whenever an item's Count changes, because it may leave or
+            // rejoin its group.
+            if (e.PropertyName == "Count")
             {
                 DefineLine(Items as IEnumerable);
             }
