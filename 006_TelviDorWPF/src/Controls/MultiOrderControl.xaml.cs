@@ -52,13 +52,15 @@ namespace TelviDor.WPF.Controls
             (d as MultiOrderControl).CanPrintPropertyChangedHandler();
         }
         /// <summary>
-        /// A new print button is appended each time the property value changes, whatever the new
-        /// value.
+        /// A new print button is appended each time the property value changes to true.
         /// </summary>
         private void CanPrintPropertyChangedHandler()
         {
-            var printButton = GeneratePrintButton();
-            AddCommand(printButton, nameof(PrintOrderCommand));
+            if (CanPrintOrder)
+            {
+                var printButton = GeneratePrintButton();
+                AddCommand(printButton, nameof(PrintOrderCommand));
+            }
         }
 
 
@@ -101,12 +103,15 @@ namespace TelviDor.WPF.Controls
             (d as MultiOrderControl).CanCompletePropertyChangedHandler();
         }
         /// <summary>
-        /// A complete button is appended on every change of the value.
+        /// A complete button is appended each time the value changes to true.
         /// </summary>
         private void CanCompletePropertyChangedHandler()
         {
-            var completeButton = GenerateCompleteButton();
-            AddCommand(completeButton, nameof(CompleteOrderCommand));
+            if (CanCompleteOrder)
+            {
+                var completeButton = GenerateCompleteButton();
+                AddCommand(completeButton, nameof(CompleteOrderCommand));
+            }
         }
 
         public static readonly DependencyProperty CanMakeOnTheWayProperty =
@@ -205,21 +210,19 @@ namespace TelviDor.WPF.Controls
 
         /// <summary>
         /// Initial orders show only the placeholder container, and all others show the details
-        /// grid. The phone and address rows are collapsed when their text is blank. This method
-        /// never makes them visible again.
+        /// grid. The phone and address rows are collapsed when their text is blank and visible
+        /// otherwise.
         /// </summary>
         public void ChangeVisibility()
         {
+            if (MultiOrder == null)
+            {
+                return;
+            }
             GridContainer.Visibility = MultiOrder.IsInitial ? Visibility.Collapsed : Visibility.Visible;
             InitialContainer.Visibility = MultiOrder.IsInitial ? Visibility.Visible : Visibility.Collapsed;
-            if (string.IsNullOrWhiteSpace(MultiOrder.CustomerPhoneNumber))
-            {
-                PhoneNumber.Visibility = Visibility.Collapsed;
-            }
-            if (string.IsNullOrWhiteSpace(MultiOrder.CustomerAddress))
-            {
-                Address.Visibility = Visibility.Collapsed;
-            }
+            PhoneNumber.Visibility = string.IsNullOrWhiteSpace(MultiOrder.CustomerPhoneNumber) ? Visibility.Collapsed : Visibility.Visible;
+            Address.Visibility = string.IsNullOrWhiteSpace(MultiOrder.CustomerAddress) ? Visibility.Collapsed : Visibility.Visible;
 
             //Определить где показать статус
             var orderStatusString = string.Empty;
