@@ -480,9 +480,18 @@ public partial class OnScreenKeyboardControl : UserControl
         if (_currentCulterInfo.TwoLetterISOLanguageName == localizationItem.TwoLetterISOLanguageName)
             return;
 
+        KeyboardLayout? loadedKeyboard;
+        try
+        {
+            loadedKeyboard = LoadKeyboard(localizationItem.TwoLetterISOLanguageName);
+        }
+        catch (Exception)
+        {
+            return;
+        }
+
         _currentCulterInfo = localizationItem;
 
-        var loadedKeyboard = LoadKeyboard(localizationItem.TwoLetterISOLanguageName);
         LoadLayout(loadedKeyboard);
         // Runs after LoadLayout, so it sets the caption on the new button created there.
         _localizationBtn.Content = localizationItem.TwoLetterISOLanguageName.ToUpper();
@@ -500,7 +509,7 @@ public partial class OnScreenKeyboardControl : UserControl
             return;
 
         TargetTextBox.Focus();
-        _inputSimulator.Keyboard.KeyDown(WindowsInput.Native.VirtualKeyCode.SPACE);
+        _inputSimulator.Keyboard.KeyPress(WindowsInput.Native.VirtualKeyCode.SPACE);
     }
 
     /// <summary>
@@ -575,7 +584,7 @@ public partial class OnScreenKeyboardControl : UserControl
 
         TargetTextBox.Focus();
 
-        _inputSimulator.Keyboard.KeyDown(WindowsInput.Native.VirtualKeyCode.BACK);
+        _inputSimulator.Keyboard.KeyPress(WindowsInput.Native.VirtualKeyCode.BACK);
     }
 
     private void Enter_Click(object sender, RoutedEventArgs e)
