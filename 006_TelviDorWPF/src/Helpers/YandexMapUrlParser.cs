@@ -30,7 +30,8 @@ namespace TelviDor.WPF.Helpers
                                  var value = WebUtility.UrlDecode(kv.Length > 1 ? kv[1] : "");
                                  return new { key, value };
                              })
-                             .ToDictionary(t => t.key, t => t.value, StringComparer.OrdinalIgnoreCase);
+                             .GroupBy(t => t.key, StringComparer.OrdinalIgnoreCase)
+                             .ToDictionary(g => g.Key, g => g.First().value, StringComparer.OrdinalIgnoreCase);
 
             // 1) ll=
             if (pairs.TryGetValue("ll", out string llVal))
@@ -51,7 +52,7 @@ namespace TelviDor.WPF.Helpers
             if (pairs.TryGetValue("rtext", out string rtext))
             {
                 var first = rtext.Split(new[] { '~' })[0];
-                if (TryParseLonLat(first, out lat, out lon))
+                if (TryParseLonLat(first, out lon, out lat))
                     return true;
             }
 
