@@ -131,7 +131,14 @@ namespace TelviDor.WPF.HostedService
             }
             catch(Exception ex)
             {
-                await apiService.ReportUpdateStage(new TerminalUpdateStageRequest { Stage = Domain.Entities.TerminalUpdateStage.ErrorUpdating });
+                try
+                {
+                    await apiService.ReportUpdateStage(new TerminalUpdateStageRequest { Stage = Domain.Entities.TerminalUpdateStage.ErrorUpdating });
+                }
+                catch (Exception reportEx)
+                {
+                    _logger.LogError(reportEx, "Updater");
+                }
                 _logger.LogError(ex, "Updater");
             }
         }
