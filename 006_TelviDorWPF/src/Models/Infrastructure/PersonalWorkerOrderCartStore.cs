@@ -92,7 +92,7 @@ namespace TelviDor.WPF.Models.Infrastructure
             // Only saved lines, with a positive OrderItemId, are tracked as removals.
             if (existed.OrderItemId > 0)
             {
-                ObserveRemoveProductOnRemovedProductsCollection(productViewModel, (double)existed.Count);
+                ObserveRemoveProductOnRemovedProductsCollection(new ProductViewModel(productViewModel) { GroupNumber = existed.GroupNumber }, (double)existed.Count);
             }
             existed.Count--;
             // Clamps at zero; the line is kept in the list, not deleted.
@@ -167,8 +167,8 @@ namespace TelviDor.WPF.Models.Infrastructure
         }
         /// <summary>
         /// Lowers a count by a given amount. In the current group the count may go negative. In
-        /// other groups it is capped at the available count and the removal record is overwritten,
-        /// not added to: with 3 available and 5 requested the line becomes 0 and the removal is 3.
+        /// other groups it is capped at the available count and the amount taken is added to the
+        /// removal record: with 3 available and 5 requested the line becomes 0 and the removal grows by 3.
         /// </summary>
         public void ProductCountChangeWhenRemoveCount(ProductViewModel productViewModel, decimal previousCount, decimal wantToMinusCount)
         {
@@ -196,7 +196,7 @@ namespace TelviDor.WPF.Models.Infrastructure
                         };
                         _removedProducts.Add(remove);
                     }
-                    remove.Count = (double)wantToMinusCount;
+                    remove.Count += (double)wantToMinusCount;
                 }
                 else
                 {
@@ -212,7 +212,7 @@ namespace TelviDor.WPF.Models.Infrastructure
                         };
                         _removedProducts.Add(remove);
                     }
-                    remove.Count = (double)forRemove;
+                    remove.Count += (double)forRemove;
                 }
             }
         }
