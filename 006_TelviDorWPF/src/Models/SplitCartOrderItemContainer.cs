@@ -24,16 +24,17 @@ public class SplitCartOrderItemContainer : CartOrderItemContainer
     private SplitCartOrderItemContainer(
         CartOrderItemContainer source,
         IReadOnlyList<int> sourceOrderItemIds,
-        int guestIdentity) : base(new ProductViewModel(source.Product), false,
-        source.OriginalCount, guestIdentity)
+        int guestIdentity,
+        bool empty = false) : base(new ProductViewModel(source.Product), false,
+        empty ? 0 : source.OriginalCount, guestIdentity)
     {
         SourceOrderItemIds = sourceOrderItemIds;
 
         var firstSourceOrderItem = source.OrderItems.FirstOrDefault();
 
-        // Only the first source order item is carried over. The container takes its count from
-        // source.OriginalCount.
-        if (firstSourceOrderItem is not null)
+        // Only the first source order item is carried over, and none into an empty container. The
+        // container takes its count from source.OriginalCount, or 0 when empty.
+        if (!empty && firstSourceOrderItem is not null)
             OrderItems.Add(firstSourceOrderItem);
     }
 
@@ -51,6 +52,6 @@ public class SplitCartOrderItemContainer : CartOrderItemContainer
     {
         // Reuses the saved id list so the new container stays linked to the same source item for
         // another guest.
-        return new SplitCartOrderItemContainer(this, SourceOrderItemIds, guestIdentity);
+        return new SplitCartOrderItemContainer(this, SourceOrderItemIds, guestIdentity, true);
     }
 }
