@@ -64,7 +64,7 @@ namespace TelviDor.WPF.Stores
             List<ExternalOrderViewModel>? ordersToRemove = null;
             lock (_lock)
             {
-                ordersToRemove = _orders.Where(t => courierAssignedEvent.OrdersIdList.Contains(t.Id)).ToList();
+                ordersToRemove = _allOrders.Where(t => courierAssignedEvent.OrdersIdList.Contains(t.Id)).ToList();
             }
 
             // Skips the dispatcher round trip when none of the assigned ids are on this list.
@@ -73,6 +73,10 @@ namespace TelviDor.WPF.Stores
             _uiDispatcher.Invoke(() =>
             {
                 _orders.RemoveRange(ordersToRemove);
+                foreach (var item in ordersToRemove)
+                {
+                    _allOrders.Remove(item);
+                }
             });
         }
 
