@@ -293,9 +293,9 @@ namespace TelviDor.WPF.Stores
                     { GroupNumber = productViewModel.GroupNumber };
                     _removedProducts.Add(item);
                 }
-                // Assigned, not added, so the recorded removal reflects only the latest
+                // Added, not assigned, so the recorded removal accumulates every
                 // subtraction for this product and group.
-                item.Count = (double)wantToMinusCount;
+                item.Count += (double)wantToMinusCount;
             }
             else
             {
@@ -312,7 +312,7 @@ namespace TelviDor.WPF.Stores
                     { GroupNumber = productViewModel.GroupNumber };
                     _removedProducts.Add(item);
                 }
-                item.Count = (double)before;
+                item.Count += (double)before;
             }
         }
 
