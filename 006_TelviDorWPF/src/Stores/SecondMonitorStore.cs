@@ -66,7 +66,8 @@ namespace TelviDor.WPF.Stores
             }
             _slideShow = true;
             _tokenSource = new CancellationTokenSource();
-            Task.Run(() => StartSlideShowInner(_tokenSource.Token));
+            var token = _tokenSource.Token;
+            Task.Run(() => StartSlideShowInner(token));
         }
 
         public void StopSlideShow()
@@ -78,7 +79,7 @@ namespace TelviDor.WPF.Stores
 
         private async Task StartSlideShowInner(CancellationToken token)
         {
-            while (_slideShow)
+            while (_slideShow && !token.IsCancellationRequested)
             {
                 // Reset each pass so the first slide fires MediaChanged again, even if it matches
                 // the last one shown.
