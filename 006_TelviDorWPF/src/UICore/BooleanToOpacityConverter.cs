@@ -11,11 +11,11 @@ namespace TelviDor.WPF.UICore
             // opacity; false gives the ConverterParameter, so the binding sets the faded opacity.
             if (bool.Parse(value.ToString()))
             {
-                return 1;
+                return 1.0;
             }
             else
             {
-                return parameter;
+                return System.Convert.ToDouble(parameter, CultureInfo.InvariantCulture);
             }
         }
 
