@@ -26,7 +26,7 @@ namespace TelviDor.WPF.ViewModels
 
         /// <summary>
         /// Filled on a background thread once loading finishes. Until then, filtering products
-        /// throws.
+        /// finds nothing.
         /// </summary>
         public IEnumerable<Product> AllProducts { get; set; }
         /// <summary>
@@ -94,11 +94,21 @@ namespace TelviDor.WPF.ViewModels
             IProductApiService productApiService) : base(modalNavigationStore)
         {
             _recipeApiService = recipeApiService;
+            AllProducts = Enumerable.Empty<Product>();
 
             Task.Run(async () =>
             {
-                var products = await productApiService.GetAllProducts();
-                AllProducts = products;
+                try
+                {
+                    var products = await productApiService.GetAllProducts();
+                    AllProducts = products ?? Enumerable.Empty<Product>();
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, Resources.CannotAttach,
+                        System.Windows.Forms.MessageBoxButtons.OK,
+                        System.Windows.Forms.MessageBoxIcon.Error);
+                }
             });
 
             Title = Resources.AttachProduct;
