@@ -81,11 +81,11 @@ namespace TelviDor.WPF.ViewModels
             {
                 // Everything before the first colon, "http" in that example.
                 Protocol = Regex.Match(apiServer, @"(.*?)(\:)").Groups[1].Value;
-                // The colon is required here; a host without a port gives empty groups and
-                // int.Parse below throws, failing construction.
+                // A host without a port takes the whole authority as the address and the
+                // scheme's default port.
                 var matchIpAndPort = Regex.Match(match.Groups[2].Value, @"(.*?)(\:)(.*)");
-                IpAddress = matchIpAndPort.Groups[1].Value;
-                Port = int.Parse(matchIpAndPort.Groups[3].Value);
+                IpAddress = matchIpAndPort.Success ? matchIpAndPort.Groups[1].Value : match.Groups[2].Value;
+                Port = matchIpAndPort.Success ? int.Parse(matchIpAndPort.Groups[3].Value) : new Uri(apiServer).Port;
             }
 
             PrinterViews = new()
