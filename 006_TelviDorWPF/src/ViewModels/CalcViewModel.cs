@@ -72,7 +72,7 @@ namespace TelviDor.WPF.ViewModels
         /// </summary>
         private void ExecuteCalculateTotalCommand()
         {
-            var totalInt = decimal.Parse(Total);
+            var totalInt = ParseTotalText();
             var total = CalculateTotal();
             Total = (total - totalInt).ToString();
         }
@@ -184,6 +184,22 @@ namespace TelviDor.WPF.ViewModels
             OnPropertyChanged(nameof(FirstCharacter));
             OnPropertyChanged(nameof(SecondCharacter));
             OnPropertyChanged(nameof(ThirdCharacter));
+        }
+
+        private decimal ParseTotalText()
+        {
+            var text = Total?.Replace(" ", "") ?? string.Empty;
+            var cultureInfo = CultureInfo.InvariantCulture;
+            if (Regex.IsMatch(text, @"^(:?[\d,]+\.)*\d+$"))
+            {
+                cultureInfo = new CultureInfo("en-US");
+            }
+            else if (Regex.IsMatch(text, @"^(:?[\d.]+,)*\d+$"))
+            {
+                cultureInfo = new CultureInfo("de-DE");
+            }
+            decimal.TryParse(text, NumberStyles.Number, cultureInfo, out var result);
+            return result;
         }
 
         private decimal CalculateTotal()
