@@ -291,9 +291,9 @@ namespace TelviDor.WPF.ViewModels
         {
             // Only the selected outlet matters; the flag is set on the UI thread because the event
             // may come from another thread.
-            if (SelectedFoodPoint.Id == fp.Id)
+            if (SelectedFoodPoint != null && SelectedFoodPoint.Id == fp.Id)
             {
-                Application.Current.Dispatcher.Invoke(() => SelectedFoodPoint.IsConnected = fp.IsConnected);
+                Application.Current.Dispatcher.Invoke(() => { SelectedFoodPoint.IsConnected = fp.IsConnected; OnPropertyChanged(nameof(CanPay)); });
             }
         }
 
