@@ -233,6 +233,11 @@ namespace TelviDor.WPF.ViewModels
             {
                 // The continuation runs even when the task faulted. In that case order may be null
                 // or half loaded.
+                if (t.Exception != null || order == null)
+                {
+                    return;
+                }
+
                 var models = order.OrderItems.Build(_accountStore.CurrentAccount.CanRemoveOrderItem, order.RemovedOrderItems, null);
                 var list = models.ToList();
 
