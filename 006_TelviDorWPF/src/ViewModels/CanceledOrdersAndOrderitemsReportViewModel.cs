@@ -93,6 +93,8 @@ namespace TelviDor.WPF.ViewModels
             // The same date range, page and search are sent as for the screen, with the export
             // flag set.
             var data = await _reportApiService.GetCanceledOrderItemsAndOrders(DateTimeFilter.FromDate, DateTimeFilter.ToDate, PaginationHelper.CurrentPage, PaginationHelper.ItemsPerPage, SearchingString, true);
+            if (data == null)
+                return;
 
             var generator = new CanceledOrdersReportGenerator(new ExcelModel() 
             {
