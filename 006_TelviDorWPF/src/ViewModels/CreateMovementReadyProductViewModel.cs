@@ -133,7 +133,9 @@ namespace TelviDor.WPF.ViewModels
                 _categories = categories;
 
                 OnPropertyChanged(nameof(FoodPoints));
-            });
+            }).ContinueWith(t => System.Windows.Application.Current?.Dispatcher.Invoke(() =>
+                System.Windows.MessageBox.Show(t.Exception?.GetBaseException().Message)),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private async Task ExecuteCreateMovementCommand()
@@ -190,8 +192,9 @@ namespace TelviDor.WPF.ViewModels
 
                 _notificationService.ShowNotificationWhenCallCenterCreateMovement();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                System.Windows.MessageBox.Show(ex.Message);
             }
             finally
             {
@@ -252,7 +255,7 @@ namespace TelviDor.WPF.ViewModels
                     ProductId = product.Id,
                     CategoryId = product.ProductCategoryId,
                     CategoryTitle = _categories
-                    .FirstOrDefault(x => x.Id == product.ProductCategoryId).Title
+                    ?.FirstOrDefault(x => x.Id == product.ProductCategoryId)?.Title
                 };
 
                 var currentProduct = Items.FirstOrDefault(x => x.Entity.ArticulId == product.ArticulId);
@@ -293,7 +296,7 @@ namespace TelviDor.WPF.ViewModels
                     ProductTitle = SelectedProduct.Title,
                     ProductId = SelectedProduct.Id,
                     CategoryId = SelectedProduct.ProductCategoryId,
-                    CategoryTitle = _categories.FirstOrDefault(x => x.Id == SelectedProduct.ProductCategoryId).Title
+                    CategoryTitle = _categories?.FirstOrDefault(x => x.Id == SelectedProduct.ProductCategoryId)?.Title
                 };
 
                 #region If already have that item
