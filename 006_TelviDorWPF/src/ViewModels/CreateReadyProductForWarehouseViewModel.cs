@@ -66,7 +66,7 @@ namespace TelviDor.WPF.ViewModels
         public CreateReadyProductForWarehouseViewModel(ModalNavigationStore modalNavigationStore
             , IWarehouseApiService warehouseApiService, IProductApiService productApiService) : base(modalNavigationStore)
         {
-            // Products load in the background. Typing before this finishes hits a null AllProducts
+            // Products load in the background. Typing before this finishes finds no matches
             // in ExecuteTextChangedCommand.
             Task.Run(async () =>
             {
@@ -112,7 +112,7 @@ namespace TelviDor.WPF.ViewModels
             {
                 // Case-insensitive substring match on the title. For example, "col" matches
                 // "Cola". A product with a null title throws here.
-                var products = AllProducts.Where(x => x.Title.ToUpper().Contains(text.ToUpper()));
+                var products = (AllProducts ?? Enumerable.Empty<Product>()).Where(x => x.Title.ToUpper().Contains(text.ToUpper()));
                 Products = new ObservableCollection<Product>(products);
             }
             else
