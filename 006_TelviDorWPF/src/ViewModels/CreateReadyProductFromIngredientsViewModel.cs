@@ -87,8 +87,9 @@ namespace TelviDor.WPF.ViewModels
 				_notificationService.ShowNotificationWhenCallCenterCreateMovement();
 				ExecuteCancelCommand();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message);
 			}
 			finally
 			{
