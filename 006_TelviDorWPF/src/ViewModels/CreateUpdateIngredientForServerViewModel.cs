@@ -62,12 +62,16 @@ namespace TelviDor.WPF.ViewModels
         public override void OnDialogOpen(Ingredient model)
         {
             Title = "Создание ингридиента";
-            // With a null model, Ingredient keeps whatever value it already had, and Validate
+            // With a null model, a new Ingredient is created, since Validate
             // needs it to be non-null.
             if (model!=null)
             {
                 Title = "Изменение ингридиента";
                 Ingredient = model.Clone() as Ingredient;
+            }
+            else
+            {
+                Ingredient = new Ingredient();
             }
         }
         public bool Validate()
