@@ -80,6 +80,7 @@ namespace TelviDor.WPF.ViewModels
             if (dialogBool is true)
             {
                 ImagePath = dialog.FileName;
+                imageBytes = null;
                 // The replaced photo is queued only if it has a server id. A photo that was picked
                 // but not yet saved has none.
                 if (ProductPhoto != null && ProductPhoto.Id > 0)
@@ -168,8 +169,8 @@ namespace TelviDor.WPF.ViewModels
                 return null;
             }
 
-            // The bytes are cached in the field after the first read. A photo picked later does
-            // not clear this cache.
+            // The bytes are cached in the field after the first read. A photo picked later
+            // clears this cache.
             if (imageBytes is not null)
             {
                 return imageBytes;
