@@ -232,6 +232,10 @@ namespace TelviDor.WPF.ViewModels
                 // the data and save again.
                 MessageBox.Show(ErrorContainer.GetErrorMessage(result.ErrorCode));
             }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
             finally
             {
                 IsRunning = false;
@@ -360,7 +364,7 @@ namespace TelviDor.WPF.ViewModels
 
         public virtual void ExecuteTextChangedCommand(string text)
         {
-            if (!string.IsNullOrWhiteSpace(text))
+            if (!string.IsNullOrWhiteSpace(text) && AllIngredients != null)
             {
                 // This is a case-insensitive substring match. Whitespace-only text leaves the
                 // previous suggestions unchanged.
@@ -379,7 +383,7 @@ namespace TelviDor.WPF.ViewModels
 
         public virtual void ExecuteTextChangedForRecipeCommand(string text)
         {
-            if (!string.IsNullOrWhiteSpace(text))
+            if (!string.IsNullOrWhiteSpace(text) && ProductsForRecipe != null)
             {
                 var items = ProductsForRecipe.Where(x => x.Title.ToUpper().Contains(text.ToUpper()));
                 ProductsForRecipes = new ObservableCollection<Product>(items);
@@ -428,7 +432,13 @@ namespace TelviDor.WPF.ViewModels
                         OnPropertyChanged(nameof(IsNewRecipe));
                     });
                 }
-            }).ConfigureAwait(false);
+            }).ContinueWith(t =>
+            {
+                // Saving stays blocked when an existing recipe could not be loaded.
+                if (model != null)
+                    IsRunning = true;
+                MessageBox.Show(t.Exception.GetBaseException().Message);
+            }, TaskContinuationOptions.OnlyOnFaulted).ConfigureAwait(false);
         }
 
         /// <summary>
