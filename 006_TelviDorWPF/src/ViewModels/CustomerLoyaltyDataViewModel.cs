@@ -94,6 +94,7 @@ namespace TelviDor.WPF.ViewModels
 
             _loyaltyCts?.Cancel();
             _loyaltyCts = new CancellationTokenSource();
+            var token = _loyaltyCts.Token;
 
             try
             {
@@ -112,6 +113,8 @@ namespace TelviDor.WPF.ViewModels
                 // view.
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
+                    if (token.IsCancellationRequested)
+                        return;
                     if (result.IsSuccess)
                         EvnovikLoyaltyResult = result.Value;
                     else
