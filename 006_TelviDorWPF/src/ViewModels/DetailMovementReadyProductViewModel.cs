@@ -76,6 +76,11 @@ namespace TelviDor.WPF.ViewModels
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (t.IsFaulted)
+                    {
+                        MessageBox.Show(t.Exception.GetBaseException().Message);
+                        return;
+                    }
                     var res = NumerationModel<MovementItemViewModel>.Build(t.Result);
                     Items = new ObservableCollection<NumerationModel<MovementItemViewModel>>(res);
                     // MovementModelBase was set off the UI thread, so the view is only told about
