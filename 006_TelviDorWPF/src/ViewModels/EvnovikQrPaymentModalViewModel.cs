@@ -103,6 +103,10 @@ namespace TelviDor.WPF.ViewModels
 
                         Link = result.Value.Link;
                     }
+                    else if (result == null)
+                    {
+                        ErrorMessage = "Failed to load payment data.";
+                    }
                     else
                     {
                         ErrorMessage = Models.ErrorContainer.GetErrorMessage(result.ErrorCode);
