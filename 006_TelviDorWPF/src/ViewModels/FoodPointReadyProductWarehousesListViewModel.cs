@@ -53,11 +53,12 @@ namespace TelviDor.WPF.ViewModels
             get => _selectedCategory;
             set
             {
-                // Changing a filter reloads at once, but the current page is kept; only Search
-                // resets it to 1.
-                SetProperty(ref _selectedCategory, value, () =>
+                // Changing a filter reloads at once and resets the current page to 1, as Search
+                // does.
+                SetProperty(ref _selectedCategory, value, async () =>
                 {
-                    Initialize();
+                    PaginationHelper.CurrentPage = 1;
+                    await Initialize();
                 });
             }
         }
@@ -67,9 +68,10 @@ namespace TelviDor.WPF.ViewModels
             get => _selectedFoodPoint;
             set
             {
-                SetProperty(ref _selectedFoodPoint, value, () =>
+                SetProperty(ref _selectedFoodPoint, value, async () =>
                 {
-                    Initialize();
+                    PaginationHelper.CurrentPage = 1;
+                    await Initialize();
                 });
             }
         }
