@@ -108,13 +108,16 @@ namespace TelviDor.WPF.ViewModels
                 AllProducts = products;
 
                 // The outlet is the non-call-center food point whose activation key matches this
-                // machine's main key; with no match, foodPoint is null and the next line throws
-                // inside the unobserved task.
+                // machine's main key; with no match, foodPoint is null and FoodPointId stays
+                // unset.
                 var foodPoint = (await foodPointApiService.GetFoodPoints())
                     .Where(x => !x.IsCallCenter)
                     .FirstOrDefault(x => x.ActivationKey == key);
 
-                FoodPointId = foodPoint.Id;
+                if (foodPoint != null)
+                {
+                    FoodPointId = foodPoint.Id;
+                }
 
                 var callCenter = (await foodPointApiService.GetCallCenters()).FirstOrDefault();
                 if (callCenter != null)
@@ -153,7 +156,7 @@ namespace TelviDor.WPF.ViewModels
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
             finally
             {
