@@ -40,7 +40,7 @@ namespace TelviDor.WPF.ViewModels
                     .SelectMany(c => c.CartOrderItems)
                     .Where(
                         c => c.GroupNumber == model.GroupNumber &&
-                             c.GuestIdentity == model.GuestNumber && model.IsTakeAway == model.IsTakeAway)
+                             c.GuestIdentity == model.GuestNumber && c.IsTakeAway == model.IsTakeAway)
                     .Where(p => p.Product.Id == model.CurrentProduct.Id);
 
                 // Quantity of this product already in the cart for the same group and guest,
