@@ -54,7 +54,15 @@ namespace TelviDor.WPF.ViewModels
             // PropertyChanged is raised from a worker thread.
             Task.Run(async () =>
             {
-                var allPoints = await foodPointApiService.GetFoodPoints();
+                IEnumerable<FoodPoint> allPoints = Enumerable.Empty<FoodPoint>();
+                try
+                {
+                    allPoints = await foodPointApiService.GetFoodPoints() ?? Enumerable.Empty<FoodPoint>();
+                }
+                catch (Exception)
+                {
+                    // The picker still gets the "All" entry when outlets cannot be loaded.
+                }
                 // Call-center points are excluded because they are the senders, not receivers, of
                 // these transfers.
                 FoodPoints = new(allPoints.Where(x => !x.IsCallCenter));
