@@ -100,16 +100,16 @@ namespace TelviDor.WPF.ViewModels
                 // happen from this worker thread.
                 Task.Run(async () =>
                 {
+                    List<MultiOrder> shouldRemovedOrders = new List<MultiOrder>();
+
                     try
                     {
                         _dialogNavigationService.ShowDialog<WaitingViewModel>();
 
-                        List<MultiOrder> shouldRemovedOrders = new List<MultiOrder>();
-
-                        // Orders are completed one at a time, each awaited before the next. Every
-                        // visited order is queued for removal whether or not completion succeeded,
-                        // so a failed one still leaves the screen.
-                        foreach (var order in Orders)
+                        // Orders are completed one at a time, each awaited before the next. Only
+                        // orders whose completion succeeded are queued for removal, so a failed
+                        // one stays on the screen.
+                        foreach (var order in Application.Current.Dispatcher.Invoke(() => Orders.ToList()))
                         {
                             //Skip first element new order
                             if (order.IsInitial) continue;
@@ -134,7 +134,7 @@ namespace TelviDor.WPF.ViewModels
                                     });
                             }
 
-                            shouldRemovedOrders.Add(order);
+                            if (result.IsSuccess) shouldRemovedOrders.Add(order);
                         }
 
                         // Removal is deferred until the loop ends so the collection is not changed
@@ -147,8 +147,17 @@ namespace TelviDor.WPF.ViewModels
                             }
                         });
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            foreach (var order in shouldRemovedOrders)
+                            {
+                                Orders.Remove(order);
+                            }
+                        });
+
+                        MessageBox.Show(ex.Message, "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                     finally
                     {
