@@ -23,7 +23,7 @@ namespace TelviDor.WPF.ViewModels;
 
 public abstract class OrderedProductsListViewModelBase : ViewModelBase
 {
-    protected IEnumerable<ProductPhoto> _productImages;
+    protected IEnumerable<ProductPhoto> _productImages = Enumerable.Empty<ProductPhoto>();
     protected readonly SignalRService _signalRService;
     protected readonly IAccountStore _accountStore;
     protected readonly IOrderApiService _orderApiService;
@@ -166,7 +166,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       string[] addresses = this._applicationSettingService.ApplicationSetting.BarCodePrinterAddress.Split(' ');
       string ipaddress = addresses[0];
       string printerName = addresses[1];
-      foreach (OrderedProduct order in this.Orders)
+      foreach (OrderedProduct order in this.Orders.ToList<OrderedProduct>())
       {
         List<TelviDor.Shared.DTO.OrderItemBarCodeModel> barCodes = new List<TelviDor.Shared.DTO.OrderItemBarCodeModel>();
         foreach (OrderedProductItem item in order.OrderItems)
@@ -500,7 +500,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     /// when its group or product id is selected. It is also yielded once per inner product when its
     /// product id is a configured combo, so one DTO can produce several view items. The result is
     /// lazy: every enumeration reruns the filter and rebuilds new OrderedProductItem objects. It
-    /// reads _productImages, so LoadData must have filled that before any item matches.
+    /// reads _productImages, so items matched before LoadData fills it have no image.
     /// </summary>
     protected IEnumerable<OrderedProductItem> PrepareItems(IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto> orderItems)
     {
