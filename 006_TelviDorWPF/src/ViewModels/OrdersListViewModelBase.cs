@@ -77,7 +77,7 @@ namespace TelviDor.WPF.ViewModels
             _accountStore = accountStore;
             _shiftApiService = shiftApiService;
             // AskConfirmation is taken from the CompleteOrderWithoutConfirmation setting.
-            AskConfirmation = applicationSettingService.ApplicationSetting.CompleteOrderWithoutConfirmation;
+            AskConfirmation = !applicationSettingService.ApplicationSetting.CompleteOrderWithoutConfirmation;
             MustSuccessRegos = applicationSettingService.ApplicationSetting.ShowOrderCompleteConfirmViewAfterRegosFailed;
             OrderSelectedCommand = new DelegateCommand<TModel>(ExecuteOrderSelectedCommand);
             // Subclasses load data here without holding up construction; Initialize runs on a
