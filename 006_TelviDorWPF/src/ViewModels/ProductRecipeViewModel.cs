@@ -105,7 +105,13 @@ namespace TelviDor.WPF.ViewModels
 
         public IEnumerable<EnumItem<WriteOffMethod>> WriteOffMethods { get; set; }
 
-        public EnumItem<WriteOffMethod> SelectedWriteOffMethod { get; set; }
+        private EnumItem<WriteOffMethod> _selectedWriteOffMethod;
+
+        public EnumItem<WriteOffMethod> SelectedWriteOffMethod
+        {
+            get => _selectedWriteOffMethod;
+            set => SetProperty(ref _selectedWriteOffMethod, value);
+        }
 
         public decimal PortionYield
         {
@@ -167,9 +173,8 @@ namespace TelviDor.WPF.ViewModels
             }
 
             // One live line per ingredient: a second add of an ingredient already present does
-            // nothing. This check runs before the UniqueId match below, so a live line whose
-            // ingredient equals the edit row's also stops the update path.
-            if (RecipeItems.Where(x => !x.Entity.IsDeleted).Any(t => t.Entity.Ingredient.Id == EditableItem.Ingredient.Id))
+            // nothing. The line being edited, matched by UniqueId, is not counted as a duplicate.
+            if (RecipeItems.Where(x => !x.Entity.IsDeleted).Any(t => t.Entity.UniqueId != EditableItem.UniqueId && t.Entity.Ingredient.Id == EditableItem.Ingredient.Id))
             {
                 return;
             }
