@@ -46,6 +46,7 @@ namespace TelviDor.WPF.ViewModels
             set
             {
                 SetProperty(ref _selectedFoodPoint, value);
+                PaginationHelper.CurrentPage = 1;
                 // Every change of branch reloads at once, even when the same value is assigned
                 // again, because the reload does not depend on SetProperty reporting a change.
                 Initialize();
@@ -92,6 +93,7 @@ namespace TelviDor.WPF.ViewModels
         }
         private void ExecuteSearchCommand()
         {
+            PaginationHelper.CurrentPage = 1;
             Task.Run(async () => await Initialize());
         }
         private async void ExecutePreviousPage()
