@@ -53,6 +53,7 @@ namespace TelviDor.WPF.ViewModels
             set
             {
                 SetProperty(ref _productString, value);
+                PaginationHelper.CurrentPage = 1;
                 // Every assignment, keystroke included, starts its own background reload. Replies
                 // can finish out of order, so the last reply to arrive decides what is shown.
                 Task.Run(async () => { await Initialize();});
@@ -131,12 +132,13 @@ namespace TelviDor.WPF.ViewModels
             {
                 // The "All" entry uses Id 0. Initialize also sends 0 when no category is selected,
                 // so both cases request the unfiltered list.
-                _categories = new List<ProductCategory>
+                var categories = new List<ProductCategory>
                     {new ProductCategory {Id = 0, Title = Resources.All}};
                 // The two false arguments are passed through to GetCategoriesByIngredient
                 // unchanged.
                 var _ = await categoryApiService.GetCategoriesByIngredient(false, false);
-                _categories.AddRange(_);
+                categories.AddRange(_);
+                SetProperty(ref _categories, categories, nameof(Categories));
                 
                 await Initialize();
             });
@@ -274,6 +276,7 @@ namespace TelviDor.WPF.ViewModels
         
         private void OnSelectedCategoryChanged()
         {
+            PaginationHelper.CurrentPage = 1;
             Task.Run(async () => { await Initialize();});
         }
 
