@@ -132,9 +132,15 @@ namespace TelviDor.WPF.ViewModels
                 AcceptedAt = DateTimeOffset.Parse(DateTime.Now.ToString()).DateTime
             };
 
-            // The result is not checked, and the screen navigates back even if the update fails
-            // after the stock has already changed.
-            await _movementApiService.UpdateMovement(request);
+            // If the update fails after the stock has already changed, the user is told and the
+            // screen stays open.
+            var movementResponse = await _movementApiService.UpdateMovement(request);
+            if (!movementResponse.IsSuccess)
+            {
+                _dialogNavigationService.CloseDialog<ModalNavigationStore>();
+                System.Windows.Forms.MessageBox.Show("Что то пошло не так!");
+                return;
+            }
             ExecuteNavigateBackCommand();
         }
 
