@@ -97,6 +97,8 @@ public class ReportCategoryDetailViewModel : ItemDialogViewModelBase<(DateTimeFi
     /// </summary>
     private void Paginate()
     {
+        if (_reports == null)
+            return;
         var query = _reports
             .Skip((PaginationHelper.CurrentPage - 1) * PaginationHelper.ItemsPerPage)
             .Take(PaginationHelper.ItemsPerPage);
@@ -151,7 +153,7 @@ public class ReportCategoryDetailViewModel : ItemDialogViewModelBase<(DateTimeFi
                 GroupedCollection = new ObservableCollection<CategoryDetailReport>(grList.OrderBy(x => x.ProductTitle));
 
             });
-        });
+        }).ContinueWith(t => Application.Current.Dispatcher.Invoke(() => MessageBox.Show(t.Exception.GetBaseException().Message)), TaskContinuationOptions.OnlyOnFaulted);
     }
 
     public override void Dispose()
