@@ -2,6 +2,7 @@ using TelviDor.Domain.Enumerations;
 using TelviDor.WPF.Models.Infrastructure;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 namespace TelviDor.WPF.ViewModels
@@ -52,10 +53,10 @@ namespace TelviDor.WPF.ViewModels
 
             if (dateTimeFilter != null)
             {
-                // In a custom format, '/' is replaced by the current culture's date separator, so
-                // the text can differ between machines.
-                Add(d, "from", dateTimeFilter.FromDate.ToString("yyyy/MM/dd HH:mm:ss"));
-                Add(d, "to", dateTimeFilter.ToDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                // In a custom format, '/' is replaced by the culture's date separator, so the
+                // invariant culture is used to keep the text the same on every machine.
+                Add(d, "from", dateTimeFilter.FromDate.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture));
+                Add(d, "to", dateTimeFilter.ToDate.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture));
             }
 
             if (paginationHelper != null)
