@@ -30,7 +30,7 @@ namespace TelviDor.WPF.ViewModels
 
         #region Ctor
 
-        public KeyboardModalViewModel(ModalNavigationStore modalNavigation, HeightWidthStore heightWidthStore) : base(modalNavigation)
+        public KeyboardModalViewModel(ModalNavigationStore modalNavigation, HeigthWidthStore heightWidthStore) : base(modalNavigation)
         {
             Height = heightWidthStore.LayoutContentHeigth;
             // Leaves a 100-unit margin against the available width.

@@ -98,7 +98,7 @@ namespace TelviDor.WPF.ViewModels
         public double Height { get; set; } = 600;
 
         public OrderSplitByGuestsViewModel(
-            HeightWidthStore heigthWidthStore,
+            HeigthWidthStore heigthWidthStore,
             ModalNavigationStore storeBase,
             IAccountStore accountStore,
             INotificationService notificationService,

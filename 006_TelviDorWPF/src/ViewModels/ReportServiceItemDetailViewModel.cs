@@ -15,7 +15,7 @@ namespace TelviDor.WPF.ViewModels
         public double Height { get; set; }
         public double Width { get; set; }
 
-        public ReportServiceItemDetailViewModel(ModalNavigationStore storeBase, HeightWidthStore heigthWidthStore, IReportApiService reportApiService) 
+        public ReportServiceItemDetailViewModel(ModalNavigationStore storeBase, HeigthWidthStore heigthWidthStore, IReportApiService reportApiService) 
             : base(storeBase)
         {
             _reportApiService = reportApiService;

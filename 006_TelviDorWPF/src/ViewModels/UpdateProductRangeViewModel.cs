@@ -92,7 +92,7 @@ namespace TelviDor.WPF.ViewModels
         }
 
         public UpdateProductRangeViewModel(ModalNavigationStore storeBase,
-                                           HeightWidthStore heightWidthStore,
+                                           HeigthWidthStore heightWidthStore,
                                            GlobalApplicationSettingStore setting,
                                            IApiClient apiClient,
                                            ICategoryApiService categoryApiService,
