@@ -67,6 +67,11 @@ namespace TelviDor.WPF.ViewModels
 
         public async Task SaveData()
         {
+            if (Setting == null)
+            {
+                return;
+            }
+
             UpdateCustomerScreenSettingDto dto = new UpdateCustomerScreenSettingDto
             {
                 DisplayChange = Setting.DisplayChange,
