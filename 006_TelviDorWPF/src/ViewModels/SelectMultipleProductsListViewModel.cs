@@ -119,6 +119,15 @@ namespace TelviDor.WPF.ViewModels
             // fills bound collections.
             Task.Run(LoadData).ContinueWith(t =>
                     {
+                        if (t.IsFaulted)
+                        {
+                            Application.Current.Dispatcher.Invoke(() =>
+                            {
+                                Initialize(new List<ProductCategory>(), ids);
+                                MessageBox.Show(t.Exception?.GetBaseException().Message);
+                            });
+                            return;
+                        }
                         Application.Current.Dispatcher.Invoke(() => Initialize(t.Result, ids));
                     });
         }
