@@ -25,6 +25,7 @@ namespace TelviDor.WPF.ViewModels
         private readonly IApiClient _apiClient;
         private ServiceViewModel _selectedService;
         private TariffModificationDto _selectedModification;
+        private ITariffModification _pendingModification;
 
         public IEnumerable<ServiceViewModel> Services => _serviceStore.ActiveServices;
 
@@ -84,6 +85,7 @@ namespace TelviDor.WPF.ViewModels
                 return;
             }
 
+            ServiceViewModel service = SelectedService;
             (int tariffId, string title) = Telvidor.Data.Schedule.ServiceScheduleManager.GetTariffByTime(System.DateTime.Now, _serviceStore.GetSchedueByServiceId(SelectedService.Id)
                 .RateScheduleItems);
 
@@ -92,12 +94,22 @@ namespace TelviDor.WPF.ViewModels
                 IEnumerable<TariffModificationDto> modifications = await _apiClient.GetTariffModifications(tariffId);
 
                 _cachedModifications[tariffId] = modifications;
+
+                if (service != SelectedService)
+                {
+                    return;
+                }
             }
 
             CurrentTariffTitle = title;
 
             // Copied to a new list so edits to Modifications never touch the cached sequence.
             Modifications = _cachedModifications[tariffId].ToList();
+            if (_pendingModification != null)
+            {
+                SelectedModification = Modifications.FirstOrDefault(f => f.Id == _pendingModification.Id);
+                _pendingModification = null;
+            }
             OnPropertyChanged(nameof(Modifications));
             OnPropertyChanged(nameof(CurrentTariffTitle));
             OnPropertyChanged(nameof(CanConfirm));
@@ -109,12 +121,12 @@ namespace TelviDor.WPF.ViewModels
             // A ServiceId of 0 means nothing was chosen before, so no preselection is attempted.
             if (model.ServiceId != 0)
             {
+                _pendingModification = model.Modification;
                 SelectedService = Services.FirstOrDefault(f => f.Id == model.ServiceId);
 
-                // Depends on Modifications already being filled by the selection above; when the
-                // variants still need fetching from the API, that list is not loaded yet at this
-                // point.
-                SelectedModification = Modifications.FirstOrDefault(f => f.Id == model.Modification?.Id);
+                // When the variants still need fetching from the API, the pending variant is
+                // applied once the selection above has loaded them.
+                SelectedModification = Modifications?.FirstOrDefault(f => f.Id == model.Modification?.Id);
             }
         }
     }
