@@ -131,6 +131,7 @@ namespace TelviDor.WPF.ViewModels
                 Tariffs.AddRange(tariffs.Select(f => new RateScheduleTariff(f, _RateScheduleColorContainer.Get())));
             }
 
+            _rateSchedule = null;
             if (serviceId != 0)
             {
                 _rateSchedule = await _apiClient.GetServiceRateSchedule(serviceId);
@@ -153,18 +154,19 @@ namespace TelviDor.WPF.ViewModels
             if (_rateSchedule == null)
             {
                 _rateSchedule = new RateScheduleDto();
+                TimingStep = DateTimeFilter.BuildDateAndTime(DateTime.Now, TimeSpan.FromMinutes(1));
+                UseMinimumDuration = false;
             }
 
             
             InitializeCollect(_rateSchedule);
         }
         /// <summary>
-        /// Builds one row per hour, 0..23, appending to RateScheduleViewModels without clearing it,
-        /// so calling this twice duplicates the rows and the Row lookup then finds only the first
-        /// set.
+        /// Builds one row per hour, 0..23, replacing any rows already in RateScheduleViewModels.
         /// </summary>
         public void InitializeCollect(RateScheduleDto rateScheduleDto)
         {
+            RateScheduleViewModels.Clear();
             if (rateScheduleDto.RateScheduleItems == null)
             {
                 rateScheduleDto.RateScheduleItems = new List<RateScheduleItemDto>();
