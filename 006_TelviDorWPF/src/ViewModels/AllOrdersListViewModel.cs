@@ -103,11 +103,11 @@ namespace TelviDor.WPF.ViewModels
                 return;
             }
 
-            lock (_orderLock)
+            // Remove-then-add replaces an updated order instead of editing it in place, so an
+            // updated order always moves to the end of the list.
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                // Remove-then-add replaces an updated order instead of editing it in place, so an
-                // updated order always moves to the end of the list.
-                Application.Current.Dispatcher.Invoke(() =>
+                lock (_orderLock)
                 {
                     if (existed != null)
                     {
@@ -143,8 +143,8 @@ namespace TelviDor.WPF.ViewModels
                         TableNumber = order.TableNumber
                     };
                     Orders.Add(newOrderedProduct);
-                });
-            }
+                }
+            });
 
         }
 

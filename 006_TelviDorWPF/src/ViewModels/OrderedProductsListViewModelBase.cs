@@ -209,8 +209,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       IEnumerable<OrderedProductItem> source = this.PrepareItems((IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto>) orderedProductDto.OrderItems);
       if (!source.Any<OrderedProductItem>())
         return;
-      lock (this._orderLock)
-        Application.Current.Dispatcher.Invoke((Action) (() => this.Orders.Add(new OrderedProduct()
+      Application.Current.Dispatcher.Invoke((Action) (() =>
+      {
+        lock (this._orderLock)
+          this.Orders.Add(new OrderedProduct()
         {
           Created = orderedProductDto.Created,
           OrderId = orderedProductDto.OrderId,
@@ -223,7 +225,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
           OrderType = orderedProductDto.OrderType,
           TableNumber = orderedProductDto.TableNumber,
           GroupNumber = source.First<OrderedProductItem>().GroupNumber
-        })));
+        });
+      }));
     }
 
     /// <summary>
@@ -240,8 +243,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       IEnumerable<OrderedProductItem> newCreatedOrderItems = changedItems.Where<OrderedProductItem>((Func<OrderedProductItem, bool>) (x => x.Count > 0.0)).Select<OrderedProductItem, OrderedProductItem>((Func<OrderedProductItem, OrderedProductItem>) (x => x));
       if (newCreatedOrderItems.Any<OrderedProductItem>())
       {
-        lock (this._orderLock)
-          Application.Current.Dispatcher.Invoke((Action) (() => this.Orders.Add(new OrderedProduct()
+        Application.Current.Dispatcher.Invoke((Action) (() =>
+        {
+          lock (this._orderLock)
+            this.Orders.Add(new OrderedProduct()
           {
             Created = orderedProductDto.Created,
             OrderId = orderedProductDto.OrderId,
@@ -254,7 +259,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             OrderType = orderedProductDto.OrderType,
             TableNumber = orderedProductDto.TableNumber,
             GroupNumber = newCreatedOrderItems.First<OrderedProductItem>().GroupNumber
-          })));
+          });
+        }));
       }
       // ToList is needed here. The removal loop edits the Count of these items and drops them from
       // this list, and a lazy query would rebuild them on every access.
@@ -266,10 +272,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       // up quantity before older ones.
       foreach (OrderedProduct order in source1.OrderByDescending<OrderedProduct, int>((Func<OrderedProduct, int>) (x => x.GroupNumber)))
       {
-        lock (this._orderLock)
+        List<OrderedProductItem> removedItems = new List<OrderedProductItem>();
+        Application.Current.Dispatcher.Invoke((Action) (() =>
         {
-          List<OrderedProductItem> removedItems = new List<OrderedProductItem>();
-          Application.Current.Dispatcher.Invoke((Action) (() =>
+          lock (this._orderLock)
           {
             foreach (OrderedProductItem item in order.OrderItems)
             {
@@ -301,8 +307,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             // A card left with no items is removed from Orders.
             if (!order.OrderItems.Any<OrderedProductItem>())
               this.Orders.Remove(order);
-          }));
-        }
+          }
+        }));
       }
     }
 

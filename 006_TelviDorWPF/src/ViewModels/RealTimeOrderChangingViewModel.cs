@@ -48,22 +48,19 @@ namespace TelviDor.WPF.ViewModels
         /// </summary>
         private void OrderItemChangingCanceledEvent(RealTimeOrderCanceled realTimeOrderCanceled)
         {
-            lock (_orderLock)
+            // The lookup and the removal run under _orderLock on the UI thread, as in the changing
+            // handler, because Orders is bound to the view.
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                // The lookup runs under _orderLock on the SignalR thread, but the removal itself
-                // is marshalled to the UI thread because Orders is bound to the view.
-                OrderedProduct order = Orders.FirstOrDefault(x => x.GuidId == realTimeOrderCanceled.Id);
-                if (order != null)
+                lock (_orderLock)
                 {
-                    // Invoke blocks while holding the lock; the changing handler takes the same
-                    // lock inside the dispatcher, so the two orders of acquiring can wait on each
-                    // other.
-                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    OrderedProduct order = Orders.FirstOrDefault(x => x.GuidId == realTimeOrderCanceled.Id);
+                    if (order != null)
                     {
                         Orders.Remove(order);
-                    });
+                    }
                 }
-            }
+            });
 
         }
 

@@ -115,14 +115,14 @@ namespace TelviDor.WPF.ViewModels
         {
             // The lookup and the removal both happen inside the lock; if the order is not on
             // screen, Remove is given null.
-            lock (_orderLock)
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                var existed = Orders.FirstOrDefault(x => x.OrderId == orderReadyStatusRequest.OrderId);
-                Application.Current.Dispatcher.Invoke(() =>
+                lock (_orderLock)
                 {
+                    var existed = Orders.FirstOrDefault(x => x.OrderId == orderReadyStatusRequest.OrderId);
                     Orders.Remove(existed);
-                });
-            }
+                }
+            });
         }
 
         void ExecuteSettingCommand()
@@ -171,9 +171,9 @@ namespace TelviDor.WPF.ViewModels
             // of them is already shown.
             if (!Validate(order.OrderType))
                 return;
-            lock (_orderLock)
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                Application.Current.Dispatcher.Invoke(() =>
+                lock (_orderLock)
                 {
                     if (existed != null)
                         Orders.Remove(existed);
@@ -207,8 +207,8 @@ namespace TelviDor.WPF.ViewModels
                     };
                     orderPageModel.OrderItems.AddRange(items);
                     Orders.Add(orderPageModel);
-                });
-            }
+                }
+            });
 
         }
 
@@ -269,9 +269,13 @@ namespace TelviDor.WPF.ViewModels
                     {
                         await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
                                 {
-                                    // Clears everything, including orders that arrived after the
-                                    // request was built and were never sent as ready.
-                                    Orders.Clear();
+                                    // Removes only the orders that were sent as ready.
+                                    foreach (var sent in preparedModel.Orders)
+                                    {
+                                        var existed = Orders.FirstOrDefault(x => x.OrderId == sent.OrderId);
+                                        if (existed != null)
+                                            Orders.Remove(existed);
+                                    }
                                 });
                     }
                 }
