@@ -108,9 +108,9 @@ namespace TelviDor.WPF.ViewModels
             model.SubcategoryId = SelectedSubCategory?.Id ?? 0;
             model.Comment = Comment;
             // SelectedCommentFilter and SelectedTransactionOutcomeIncomeFilter are set by
-            // InitializeFilter, which must run before confirm.
-            model.HasOrNotFilter = SelectedCommentFilter.Type;
-            model.TransactionOutcomeIncomeFilter = SelectedTransactionOutcomeIncomeFilter.Type;
+            // InitializeFilter; until it has finished, the model's own values are kept.
+            model.HasOrNotFilter = SelectedCommentFilter?.Type ?? model.HasOrNotFilter;
+            model.TransactionOutcomeIncomeFilter = SelectedTransactionOutcomeIncomeFilter?.Type ?? model.TransactionOutcomeIncomeFilter;
             model.IncludeClosingWorkerShiftTransaction = _includeClosingWorkerShiftTransaction;
             base.BuildModelBeforeConfirm(model);
         }
