@@ -165,6 +165,7 @@ namespace TelviDor.WPF.ViewModels
             }
             catch (Exception)
             {
+                System.Windows.Forms.MessageBox.Show("Не удалось сохранить или распечатать перемещение");
             }
         }
         private void ExecuteSelectMultpipleProductCommand()
@@ -219,9 +220,9 @@ namespace TelviDor.WPF.ViewModels
                 CategoryId = SelectedProduct.ProductCategoryId,
                 CategoryTitle = _categories.FirstOrDefault(x => x.Id == SelectedProduct.ProductCategoryId).Title
             };
-            // The lookup compares ArticulId with SelectedProduct.Id, while the new item is keyed
-            // by ArticulId.
-            var exists = Items.FirstOrDefault(x => x.Entity.ArticulId == SelectedProduct.Id);
+            // The lookup compares ArticulId with SelectedProduct.ArticulId, matching how the new
+            // item is keyed.
+            var exists = Items.FirstOrDefault(x => x.Entity.ArticulId == SelectedProduct.ArticulId);
             if (exists == null)
             {
                 var model = NumerationModel<MovementItemViewModel>.Create(item, Items.Count + 1);
@@ -244,10 +245,10 @@ namespace TelviDor.WPF.ViewModels
         }
         protected override void ExecuteUpdateCommand(NumerationModel<MovementItemViewModel> model)
         {
-            // Loads a row into the editor. product is looked up by Id against the row's ArticulId;
-            // if nothing matches, reading Title throws.
+            // Loads a row into the editor. product is looked up by ArticulId against the row's
+            // ArticulId; if nothing matches, reading Title throws.
             EditableItemGuidId = model.Entity.UniqueId;
-            var product = AllProducts.FirstOrDefault(x => x.Id == model.Entity.ArticulId);
+            var product = AllProducts.FirstOrDefault(x => x.ArticulId == model.Entity.ArticulId);
             SelectedProduct = product;
             EditableCount = model.Entity.Count;
             AutoSuggestedTextBoxText = product.Title;
