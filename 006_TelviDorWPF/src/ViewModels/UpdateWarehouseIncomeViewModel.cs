@@ -200,7 +200,8 @@ namespace TelviDor.WPF.ViewModels
                 {
                     // Only the count is merged; the price and worker id of the existing line are
                     // kept, and the newly entered price is dropped.
-                    exsitModel.Entity.Count += EditableCount;
+                    if (exsitModel.Entity.Count < 0) exsitModel.Entity.Count = EditableCount;
+                    else exsitModel.Entity.Count += EditableCount;
                 }
             }
             ResetValues();
@@ -230,9 +231,9 @@ namespace TelviDor.WPF.ViewModels
             SelectedIngredient = ingredient;
             EditableCount = model.Entity.Count;
             EditablePrice = model.Entity.Price;
-            // Assumes the item's ingredient is still in the ingredient list; otherwise the
-            // ingredient is null here.
-            AutoSuggestedTextBoxText = ingredient.Title;
+            // The item's ingredient may be missing from the ingredient list; the item's own
+            // title is shown then.
+            AutoSuggestedTextBoxText = ingredient?.Title ?? model.Entity.Title;
         }
 
         private async Task Initialize()
