@@ -180,6 +180,10 @@ namespace TelviDor.WPF.ViewModels
                         _notificationService.ShowNotificationWhenError(errorMesage, 5);
                     }
                 }
+                catch (Exception ex)
+                {
+                    _notificationService.ShowNotificationWhenError(ex.Message, 5);
+                }
                 finally
                 {
                     IsRunning = false;
@@ -233,9 +237,9 @@ namespace TelviDor.WPF.ViewModels
                 }
                 else
                 {
-                    // Adding to a line marked deleted (Count -1) starts from -1, so 2 more gives
-                    // 1.
-                    exist.Entity.Count = exist.Entity.Count + EditableCount;
+                    // Adding to a line marked deleted (Count -1) starts again from 0, so 2 more
+                    // gives 2.
+                    exist.Entity.Count = (exist.Entity.Count == -1 ? 0 : exist.Entity.Count) + EditableCount;
                 }
             }
             ResetValues();
