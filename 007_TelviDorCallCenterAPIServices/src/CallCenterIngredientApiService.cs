@@ -35,8 +35,13 @@ namespace TelviDor.CallCenterAPI.Services
                 var content = new StringContent(JsonConvert.SerializeObject(ingredientDto), Encoding.UTF8, "application/json");
                 var response = await _client.PostAsync(uri, content);
                 var str = await response.Content.ReadAsStringAsync();
-                // IsSuccess is true whenever no exception occurs, even for an error status whose
-                // body happens to deserialize.
+                // A non-success status is reported as a failure without deserializing the body.
+                if (!response.IsSuccessStatusCode)
+                {
+                    var statusMessage = $"Error while creating ingredient {response.StatusCode}";
+                    _logger.LogError(statusMessage);
+                    return new Result<CallCenterIngredientDto> { Message = statusMessage };
+                }
                 var ingridientResponse = JsonConvert.DeserializeObject<CallCenterIngredientDto>(str);
                 return new Result<CallCenterIngredientDto>
                 {
@@ -98,7 +103,7 @@ namespace TelviDor.CallCenterAPI.Services
         }
 
         /// <summary>
-        /// Same contract as CreateIngredient: a non-success status is still reported as success.
+        /// Same contract as CreateIngredient: a non-success status is reported as a failure.
         /// </summary>
         public async Task<Result<CallCenterIngredientDto>> UpdateIngredient(CallCenterIngredientDto ingredientDto)
         {
@@ -108,6 +113,12 @@ namespace TelviDor.CallCenterAPI.Services
                 var content = new StringContent(JsonConvert.SerializeObject(ingredientDto), Encoding.UTF8, "application/json");
                 var response = await _client.PutAsync(uri, content);
                 var str = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode)
+                {
+                    var statusMessage = $"Error while updating ingredient {response.StatusCode}";
+                    _logger.LogError(statusMessage);
+                    return new Result<CallCenterIngredientDto> { Message = statusMessage };
+                }
                 var ingridientResponse = JsonConvert.DeserializeObject<CallCenterIngredientDto>(str);
                 return new Result<CallCenterIngredientDto>
                 {
