@@ -33,8 +33,7 @@ namespace TelviDor.CallCenterAPI.Services
                 var uri = $"order/{callCenterOrderId}/";
                 var content = new StringContent(JsonConvert.SerializeObject(new { status = status }), Encoding.UTF8, "application/json");
                 var response = await _client.PutAsync(uri, content);
-                // True only means the request completed; the response status is not checked.
-                return true;
+                return response.IsSuccessStatusCode;
             }
             catch (Exception ex)
             {
