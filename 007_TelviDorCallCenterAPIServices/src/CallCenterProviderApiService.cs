@@ -26,8 +26,15 @@ namespace TelviDor.CallCenterAPI.Services
             var content = new StringContent(JsonConvert.SerializeObject(callCenterProviderDto), Encoding.UTF8, "application/json");
             var response = await _client.PostAsync(uri, content);
             var str = await response.Content.ReadAsStringAsync();
-            // The status is never checked, so IsSuccess is always true unless deserialization
-            // throws; exceptions propagate to the caller.
+            if (!response.IsSuccessStatusCode)
+            {
+                return new Result<CallCenterProviderDto>()
+                {
+                    IsSuccess = false
+                };
+            }
+            // A non-success status yields IsSuccess false; otherwise IsSuccess is true unless
+            // deserialization throws; exceptions propagate to the caller.
             var result = JsonConvert.DeserializeObject<CallCenterProviderDto>(str);
             return new Result<CallCenterProviderDto>()
             {
