@@ -92,11 +92,11 @@ namespace TelviDor.CallCenterAPI.Services
                 var url = "change_food_point_warehouse_product/";
                 var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(warehouseProductCounts), Encoding.UTF8, "application/json");
                 var response = await _client.PostAsync(url, content);
-                // IsSuccess is true once the POST completes, whatever status the server returns;
+                // IsSuccess follows the HTTP status the server returns;
                 // only thrown exceptions reach the error code.
                 return new Result<int>()
                 {
-                    IsSuccess = true
+                    IsSuccess = response.IsSuccessStatusCode
                 };
             }
             catch (Exception exception)
@@ -134,10 +134,10 @@ namespace TelviDor.CallCenterAPI.Services
                 var url = "change_food_point_ingridient/";
                 var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(warehouseProductCounts), Encoding.UTF8, "application/json");
                 var response = await _client.PostAsync(url, content);
-                // As with products, a non-success HTTP status still reports success here.
+                // As with products, success follows the HTTP status.
                 return new Result<int>()
                 {
-                    IsSuccess = true
+                    IsSuccess = response.IsSuccessStatusCode
                 };
             }
             catch (Exception exception)
