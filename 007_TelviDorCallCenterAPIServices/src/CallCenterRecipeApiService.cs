@@ -39,15 +39,15 @@ namespace TelviDor.CallCenterAPI.Services
                 var content = new StringContent(JsonConvert.SerializeObject(recipeResponse), Encoding.UTF8, "application/json");
                 var response = await _client.PostAsync(url, content);
                 var resultString = await response.Content.ReadAsStringAsync();
-                // The body is deserialized whatever the status code, so an error reply may come
-                // back as a partly empty DTO still marked successful.
+                // The body is deserialized whatever the status code; the status code decides
+                // whether the result is marked successful.
                 var result = JsonConvert.DeserializeObject<CallCenterRecipeDto>(resultString);
 
                 return new Result<CallCenterRecipeDto>()
                 {
                     Value = result,
 
-                    IsSuccess = true,
+                    IsSuccess = response.IsSuccessStatusCode,
                 };
             }
             catch (Exception exception)
@@ -77,7 +77,7 @@ namespace TelviDor.CallCenterAPI.Services
                 {
                     Value = result,
 
-                    IsSuccess = true,
+                    IsSuccess = response.IsSuccessStatusCode,
                 };
             }
             catch (Exception exception)
@@ -99,7 +99,7 @@ namespace TelviDor.CallCenterAPI.Services
                 var url = $"recipes/{id}/";
                 var response = await _client.DeleteAsync(url);
 
-                // For deletes the HTTP status decides success, unlike create and update.
+                // For deletes the HTTP status decides success, as for create and update.
                 return new Result()
                 {
                     IsSuccess = response.IsSuccessStatusCode
