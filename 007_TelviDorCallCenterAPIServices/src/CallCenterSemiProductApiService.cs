@@ -31,11 +31,11 @@ namespace TelviDor.CallCenterAPI.Services
             var resultString = await response.Content.ReadAsStringAsync();
             var result = JsonConvert.DeserializeObject<CallCenterSemiProductDto>(resultString);
 
-            // Marked successful whenever the body parses, whatever the HTTP status.
+            // Marked successful only when the HTTP status indicates success.
             return new Result<CallCenterSemiProductDto>()
             {
                 Value = result,
-                IsSuccess = true,
+                IsSuccess = response.IsSuccessStatusCode,
             };
         }
     }
