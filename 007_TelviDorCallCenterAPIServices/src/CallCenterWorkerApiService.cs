@@ -35,13 +35,13 @@ namespace TelviDor.CallCenterAPI.Services
                 var content = new StringContent(JsonConvert.SerializeObject(workerDto), Encoding.UTF8, "application/json");
                 var response = await _client.PostAsync(url, content);
                 var resultString = await response.Content.ReadAsStringAsync();
-                var result = JsonConvert.DeserializeObject<CallCenterWorkerDto>(resultString);
+                var result = response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<CallCenterWorkerDto>(resultString) : null;
 
                 return new Result<CallCenterWorkerDto>()
                 {
                     Value = result,
 
-                    IsSuccess = true,
+                    IsSuccess = response.IsSuccessStatusCode,
                 };
             }
             catch (Exception exception)
@@ -67,13 +67,13 @@ namespace TelviDor.CallCenterAPI.Services
                 var content = new StringContent(JsonConvert.SerializeObject(workerDto), Encoding.UTF8, "application/json");
                 var response = await _client.PutAsync(url, content);
                 var resultString = await response.Content.ReadAsStringAsync();
-                var result = JsonConvert.DeserializeObject<CallCenterWorkerDto>(resultString);
+                var result = response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<CallCenterWorkerDto>(resultString) : null;
 
                 return new Result<CallCenterWorkerDto>()
                 {
                     Value = result,
 
-                    IsSuccess = true,
+                    IsSuccess = response.IsSuccessStatusCode,
                 };
             }
             catch (Exception exception)
