@@ -19,9 +19,11 @@ namespace TelviDor.CallCenterAPI
 
         public async Task<T> GetAsync<T>(string uri)
         {
-            // No status check: an error body is deserialized as T too, and a body that doesn't
+            // A non-success status throws HttpRequestException, and a body that doesn't
             // match T throws from JsonConvert.
-            return JsonConvert.DeserializeObject<T>(await (await _httpClient.GetAsync(uri)).Content.ReadAsStringAsync());
+            var response = await _httpClient.GetAsync(uri);
+            response.EnsureSuccessStatusCode();
+            return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
         }
 
         /// <summary>
