@@ -146,14 +146,12 @@ namespace TelviDor.API
 
         public Task<PaginationObjectTransactionObject<TransactionDto>> GetTransactions(GetTransactionQuery q)
         {
-            // The literal text between parameters includes CR, LF, tabs and spaces, so those
-            // characters are sent inside the query string before each following '&'; the server
-            // receives them as part of the preceding values (toDate, comment, workerShiftId)
-            // unless it trims them. Values are not URL-escaped, so a Comment containing '&', '='
-            // or '#' splits or truncates the query.
-            var query = $"transaction?fromDate={q.FromDate:yyyy/MM/dd HH:mm:ss}&toDate={q.ToDate:yyyy/MM/dd HH:mm:ss}\r\n\t\t\t\t\t  " +
-                            $"&subCategoryId={q.SubCategoryId}&accountId={q.AccountId}&hasOrNotFilter={q.HasOrNotFilter}&comment={q.Comment}\r\n\t\t\t\t\t  " +
-                            $"&currentPage={q.CurrentPage}&pageSize={q.PageSize}&categoryId={q.CategoryId}&ignorePagination={q.IgnorePagination}&workerShiftId={q.WorkerShiftId}\r\n                      " +
+            // The query is split across several literals for readability only; nothing is
+            // inserted between one value and the following '&'. Values are not URL-escaped, so a
+            // Comment containing '&', '=' or '#' splits or truncates the query.
+            var query = $"transaction?fromDate={q.FromDate:yyyy/MM/dd HH:mm:ss}&toDate={q.ToDate:yyyy/MM/dd HH:mm:ss}" +
+                            $"&subCategoryId={q.SubCategoryId}&accountId={q.AccountId}&hasOrNotFilter={q.HasOrNotFilter}&comment={q.Comment}" +
+                            $"&currentPage={q.CurrentPage}&pageSize={q.PageSize}&categoryId={q.CategoryId}&ignorePagination={q.IgnorePagination}&workerShiftId={q.WorkerShiftId}" +
                           $"&tfilter={q.TFilter}&IncludeClosingWorkerShiftTransaction={q.IncludeClosingWorkerShiftTransaction}";
 
             return base.GetRequestAsync<PaginationObjectTransactionObject<TransactionDto>>(query);
