@@ -35,9 +35,9 @@ namespace TelviDor.API.Services
 
         public virtual async Task<PaginationObject<TModel>> Get(int currentPage, int pageSize, string searchingString)
         {
-            // searchingString is inserted without escaping, so '&' or '#' in it changes the query;
+            // searchingString is escaped before it is inserted into the query;
             // a null value becomes an empty string.
-            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}";
+            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}";
 
             return await _client.GetAsync<PaginationObject<TModel>>(url);
         }
