@@ -147,10 +147,10 @@ namespace TelviDor.API
         public Task<PaginationObjectTransactionObject<TransactionDto>> GetTransactions(GetTransactionQuery q)
         {
             // The query is split across several literals for readability only; nothing is
-            // inserted between one value and the following '&'. Values are not URL-escaped, so a
-            // Comment containing '&', '=' or '#' splits or truncates the query.
-            var query = $"transaction?fromDate={q.FromDate:yyyy/MM/dd HH:mm:ss}&toDate={q.ToDate:yyyy/MM/dd HH:mm:ss}" +
-                            $"&subCategoryId={q.SubCategoryId}&accountId={q.AccountId}&hasOrNotFilter={q.HasOrNotFilter}&comment={q.Comment}" +
+            // inserted between one value and the following '&'. The Comment is URL-escaped, so
+            // '&', '=' or '#' in it stay part of the value.
+            var query = $"transaction?fromDate={q.FromDate:yyyy'/'MM'/'dd HH':'mm':'ss}&toDate={q.ToDate:yyyy'/'MM'/'dd HH':'mm':'ss}" +
+                            $"&subCategoryId={q.SubCategoryId}&accountId={q.AccountId}&hasOrNotFilter={q.HasOrNotFilter}&comment={Uri.EscapeDataString(q.Comment ?? string.Empty)}" +
                             $"&currentPage={q.CurrentPage}&pageSize={q.PageSize}&categoryId={q.CategoryId}&ignorePagination={q.IgnorePagination}&workerShiftId={q.WorkerShiftId}" +
                           $"&tfilter={q.TFilter}&IncludeClosingWorkerShiftTransaction={q.IncludeClosingWorkerShiftTransaction}";
 
@@ -313,12 +313,11 @@ namespace TelviDor.API
         }
 
         /// <summary>
-        /// searchingString is inserted unescaped; null produces an empty "searchingString=" value,
-        /// and text containing '&amp;', '=' or '#' alters the query.
+        /// searchingString is URL-escaped; null produces an empty "searchingString=" value.
         /// </summary>
         public Task<PaginationObject<UnitType>> Get(int currentPage, int pageSize, string searchingString = null)
         {
-            return GetRequestAsync<PaginationObject<UnitType>>($"UnitType/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
+            return GetRequestAsync<PaginationObject<UnitType>>($"UnitType/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
         }
 
         public Task<bool> DeleteUnitType(UnitType model)
@@ -399,7 +398,7 @@ namespace TelviDor.API
         /// </summary>
         Task<PaginationObject<Hall>> IGetApiService<Hall>.Get(int currentPage, int pageSize, string searchingString)
         {
-            return GetRequestAsync<PaginationObject<Hall>>($"Hall/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
+            return GetRequestAsync<PaginationObject<Hall>>($"Hall/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
         }
 
         Task<bool> IDeleteApiService<Hall>.Delete(Hall hall)
@@ -471,7 +470,7 @@ namespace TelviDor.API
 
         public Task<PaginationObject<GetServiceDto>> GetServices(int currentPage, int pageSize, string searchingString)
         {
-            return GetRequestAsync<PaginationObject<GetServiceDto>>($"service?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
+            return GetRequestAsync<PaginationObject<GetServiceDto>>($"service?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
         }
 
         public Task<Result> CreateService(ServiceRequestDto serviceDto)
@@ -496,7 +495,7 @@ namespace TelviDor.API
 
         public Task<PaginationObject<TariffDto>> GetTariffs(int currentPage, int pageSize, string searchingString)
         {
-            return GetRequestAsync<PaginationObject<TariffDto>>($"tariff?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
+            return GetRequestAsync<PaginationObject<TariffDto>>($"tariff?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
         }
 
         public Task<Result> CreateTariff(TariffDto tariffDto)
@@ -746,7 +745,7 @@ namespace TelviDor.API
         /// </summary>
         public Task<PaginationObjectWithTotal<UnionedWarehousesDto>> GetIngredientWarehouses(int currentPage, int pageSize,int categoryId,int warehouseId = 0, bool hasLowStock = false, string searchingString = null,bool skipPagination = false)
         {
-            var query = $"warehouse/ingredient/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}&skipPagination={skipPagination}&categoryId={categoryId}&hasLowStock={hasLowStock}&warehouseId={warehouseId}";
+            var query = $"warehouse/ingredient/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}&skipPagination={skipPagination}&categoryId={categoryId}&hasLowStock={hasLowStock}&warehouseId={warehouseId}";
             return GetRequestAsync<PaginationObjectWithTotal<UnionedWarehousesDto>>(query);
         }
 
@@ -771,7 +770,7 @@ namespace TelviDor.API
         /// </summary>
         public Task<PaginationObject<SemiProductDisplayDto>> GetSemiProductCreations(IEnumerable<int> idList, DateTime from, DateTime to, int currentPage, int pageSize, string searchingString)
         {
-            var sb = new StringBuilder($"SemiProductCreation/?from={from:yyyy/MM/dd}&to={to:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}");
+            var sb = new StringBuilder($"SemiProductCreation/?from={from:yyyy'/'MM'/'dd}&to={to:yyyy'/'MM'/'dd}&currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}");
             foreach (var id in idList)
             {
                 sb.Append($"&id={id}");
@@ -815,7 +814,7 @@ namespace TelviDor.API
         public Task<PaginationObject<InventoryWriteoffDisplayDto>> GetInventories(DateTime from, DateTime to, int currentPage, int pageSize)
         {
             // .Date drops the time explicitly, so both bounds are whole days.
-            return GetRequestAsync<PaginationObject<InventoryWriteoffDisplayDto>>($"Inventory/?from={from.Date:yyyy/MM/dd}&to={to.Date:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}");
+            return GetRequestAsync<PaginationObject<InventoryWriteoffDisplayDto>>($"Inventory/?from={from.Date:yyyy'/'MM'/'dd}&to={to.Date:yyyy'/'MM'/'dd}&currentPage={currentPage}&pageSize={pageSize}");
         }
 
         public Task<InventoryWriteoffDto> GetInventory(int id)
@@ -866,9 +865,8 @@ namespace TelviDor.API
 
         public Task<CustomerDebtInfo> GetCustomerDebtInfo(string phoneNumber)
         {
-            // Unescaped in the query, a '+' in the phone number is commonly decoded by servers as
-            // a space.
-            return GetRequestAsync<CustomerDebtInfo>("customer/debt?phoneNumber=" + phoneNumber);
+            // Escaped, so a '+' in the phone number is not decoded as a space.
+            return GetRequestAsync<CustomerDebtInfo>("customer/debt?phoneNumber=" + Uri.EscapeDataString(phoneNumber ?? string.Empty));
         }
 
         public Task<List<Customer>> SearchCustomers(string query, int limit = 7)
@@ -923,12 +921,12 @@ namespace TelviDor.API
         public Task<PaginationObject<StopListDocumentDto>> GetStopListDocuments(DateTime fromDate, DateTime toDate, int currentPage, int pageSize)
         {
             // Parameters are passed as a dictionary for the base class to build the query; dates
-            // use the same culture-dependent "yyyy/MM/dd HH:mm:ss" format as the other transaction
+            // use the same culture-independent "yyyy/MM/dd HH:mm:ss" format as the other transaction
             // queries.
             return GetRequestAsync<PaginationObject<StopListDocumentDto>>("stopList/documents", new Dictionary<string, string>
             {
-                ["fromDate"] = fromDate.ToString($"yyyy/MM/dd HH:mm:ss"),
-                ["toDate"] = toDate.ToString($"yyyy/MM/dd HH:mm:ss"),
+                ["fromDate"] = fromDate.ToString($"yyyy'/'MM'/'dd HH':'mm':'ss"),
+                ["toDate"] = toDate.ToString($"yyyy'/'MM'/'dd HH':'mm':'ss"),
                 ["currentPage"] = currentPage.ToString(),
                 ["pageSize"] = pageSize.ToString()
             });
@@ -951,8 +949,8 @@ namespace TelviDor.API
 
         public Task<IEnumerable<StopListProductDto>> GetAllStopListList(string product, int categoryId)
         {
-            // product is not escaped; text with '&' or '#' breaks the categoryId/product pairing.
-            return GetRequestAsync<IEnumerable<StopListProductDto>>($"stopList/all?categoryId={categoryId}&product={product}");
+            // product is escaped, so text with '&' or '#' stays part of the value.
+            return GetRequestAsync<IEnumerable<StopListProductDto>>($"stopList/all?categoryId={categoryId}&product={Uri.EscapeDataString(product ?? string.Empty)}");
         }
 
         public Task<Result> CreateOrUpdateStopList(int productId, UpdateStopListStatus updateStopListStatus)
@@ -980,7 +978,7 @@ namespace TelviDor.API
             // The upper bound formats seconds as a literal 59, so a "to" of 14:30:05 is sent as
             // 14:30:59 and the whole final minute is included; the lower bound keeps its real
             // seconds.
-            return await GetRequestAsync<PaginationObjectAndTotal<GetReturnOrderDto>>($"returnOrder?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:59}&currentPage={currentPage}&pageSize={pageSize}");
+            return await GetRequestAsync<PaginationObjectAndTotal<GetReturnOrderDto>>($"returnOrder?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'59}&currentPage={currentPage}&pageSize={pageSize}");
         }
 
         public async Task<Result> CancelReturnOrder(int returnOrderId)
@@ -1026,9 +1024,8 @@ namespace TelviDor.API
 
         public async Task<Result<MapSuggestDto>> GetMapSuggests(string q)
         {
-            // q is not escaped here, unlike GetMapGeoCode, so spaces and '&' in an address reach
-            // the server differently.
-            return await GetRequestAsync<Result<MapSuggestDto>>("map/suggest?q=" + q);
+            // q is escaped, as in GetMapGeoCode, so spaces and '&' in an address stay part of it.
+            return await GetRequestAsync<Result<MapSuggestDto>>("map/suggest?q=" + Uri.EscapeDataString(q ?? string.Empty));
         }
 
         public async Task<Result<GeoResult>> GetMapGeoCode(string q,string uri)

@@ -48,8 +48,8 @@ namespace TelviDor.API.Services
 
             if (!string.IsNullOrWhiteSpace(ingredientString))
             {
-                // The search text is appended unescaped; '&' or '#' in it would split the query.
-                url += $"&ingredient_title_icontains={ingredientString}";
+                // The search text is escaped, so '&' or '#' in it stay part of the value.
+                url += $"&ingredient_title_icontains={System.Uri.EscapeDataString(ingredientString)}";
             }
 
             var response = await _httpClient.GetAsync<CallCenterApiParent<IEnumerable<FoodPointWarehouseIngredient>>>(url);

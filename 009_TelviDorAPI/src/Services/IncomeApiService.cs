@@ -6,6 +6,7 @@ using TelviDor.Shared.Responses;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -27,11 +28,11 @@ namespace TelviDor.API.Services
         {
             // Only the date part is sent, in yyyy/MM/dd format, so times within a day are dropped.
             var url = $"income/history?" +
-                $"from={from.Date:yyyy/MM/dd}" +
-                $"&to={to.Date:yyyy/MM/dd}" +
+                $"from={from.Date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)}" +
+                $"&to={to.Date.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)}" +
                 $"&currentPage={currentPage}" +
                 $"&pageSize={pageSize}" +
-                $"&searchingString={searchingString}" +
+                $"&searchingString={Uri.EscapeDataString(searchingString ?? "")}" +
                 $"&providerId={providerId}";
 
             // Each id is added as a repeated "i" parameter, e.g. [3,7] gives "&i=3&i=7"; a null

@@ -30,7 +30,7 @@ namespace TelviDor.API.Services
         {
             // Unlike the write-off list, both bounds keep hours and minutes. The phone number is
             // inserted without URL encoding, so a "+" or space in it reaches the server altered.
-            string url = $"debt/payed-debt-list/?from={from:yyyy/MM/dd HH:mm}&to={to:yyyy/MM/dd HH:mm}" +
+            string url = $"debt/payed-debt-list/?from={from:yyyy'/'MM'/'dd HH':'mm}&to={to:yyyy'/'MM'/'dd HH':'mm}" +
                 $"&currentPage={currentPage}&pageSize={pageSize}&customerPhone={customerPhone}&workerId={workerId}";
 
             return await _client.GetAsync<PaginationObject<PayedDebtOpeartion>>(url);

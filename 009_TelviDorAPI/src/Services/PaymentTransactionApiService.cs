@@ -44,10 +44,10 @@ namespace TelviDor.API.Services
         public async Task<PaginationObjectWithTotal<PaymentTransactionsDto>> GetPaymentTransactions(int currentPage, int pageSize, int createdWorkerId,
             int assignedToWorkerId, DateTime fromDate, DateTime toDate)
         {
-            // Dates are formatted as yyyy/MM/dd in the current culture, so the slash separator can
-            // vary; the time of day is dropped, so 2024-05-01 14:30 is sent as the whole day.
+            // Dates are formatted as yyyy/MM/dd with a quoted slash, whatever the culture; the time
+            // of day is dropped, so 2024-05-01 14:30 is sent as the whole day.
             string Url = $"paymentTransaction/?currentPage={currentPage}&pageSize={pageSize}&createdWorkerId={createdWorkerId}&" +
-                $"assignedToWorkerId={assignedToWorkerId}&fromDate={fromDate:yyyy/MM/dd}&toDate={toDate:yyyy/MM/dd}";
+                $"assignedToWorkerId={assignedToWorkerId}&fromDate={fromDate:yyyy'/'MM'/'dd}&toDate={toDate:yyyy'/'MM'/'dd}";
             var response = await _client.GetAsync<PaginationObjectWithTotal<PaymentTransactionsDto>>(Url);
             return response;
         }

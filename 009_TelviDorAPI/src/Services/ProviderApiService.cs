@@ -77,14 +77,14 @@ namespace TelviDor.API.Services
         public async Task<IEnumerable<ProviderIncomeDto>> GetProviderIncomes(int providerId, DateTime fromDate, DateTime toDate)
         {
             // Dates are formatted as in 2024/03/05 14:07:00 and not URL-encoded, so the space and
-            // colons go into the query as written. The "/" is culture-dependent in .NET custom
-            // formats and follows the current culture's date separator.
-            return await _client.GetAsync<IEnumerable<ProviderIncomeDto>>($"{BaseUrl}/{providerId}/transactions/income?fromDate={fromDate:yyyy/MM/dd HH:mm:ss}&toDate={toDate:yyyy/MM/dd HH:mm:ss}");
+            // colons go into the query as written. The separators are quoted, so they do not
+            // follow the current culture.
+            return await _client.GetAsync<IEnumerable<ProviderIncomeDto>>($"{BaseUrl}/{providerId}/transactions/income?fromDate={fromDate:yyyy'/'MM'/'dd HH':'mm':'ss}&toDate={toDate:yyyy'/'MM'/'dd HH':'mm':'ss}");
         }
 
         public async Task<IEnumerable<ProviderPaymentTransactionDto>> GetProviderOutcomes(int providerId, DateTime fromDate, DateTime toDate)
         {
-            return await _client.GetAsync<IEnumerable<ProviderPaymentTransactionDto>>($"{BaseUrl}/{providerId}/transactions/outcome?fromDate={fromDate:yyyy/MM/dd HH:mm:ss}&toDate={toDate:yyyy/MM/dd HH:mm:ss}");
+            return await _client.GetAsync<IEnumerable<ProviderPaymentTransactionDto>>($"{BaseUrl}/{providerId}/transactions/outcome?fromDate={fromDate:yyyy'/'MM'/'dd HH':'mm':'ss}&toDate={toDate:yyyy'/'MM'/'dd HH':'mm':'ss}");
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace TelviDor.API.Services
 
         public Task<ProviderDebitCreditData> GetProviderDebitCredit(int providerId, DateTime fromDate, DateTime toDate)
         {
-            return _client.GetAsync<ProviderDebitCreditData>($"{BaseUrl}/{providerId}/debit-credit?fromDate={fromDate:yyyy/MM/dd HH:mm:ss}&toDate={toDate:yyyy/MM/dd HH:mm:ss}");
+            return _client.GetAsync<ProviderDebitCreditData>($"{BaseUrl}/{providerId}/debit-credit?fromDate={fromDate:yyyy'/'MM'/'dd HH':'mm':'ss}&toDate={toDate:yyyy'/'MM'/'dd HH':'mm':'ss}");
         }
     }
 }

@@ -93,7 +93,7 @@ namespace TelviDor.API.Services
             // Null orderNumber or shiftId become empty values. The defaults of -1 and 0 are sent as
             // they are, not left out.
             var query =
-                $@"report/payment/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&orderType={orderType}&tableId={tableId}&workerCreatedId={workerCreatedId}&skipPagination={skipPagination}&hallId={hallId}&workerClosedId={workerClosedId}&orderNumber={orderNumber}&shiftId={shiftId}&excludeWPO={excludeWPO}";
+                $@"report/payment/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&orderType={orderType}&tableId={tableId}&workerCreatedId={workerCreatedId}&skipPagination={skipPagination}&hallId={hallId}&workerClosedId={workerClosedId}&orderNumber={orderNumber}&shiftId={shiftId}&excludeWPO={excludeWPO}";
 
             return await _client.GetAsync<ReportPaymentRoot>(query);
         }
@@ -108,12 +108,11 @@ namespace TelviDor.API.Services
 
         public async Task<CallCenterReportModelRoot> GenerateCallCenterHistoryReport(DateTime from, DateTime to, int currentPage, int pageSize, int workerId, bool ignorePagination = false)
         {
-            // from and to use the "yyyy/MM/dd HH:mm:ss" custom format. In a custom format, "/" is
-            // the current culture's date separator and ":" is its time separator, so the exact
-            // text depends on the thread culture. The 24-hour "HH" means 14:05 is sent as "14:05",
+            // from and to use the "yyyy/MM/dd HH:mm:ss" custom format with the separators quoted,
+            // so the text does not depend on the thread culture. The 24-hour "HH" means 14:05 is sent as "14:05",
             // not "02:05". The space is sent unencoded.
             var query =
-                $"report/call-center/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&workerId={workerId}&ignorePagination={ignorePagination}";
+                $"report/call-center/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&workerId={workerId}&ignorePagination={ignorePagination}";
 
             return await _client.GetAsync<CallCenterReportModelRoot>(query);
         }
@@ -151,7 +150,7 @@ namespace TelviDor.API.Services
             bool ignorePagination = false)
         {
             // ignorePagination is formatted as "True" or "False" by the default bool formatting.
-            var query = $"report/shift/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&ignorePagination={ignorePagination}";
+            var query = $"report/shift/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&ignorePagination={ignorePagination}";
 
             return await _client.GetAsync<PaginationObjectWithTotal<ReportShiftModel>>(query);
         }
@@ -159,7 +158,7 @@ namespace TelviDor.API.Services
         public async Task<PaginationObjectWithTotal<ReportIngredient>> GenerateIngredientReport(DateTime from, DateTime to, int warehouseId,
             int currentPage, int pageSize, bool ignorePagination)
         {
-            var query = $"report/ingredient/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&ignorePagination={ignorePagination}&warehouseId={warehouseId}";
+            var query = $"report/ingredient/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&ignorePagination={ignorePagination}&warehouseId={warehouseId}";
 
             return await _client.GetAsync<PaginationObjectWithTotal<ReportIngredient>>(query);
         }
@@ -168,7 +167,7 @@ namespace TelviDor.API.Services
             int pageSize, int ingredientId, int warehouseId)
         {
             // ingredientId goes in both the path and the query string.
-            var query = $"report/ingredient/{ingredientId}/detail/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&ingredientId={ingredientId}&warehouseId={warehouseId}";
+            var query = $"report/ingredient/{ingredientId}/detail/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&ingredientId={ingredientId}&warehouseId={warehouseId}";
 
             return await _client.GetAsync<PaginationObject<ReportIngredientDetailModel>>(query);
         }
@@ -191,22 +190,21 @@ namespace TelviDor.API.Services
 
         public async Task<IEnumerable<ReportOrderType>> GetReportOrderByType(DateTime from, DateTime to)
         {
-            var query = $"report/report-ordertype?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/report-ordertype?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
             return await _client.GetAsync<IEnumerable<ReportOrderType>>(query);
         }
 
         public async Task<IEnumerable<FoodPointGrouped>> GetReportByFoodPoint(DateTime from, DateTime to)
         {
-            var query = $"report/food-point-category-grouped?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/food-point-category-grouped?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
 
             return await _client.GetAsync<IEnumerable<FoodPointGrouped>>(query);
         }
 
         public async Task<PaginationObject<ReportWorkerShiftModel>> GetReportWorkerShift(DateTime from, DateTime to, int currentPage, int pageSize, string workerFio)
         {
-            // workerFio is inserted into the query without escaping, like the other string filters
-            // here.
-            var query = $"report/worker-shift?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&workerFio={workerFio}";
+            // workerFio is URL-escaped before it is inserted into the query.
+            var query = $"report/worker-shift?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&workerFio={Uri.EscapeDataString(workerFio ?? string.Empty)}";
 
             return await _client.GetAsync<PaginationObject<ReportWorkerShiftModel>>(query);
 
@@ -214,7 +212,7 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationObjectWithTotal<ReportOrderPerDay>> GetReportOrderPerDays(DateTime from, DateTime to, int currentPage, int pageSize)
         {
-            var query = $"report/order/per-days/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}";
+            var query = $"report/order/per-days/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}";
 
             return await _client.GetAsync<PaginationObjectWithTotal<ReportOrderPerDay>>(query);
         }
@@ -222,7 +220,7 @@ namespace TelviDor.API.Services
         public async Task<PaginationCourierObject<ReportCourierModel>> GetCouriersReport(DateTime from, DateTime to, int currentPage, int pageSize, int courierId, int workerId, int skip)
         {
             // skip is sent alongside currentPage. The server decides how the two combine.
-            var query = $"report/couriers/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&courierId={courierId}&workerId={workerId}&skip={skip}";
+            var query = $"report/couriers/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&courierId={courierId}&workerId={workerId}&skip={skip}";
 
             return await _client.GetAsync<PaginationCourierObject<ReportCourierModel>>(query);
         }
@@ -231,7 +229,7 @@ namespace TelviDor.API.Services
         {
             // The three pieces are joined with "+". Each "&" has to sit at a piece boundary
             // exactly once. Moving one would merge two pairs or leave an empty pair.
-            var query = $"report/debt/?from={reportOrderDebtQuery.From:yyyy/MM/dd HH:mm:ss}&to={reportOrderDebtQuery.To:yyyy/MM/dd HH:mm:ss}&" +
+            var query = $"report/debt/?from={reportOrderDebtQuery.From:yyyy'/'MM'/'dd HH':'mm':'ss}&to={reportOrderDebtQuery.To:yyyy'/'MM'/'dd HH':'mm':'ss}&" +
                         $"currentPage={reportOrderDebtQuery.CurrentPage}&pageSize={reportOrderDebtQuery.PageSize}&phoneNumber={reportOrderDebtQuery.PhoneNumber}" +
                         $"&workerId={reportOrderDebtQuery.WorkerId}&shiftNumber={reportOrderDebtQuery.ShiftNumber}&ignoreDate={reportOrderDebtQuery.IgnoreDate}&orderType={reportOrderDebtQuery.OrderType}";
 
@@ -243,7 +241,7 @@ namespace TelviDor.API.Services
         {
             // usePagination is the opposite sense of the ignorePagination and skipPagination flags
             // used by other reports. Pass the value the way this endpoint reads it.
-            var filter = $"report/table-order/?from={query.From:yyyy/MM/dd HH:mm:ss}&to={query.To:yyyy/MM/dd HH:mm:ss}" +
+            var filter = $"report/table-order/?from={query.From:yyyy'/'MM'/'dd HH':'mm':'ss}&to={query.To:yyyy'/'MM'/'dd HH':'mm':'ss}" +
                          $"&currentPage={query.CurrentPage}&pageSize={query.PageSize}&workerCreatedId={query.WorkerCreatedId}&workerClosedId={query.WorkerClosedId}&tableId={query.TableId}" +
                          $"&usePagination={query.UsePagination}&hallId={query.HallId}&shiftId={query.ShiftId}&ignoreDate={query.IgnoreDate}";
 
@@ -253,7 +251,7 @@ namespace TelviDor.API.Services
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GetCanceledOrderItemsAndOrders(ReportCanceledQuery query)
         {
             // WithWriteoff and IgnoreDate are bools and are sent as "True" or "False".
-            var filter = $"report/canceled-items/?from={query.From:yyyy/MM/dd HH:mm:ss}&to={query.To:yyyy/MM/dd HH:mm:ss}&currentPage={query.CurrentPage}&pageSize={query.PageSize}" +
+            var filter = $"report/canceled-items/?from={query.From:yyyy'/'MM'/'dd HH':'mm':'ss}&to={query.To:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={query.CurrentPage}&pageSize={query.PageSize}" +
                          $"&ignorePagination={query.IgnorePagination}&ignoreDate={query.IgnoreDate}&shiftNumber={query.ShiftNumber}&orderType={query.OrderType}&workerId={query.WorkerId}" +
                          $"&reasonId={query.ReasonId}&withWriteoff={query.WithWriteoff}";
 
@@ -263,7 +261,7 @@ namespace TelviDor.API.Services
         public async Task<PaginationPaymentTransactionObject<PaymentTransactionReport>> GetPaymentTransactions(DateTime from, DateTime to, int currentPage, int pageSize,
             int categoryId, int transactionType, bool skipPagination)
         {
-            var query = $"report/transaction/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&transactionType={transactionType}&skipPagination={skipPagination}";
+            var query = $"report/transaction/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&transactionType={transactionType}&skipPagination={skipPagination}";
 
             return await _client.GetAsync<PaginationPaymentTransactionObject<PaymentTransactionReport>>(query);
         }
@@ -272,7 +270,7 @@ namespace TelviDor.API.Services
             int pageSize, int providerId)
         {
             // The provider report sends dates only, so any time of day in from and to is dropped.
-            var query = $"report/provider-transaction/?from={from:yyyy/MM/dd}&to={to:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}&providerId={providerId}";
+            var query = $"report/provider-transaction/?from={from:yyyy'/'MM'/'dd}&to={to:yyyy'/'MM'/'dd}&currentPage={currentPage}&pageSize={pageSize}&providerId={providerId}";
 
             return await _client.GetAsync<PaginationPaymentTransactionObject<ProviderTransactionReportDto>>(query);
 
@@ -281,14 +279,14 @@ namespace TelviDor.API.Services
         public async Task<ReportOverall> GetOverallReport(ReportOverallQuery query)
         {
             // Strategy is interpolated by its name if it is an enum, or by ToString otherwise.
-            var filter = $"report/overall/?from={query.From:yyyy/MM/dd HH:mm:ss}&to={query.To:yyyy/MM/dd HH:mm:ss}&strategy={query.Strategy}&shiftId={query.ShiftId}&orderType={query.OrderType}";
+            var filter = $"report/overall/?from={query.From:yyyy'/'MM'/'dd HH':'mm':'ss}&to={query.To:yyyy'/'MM'/'dd HH':'mm':'ss}&strategy={query.Strategy}&shiftId={query.ShiftId}&orderType={query.OrderType}";
                           
             return await _client.GetAsync<ReportOverall>(filter);
         }
 
         public async Task<IEnumerable<ProductCoefficientReportModel>> GetProductCoefficientReport(DateTime from, DateTime to, int workerId)
         {
-            var query = $"report/product-coefficient/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&workerId={workerId}";
+            var query = $"report/product-coefficient/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&workerId={workerId}";
 
             return await _client.GetAsync<IEnumerable<ProductCoefficientReportModel>>(query);
         }
@@ -298,7 +296,7 @@ namespace TelviDor.API.Services
         {
             // Dates only here as well. Two calls on the same day with different times produce the
             // same query.
-            var query = $"report/ingredient-income/?from={from:yyyy/MM/dd}&to={to:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&ignorePagination={ignorePagination}&warehouseId={warehouseId}";
+            var query = $"report/ingredient-income/?from={from:yyyy'/'MM'/'dd}&to={to:yyyy'/'MM'/'dd}&currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&ignorePagination={ignorePagination}&warehouseId={warehouseId}";
 
             return _client.GetAsync<PaginationIncomeObject<IngredientIncomeDto>>(query);
         }
@@ -307,21 +305,21 @@ namespace TelviDor.API.Services
         {
             // The day of week is sent by its name, for example "Monday". Only a start date is
             // passed; there is no end date.
-            var query = $"report/by-products-per-day-of-week/?fromDate={from:yyyy/MM/dd}&categoryId={categoryId}&dayOfWeek={dayOfWeek}";
+            var query = $"report/by-products-per-day-of-week/?fromDate={from:yyyy'/'MM'/'dd}&categoryId={categoryId}&dayOfWeek={dayOfWeek}";
 
             return await _client.GetAsync<List<ReportProductsByDayOfWeek>>(query);
         }
 
         public async Task<List<ProductOrderedModel>> GenerateReportByProducts(DateTime from, DateTime to)
         {
-            var query = $"report/products/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/products/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
 
             return await _client.GetAsync<List<ProductOrderedModel>>(query);
         }
 
         public async Task<PaginationWorkerShiftObject<GetWorkerShiftDto>> GenerateWorkerShiftReport2(DateTime from, DateTime to, int currentPage, int pageSize)
         {
-            var query = $"report/worker-shift2/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}";
+            var query = $"report/worker-shift2/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}";
 
             return await _client.GetAsync<PaginationWorkerShiftObject<GetWorkerShiftDto>>(query);
         }
@@ -342,7 +340,7 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationPreOrderObject<PreOrderReport>> GetPreOrdersReport(DateTime from, DateTime to, int currentPage, int pageSize)
         {
-            var query = $"report/pre-order/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}";
+            var query = $"report/pre-order/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}";
 
             return await _client.GetAsync<PaginationPreOrderObject<PreOrderReport>>(query);
         }
@@ -384,7 +382,7 @@ namespace TelviDor.API.Services
             // between pairs, for example "OrderType" and "status"; keep each key exactly as it is
             // when editing.
             var query =
-                $"report/orders/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}&OrderType={orderType}&WorkerCreatedId={workerCreatedId}" +
+                $"report/orders/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}&OrderType={orderType}&WorkerCreatedId={workerCreatedId}" +
                 $"&WorkerClosedId={workerClosedId}&status={orderStatus}&TableId={tableId}&HallId={hallId}&OrderNumber={orderNumber}&ShiftId={shiftNumber}&EWPO={ewpo}&onlyFiskal={onlyFiskal}" +
                 $"&ignorePagination={ignorePagination}&paymentMethodId={paymentMethodId}&onlyCurrentShift={onlyCurrentShift}&productGroupId={productGroupId}" +
                 $"&externalOrderType={externalOrderType}&externalName={externalName}&HasDiscount={hasDiscount}&hasBonus={hasBonus}";
@@ -394,7 +392,7 @@ namespace TelviDor.API.Services
 
         public Task<IEnumerable<ReportByPaymentMethod>> GenerateByPaymentType(DateTime from, DateTime to)
         {
-            var query = $"report/payment-method/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/payment-method/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
 
             return _client.GetAsync<IEnumerable<ReportByPaymentMethod>>(query);
         }
@@ -421,7 +419,7 @@ namespace TelviDor.API.Services
 
         public Task<PaginationServiceObject<ReportServiceItemDto>> GetServiceItemReport(DateTime from, DateTime to, int currentPage, int pageSize, int serviceId)
         {
-            var query = $"report/service/{serviceId}/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}&pageSize={pageSize}";
+            var query = $"report/service/{serviceId}/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}&pageSize={pageSize}";
 
             return _client.GetAsync<PaginationServiceObject<ReportServiceItemDto>>(query);
         }
@@ -435,14 +433,14 @@ namespace TelviDor.API.Services
 
         public Task<ServiceItemGroupedPagination> GetGroupedService(DateTime from, DateTime to)
         {
-            var query = $"report/services/grouped/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/services/grouped/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
 
             return _client.GetAsync<ServiceItemGroupedPagination>(query);
         }
 
         public Task<PreOrderOverallDto> GetPreOrdersOverallReport(DateTime from, DateTime to)
         {
-            var query = $"report/pre-order/overall/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}";
+            var query = $"report/pre-order/overall/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}";
 
             return _client.GetAsync<PreOrderOverallDto>(query);
         }
@@ -454,7 +452,7 @@ namespace TelviDor.API.Services
         {
             // The date is sent without a time part, so the server gets only the day. The state
             // enum is written by its member name, not its number.
-            var query = $"report/pre-order/per-time/?date={date:yyyy/MM/dd}&state={state}";
+            var query = $"report/pre-order/per-time/?date={date:yyyy'/'MM'/'dd}&state={state}";
 
             // Each id in p becomes its own "&p=" pair, so ids 3 and 7 give "&p=3&p=7". An empty
             // sequence adds nothing and leaves only date and state. A null sequence throws here,
@@ -469,17 +467,17 @@ namespace TelviDor.API.Services
 
         public Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GenerateIngredientsHistory(DateTime from, DateTime to, int currentPage, int pageSize, bool ignorePagination, string searchingString, int categoryId, int warehouseId)
         {
-            // ignorePagination is sent under the key "skipPagination". searchingString is inserted
-            // without escaping, so a null becomes an empty value.
-            var query = $"report/ingredients-movement/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&currentPage={currentPage}" +
-                        $"&pageSize={pageSize}&skipPagination={ignorePagination}&search={searchingString}&categoryId={categoryId}&warehouseId={warehouseId}";
+            // ignorePagination is sent under the key "skipPagination". searchingString is escaped,
+            // and a null becomes an empty value.
+            var query = $"report/ingredients-movement/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&currentPage={currentPage}" +
+                        $"&pageSize={pageSize}&skipPagination={ignorePagination}&search={Uri.EscapeDataString(searchingString ?? string.Empty)}&categoryId={categoryId}&warehouseId={warehouseId}";
 
             return _client.GetAsync<PaginationIngredientMovementObject<ReportIngredientHistoryDto>>(query);
         }
 
         public Task<IEnumerable<ReportIngredientHistoryDetailDto>> GenerateIngredientHistoryDetail(DateTime from, DateTime to, int ingredientId, int warehouseId)
         {
-            var query = $"report/ingredients-movement/detail/?from={from:yyyy/MM/dd HH:mm:ss}&to={to:yyyy/MM/dd HH:mm:ss}&ingredientId={ingredientId}&warehouseId={warehouseId}";
+            var query = $"report/ingredients-movement/detail/?from={from:yyyy'/'MM'/'dd HH':'mm':'ss}&to={to:yyyy'/'MM'/'dd HH':'mm':'ss}&ingredientId={ingredientId}&warehouseId={warehouseId}";
 
             return _client.GetAsync<IEnumerable<ReportIngredientHistoryDetailDto>>(query);
         }
@@ -507,7 +505,7 @@ namespace TelviDor.API.Services
         {
             // Period and view enums are interpolated by their member names. Dates carry no time
             // part, so the range is sent as whole days.
-            var query = $"report/abzxyz/?from={from:yyyy/MM/dd}&to={to:yyyy/MM/dd}&period={period}&view={view}&a={a}&b={b}";
+            var query = $"report/abzxyz/?from={from:yyyy'/'MM'/'dd}&to={to:yyyy'/'MM'/'dd}&period={period}&view={view}&a={a}&b={b}";
 
             // Category ids are added as repeated "cat" keys, one per id, in the order they are
             // enumerated. Duplicate ids are sent twice. An empty sequence sends no "cat" key at

@@ -64,8 +64,8 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationObject<SemiProductDto>> Get(int currentPage, int pageSize, string searchingString)
         {
-            // A null search string becomes an empty parameter; the text is not escaped.
-            var url = BaseUrl + $"/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}";
+            // A null search string becomes an empty parameter; the text is escaped.
+            var url = BaseUrl + $"/?currentPage={currentPage}&pageSize={pageSize}&searchingString={System.Uri.EscapeDataString(searchingString ?? string.Empty)}";
             return await _client.GetAsync<PaginationObject<SemiProductDto>>(url);
         }
     }
