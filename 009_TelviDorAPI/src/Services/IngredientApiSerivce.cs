@@ -4,6 +4,7 @@ using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -91,8 +92,8 @@ namespace TelviDor.API.Services
         /// </summary>
         public async Task<PaginationObject<IngredientDto>> Get(int currentPage, int pageSize, string searchingString, int categroyId = 0, int type = -1)
         {
-            // searchingString is not URL-encoded, so reserved characters change the query.
-            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}&categoryId={categroyId}&type={type}";
+            // searchingString is URL-encoded so that reserved characters stay part of the term.
+            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}&categoryId={categroyId}&type={type}";
 
             return await _client.GetAsync<PaginationObject<IngredientDto>>(url);
         }
