@@ -62,9 +62,9 @@ namespace TelviDor.API.Services
         public async Task<PaginationObject<IngredientWriteoffDto>> GetIngredientsWriteoff(DateTime from, DateTime to, int currentPage, int pageSize)
         {
             // Only the date part of each bound is sent, so times are ignored and a range ending at
-            // 12 March 18:40 goes out as 2024/03/12 style. The "/" in the format is the culture
-            // date separator, so non-slash cultures change the query.
-            string url = $"IngredientWriteoff/?from={from.Date:yyyy/MM/dd}&to={to.Date:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}";
+            // 12 March 18:40 goes out as 2024/03/12 style. The "/" in the format is quoted, so it
+            // stays a literal slash whatever the culture date separator is.
+            string url = $"IngredientWriteoff/?from={from.Date:yyyy'/'MM'/'dd}&to={to.Date:yyyy'/'MM'/'dd}&currentPage={currentPage}&pageSize={pageSize}";
 
             return await _client.GetAsync<PaginationObject<IngredientWriteoffDto>>(url);
         }
