@@ -41,9 +41,9 @@ namespace TelviDor.API.Services
         public async Task<PaginationObject<InventoryWriteoffDisplayDto>> GetInventories(DateTime from, DateTime to, int currentPage, int pageSize)
         {
             // Only the date part is sent, as yyyy/MM/dd, so the server decides whether "to" is
-            // inclusive. The '/' is a culture date separator in a .NET format string, so a culture
-            // with another separator changes it.
-            var url = $"InventoryWriteoff/?from={from.Date:yyyy/MM/dd}&to={to.Date:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}";
+            // inclusive. The URL is formatted with the invariant culture, so the '/' stays a slash
+            // whatever the current culture is.
+            var url = FormattableString.Invariant($"InventoryWriteoff/?from={from.Date:yyyy/MM/dd}&to={to.Date:yyyy/MM/dd}&currentPage={currentPage}&pageSize={pageSize}");
             return await _client.GetAsync<PaginationObject<InventoryWriteoffDisplayDto>>(url);
         }
 
