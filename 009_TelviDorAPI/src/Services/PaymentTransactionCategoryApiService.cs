@@ -57,8 +57,8 @@ namespace TelviDor.API.Services
         public async Task<PaginationObject<PaymentTransactionCategoryDto>?> Get(int currentPage, int pageSize, string searchingString = null)
         {
             // A null searchingString interpolates as empty, sending "searchingString=" with no
-            // value; the text is not URL-escaped, so characters such as & or # alter the query.
-            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={searchingString}";
+            // value; the text is URL-escaped so characters such as & or # stay part of the value.
+            var url = $"{BaseUrl}/?currentPage={currentPage}&pageSize={pageSize}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}";
             return await _client.GetAsync<PaginationObject<PaymentTransactionCategoryDto>>(url);
         }
 
