@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
@@ -50,9 +51,9 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationObject<ProductViewDto>> GetProducts(int currentPage, int pageSize, int inSaleSearch, int categoryId = 0, string searchingString = null, int labelFilter = 0)
         {
-            // A null searchingString interpolates as empty, giving "searchingString=&"; the value
-            // is not URL-encoded, so spaces or "&" in the search text alter the query.
-            string url = $"product/?currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&searchingString={searchingString}&inSaleSearch={inSaleSearch}&labelFilter={labelFilter}";
+            // A null searchingString is sent as empty, giving "searchingString=&"; the value
+            // is URL-encoded, so spaces or "&" in the search text stay part of the value.
+            string url = $"product/?currentPage={currentPage}&pageSize={pageSize}&categoryId={categoryId}&searchingString={Uri.EscapeDataString(searchingString ?? string.Empty)}&inSaleSearch={inSaleSearch}&labelFilter={labelFilter}";
             var result = await _client.GetAsync<PaginationObject<ProductViewDto>>(url);
             return result;
         }
