@@ -277,7 +277,7 @@ namespace Telvidor.Web.Updater
                     catch (Exception e)
                     {
                         AddLog(e.ToString());
-                                  
+                        throw;
                     }
                 }
 
