@@ -67,12 +67,11 @@ namespace TelviDor.Synchronization.Api.Contracts.Models
         public TError ErrorData { get; set; }
         
         /// <summary>
-        /// Success is left false here, so callers of this type must test Error or ErrorData
-        /// instead.
+        /// Success is set to true here, as for the other envelope types.
         /// </summary>
         public static ResponseResult<TValue, TError> CreateSuccess(TValue result)
         {
-            return new ResponseResult<TValue, TError>() {Value = result};
+            return new ResponseResult<TValue, TError>() {Value = result, Success = true};
         }
 
         public static ResponseResult<TValue, TError> CreateError(string error)
