@@ -63,9 +63,9 @@ namespace TelviDor.Synchronization.Api.Services
         {
             // The format strings pin the range to whole days, e.g. fromDate 2021-03-05 14:30
             // becomes "2021/03/05 00:00:00" and toDate becomes "... 23:59:59". The slashes in the
-            // custom format are culture-dependent date separators, and the values are not
-            // URL-encoded.
-            var uri = $"movement/?fromDate={fromDate:yyyy/MM/dd 00:00:00}&toDate={toDate:yyyy/MM/dd 23:59:59}&pageSize={pageSize}&page={currentPage}&myCompany=true";
+            // custom format come out as written because the invariant culture is used, and the
+            // values are not URL-encoded.
+            var uri = System.FormattableString.Invariant($"movement/?fromDate={fromDate:yyyy/MM/dd 00:00:00}&toDate={toDate:yyyy/MM/dd 23:59:59}&pageSize={pageSize}&page={currentPage}&myCompany=true");
             return await _client.GetAsync<MovementPagedResponseResult>(uri);
         }
     }
