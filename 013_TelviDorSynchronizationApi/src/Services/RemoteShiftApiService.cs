@@ -26,9 +26,11 @@ namespace TelviDor.Synchronization.Api.Services
             { 
                 var url = $"shift/";               
                 string body = JsonConvert.SerializeObject(shiftSync);
-                // A non-success status code does not fail the call by itself. Only an exception
-                // from sending, reading or parsing leads to CreateFail.
+                // A non-success status code fails the call. An exception from sending, reading
+                // or parsing also leads to CreateFail.
                 var result = await _client.PostAsync(url, new StringContent(body, Encoding.UTF8, "application/json"));
+                if (!result.IsSuccessStatusCode)
+                    return Result<ShiftSync>.CreateFail();
                 // The parsed value is discarded. This call only makes a body that is not valid
                 // JSON throw, so that case is reported as a failure.
                 JsonConvert.DeserializeObject(await result.Content.ReadAsStringAsync());
