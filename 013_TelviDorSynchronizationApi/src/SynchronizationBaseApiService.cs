@@ -63,10 +63,10 @@ namespace TelviDor.Synchronization.Api
                     // An empty success body leaves ArticulId at 0.
                     if (!string.IsNullOrWhiteSpace(content))
                     {
-                        articulId = JsonConvert.DeserializeObject<ArticulId>(content).Id;
+                        articulId = JsonConvert.DeserializeObject<ArticulId>(content)?.Id ?? 0;
                     }
                 }
-                catch (JsonSerializationException)
+                catch (JsonException)
                 {
                     _logger.LogWarning("Can not parse into articulId {0}", url);
                 }
@@ -78,7 +78,10 @@ namespace TelviDor.Synchronization.Api
             {
                 var content = await TryDeserializeResponse(httpResponseMessage);
                 if (content != null)
+                {
+                    errorContent = content.Error;
                     _logger.LogError($"Synchronization bad response: {content.Error}");
+                }
             }
 
             return new SynchronizationResponse
