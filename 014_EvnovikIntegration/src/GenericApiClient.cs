@@ -230,6 +230,9 @@ namespace Evnovik.Integration
             if (statusCode == System.Net.HttpStatusCode.NotFound)
                 return ApiResult.Fail(ApiErrorCode.NotFound, message: "Ресурс не найден", httpStatusCode: statusCode);
 
+            if ((int)statusCode >= 400)
+                return ApiResult.Fail(ApiErrorCode.Unknown, message: $"Сервер отклонил запрос: {(int)statusCode}", httpStatusCode: statusCode);
+
             return null;
         }
 
