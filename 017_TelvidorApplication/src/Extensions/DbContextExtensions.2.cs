@@ -231,15 +231,17 @@ namespace Telvidor.Application.Extensions
             int shiftId
         )
         {
-            // The lookup may return null, and the query below reads its Id.
+            // The lookup may return null; then only payments made in this shift are counted.
             var closingShiftCat = await dbContext.GetClosingShiftTransactionCategory();
+            var closingShiftCatId = closingShiftCat?.Id;
 
             // Counts payments made in this shift, plus payments closed in this shift whose order
             // transaction carries the closing-shift category.
             var orderPayments = await dbContext.OrderPayments
-                .Where(f => f.WorkerShiftId == shiftId || (f.WorkerShiftClosedId == shiftId &&
+                .Where(f => f.WorkerShiftId == shiftId || (closingShiftCatId != null &&
+                                                           f.WorkerShiftClosedId == shiftId &&
                                                            f.Order.OrderPaymentTransaction.TransactionCategoryItemId ==
-                                                           closingShiftCat.Id))
+                                                           closingShiftCatId))
                 .OnlyPayed()
                 .Select(x => new ShiftPaymentTotal(x.PaymentAmount, x.PaymentMethodId, x.PaymentMethod.AccountId,
                     x.PaymentMethod.Type))
