@@ -132,9 +132,9 @@ namespace Telvidor.Application.Extensions
 
         public static async Task<int?> GetTerminalIdByToken(this TelviDorDbContext dbContext, string token)
         {
-            // FirstOrDefaultAsync on an int projection yields 0 when no terminal matches. The
-            // nullable return is never null.
-            var terminalId = await dbContext.Terminals.Where(t => t.Token == token).Select(t => t.Id)
+            // FirstOrDefaultAsync on a nullable int projection yields null when no terminal
+            // matches.
+            var terminalId = await dbContext.Terminals.Where(t => t.Token == token).Select(t => (int?)t.Id)
                 .FirstOrDefaultAsync();
 
             return terminalId;
