@@ -145,7 +145,7 @@ namespace Telvidor.Application.Extensions
                 .ToList();
 
             var totalChange = orders.Sum(t => t.TotalChange);
-            var change = orders.Sum(t => t.Change) - shiftPaymentsTotalChanges
+            var change = orders.Sum(t => t.Change) + shiftPaymentsTotalChanges
                 .Sum(t => t.PaymentTotal);
 
             // After this a method can appear twice in PaymentByType, once as its paid total and
