@@ -18,6 +18,7 @@ namespace Telvidor.Application.SQLQueries
     FROM ""InventoryWriteoffItems"" iw
     JOIN ""InventoryWriteoffs"" i ON i.""Id"" = iw.""InventoryWriteoffId""
     WHERE i.""InventoryStatus"" = 1
+      AND i.""CreatedAt"" <= @to
     ORDER BY iw.""IngredientId"", i.""WarehouseId"", i.""CreatedAt"" DESC
 ),
 period_inv AS (
