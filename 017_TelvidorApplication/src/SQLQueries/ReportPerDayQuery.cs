@@ -16,8 +16,8 @@ namespace Telvidor.Application.SQLQueries
         /// interval, truncated to the day and shifted back, so days begin at the offset boundary.
         /// For example, with an interval of 5 hours, a payment at 03:00 falls into the previous
         /// day's bucket that starts at 05:00. Returned prepayments, order returns and order change
-        /// are subtracted. Change always counts as cash. Change is grouped by order Created but
-        /// filtered by Closed, so it can land on a different day than the order's payments.
+        /// are subtracted. Change always counts as cash. Change is grouped and filtered by order
+        /// Closed, so it lands on the same day as the order's payments.
         /// </summary>
         public static string GetPaymentsGrouped(string interval)
         {
@@ -84,7 +84,7 @@ FROM (
     UNION ALL
 
     -- Change (negative for cash)
-    SELECT DATE_TRUNC('day', o.""Created"" - {interval}) + {interval},
+    SELECT DATE_TRUNC('day', o.""Closed"" - {interval}) + {interval},
            -o.""Change"",
            0
     FROM ""Orders"" o

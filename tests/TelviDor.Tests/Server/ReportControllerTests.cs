@@ -210,5 +210,25 @@ namespace TelviDor.Tests.Server
             var a = JsonConvert.DeserializeObject<OrderPagination>(json).Items.Single(t => t.OrderId == d.OrderA);
             Assert.Equal(new[] { 50000m, 19000m }, a.Payments.Select(p => p.Amount).OrderDescending());
         }
+
+        // report/order/per-days: an order's change is taken off the day it closed, as its payments are.
+        [Fact]
+        public async Task OrdersPerDay_TakesTheChangeOffTheDayTheOrderClosed()
+        {
+            var day = new DateTime(1960 + Random.Shared.Next(0, 30), Random.Shared.Next(1, 13), Random.Shared.Next(1, 29), 12, 0, 0);
+            var (workerId, _) = await Services.OpenShiftOfNewWorker();
+            var product = await Services.AddProduct(100m);
+            var order = await Services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, InstantlyCompleteOrder = true, Change = 50,
+                OrderItems = new[] { AppData.Item(product, 1) }, OrderPayments = new[] { AppData.Pay(await Services.MethodId(AppData.Cash), 150m) }
+            });
+            await Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).ExecuteUpdateAsync(s => s.SetProperty(t => t.Created, day.AddDays(-2)).SetProperty(t => t.Closed, day)));
+
+            var report = await Call(c => c.GenerateOrdersPerDay(day.Date, day.Date, 1, 10));
+
+            // 150 paid in cash less 50 change.
+            Assert.Equal(100m, report.Items.Single(t => t.Date.Date == day.Date).TotalCash);
+        }
     }
 }
