@@ -237,7 +237,8 @@ namespace Telvidor.Application.Services
                 if (element != null)
                 {
                     _dbContext.HallLayoutElements.Remove(element);
-                    if (element.Type == LayoutElementType.Image)
+                    if (element.Type == LayoutElementType.Image
+                        && !await _dbContext.HallLayoutElements.AnyAsync(t => t.Id != element.Id && t.Content == element.Content))
                     {
                         this._hallLayoutImageService.DeleteImages(new[] { element.Content });
                     }
