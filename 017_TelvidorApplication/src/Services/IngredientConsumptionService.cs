@@ -36,7 +36,7 @@ namespace Telvidor.Application.Services
 
             var productIdList = productIdAndQuantity.Select(t => t.Key);
 
-            var salesItems = await _dbContext.Products.Where(t => productIdList.Contains(t.Id)).Select(x => new ConsumeIngredientItem()
+            var salesItems = await _dbContext.Products.Where(t => productIdList.Contains(t.Id)).Where(t => t.WarehouseId.HasValue).Select(x => new ConsumeIngredientItem()
             {
                 ProductId = x.Id,
                 IsCombo = x.IsCombo,
@@ -59,7 +59,7 @@ namespace Telvidor.Application.Services
         {
             _productIdConsumeCountDict.Clear();
 
-            var salesItem = await _dbContext.Products.Where(t => t.Id == productId).Select(x => new ConsumeIngredientItem()
+            var salesItem = await _dbContext.Products.Where(t => t.Id == productId).Where(t => t.WarehouseId.HasValue).Select(x => new ConsumeIngredientItem()
             {
                 ProductId = x.Id,
                 Count = quantity,
@@ -68,8 +68,8 @@ namespace Telvidor.Application.Services
             }).AsNoTracking().FirstOrDefaultAsync();
 
 
-            // If no product matches, a null item is passed on.
-            await FillConsumptionDict(new[] { salesItem });
+            // If no product matches, nothing is passed on.
+            await FillConsumptionDict(salesItem == null ? Enumerable.Empty<ConsumeIngredientItem>() : new[] { salesItem });
 
             return _productIdConsumeCountDict.Select(kv => new IngredientConsumption(kv.Key.IngredientId, kv.Key.WarehouseId, kv.Value.TotalConsumeCount, kv.Value.IngredientSelfPrice));
         }
@@ -204,9 +204,9 @@ namespace Telvidor.Application.Services
                 if (recipeItem.WriteoffByOwnRecipe)
                 {
                     var recipe = await GetEntityRecipe(ingredientId: recipeItem.IngredientId);
-                    // The parent's portion yield is not applied on this branch, only the
-                    // sub-recipe's own yield.
-                    await HandleIngredientOutcome(recipe.RecipeItems, warehouseId, count * recipeItem.Quantity, recipe.PortionYield);
+                    // The parent's portion yield is divided out here, and the sub-recipe's own
+                    // yield is applied in the recursive call.
+                    await HandleIngredientOutcome(recipe.RecipeItems, warehouseId, count * recipeItem.Quantity / portionYield, recipe.PortionYield);
                 }
                 else
                 {

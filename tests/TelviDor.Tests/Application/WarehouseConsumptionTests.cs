@@ -54,6 +54,30 @@ namespace TelviDor.Tests.Application
             Assert.False(await _services.Db(db => db.OrderOutComes.AnyAsync(t => t.OrderId == order.OrderId)));
         }
 
+        // A semi-product's share in a recipe of several portions is divided by that yield before the
+        // semi-product's own recipe is applied.
+        [Fact]
+        public async Task OrderOutcome_SemiProductInARecipeOfSeveralPortions_IsDividedByItsYield()
+        {
+            var warehouse = await _services.Add(new Warehouse { Title = "Kitchen" });
+            var dough = await _services.Add(new Ingredient { Title = "Dough" });
+            var water = await _services.Add(new Ingredient { Title = "Water" });
+            await _services.Add(new Recipe { IngredientId = dough.Id, PortionYield = 2, TotalYield = 2, WriteOffMethod = WriteOffMethod.Ingredient,
+                RecipeItems = new List<RecipeItem> { new() { IngredientId = water.Id, QuantityInPackaging = 0.5m } } });
+            var pie = await _services.AddProduct(20m, warehouse.Id);
+            await _services.Add(new Recipe { ProductId = pie.Id, PortionYield = 4, TotalYield = 4,
+                RecipeItems = new List<RecipeItem> { new() { IngredientId = dough.Id, QuantityInPackaging = 0.8m } } });
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = await _services.AdminId(), OrderType = OrderType.TakeAway, OrderItems = new[] { AppData.Item(pie, 2) }
+            });
+
+            await _services.Use<IOrderOutcomeService, OrderOutCome>(s => s.MakeOutcomeByOrderId(order.OrderId));
+
+            // 2 pies of a recipe for 4: dough 2 * 0.8 / 4 = 0.4 -> water 0.4 * 0.5 / 2 = 0.1.
+            Assert.Equal(-0.1m, (await Counts(warehouse.Id))[water.Id]);
+        }
+
         private Task<Dictionary<int, decimal>> Counts(int warehouseId) =>
             _services.Db(db => db.IngredientWarehouses.Where(t => t.WarehouseId == warehouseId).ToDictionaryAsync(t => t.IngredientId, t => t.Count));
     }
