@@ -46,7 +46,7 @@ namespace Telvidor.Application.Services.Inventory
 
         public async Task RecalucateWhenMovementCreated(int incomeId)
         {
-            var ingredientIncome = await GetIngredientIncomeByIncomeId(incomeId);
+            var ingredientIncome = await GetIngredientIncomeByMovementId(incomeId);
 
             await Recalculate(ingredientIncome, false);
         }
