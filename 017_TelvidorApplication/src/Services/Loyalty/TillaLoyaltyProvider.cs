@@ -81,10 +81,12 @@ public class TillaLoyaltyProvider : ILoyaltyProvider
         if (existingRedemption != null)
             return Result<LoyaltyRedemptionResultDto>.CreateFail(80002, "Баллы уже списаны для этого заказа");
 
-        // The key is built from the UTC date as yyyyMMdd, the order id and a 32-hex-digit GUID
-        // without hyphens. For order 42 that is "evnovik-redemption-<yyyyMMdd>-order-42-<guid>".
-        // The key is unique per call and is stored on the row.
-        var idempotencyKey = $"evnovik-redemption-{DateTime.UtcNow:yyyyMMdd}-order-{orderId}-{Guid.NewGuid():N}";
+        // The key is built from the order's SyncId and the number of redemption rows already stored
+        // for the order, e.g. "evnovik-redemption-order-<SyncId>-0" for an order with no rows.
+        // Repeated calls for the same order share the key until a row is stored; it is stored on the row.
+        var orderSyncId = await _dbContext.Orders.Where(t => t.Id == orderId).Select(t => t.SyncId).FirstOrDefaultAsync(ct);
+        var priorRedemptions = await _dbContext.LoyaltyRedemptions.CountAsync(r => r.OrderId == orderId, ct);
+        var idempotencyKey = $"evnovik-redemption-order-{orderSyncId}-{priorRedemptions}";
         var result = await _tillaApiService.RedeemAsync(setting.Inn, qrData, customerCode, points, idempotencyKey, ct);
 
         if (!result.IsSuccess)

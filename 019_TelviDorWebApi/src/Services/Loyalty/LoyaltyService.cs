@@ -303,11 +303,11 @@ public class LoyaltyService : ILoyaltyService
         // Total 90, TotalDiscount 5, LoyaltyDiscount 5 gives 100.
         var finalOrderTotal = order.Total + order.TotalDiscount + order.LoyaltyDiscount;
 
-        // A fresh Guid makes every call its own key, so a retried request is never treated as a
-        // repeat by the service; the only guard against redeeming twice is the Success row checked
-        // above.
+        // The key is built from the order's SyncId and the number of redemption rows already stored
+        // for the order, so a retried request for the same order reuses the key until a row is stored.
+        var priorRedemptions = await _dbContext.LoyaltyRedemptions.CountAsync(r => r.OrderId == order.OrderId, ct);
         var idempotencyKey =
-            $"evnovik-redemption-{DateTime.UtcNow:yyyyMMdd}-order-{order.OrderId}-{Guid.NewGuid():N}";
+            $"evnovik-redemption-order-{orderGuidId}-{priorRedemptions}";
 
         var orderCondition = new LoyaltyOrderRedeemCondition(
             finalOrderTotal,
