@@ -104,10 +104,10 @@ namespace Telvidor.Application.Services
             int exceptMeId)
         {
             // && binds tighter than ||, so this reads as: no live modifier groups, OR (exceptMeId
-            // > 0 AND no group of any state belongs to product exceptMeId). With exceptMeId 0 only
+            // > 0 AND the product is exceptMeId itself). With exceptMeId 0 only
             // the first part applies.
             return await _dbContext.MarketPlaceProducts.Where(t=>!t.IsDeleted).Where(t=>t.MarketPlaceCategory.MarketPlaceGroupId==marketPlaceId).Where(t=>!t.MarketPlaceModifierGroups.Any(t=>!t.IsDeleted) || exceptMeId>0
-                                                                                                                                          && !t.MarketPlaceModifierGroups.Any(f=>f.MarketPlaceProductId==exceptMeId)).Select(t => new MPProductDto
+                                                                                                                                          && t.Id==exceptMeId).Select(t => new MPProductDto
             {Id = t.Id,
                 Title = t.Title,
                 InSale = t.InSale,
@@ -287,7 +287,7 @@ namespace Telvidor.Application.Services
             await _dbContext.SaveChangesAsync();
             // FindAsync looks up the tracked entity first and only queries the database when it is
             // not already loaded.
-            mPProductDto.Product = (await _dbContext.Products.FindAsync(mPProductDto.ProductId)).Title;
+            mPProductDto.Product = (await _dbContext.Products.FindAsync(mPProductDto.ProductId))?.Title;
             mPProductDto.Category = (await _dbContext.MarketPlaceCategories.FindAsync(mPProductDto.CategoryId)).Title;
             mPProductDto.Id = product.Id;
             return mPProductDto;
@@ -396,16 +396,15 @@ namespace Telvidor.Application.Services
             // FirstAsync throws when no group has this id, so a missing menu surfaces as an
             // exception rather than an empty export.
             var mp = await _dbContext.MarketPlaceGroups.FirstAsync(t => t.Id == id);
-            // Only the category level is filtered on IsDeleted; products, modifier groups and
-            // modifiers nested under a kept category are exported whether or not they are flagged
-            // deleted.
+            // Every level is filtered on IsDeleted; products, modifier groups and modifiers
+            // flagged deleted are not exported.
             var categories = await _dbContext.MarketPlaceCategories.Where(t=>!t.IsDeleted).Where(t=>t.MarketPlaceGroupId==id).Select(t => new MPExportCategory
             {
                 Id = t.Id,
                 InSale = t.InSale,
                 Priority = t.Priority,
                 Title = t.Title,
-                Products = t.Products.Select(product => new MPExportProduct
+                Products = t.Products.Where(p=>!p.IsDeleted).Select(product => new MPExportProduct
                 {
                     Title = product.Title,
                     Id = product.Id,
@@ -414,12 +413,12 @@ namespace Telvidor.Application.Services
                     Price = product.Price,
                     Priority = product.Priority,
                     ProductId = product.Product.ArticulId,
-                    ModifierGroups = product.MarketPlaceModifierGroups.Select(group => new MPExportModifierGroup
+                    ModifierGroups = product.MarketPlaceModifierGroups.Where(g=>!g.IsDeleted).Select(group => new MPExportModifierGroup
                     {
                         Id = group.Id,
                         Priority = group.Priority,
                         Title = group.Title,
-                        Modifiers = group.MarketPlaceModifiers.Select(m=>new MPExportModifier
+                        Modifiers = group.MarketPlaceModifiers.Where(m=>!m.IsDeleted).Select(m=>new MPExportModifier
                         {
                             Title = m.Title,
                             Priority = m.Priority,

@@ -61,6 +61,10 @@ namespace TelviDor.Tests.Server
 
             var groups = await fixture.Call<MarkertPlaceController, IEnumerable<MPProductModifierGroupDto>>(c => c.GetAllModifierGroups(group.Id));
             Assert.Equal(("Size", "Cola"), groups.Select(t => (t.Title, t.MarketPlaceProduct)).Single());
+
+            // A menu product need not be linked to a base product.
+            var unlinked = Value<MPProductDto>(await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateProduct(new MPProductDto { Title = "Water", Price = 2, CategoryId = category.Id })));
+            Assert.Equal(("Drinks", null), (unlinked.Category, unlinked.Product));
         }
 
         [Fact]
