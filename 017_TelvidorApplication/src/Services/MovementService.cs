@@ -266,7 +266,7 @@ namespace Telvidor.Application.Services
             {
                 foreach (var item in movement.Items)
                 {
-                    var ingredientPacking = await _dbContext.IngredientPackings.FirstOrDefaultAsync(t => t.ArticulId == item.IngredientPackingId);
+                    var ingredientPacking = await _dbContext.IngredientPackings.FirstOrDefaultAsync(t => t.Id == item.IngredientPackingId);
 
                     decimal quantity = (ingredientPacking != null) ? ingredientPacking.Coefficient * item.Quantity : item.Quantity;
 
