@@ -158,6 +158,11 @@ namespace Telvidor.Application.Services
                 .Include(x => x.OrderPayments).ThenInclude(x => x.PaymentMethod)
                 .FirstOrDefaultAsync(x => x.Id == cancelOrderDto.OrderId);
 
+            if (order == null)
+            {
+                return Result<ValidateResult>.CreateFail(Constants.EntityNotFound);
+            }
+
             if (cancelOrderDto.WorkerId.HasValue)
             {
                 var worker = await _dbContext.Workers
@@ -195,8 +200,11 @@ namespace Telvidor.Application.Services
                     }
                 }
 
-                workerShiftId = shiftResult.Value.Id;
-                workerShiftIsClosed = shiftResult.Value.IsClosed;
+                if (shiftResult.IsSuccess && shiftResult.Value != null)
+                {
+                    workerShiftId = shiftResult.Value.Id;
+                    workerShiftIsClosed = shiftResult.Value.IsClosed;
+                }
             }
 
             if (order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentPending || order.ExternalPaymentStatus == ExternalPaymentStatus.PaymentReceived)
