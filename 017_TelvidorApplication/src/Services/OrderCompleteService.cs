@@ -284,7 +284,7 @@ namespace Telvidor.Application.Services
 
             // Example: for a total of 120 with 100 paid, 20 is added to the first payment.
             // Overpayment makes the added amount negative.
-            order.OrderPayments.OrderBy(t => t.Id).First().PaymentAmount += totalDto.Total - paymentAmount;
+            order.OrderPayments.OrderBy(t => t.Id).First().PaymentAmount += totalDto.Total - (paymentAmount - order.Change);
         }
 
         private async Task CompleteUnionedOrder(Order order)

@@ -65,5 +65,26 @@ namespace TelviDor.Tests.Application
             var again = await _services.Use<IOrderCompleteService, Result<CompleteOrderResponse>>(s => s.CompleteOrder(created.OrderId, workerId));
             Assert.Equal(TelviDor.Shared.Constants.CannotUpdateOrCloseOrderOrderAlreadyClosed, again.ErrorCode);
         }
+
+        // The change handed back counts against the payments when the first payment is balanced.
+        [Fact]
+        public async Task CompleteOrder_WithChange_BalancesFirstPaymentNetOfTheChange()
+        {
+            var (workerId, _) = await _services.OpenShiftOfNewWorker();
+            var product = await _services.AddProduct(40m);
+            var cash = await _services.MethodId(AppData.Cash);
+            var created = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, DiscountAmount = 15, Change = 40,
+                OrderItems = new[] { AppData.Item(product, 3) }, OrderPayments = new[] { AppData.Pay(cash, 150m) }
+            });
+
+            var completed = await _services.Use<IOrderCompleteService, Result<CompleteOrderResponse>>(s => s.CompleteOrder(created.OrderId, workerId));
+
+            // Total 105; 150 paid less 40 change is 110, so the payment drops by 5 to 145.
+            Assert.True(completed.IsSuccess, completed.Message);
+            var order = await _services.Db(db => db.Orders.Include(t => t.OrderPayments).FirstAsync(t => t.Id == created.OrderId));
+            Assert.Equal((145m, 40m), (order.OrderPayments.Single().PaymentAmount, order.Change));
+        }
     }
 }
