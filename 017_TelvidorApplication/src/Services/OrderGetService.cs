@@ -61,7 +61,7 @@ namespace Telvidor.Application.Services
             // other removed states are left out here.
             var removedItems = await _dbContext.RemovedOrderItems
                 .Where(x => x.OrderId == id)
-                .Where(x => x.RemovedState == (int)TelviDor.Domain.Enumerations.RemovedOrderItemState.Printed)
+                .Where(x => (int)x.RemovedState == (int)TelviDor.Domain.Enumerations.RemovedOrderItemState.Printed)
                 .ProjectToType<RemovedOrderItemDto>()
                 .ToListAsync();
 
