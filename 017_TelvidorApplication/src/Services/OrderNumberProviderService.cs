@@ -45,11 +45,11 @@ namespace Telvidor.Application.Services
                 var orderType = orderTypes[i];
                 var orderNumber = await GetOrderNumberFromDb(db, orderType);
                 OrderNumberContainer container = new OrderNumberContainer(orderNumber.orderNumber, orderNumber.provider.StartNumber, orderNumber.provider.EndNumber);
-                OrderGroups.Add(new OrderTypeGroup(orderNumber.provider.GroupNumber, orderType));
-                // Order types with the same GroupNumber share one container, and the last type
-                // loaded replaces the earlier ones, so the shared counter starts from that type's
-                // database number. A null group is stored under "A".
-                OrderNumbers.AddOrUpdate(orderNumber.provider.GroupNumber ?? "A", container, (s, v) => container);
+                OrderGroups.Add(new OrderTypeGroup(orderNumber.provider.GroupNumber ?? "A", orderType));
+                // Order types with the same GroupNumber share one container, and the container with
+                // the highest database number is kept, so the shared counter starts from the highest
+                // number among those types. A null group is stored under "A".
+                OrderNumbers.AddOrUpdate(orderNumber.provider.GroupNumber ?? "A", container, (s, v) => int.Parse(v.OrderNumber) >= int.Parse(container.OrderNumber) ? v : container);
             }
         }
         public async Task<string> GetOrderNumber(OrderType orderType)
