@@ -78,8 +78,14 @@ namespace Telvidor.Application.Services
                 var guestId = newItem.GuestIdentity;
                 if (!guestIdMap.ContainsKey(guestId))
                 {
-                    var nextId = targetOrderItemsGuestNumbers.Contains(guestId) ? ++nextGuestNumber : guestId;
+                    var nextId = guestId;
+                    if (targetOrderItemsGuestNumbers.Contains(guestId))
+                    {
+                        do { ++nextGuestNumber; } while (targetOrderItemsGuestNumbers.Contains(nextGuestNumber));
+                        nextId = nextGuestNumber;
+                    }
                     guestIdMap[guestId] = nextId;
+                    targetOrderItemsGuestNumbers.Add(nextId);
                 }
                 var orderItem = new OrderItem
                 {
