@@ -36,10 +36,11 @@ namespace Telvidor.Application.Services
             foreach (var item in ordersAndOrderItems.Values.SelectMany(f => f))
             {
                 // Every item in every joined order is repriced from this one product group; an
-                // item whose product is absent from it makes product null and the next line
-                // throws.
+                // item whose product is absent from it keeps its current price and total.
                 var product = mergeProductGroup.Products.FirstOrDefault(f => f.Id == item.ProductId);
-                item.Price = product!.Price;
+                if (product == null)
+                    continue;
+                item.Price = product.Price;
                 // Total is price times count, for example 2.50 times 4 gives 10.00, with any
                 // earlier item discount not taken into account.
                 item.Total = product.Price * item.Count;
