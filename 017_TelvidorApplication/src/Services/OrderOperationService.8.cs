@@ -331,9 +331,9 @@ namespace Telvidor.Application.Services
                         ProductId = t.ProductId,
                         Count = t.Count,
                         Measure = t.Measure,
-                        IngredientId = ingredientsIds.Contains(t.ProductId)
-                            ? t.ProductId
-                            : null
+                        IngredientId = ingredientsIds.Count > 0
+                            ? ingredientsIds[0]
+                            : (int?)null
                     }).ToList()
                 };
 
@@ -376,21 +376,28 @@ namespace Telvidor.Application.Services
                     }
                 }
 
+                var remainingCount = item.LittlesCount;
+
                 foreach (var orderItem in orderItems)
                 {
-                    // The whole returned count is taken from each matching line, not shared out
-                    // between them. A line at or below that count is marked not actual, while a
-                    // larger line is reduced.
-                    if (orderItem.LittlesCount - item.LittlesCount <= 0)
+                    if (!orderItem.IsActual || remainingCount <= 0)
+                        continue;
+
+                    // The returned count is shared out between the actual matching lines. A line
+                    // at or below the remaining count is marked not actual, while a larger line is
+                    // reduced.
+                    if (orderItem.LittlesCount - remainingCount <= 0)
                     {
+                        remainingCount -= orderItem.LittlesCount;
                         orderItem.IsActual = false;
                     }
                     else
                     {
-                        orderItem.LittlesCount -= item.LittlesCount;
+                        orderItem.LittlesCount -= remainingCount;
+                        remainingCount = 0;
                     }
 
-                    // When several lines match, the prepare time of the last one is the one kept.
+                    // When several lines are changed, the prepare time of the last one is the one kept.
                     orderReturnItem.PrepareTime = orderItem.PrepareTime;
                 }
             }
