@@ -51,7 +51,8 @@ namespace Telvidor.Application.Services
             // become returnable again.
             var returnedProductsDict = await _dbContext.OrderReturnLines
                 .Where(t => t.OrderReturn.OrderId == order.Id && (int) t.OrderReturn.Status != (int) OrderReturnStatus.Canceled)
-                .Select(t => new {t.ProductId, t.Quantity})
+                .GroupBy(t => t.ProductId)
+                .Select(g => new {ProductId = g.Key, Quantity = g.Sum(t => t.Quantity)})
                 .ToDictionaryAsync(t => t.ProductId, t => t.Quantity);
 
             // The return is tied to the worker's current shift, and with no suitable shift nothing

@@ -280,6 +280,11 @@ namespace TelviDor.Tests.Server
                 Assert.Equal(Constants.UnableReturnOrder_NotEnoughProducts, Value<Result>(tooMany).ErrorCode);
                 var line = await fixture.Services.Db(db => db.OrderReturnLines.AsNoTracking().SingleAsync(t => t.OrderReturn.OrderId == order.Id));
                 Assert.Equal((1m, 100m), (line.Quantity, line.Amount));
+
+                // A second return of the last one, then nothing is left to return.
+                Assert.IsType<OkObjectResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(1))));
+                var noneLeft = await fixture.Call<OrderV3Controller, IActionResult>(c => c.ReturnOrder(order.Id, Return(1)));
+                Assert.Equal(Constants.UnableReturnOrder_NotEnoughProducts, Value<Result>(noneLeft).ErrorCode);
             }
             finally
             {
