@@ -226,7 +226,7 @@ namespace Telvidor.Application.Services
             foreach (var intervalDto in intervalUpdatingRequest.Intervals)
             {
                 var interval = await _dbContext.OrderServiceItemIntervals.FindAsync(intervalDto.Id);
-                if (interval != null)
+                if (interval != null && interval.OrderServiceItemId == orderServiceItem.Id)
                 {
                     // Only completed intervals can be cancelled. An open interval fails the whole
                     // request. Earlier changes made in this loop are not saved, because
@@ -250,7 +250,7 @@ namespace Telvidor.Application.Services
                         if (interval.CompletedAt.HasValue)
                         {
                             var modification = await _dbContext.TariffModifications.FindAsync(interval.TariffModificationId);
-                            interval.ModificationPrice = modification.Price;
+                            interval.ModificationPrice = modification?.Price ?? 0;
                         }
                     }
                 }
@@ -464,6 +464,9 @@ namespace Telvidor.Application.Services
             _dbContext.OrderServiceItems.Add(serviceItem);
 
             await _dbContext.SaveChangesAsync();
+
+            if (serviceItem.TimeLimit.HasValue)
+                await _orderServiceJobScheduler.RegisterServiceTimeLimitJob(serviceItem.OrderId, _scheduleManager.ExpectedClosedAt.Value);
 
             if (order?.TableModel?.ChannelId > 0)
                 await _relayService.TurnOnAsync(order.TableModel.ChannelId);
