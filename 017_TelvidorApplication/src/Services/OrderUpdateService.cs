@@ -593,7 +593,7 @@ namespace Telvidor.Application.Services
             // The change from the request is used only with the complete view; otherwise the
             // stored change is used.
             var change = orderDto.FromCompleteViewModel ? orderDto.Change : order.Change;
-            var dtoPaymentAmount = orderDto.OrderPayments.Sum(t => t.PaymentAmount);
+            var dtoPaymentAmount = orderDto.OrderPayments?.Sum(t => t.PaymentAmount) ?? 0;
             return (await _dbContext.GetPreOrderPrepaymentsAmountByOrderId(orderDto.OrderId) + dtoPaymentAmount) - change == orderDto.Total;
         }
 
