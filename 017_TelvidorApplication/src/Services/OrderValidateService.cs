@@ -69,7 +69,7 @@ namespace Telvidor.Application.Services
             // stored order.
             if ( dto.OrderId > 0 && _order.Printed && await _dbContext.ApplicationSetting.AnyAsync(t => t.LockOrderAfterChequePrinted) )
             {
-                var user = await _dbContext.Workers.Select(t => new Worker { Id = t.Id, Permissions = t.Permissions })
+                var user = await _dbContext.Workers.Select(t => new Worker { Id = t.Id, Permissions = t.Permissions, IsDeleted = t.IsDeleted })
                     .FirstOrDefaultAsync(t => t.Id == dto.WorkerId);
 
                 if ((user == null || user.IsDeleted || !user.HasPermission("Order.CanModifyOrderBeignOrderLocked")) && IsOrderChanged)
