@@ -48,6 +48,8 @@ namespace Telvidor.Application.Services
             {
                 return Result.Success;
             }
+            try
+            {
             var fromDate = GetMigrationDate();
 
             // Selects shifts that are closed, not yet migrated, and created on or after January 1
@@ -64,8 +66,6 @@ namespace Telvidor.Application.Services
             // included.
             var workersShiftId = workerShifts.Select((t) => t.Id);
 
-            try
-            {
                 // The order matters. Order payments run first and flag the shifts. Balances are
                 // recalculated only after every kind of transaction has been added.
                 await SetTransactionsWorkerShiftId();
