@@ -63,11 +63,12 @@ namespace Telvidor.Application.Services
                     var amount = orderPayment.PaymentAmount;
 
                     // Change is subtracted only from payments whose method has this exact GuidId,
-                    // and is applied to every such payment in the list. Example: a payment of 100
+                    // and is applied to the first such payment in the list only. Example: a payment of 100
                     // with change 20 books 80.
                     if (methodInfo?.GuidId == "59FFAC8D-ACE5-4758-8FB7-6C1F69713C37" && change > 0)
                     {
                         amount -= change;
+                        change = 0;
                     }
 
                     var transaction = AccountTransaction.CreateOrderTransaction(
