@@ -359,6 +359,23 @@ namespace Telvidor.Application.Services
                 return Result<PreOrderResponse>.CreateFail(result.ErrorCode);
             }
 
+            var validatePreOrderResult = ValidatePreOrder(new PreOrder
+            {
+                ServicePercentage = preOrder.ServicePercentage,
+                DiscountPercent = preOrder.DiscountPercent,
+                DeliveryPrice = preOrder.DeliveryPrice,
+                DeliveryPriceIncluded = preOrder.DeliveryPriceIncluded,
+                PreOrderItems = await CreatePreOrderItems(preOrderRequestDto.PreOrderItems, preOrderRequestDto.WorkerId),
+                PrePayments = _dbContext.PrePayments.Local
+                    .Where(t => t.PreOrderId == preOrderRequestDto.Id && t.State != PrePaymentState.Cancel && t.State != PrePaymentState.CancelServed)
+                    .ToList()
+            });
+
+            if (!validatePreOrderResult.IsSuccess)
+            {
+                return Result<PreOrderResponse>.CreateFail(validatePreOrderResult.ErrorCode);
+            }
+
             await _dbContext.SaveChangesAsync();
             
             return Result<PreOrderResponse>.CreateSuccess(new PreOrderResponse(preOrder.Id));
@@ -384,6 +401,11 @@ namespace Telvidor.Application.Services
             if (preOrder.OrderId != null)
             {
                 return Result<IOrderResponse>.CreateFail(Constants.PreOrderAlreadyAccepted);
+            }
+
+            if (preOrder.State == PreOrderState.Canceled)
+            {
+                return Result<IOrderResponse>.CreateFail(Constants.EntityCanceled);
             }
 
             workerId ??= preOrder.WorkerId;
