@@ -43,5 +43,25 @@ namespace TelviDor.Tests.Application
             Assert.Equal(95m, await _services.Db(db => db.Ingredients.Where(t => t.Id == cheese.Id).Select(t => t.AverageSelfPrice).SingleAsync()));
             Assert.Equal(23.75m, await _services.Db(db => db.Products.Where(t => t.Id == toast.Id).Select(t => t.SelfPrice).SingleAsync()));
         }
+
+        // One income with two lines of the same ingredient at different prices costs them by count.
+        [Fact]
+        public async Task Income_TwoLinesOfOneIngredient_AverageTheirPrices()
+        {
+            var workerId = await _services.AdminId();
+            var warehouse = await _services.Add(new Warehouse { Title = "Store" });
+            var milk = await _services.Add(new Ingredient { Title = "Milk" });
+
+            var income = await _services.Use<IIncomeService, Result<Income>>(s => s.CapitializeIncome(new IncomeDto
+            {
+                Title = "In", Created = DateTime.Now, WorkerId = workerId, WarehouseId = warehouse.Id,
+                IncomeItems = new[] { new IncomeItemDto { IngredientId = milk.Id, Quantity = 5m, Price = 80m }, new IncomeItemDto { IngredientId = milk.Id, Quantity = 15m, Price = 100m } }
+            }));
+            Assert.True(income.IsSuccess);
+
+            // (5 * 80 + 15 * 100) / 20 = 95.
+            var prices = await _services.Db(db => db.IngredientSelfPrices.Where(t => t.IngredientId == milk.Id).Select(t => t.Price).ToListAsync());
+            Assert.Equal(95m, Assert.Single(prices));
+        }
     }
 }

@@ -110,10 +110,11 @@ namespace Telvidor.Application.Services.Price
                 remainderOnBeginning = ingredientSelfPrice.Id == 0 ? 0 : remainderOnBeginning;
                 
                 var currentIngredientSelfPrice = ingredientSelfPrice.Price;
-                // Only the first income line of this ingredient supplies the price, although the
-                // count above sums every line. Several lines of one ingredient at different prices
-                // are therefore all costed at the first line's price.
-                var cameIngredientSelfPrice = ingredientIncome.IngredientIncomeItems.First(x => x.IngredientId == ingredientWarehouse.IngredientId).Price;
+                // The incoming price is the count-weighted average over every income line of this
+                // ingredient, matching the count above.
+                var cameIngredientSelfPrice = currentIncomeCount == 0 ? 0 : ingredientIncome.IngredientIncomeItems
+                    .Where(x => x.IngredientId == ingredientWarehouse.IngredientId)
+                    .Sum(x => x.Count * x.Price) / currentIncomeCount;
 
                 // Weighted average of old stock and new goods. Example: 9 units at 100 plus 3
                 // units at 140 gives (900 + 420) / 12 = 110. If both counts are zero, for example
@@ -186,9 +187,11 @@ namespace Telvidor.Application.Services.Price
                 remainderOnBeginning = ingredientSelfPrice.Id == 0 ? 0 : remainderOnBeginning;
                 
                 var currentIngredientSelfPrice = ingredientSelfPrice.Price;
-                var cameIngredientSelfPrice = ingredientIncome.IngredientIncomeItems
+                var cameIngredientItems = ingredientIncome.IngredientIncomeItems
                     .Where(x => x.IngredientId == ingredientWarehouse.IngredientId)
-                    .First().Price;
+                    .ToList();
+                var cameIngredientSelfPrice = cameIngredientItems.Sum(x => x.Count) == 0 ? 0 :
+                    cameIngredientItems.Sum(x => x.Count * x.Price) / cameIngredientItems.Sum(x => x.Count);
                 
                 var currentIncomeCount = ingredientIncome
                     .IngredientIncomeItems
@@ -290,10 +293,10 @@ namespace Telvidor.Application.Services.Price
                     // created it. Only accepted incomes count; for a missing document these read
                     // as 0.
                     countOnToDate = await CalculateIngredientIncomeItemFromIncomeCount(ingredientSelfPrice.IngredientId, ingredientSelfPrice.ModelId);
-                    priceOnCurrentDate = await _dbContext.IncomeItems.Where(x => x.Income.IncomeStatus == IncomeStatus.Accepted)
+                    priceOnCurrentDate = countOnToDate == 0 ? 0 : await _dbContext.IncomeItems.Where(x => x.Income.IncomeStatus == IncomeStatus.Accepted)
                         .Where(x=> x.Income.Id == ingredientSelfPrice.ModelId)
                         .Where(x => x.IngredientId == ingredientSelfPrice.IngredientId)
-                        .Select(x => x.Price).FirstOrDefaultAsync();
+                        .SumAsync(x => x.IncomedQuantity * x.Price) / countOnToDate;
                 }
                 else if (ingredientSelfPrice.ModelType == IngredientSelfPriceModelType.SemiProductCreation)
                 {
@@ -318,8 +321,11 @@ namespace Telvidor.Application.Services.Price
                 }
 
                 remainderOnBeginning = remainderOnBeginning < 0 ? 0 : remainderOnBeginning;
-                // A zero remainder together with a zero document quantity divides by zero.
-                ingredientSelfPrice.Price = ((remainderOnBeginning * previousIngredientSelfPrice.Price) + (countOnToDate * priceOnCurrentDate)) / (remainderOnBeginning + countOnToDate);
+                // A zero remainder together with a zero document quantity keeps the previous price.
+                var totalCountOnDate = remainderOnBeginning + countOnToDate;
+                ingredientSelfPrice.Price = totalCountOnDate == 0
+                    ? previousIngredientSelfPrice.Price
+                    : ((remainderOnBeginning * previousIngredientSelfPrice.Price) + (countOnToDate * priceOnCurrentDate)) / totalCountOnDate;
                 _dbContext.Entry(ingredientSelfPrice).State = EntityState.Modified;
             }
 
