@@ -21,18 +21,19 @@ namespace Telvidor.Application.Services.Price
 
         public async Task HandleOrderOutcomes(DateTime date, IEnumerable<int> ingredientsIdList)
         {
-            // WarehouseId.Value throws if any matching line has no warehouse.
+            // Lines without a warehouse are skipped.
             var itemsList = await _dbContext.OrderOutComeItems.Where(t => t.OrderOutCome.Created >= date)
                 .Where(s => ingredientsIdList.Contains(s.IngredientId))
+                .Where(s => s.WarehouseId != null)
                 .Select(t => new {t.OrderOutCome.Created, t.Id, t.IngredientId, WarehouseId = t.WarehouseId.Value})
                 .ToListAsync();
 
             foreach (var outcomeItem in itemsList)
             {
-                // The lookup uses the change date, not the line's own Created. It runs one query
+                // The lookup uses the line's own Created. It runs one query
                 // per line.
                 var ingredientPrice =
-                    await _dbContext.GetPreviousIngredientSelfPriceByDate(date, outcomeItem.IngredientId,
+                    await _dbContext.GetPreviousIngredientSelfPriceByDate(outcomeItem.Created, outcomeItem.IngredientId,
                         outcomeItem.WarehouseId);
 
                 // With no earlier price, the line keeps its current cost.
