@@ -70,11 +70,15 @@ namespace Telvidor.Application.Services
                 groupItem.ParentCategoryId = categoryGroupItemDto.ParentCategoryId;
                 groupItem.Priority = categoryGroupItemDto.Priority;
 
-                // Only newly added category rows set menuChanged. Edits to existing category rows
-                // are saved, but they do not change the hash.
+                // Newly added category rows, and existing rows whose values were edited, set
+                // menuChanged.
                 if (groupItem.Id == 0)
                 {
                     _dbContext.ProductCategoryGroupItems.Add(groupItem);
+                    menuChanged = true;
+                }
+                else if (_dbContext.Entry(groupItem).State == EntityState.Modified)
+                {
                     menuChanged = true;
                 }
             }
@@ -306,18 +310,30 @@ namespace Telvidor.Application.Services
                 var groupItem =
                     newProductGroup.ProductCategoryGroupItems.FirstOrDefault(t =>
                         t.CategoryId == item.ProductCategoryGroupItem.CategoryId);
-                // Resetting Id to 0 and pointing the tracked source entity at the new group makes
-                // EF Core insert it as a new row, so the original variant keeps its own rows. The
-                // source's ProductCategoryGroupItem navigation still refers to the old group's
-                // category row, so the explicit foreign-key assignment below is what ties the copy
-                // to the new variant.
-                item.Id = 0;
-                item.ProductGroupId = newProductGroup.Id;
+                // The copy is a new entity built from the source item, so the original variant
+                // keeps its own rows. The explicit foreign-key assignments tie the copy to the new
+                // variant.
                 // This throws if the new variant has no category row with the same CategoryId.
                 // That can happen when the source variant has two category rows for one
                 // CategoryId, or when the item's category row belongs to a different variant.
-                item.ProductCategoryGroupItemId = groupItem.Id;
-                _dbContext.ProductGroupItems.Add(item);
+                var newItem = new ProductGroupItem()
+                {
+                    DescriptionEn = item.DescriptionEn,
+                    DescriptionRu = item.DescriptionRu,
+                    DescriptionUz = item.DescriptionUz,
+                    TitleRu = item.TitleRu,
+                    TitleEn = item.TitleEn,
+                    TitleUz = item.TitleUz,
+                    Price = item.Price,
+                    SynchronizeWithCurrentProduct = item.SynchronizeWithCurrentProduct,
+                    IsActive = item.IsActive,
+                    ForceActive = item.ForceActive,
+                    ProductId = item.ProductId,
+                    Priority = item.Priority,
+                    ProductGroupId = newProductGroup.Id,
+                    ProductCategoryGroupItemId = groupItem.Id
+                };
+                _dbContext.ProductGroupItems.Add(newItem);
             }
             
             await _dbContext.SaveChangesAsync();
@@ -462,17 +478,15 @@ namespace Telvidor.Application.Services
 
         public async Task<Result> UpdateProductGroupCategoryPrice(UpdateProductGroupCategoryPriceDto updateProductGroupCategoryPriceDto)
         {
-            // The lookup filters only on CategoryId and not on a product group, so it can match a
-            // category row that belongs to any variant.
-            var productGroupItem = await _dbContext.ProductCategoryGroupItems.FirstOrDefaultAsync(f => f.CategoryId == updateProductGroupCategoryPriceDto.ProductGroupCategoryId);
+            // The lookup is by the category row's own Id.
+            var productGroupItem = await _dbContext.ProductCategoryGroupItems.FirstOrDefaultAsync(f => f.Id == updateProductGroupCategoryPriceDto.ProductGroupCategoryId);
             if (productGroupItem == null)
             {
                 return Result.CreateFail(Constants.EntityNotFound);
             }
 
-            // Items are matched by ProductCategoryGroupItemId against the same DTO value that was
-            // looked up above as a CategoryId, so the two filters use one number for two different
-            // keys.
+            // Items are matched by ProductCategoryGroupItemId against the same category row Id
+            // that was looked up above.
             var productGroupItems = await _dbContext.ProductGroupItems.Where(t => t.ProductCategoryGroupItemId == updateProductGroupCategoryPriceDto.ProductGroupCategoryId).Include(t => t.Product).ToListAsync();
             foreach (var productGroup in productGroupItems)
             {
