@@ -68,12 +68,16 @@ namespace Telvidor.Application.Services
             quavonoOrder.Transaction = transaction;
             quavonoOrder.PermormTime = transactionTime;
             quavonoOrder.Handled = true;
-            // Changes are saved before the outcome is made, so if making the outcome throws, the
-            // status is already WaitingForSettlement and a retried notice returns early without
-            // making it.
-            await _dbContext.SaveChangesAsync();
+            // Changes are saved and the outcome is made in one database transaction, so if making
+            // the outcome throws, the status change is rolled back and a retried notice makes it.
+            using (var dbTransaction = await _dbContext.Database.BeginTransactionAsync())
+            {
+                await _dbContext.SaveChangesAsync();
 
-            await _orderOutcomeService.MakeOutcomeByOrderId(order.Id);
+                await _orderOutcomeService.MakeOutcomeByOrderId(order.Id);
+
+                await dbTransaction.CommitAsync();
+            }
 
 
             return Result<QuavonoOrderPayedResponse>.CreateSuccess(response);
