@@ -46,6 +46,14 @@ namespace Telvidor.Application.Services
             if (await AnyRecipe(recipeEntity))
                 return Result<Recipe>.CreateFail("Уже имеется рецепт");
 
+            if (recipeEntity.IngredientId != null)
+            {
+                var componentIds = recipeEntity.RecipeItems.Select(t => t.IngredientId).ToList();
+                // проверка циклической зависимости
+                if (await HasCycleAsync(recipeEntity.IngredientId.Value, componentIds, new HashSet<int>()))
+                    return Result<Recipe>.CreateFail("Обнаружена циклическая зависимость рецепта");
+            }
+
             var recipe = new Recipe
             {
                 Created = DateTime.Now,
@@ -137,7 +145,10 @@ namespace Telvidor.Application.Services
             foreach (var deletedItem in existingRecipe.RecipeItems.Where(i => i.Id != 0).ToList())
             {
                 if (!handled.Contains(deletedItem.Id))
+                {
                     existingRecipe.RecipeItems.Remove(deletedItem);
+                    anyChanges = true;
+                }
             }
 
             // The incoming model carries the original creation date along to the snapshot and the
@@ -146,7 +157,7 @@ namespace Telvidor.Application.Services
             RecipeSnapshoot recipeSnapshoot = null;
             if (anyChanges)
             {
-                // A snapshot is taken only when an item was added or changed. Changing
+                // A snapshot is taken only when an item was added, changed or removed. Changing
                 // PortionYield or WriteOffMethod alone creates no snapshot and no recalculation.
                 recipeSnapshoot = await CreateRecipeSnapShoot(recipe);
             }
