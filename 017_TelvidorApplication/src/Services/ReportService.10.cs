@@ -166,6 +166,8 @@ namespace Telvidor.Application.Services
             // matching pair, not just this page.
             var totalItem = await q.CountAsync();
 
+            q = q.OrderBy(x => x.Id).ThenBy(x => x.WarehouseId);
+
             // An offset at or past the total skips nothing, so a page beyond the end returns the
             // first PerPage rows. For example, Page 5 with PerPage 20 and 50 rows gives offset 80,
             // which is not below 50, so rows 1 to 20 come back.
