@@ -107,7 +107,7 @@ namespace Telvidor.Application.Services
             }
 
             // Grand totals are the denominators for the percentage shares. A zero total gives a
-            // decimal division by zero on lines 109 to 111.
+            // share of zero.
             var SalesAmountSum = dataQ.Sum(p => p.SalesAmount);
             var SalesCountSum = dataQ.Sum(p => p.SalesCount);
             var ProfitSum = dataQ.Sum(p => p.Profit);
@@ -121,10 +121,10 @@ namespace Telvidor.Application.Services
             foreach (var p in dataQ.OrderByDescending(f => f.SalesAmount))
             {
                 // Share as a percent of the grand total, for example 250 out of 1000 gives 25.
-                p.ShareInTurnover = p.SalesAmount * 100 / SalesAmountSum;
-                p.ShareInTurnoverQuantity = p.SalesCount * 100 / SalesCountSum;
+                p.ShareInTurnover = SalesAmountSum == 0 ? 0 : p.SalesAmount * 100 / SalesAmountSum;
+                p.ShareInTurnoverQuantity = SalesCountSum == 0 ? 0 : p.SalesCount * 100 / SalesCountSum;
                 // Profit can be negative, so a profit share can be negative or above 100.
-                p.ShareInTurnoverProfit = p.Profit * 100 / ProfitSum;
+                p.ShareInTurnoverProfit = ProfitSum == 0 ? 0 : p.Profit * 100 / ProfitSum;
 
                 // The per-period quantities for this group, one value per day or month that had
                 // sales.
