@@ -260,9 +260,9 @@ namespace Telvidor.Application.Services
             // TotalWaiter computed from the merged rows.
             foreach (var item in workers)
             {
-                var waiter = data.FirstOrDefault(t => t.WaiterId == item.WorkerId);
-                if (waiter != null)
-                    item.TotalWaiter = waiter.WaiterPercentFromClosedOrder;
+                var waiter = data.Where(t => t.WaiterId == item.WorkerId).ToList();
+                if (waiter.Any())
+                    item.TotalWaiter = waiter.Sum(t => t.WaiterPercentFromClosedOrder);
             }
 
             return new WorkerReportModelData()
