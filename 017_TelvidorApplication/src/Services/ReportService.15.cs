@@ -83,8 +83,7 @@ namespace Telvidor.Application.Services
             IEnumerable<int> workerIdsFromItems = workerIds;
             // These are staff linked to an order as creator, closer or waiter in the period who
             // never appear as an item worker. This query checks only the date range and
-            // cancellation, not the payment or other filters. A null id is compared as 0 here, so
-            // it stays in the list unless worker 0 had items.
+            // cancellation, not the payment or other filters. A null id is dropped here.
             var extraWorkerIds =
                 (await _dbContext.Orders
                     .Where(x => x.Closed >= from && x.Closed <= to)
@@ -98,8 +97,11 @@ namespace Telvidor.Application.Services
                 .ToListAsync())
                 .SelectMany(x => new[] { x.WorkerCreateId, x.WorkerCloseId, x.WaiterId })
                 .Where(extId =>
-                    !workerIdsFromItems.Contains(extId.HasValue ? extId.Value : 0)).Select(x => x.Value)
+                    extId.HasValue && !workerIdsFromItems.Contains(extId.Value)).Select(x => x.Value)
                 .Distinct().ToList();
+            var extraWorkerTypes = await _dbContext.Workers
+                .Where(w => extraWorkerIds.Contains(w.Id))
+                .ToDictionaryAsync(w => w.Id, w => w.WorkerType);
 
             var workerSalary = await allOrderItems
                 .Where(x => x.WorkerId.HasValue)
@@ -256,7 +258,7 @@ namespace Telvidor.Application.Services
                 OrderItemTotal = g.Sum(x => x.OrderTotalOnlyWithServicePercentageItems),
                 TotalFromCompletedOrder = g.Sum(x => x.OrderTotal * x.WorkerClosedPercent / 100m),
                 TotalFromCreatedOrder = g.Sum(x => x.OrderTotal * x.WorkerCreatedPercent / 100m),
-                WorkerType = g.Key.WorkerId <= 0 ? WorkerType.Creator : (g.Key.WorkerId == -100 ? WorkerType.Waiter : WorkerType.Closer)
+                WorkerType = extraWorkerTypes.GetValueOrDefault(g.Key.WorkerId)
             }).ToList();
             return new WorkerReportModelData
             {

@@ -230,5 +230,17 @@ namespace TelviDor.Tests.Server
             // 150 paid in cash less 50 change.
             Assert.Equal(100m, report.Items.Single(t => t.Date.Date == day.Date).TotalCash);
         }
+
+        // An order with no waiter and no closer still gives the worker report; its creator is listed with his own type.
+        [Fact]
+        public async Task WorkerReport_OfAnOrderWithoutWaiter_ListsTheCreator()
+        {
+            var day = new DateTime(1960 + Random.Shared.Next(0, 30), Random.Shared.Next(1, 13), Random.Shared.Next(1, 29), 12, 0, 0);
+            var creator = await Services.Add(new Worker { Name = "Creator " + day.Ticks, Code = Random.Shared.Next(100000, 999999).ToString(), WorkerType = WorkerType.Cashier });
+            await Services.Add(new Order { OrderType = OrderType.TakeAway, Created = day, Closed = day.AddMinutes(5), WorkerCreateId = creator.Id, OrderNumber = "W" + Random.Shared.Next(100000), Total = 100, ItemTotal = 100 });
+
+            var report = await Call(c => c.GenerateWorkerReport(new WorkerReportQuery { From = day.Date, To = day.Date.AddDays(1).AddTicks(-1), OrderType = -1 }));
+            Assert.Equal(WorkerType.Cashier, report.Items.Single(t => t.WorkerId == creator.Id).WorkerType);
+        }
     }
 }
