@@ -55,7 +55,7 @@ namespace Telvidor.Application.Services
                 
             // Each row is one removed item. It carries its order's whole cost and every remaining
             // item, so an order with two removed items appears twice.
-            var result = removedOrderItems.Select(x => new CanceledItemReportModel
+            var result = removedOrderItems.OrderByDescending(x => x.Order.CreationDate).Select(x => new CanceledItemReportModel
             {
                 OrderId = x.Order.Id,
                 CreationDate = x.Order.CreationDate.ToString(),
@@ -70,8 +70,6 @@ namespace Telvidor.Application.Services
                 DeleterFullName = x.Deleter == null ? "" : x.Deleter.FullName,
                 Reason = x.Reason,
             });
-
-            result = result.OrderByDescending(x => DateTime.Parse(x.CreationDate));
 
             // This is summed over the full filtered set before paging, so the total does not
             // change with Page. Repeated orders add their cost once per removed item.
