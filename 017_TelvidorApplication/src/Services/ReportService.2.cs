@@ -223,8 +223,8 @@ namespace Telvidor.Application.Services
                 { 
                     Shift = shift, 
                     Orders = orders.Where(p => 
-                                             shift.Created.Date >= p.Created.Date
-                                            && p.Closed.Date <= shift.Closed.Date
+                                             p.Created.Date >= shift.Created.Date
+                                            && (shift.Closed == DateTime.MinValue || p.Closed.Date <= shift.Closed.Date)
                                             ),
                     ExtraCharges = 0,
                     WorkerShiftExtraChargesVuetifyDTOs = _dbContext.WorkerShiftExtraCharges
@@ -260,7 +260,7 @@ namespace Telvidor.Application.Services
                         OrderStatus = order.OrderStatus.ToString(),
                         WaiterId = order.WaiterId,
                         IsDiscountPercentage = order.IsDiscountPercentage,
-                        Hours = Convert.ToInt16((order.Closed == DateTime.MinValue ? DateTime.UtcNow : order.Closed) - order.Created).ToString(),
+                        Hours = Convert.ToInt16(((order.Closed == DateTime.MinValue ? DateTime.UtcNow : order.Closed) - order.Created).TotalHours).ToString(),
 
                         Products = order.OrderItems.Select(orderItem => new WorkerReportModel.Product()
                         {
@@ -641,18 +641,18 @@ namespace Telvidor.Application.Services
             // FirstAsync throws when no payment method of type Automatic exists, so the whole
             // overall report fails in that case.
             var pm = await _dbContext.PaymentMethods.FirstAsync(t => t.Type == PaymentType.Automatic);
-            // This sum covers every paid order item in the database and ignores scope. It runs
+            // This sum covers the paid order items in scope. It runs
             // synchronously, and it is multiplied by the commission factor of the first automatic
             // payment method. For example, 1000 in items with a factor of 0.02 gives 20.
-            var totalFactor = _dbContext.OrderItems.Where(t => t.Order.IsPayed)
+            var totalFactor = BuildOrderItemsQuery(scope)
                                                    .Sum(t => t.CountedPriceWithDiscount)
                               * pm.CommissionFactor;
 
             // The discard only serves to run the conditional assignment. The amount of automatic
-            // payments is subtracted from totalFactor only when the scope is not by shift, the
+            // payments is subtracted from totalFactor only when the scope is by shift, the
             // last-shift list is not empty and its first entry matches scope.ShiftId. In every
             // other case the full product is returned.
-            _ = scope.ByShift is false
+            _ = scope.ByShift is true
                                     && await GetLastShiftData(scope) is var lst && lst.Any()
                                     && lst.First().ShiftId == scope.ShiftId
                   ? totalFactor -= amount //current active shift
@@ -685,15 +685,13 @@ namespace Telvidor.Application.Services
                     q = q.Where(p => p.Order.WorkerShiftId == scope.ShiftId);
             }
 
-            var payments = await q.Select(x => x.PaymentMethodId).ToListAsync();
-            // Each entry comes from the list of payment-method ids, not from amounts, so a method
-            // id that appears twice yields two identical entries, and PaymentAmount is the negated
-            // sum of the ids themselves. For example, ids 4, 4 and 7 give two entries of -8 and
-            // one entry of -7.
-            var results = payments.Select(x => new PaymentAmountAndType
+            var payments = await q.Select(x => new { x.PaymentMethodId, x.Amount }).ToListAsync();
+            // One entry per payment method, and PaymentAmount is the negated sum of that method's
+            // return amounts.
+            var results = payments.GroupBy(x => x.PaymentMethodId).Select(g => new PaymentAmountAndType
             {
-                PaymentMethodId = x,
-                PaymentAmount = -payments.Where(t => t == x).Sum()
+                PaymentMethodId = g.Key,
+                PaymentAmount = -g.Sum(t => t.Amount)
             })
                 .ToList();
             return results;
