@@ -134,7 +134,7 @@ namespace Telvidor.Application.Services
                         IsCallCenter = t.IsCallCenter,
                         ShiftId = t.ShiftId,
                         SearchEntityId = t.SearchEntityId,
-                        ExternalOrderType = ExternalOrderType.NonExternalOrder,
+                        ExternalOrderType = t.ExternalOrderType,
                         ExternalName = t.ExternalName
                     });
 
