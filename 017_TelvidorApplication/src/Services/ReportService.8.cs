@@ -48,7 +48,7 @@ namespace Telvidor.Application.Services
             // An order whose Closed still equals DateTime.MinValue is not closed yet. These orders
             // are not limited to the requested range.
             var openedOrders = await _dbContext.Orders.OnlyPayed().Where(x => x.Closed == DateTime.MinValue)
-                .GroupBy(x => x.Created.Date)
+                .GroupBy(x => PgSqlDbFunctionsExtensions.DateTrunc("day", x.Created - TimeSpan.FromSeconds(shiftSeconds)))
                 .Select(g => new { Date = g.Key + TimeSpan.FromSeconds(shiftSeconds), Total = g.Sum(t => t.Total) })
                 .ToListAsync();
 
