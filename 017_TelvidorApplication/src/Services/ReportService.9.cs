@@ -63,9 +63,10 @@ namespace Telvidor.Application.Services
                 case PreOrderTimeInterval.Month:
                     {
                         var orderPerDaysGroup = query.GroupBy(x => new { x.ReservedAt.Month, x.ReservedAt.Year });
-                        var ordersPerDays = await orderPerDaysGroup.Select(t => new ReportOrderPerDay { Date = $"{t.Key.Month}/{t.Key.Year}", Count = t.Count(), Total = t.Sum(u => u.Total) })
-                        .OrderByDescending(u => u.Date)
+                        var ordersPerDays = await orderPerDaysGroup.Select(t => new { t.Key.Month, t.Key.Year, Count = t.Count(), Total = t.Sum(u => u.Total) })
+                        .OrderByDescending(u => u.Year).ThenByDescending(u => u.Month)
                         .Skip((reportPreOrderPerTimeQuery.Page - 1) * reportPreOrderPerTimeQuery.PageSize).Take(reportPreOrderPerTimeQuery.PageSize)
+                        .Select(t => new ReportOrderPerDay { Date = $"{t.Month}/{t.Year}", Count = t.Count, Total = t.Total })
                         .ToListAsync();
                         var items = new PaginationObjectWithTotal<ReportOrderPerDay>
                         {
