@@ -67,8 +67,8 @@ namespace Telvidor.Application.Services
 
             // Paging runs in memory over the mapped list, so every matching order is loaded first;
             // with CurrentPage 2 and PageSize 20, rows 21 to 40 are returned.
-            var list = await fil.Skip((reportPaymentQuery.CurrentPage - 1) * reportPaymentQuery.PageSize)
-                    .Take(reportPaymentQuery.PageSize).ToListAsync();
+            var list = fil.Skip((reportPaymentQuery.CurrentPage - 1) * reportPaymentQuery.PageSize)
+                    .Take(reportPaymentQuery.PageSize).ToList();
 
             decimal total = 0;
             decimal totalActual = 0;
@@ -89,7 +89,7 @@ namespace Telvidor.Application.Services
 
             return new OrderPagination
             {
-                ItemsCount = paymentDataEntities.Count,
+                ItemsCount = all.Count,
                 Items = list,
                 Total = total,
                 TotalActual = totalActual,
