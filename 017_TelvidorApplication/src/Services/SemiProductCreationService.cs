@@ -178,6 +178,10 @@ namespace Telvidor.Application.Services
                 };
             }
 
+            var wasAccepted = semiProductCreationContainer.Id > 0 && semiProductCreationContainer.Status == SemiProductCreationStatus.Accepted;
+            var previousFromWarehouseId = semiProductCreationContainer.FromWarehouseId;
+            var previousToWarehouseId = semiProductCreationContainer.ToWarehouseId;
+
             // These fields are set again so that edits to an existing container pick up the DTO
             // values too.
             semiProductCreationContainer.Status = semiProductCreationDto.Accept ? SemiProductCreationStatus.Accepted : SemiProductCreationStatus.New;
@@ -187,6 +191,38 @@ namespace Telvidor.Application.Services
             semiProductCreationContainer.ToWarehouseId = semiProductCreationDto.ToWarehouseId;
 
             var ingredientWarehouses = new Dictionary<IngredientWarehouseKey, IngredientWarehouse>();
+
+            // A container that was accepted before has its earlier stock movement reversed first,
+            // so the movement below replaces it.
+            if (wasAccepted)
+            {
+                var previousCreations = await _dbContext.SemiProductCreations
+                    .Include(x => x.SemiProductCreationItems)
+                    .Where(x => x.SemiProductCreationContainerId == semiProductCreationContainer.Id)
+                    .ToListAsync();
+
+                foreach (var previousCreation in previousCreations)
+                {
+                    var previousKey = new IngredientWarehouseKey(previousCreation.IngredientId, previousToWarehouseId.Value);
+                    if (!ingredientWarehouses.ContainsKey(previousKey))
+                    {
+                        ingredientWarehouses.Add(previousKey, await _dbContext.GetOrCreateIngredientWarehouse(previousCreation.IngredientId, previousToWarehouseId.Value));
+                    }
+                    ingredientWarehouses[previousKey].Count -= previousCreation.ContainerQuantity * previousCreation.PortionYield;
+                    ingredientWarehouses[previousKey].LastUpdated = DateTime.Now;
+
+                    foreach (var previousItem in previousCreation.SemiProductCreationItems)
+                    {
+                        var previousItemKey = new IngredientWarehouseKey(previousItem.IngredientId, previousFromWarehouseId.Value);
+                        if (!ingredientWarehouses.ContainsKey(previousItemKey))
+                        {
+                            ingredientWarehouses.Add(previousItemKey, await _dbContext.GetOrCreateIngredientWarehouse(previousItem.IngredientId, previousFromWarehouseId.Value));
+                        }
+                        ingredientWarehouses[previousItemKey].Count += previousItem.TotalCount;
+                        ingredientWarehouses[previousItemKey].LastUpdated = DateTime.Now;
+                    }
+                }
+            }
 
             foreach (var semiProductCreationItemDto in semiProductCreationDto.SemiProductCreations)
             {
@@ -336,6 +372,13 @@ namespace Telvidor.Application.Services
             // The first save gives the container its generated Id. The price rows below store that
             // Id as ModelId, so they can only be added after this save.
             await _dbContext.SaveChangesAsync();
+
+            if (wasAccepted)
+            {
+                _dbContext.IngredientSelfPrices.RemoveRange(await _dbContext.IngredientSelfPrices
+                    .Where(x => x.ModelType == IngredientSelfPriceModelType.Creation && x.ModelId == semiProductCreationContainer.Id)
+                    .ToListAsync());
+            }
 
             foreach (var ingredientSelfPrice in ingredeintSelfPrices)
             {

@@ -290,5 +290,28 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(await fixture.Call<ProductController, IActionResult>(c => c.UpdateProduct(combo)));
             Assert.Equal(2 * borscht.SelfPrice + bread.SelfPrice, (await Combo()).SelfPrice);
         }
+
+        [Fact]
+        public async Task SemiProduct_AcceptedAndSavedAgain_MovesTheStockOnce()
+        {
+            var (from, flour) = await WarehouseWithIngredient(10m);
+            var to = await fixture.Services.Add(new Warehouse { Title = "W2-" + _tag });
+            var dough = await fixture.Services.Add(new Ingredient { Title = "D-" + _tag });
+            await fixture.Services.Add(new Recipe { IngredientId = dough.Id, Created = DateTime.Now, PortionYield = 2, TotalYield = 2, RecipeItems = new List<RecipeItem> { new() { IngredientId = flour, QuantityInPackaging = 1.5m } } });
+            var dto = new SemiProductContainerDto
+            {
+                Accept = true, AcceptedDate = DateTime.Now, FromWarehouseId = from, ToWarehouseId = to.Id,
+                SemiProductCreations = new List<SemiProductCreationDto> { new() { IngredientId = dough.Id, ContainerQuantity = 2, SemiProductCreationItems = new List<SemiProductCreationItemDto> { new() { IngredientId = flour, TotalCount = 3, RecipeCount = 1.5m } } } }
+            };
+            Assert.IsType<OkObjectResult>(await fixture.Call<SemiProductCreationController, IActionResult>(c => c.CreateSemiProducts(dto)));
+            Assert.Equal((7m, 4m), (await Stock(flour, from), await Stock(dough.Id, to.Id)));
+
+            // Saved again with the ids of the stored container and production, still accepted.
+            var stored = await fixture.Services.Db(db => db.SemiProductCreations.Where(t => t.IngredientId == dough.Id).Select(t => new { t.SemiProductCreationContainerId, t.Id }).SingleAsync());
+            (dto.Id, dto.SemiProductCreations.Single().Id) = (stored.SemiProductCreationContainerId, stored.Id);
+            Assert.IsType<OkObjectResult>(await fixture.Call<SemiProductCreationController, IActionResult>(c => c.CreateSemiProducts(dto)));
+            Assert.Equal((7m, 4m), (await Stock(flour, from), await Stock(dough.Id, to.Id)));
+            Assert.Equal(1, await fixture.Services.Db(db => db.IngredientSelfPrices.CountAsync(t => t.ModelType == IngredientSelfPriceModelType.Creation && t.ModelId == dto.Id)));
+        }
     }
 }
