@@ -141,6 +141,7 @@ namespace Telvidor.Application.Services
             var rateSchedule = await _dbContext.RateSchedules.FirstOrDefaultAsync(t => t.Id == serviceDto.RateSchedule.Id);
             rateSchedule.MinimumDuration = serviceDto.RateSchedule.MinimumDuration;
             rateSchedule.TimingStep = serviceDto.RateSchedule.TimingStep;
+            rateSchedule.TimingMode = serviceDto.RateSchedule.TimingMode;
             if (serviceDto.RateSchedule.MinimumDuration.HasValue)
             {
                 // Rebuilds from the Service's own RateSchedule navigation, not from the DTO value
