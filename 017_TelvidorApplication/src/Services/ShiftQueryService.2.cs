@@ -67,11 +67,13 @@ namespace Telvidor.Application.Services
         public async Task<List<GetWorkerShiftDto>> GetCassaShiftsAsync(int currentPage, int pageSize, DateTime fromDate, DateTime toDate,
             int cassaId) => new(await _db.WorkerShifts.Where(x =>
                     x.StartTime >= fromDate && x.EndTime <= toDate && x.CassaShift.CassaId == cassaId)
+                .OrderByDescending(x => x.StartTime).Skip((currentPage - 1) * pageSize).Take(pageSize)
                 .ProjectToType<GetWorkerShiftDto>().ToListAsync());
         
         public async Task<List<GetWorkerShiftDto>> GetCassaShiftsAsync(int currentPage, int pageSize, DateTime fromDate,
             int cassaId) => new(await _db.WorkerShifts.Where(x =>
                     x.StartTime >= fromDate && x.CassaShift.CassaId == cassaId)
+                .OrderByDescending(x => x.StartTime).Skip((currentPage - 1) * pageSize).Take(pageSize)
                 .ProjectToType<GetWorkerShiftDto>().ToListAsync());
 
 
@@ -333,6 +335,10 @@ namespace Telvidor.Application.Services
                     continue;
                 }
 
+                var filteredShifts = _db.WorkerShifts
+                    .Where(x => x.StartTime >= fromDate.Date && x.EndTime <= toDate.Date)
+                    .Where(x => x.CassaShift.CassaId == parent.Id);
+
                 // Skip/Take are applied before the per-shift subqueries, so the sums and counts
                 // below run only for the rows on this page. Both date bounds are cut to midnight,
                 // so a shift ending later on toDate falls outside the range.
@@ -340,6 +346,7 @@ namespace Telvidor.Application.Services
                         .Include(c => c.CassaShift)
                         .Where(x => x.StartTime >= fromDate.Date && x.EndTime <= toDate.Date)
                         .Where(x => x.CassaShift.CassaId == parent.Id)
+                        .OrderBy(x => x.StartTime)
                         .Skip(skip)
                         .Take(take)
                     let workerTotalAmount = _db.WorkerShiftPayments
@@ -431,7 +438,7 @@ namespace Telvidor.Application.Services
                         WorkerShiftCanceledOrdersCount = workerShiftCanceledOrders
                     };
 
-                // The query runs here. The following CountAsync calls run it again.
+                // The query runs here. The following CountAsync call counts the unpaged shifts.
                 result.Items = await workerPage.ToListAsync();
 
                 // Each item sends its own category query, so the number of database round trips
@@ -453,7 +460,8 @@ namespace Telvidor.Application.Services
                                     Title = p.Key,
                                     Total = p.Sum(f => f.Price * f.Count),
                                     TotalCount = p.Sum(f => f.Count),
-                                    Products = _db.OrderProducts.Where(f => p.Select(t => t.Id).Contains(f.Product.CategoryId))
+                                    Products = _db.OrderProducts.Where(f => _db.Orders.Any(o => o.Id == f.OrderId && o.WorkerShiftId == item.Id) &&
+                                                                            p.Select(t => t.Id).Contains(f.Product.CategoryId))
                                             .Select(t => t.Product)
                                             .Select(p1 => new ProductMin()
                                             {
@@ -467,10 +475,9 @@ namespace Telvidor.Application.Services
                     item.Categories = cats;
                 }
 
-                // workerPage includes Skip/Take, so this count is at most one page in size.
-                result.TotalCount = await workerPage.CountAsync();
-
-                res.ItemCount = await workerPage.CountAsync();
+                // The count is taken from the filtered shifts before Skip/Take.
+                res.ItemCount = await filteredShifts.CountAsync();
+                result.TotalCount = res.ItemCount;
                 // The stored page number is zero-based, one less than the currentPage the caller
                 // passed.
                 res.Page = currentPage - 1;
@@ -504,6 +511,7 @@ namespace Telvidor.Application.Services
                 if (parent is Cassa)
                 {
                     result = await _db.WorkerShifts.Where(x => x.StartTime >= dateFrom && x.EndTime <= dateTo && x.FabricId == (int)parent.Id)
+                        .OrderByDescending(x => x.StartTime).Skip((currentPage - 1) * pageSize).Take(pageSize)
                         .ProjectToType<GetWorkerShiftDto>().ToListAsync();
                 }
                 parent = parent.ParentEntity;
