@@ -90,11 +90,10 @@ namespace Telvidor.Application.Services
             var ordersIdList = workerShiftDto.Orders.ToArray();
             var IfNoOrdersWithsProvided = ordersIdList.Length == 0;
 
-            // With no orders given, every transaction in the shift is grouped, including ones with
-            // a null OrderId, which the OrderId!.Value key would then have to handle.
+            // With no orders given, every transaction in the shift that has an OrderId is grouped.
             var correctionTransactionTask = _dbContext.AccountTransactions
                 .Where(t => t.WorkerShiftId == workerShiftDto.Id)
-                .Where(t => IfNoOrdersWithsProvided || t.OrderId != null && ordersIdList.Contains(t.OrderId.Value))
+                .Where(t => t.OrderId != null && (IfNoOrdersWithsProvided || ordersIdList.Contains(t.OrderId.Value)))
                 .GroupBy(t => t.OrderId!.Value)
                 .Select(t => new WorkerShiftCorrectionTransactions
                 {
@@ -103,6 +102,7 @@ namespace Telvidor.Application.Services
                     OrderId = t.Key
                 })
                 .ToListAsync();
+            await correctionTransactionTask;
 
             var correctionPaymentTask = _dbContext.AccountTransactions
                     .Where(t => t.WorkerShiftId == workerShiftDto.Id)
@@ -121,8 +121,8 @@ namespace Telvidor.Application.Services
                     })
                     .ToListAsync();
 
-            // Both queries are started before either is awaited, so they run on the same
-            // _dbContext at once; this relies on that context allowing concurrent operations.
+            // The first query completes before the second starts, so only one operation runs on
+            // _dbContext at a time.
             await Task.WhenAll(correctionTransactionTask, correctionPaymentTask);
 
             // ToDictionary throws on a duplicate key; OrderId is unique here because it is the
