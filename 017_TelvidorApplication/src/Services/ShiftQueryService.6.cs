@@ -110,6 +110,7 @@ namespace Telvidor.Application.Services
             var fasterCloseOrderReasons = await _dbContext.OrderReasons
                 .Where(x => x.MainCompanyId == _requestMainCompanyContext.MainCompanyId)
                 .Where(x => x.OrderReasonType == OrderReasonType.FasterOrderClosing)
+                .Select(x => x.Id)
                 .ToListAsync();
 
             // This query is not executed yet and is reused for both counts below. It covers direct
@@ -127,13 +128,13 @@ namespace Telvidor.Application.Services
             // matching orders of which 3 have a faster-closing reason give 7 here and 3 below.
             var ordersCountPortal = await ordersForCount
                 .Where(x => x.CreationReasonId == null ||
-                !fasterCloseOrderReasons.Where(fasterOrderReason => fasterOrderReason.Id == x.CreationReasonId).Any())
+                !fasterCloseOrderReasons.Contains(x.CreationReasonId.Value))
                 .CountAsync();
 
             // Counts orders whose creation reason is one of the faster-closing reasons.
             var portalOrdersMinus = await ordersForCount
                 .Where(x => x.CreationReasonId != null &&
-                fasterCloseOrderReasons.Where(fasterOrderReason => fasterOrderReason.Id == x.CreationReasonId).Any())
+                fasterCloseOrderReasons.Contains(x.CreationReasonId.Value))
                 .CountAsync();
 
             var firstSum = await _dbContext.Accountings.Where(x => x.WorkerId == workerShiftDto.WorkerId)
