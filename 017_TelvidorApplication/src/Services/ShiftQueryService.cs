@@ -442,10 +442,10 @@ namespace Telvidor.Application.Services
                 .Where(i => i.CorrectionType == CorrectionType.Plus && i.IsDeleted == false)
                 .Sum(t => t.Amount);
 
-            // The ModelId filter decides which grouped rows are kept; the rows appended next
+            // Only the grouped debt row is kept; the rows appended next
             // always carry the fine and bonus totals from the correction records.
             workerShiftDto.AccountTransactions = migratedCorrectionOrders
-                .Where(i => i.ModelId > 0)
+                .Where(i => i.Id == 2)
                 .ToList();
 
             workerShiftDto.AccountTransactions.AddRange(new[]
@@ -714,12 +714,16 @@ namespace Telvidor.Application.Services
             // their parent.
             var orderItems = await _dbContext.OrderItems.AsNoTracking().Where(f =>
                     ids.Contains(f.OrderId))
-                .Select(t => new ProductMin()
+                .Select(t => new
                 {
-                    Quantity = t.Quantity,
-                    Sum = t.Amount,
-                    Title = t.Title,
-                    ProductId = t.ParentItemId == null ? t.Id : t.ParentItemId.Value
+                    t.OrderId,
+                    Item = new ProductMin()
+                    {
+                        Quantity = t.Quantity,
+                        Sum = t.Amount,
+                        Title = t.Title,
+                        ProductId = t.ParentItemId == null ? t.Id : t.ParentItemId.Value
+                    }
                 }).ToListAsync();
 
             //загружаем атрибуты айтемов
@@ -729,20 +733,25 @@ namespace Telvidor.Application.Services
                 .GroupBy(s => new
                 {
                     s.OrderItemId,
+                    s.OrderItem.OrderId,
                     ParentProductId = s.OrderItem.ParentItemId ?? s.OrderItemId
                 })
-                .Select(g => new ProductMin
+                .Select(g => new
                 {
-                    Title = g.First().OrderItem.StockBalanceNomenclature.Title ?? "N/A",
-                    ProductId = g.Key.ParentProductId, // Используем родительский ID при наличии
-                    Sum = g.Sum(x => x.Amount),
-                    Quantity = g.Sum(s => s.Quantity)
+                    g.Key.OrderId,
+                    Item = new ProductMin
+                    {
+                        Title = g.First().OrderItem.StockBalanceNomenclature.Title ?? "N/A",
+                        ProductId = g.Key.ParentProductId, // Используем родительский ID при наличии
+                        Sum = g.Sum(x => x.Amount),
+                        Quantity = g.Sum(s => s.Quantity)
+                    }
                 })
                 .ToListAsync();
 
 
             // The join runs in memory over the materialized groups, and items are matched by
-            // ProductId against the order id of the group.
+            // their order id against the order id of the group.
             var result = groupedTransactions.Join(
                     _dbContext.Orders.AsNoTracking().Select(o =>
                         new CategoryMin()
@@ -761,10 +770,11 @@ namespace Telvidor.Application.Services
                                 : Constants.OrderRemoveFomCheckTitle,
                             Total = orderItems
                                 .Concat(orderItemsAttributes) // Объединяем позиции и атрибуты
-                                .Where(i => i.ProductId == g.TransactionModelId)
-                                .Sum(i => i.Sum),
+                                .Where(i => i.OrderId == g.TransactionModelId)
+                                .Sum(i => i.Item.Sum),
                             Products = orderItems.Concat(orderItemsAttributes)
-                                .Where(i => i.ProductId == g.TransactionModelId)
+                                .Where(i => i.OrderId == g.TransactionModelId)
+                                .Select(i => i.Item)
                         }
                 )
                 .ToList();
