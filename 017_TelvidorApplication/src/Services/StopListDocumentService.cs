@@ -73,7 +73,8 @@ namespace Telvidor.Application.Services
                 }).ToList()
             };
             var productsIdList = document.StopListDocumentItems.Select(x => x.ProductId).Distinct().ToList();
-            // FOR UPDATE locks the active stop list rows until SaveChangesAsync commits, so two
+            await using var transaction = await _dbContext.Database.BeginTransactionAsync();
+            // FOR UPDATE locks the active stop list rows until the transaction commits, so two
             // documents for the same product cannot both read the old remainder and overwrite each
             // other. Only active rows are read, so an inactive row for a product leads to a
             // second, new active row.
@@ -85,7 +86,7 @@ namespace Telvidor.Application.Services
 
             // Items with the same product all hit one dictionary entry; for example two items of 3
             // and 2 portions give a new row a remainder of 5, because the first item's new row is
-            // not added to the dictionary but the loop adds to it only when found.
+            // added to the dictionary and the next item adds to it.
             foreach (var item in document.StopListDocumentItems)
             {
                 if (!stopListDict.TryGetValue(item.ProductId, out var productSL))
@@ -101,6 +102,7 @@ namespace Telvidor.Application.Services
                         WorkerUpdatedId = workerId,
                     };
                     _dbContext.ProductsStopList.Add(productSL);
+                    stopListDict[item.ProductId] = productSL;
                 }
                 else
                 {
@@ -113,6 +115,7 @@ namespace Telvidor.Application.Services
             // they are stored together or not at all.
             _dbContext.StopListDocuments.Add(document);
             await _dbContext.SaveChangesAsync();
+            await transaction.CommitAsync();
             return Result.Success;
         }
 
@@ -132,6 +135,7 @@ namespace Telvidor.Application.Services
                 return Result.CreateFail(Constants.EntityCanceled);
             }
             var productsIdList = document.StopListDocumentItems.Select(x => x.ProductId).Distinct().ToList();
+            await using var transaction = await _dbContext.Database.BeginTransactionAsync();
             var stopListDict = await _dbContext.ProductsStopList.FromSqlRaw(@"
             SELECT * FROM ""ProductsStopList""
             WHERE ""ProductId"" = ANY({0}) AND ""IsActive"" = TRUE
@@ -155,6 +159,7 @@ namespace Telvidor.Application.Services
             document.State = ReadyProductDocumentState.Canceled;
 
             await _dbContext.SaveChangesAsync();
+            await transaction.CommitAsync();
 
             return Result.Success;
         }

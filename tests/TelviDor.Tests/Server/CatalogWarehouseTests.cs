@@ -313,5 +313,14 @@ namespace TelviDor.Tests.Server
             Assert.Equal((7m, 4m), (await Stock(flour, from), await Stock(dough.Id, to.Id)));
             Assert.Equal(1, await fixture.Services.Db(db => db.IngredientSelfPrices.CountAsync(t => t.ModelType == IngredientSelfPriceModelType.Creation && t.ModelId == dto.Id)));
         }
+
+        [Fact]
+        public async Task StopListDocument_TwoItemsOfAProductWithoutARow_GiveOneActiveRow()
+        {
+            var product = await fixture.Services.AddProduct(10m);
+            var document = new CreateStopListDocumentDto { Items = new List<CreateReadyProductDocumentItemDto> { new() { ProductId = product.Id, Quantity = 3 }, new() { ProductId = product.Id, Quantity = 2 } } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<StopListController, IActionResult>(c => c.CreateAndAcceptDocument(document)));
+            Assert.Equal(new[] { 5m }, await fixture.Services.Db(db => db.ProductsStopList.Where(t => t.ProductId == product.Id && t.IsActive).Select(t => t.Remainder).ToListAsync()));
+        }
     }
 }
