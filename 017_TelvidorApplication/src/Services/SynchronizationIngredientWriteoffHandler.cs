@@ -103,12 +103,15 @@ namespace Telvidor.Application.Services
         public async Task<Result<IngredientWriteoff>> EditWriteoff(SynchronizationIngredientWriteoffEditDto dto)
         {
            
-            // Cancelled write-offs are edited too, which still changes stock even though their
-            // amount was already returned.
+            // Cancelled write-offs are refused, since their amount was already returned.
             var writeoff = await _dbContext.IngredientWriteoffs.FirstOrDefaultAsync(t => t.ArticulId == dto.Id);
             if (writeoff == null)
             {
                 return Result<IngredientWriteoff>.CreateFail($"Списание с id {dto.Id} не существует");
+            }
+            if (writeoff.Status == WriteoffStatus.Canceled)
+            {
+                return Result<IngredientWriteoff>.CreateFail(ErrorCode.ValidationError, "Списания уже отменено");
             }
             var w = await _dbContext.GetOrCreateIngredientWarehouse(writeoff.IngredientId, writeoff.WarehouseId.Value);
             // Applies only the difference: for example, with stock 10 and an edit from 3 to 5,

@@ -322,5 +322,23 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(await fixture.Call<StopListController, IActionResult>(c => c.CreateAndAcceptDocument(document)));
             Assert.Equal(new[] { 5m }, await fixture.Services.Db(db => db.ProductsStopList.Where(t => t.ProductId == product.Id && t.IsActive).Select(t => t.Remainder).ToListAsync()));
         }
+
+        [Fact]
+        public async Task SyncedWriteoff_EditedAfterItsCancel_LeavesTheStock()
+        {
+            var articul = Random.Shared.Next(1_000_000, int.MaxValue);
+            var warehouse = await fixture.Services.Add(new Warehouse { Title = "W-" + _tag, ArticulId = articul });
+            var ingredient = await fixture.Services.Add(new Ingredient { Title = "I-" + _tag, ArticulId = articul });
+            await fixture.Services.Add(new IngredientWarehouse { IngredientId = ingredient.Id, WarehouseId = warehouse.Id, Count = 20m });
+            var worker = await fixture.Services.Db(db => db.Workers.Where(t => t.Code == "1234").Select(t => t.ArticulId).FirstAsync());
+            Task<Result<IngredientWriteoff>> Sync(Func<ISynchronizationIngredientWriteoffHandler, Task<Result<IngredientWriteoff>>> call) => fixture.Services.Use(call);
+
+            Assert.True((await Sync(s => s.CreateWriteoff(new Telvidor.Application.Contract.Models.SynchronizationIngredientWriteoff { Id = articul, IngredientId = articul, WarehouseId = articul, WorkerId = worker, Count = 3 }))).IsSuccess);
+            Assert.True((await Sync(s => s.CancelWriteoff(new Telvidor.Application.Contract.Models.SynchronizationCancel { EntityId = articul, WorkerId = worker }))).IsSuccess);
+            Assert.Equal(20m, await Stock(ingredient.Id, warehouse.Id));
+
+            await Sync(s => s.EditWriteoff(new Telvidor.Application.Contract.Models.SynchronizationIngredientWriteoffEditDto { Id = articul, Count = 5 }));
+            Assert.Equal(20m, await Stock(ingredient.Id, warehouse.Id));
+        }
     }
 }
