@@ -255,6 +255,13 @@ namespace Telvidor.Application.Services
                 var ingredient = await _dbContext.Ingredients
                     .FirstOrDefaultAsync(x => x.ArticulId == item.IngredientId);
 
+                if (ingredient == null)
+                {
+                    return Result<InventoryWriteoff>
+                        .CreateFail(ErrorCode.EntityWithTargetFieldNotExist,
+                            $"ингредиент {item.IngredientId} не найдет");
+                }
+
                 var ingredientSelfPrice =
                     await _dbContext.GetCurrentIngredientSelfPriceAmount(ingredient.Id, inventory.WarehouseId.Value);
                 
