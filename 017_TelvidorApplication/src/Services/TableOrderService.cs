@@ -62,13 +62,13 @@ namespace Telvidor.Application.Services
             var order = orders.OrderByDescending(f => f.IsUnioned).First();
 
             // For a merged order, the main order of the merge is the one whose Id equals its own
-            // UnionedMainOrderId; any other merged order is swapped for the order that names it as
-            // main.
+            // UnionedMainOrderId; any other merged order is swapped for the main order whose Id it
+            // names.
             if (order.IsUnioned && order.UnionedTablesIdList.Any())
             {
                 if (order.Id != order.UnionedMainOrderId.Value)
                 {
-                    order = orders.First(f => f.UnionedMainOrderId == order.Id);
+                    order = orders.First(f => f.Id == order.UnionedMainOrderId.Value);
                 }
             }
 
