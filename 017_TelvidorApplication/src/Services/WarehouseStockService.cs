@@ -88,7 +88,7 @@ namespace Telvidor.Application.Services
                     remaindersToReturn[item.Key] = 0;
                 }
 
-                remaindersToReturn[item.Key] += item.Value.Remainder;
+                remaindersToReturn[item.Key] = item.Value.Remainder;
             }
 
             // Списываем ингредиенты
