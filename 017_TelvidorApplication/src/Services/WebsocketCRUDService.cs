@@ -220,10 +220,11 @@ namespace Telvidor.Application.Services
 
             IRecipe recipeP = null;
             // A deletion for a recipe that is not stored is a no-op and still succeeds. Items
-            // removed by HandleRecipeItems are also not saved on this path.
+            // removed by HandleRecipeItems are saved together with the recipe removal.
             if (recipeWeb.IsDeleted)
             {
                 if (recipe != null) _dbContext.Remove(recipe);
+                await _dbContext.SaveChangesAsync();
             }
             else
             {

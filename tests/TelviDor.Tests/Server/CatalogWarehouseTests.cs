@@ -340,5 +340,17 @@ namespace TelviDor.Tests.Server
             await Sync(s => s.EditWriteoff(new Telvidor.Application.Contract.Models.SynchronizationIngredientWriteoffEditDto { Id = articul, Count = 5 }));
             Assert.Equal(20m, await Stock(ingredient.Id, warehouse.Id));
         }
+
+        [Fact]
+        public async Task Recipe_DeletedByTheSyncMessage_IsRemoved()
+        {
+            var milk = await fixture.Services.Add(new Ingredient { Title = "M-" + _tag });
+            var product = await fixture.Services.Add(new Product { Title = "P-" + _tag, Price = 10, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), ProductCategory = new ProductCategory { Title = "C-" + _tag } });
+            var recipe = await fixture.Services.Add(new Recipe { ProductId = product.Id, Created = DateTime.Now, RecipeItems = new List<RecipeItem> { new() { IngredientId = milk.Id, QuantityInPackaging = 0.3m } } });
+
+            var result = await fixture.Services.Use<IWebsocketCRUDService, Result>(s => s.HandleRecipe(new TelviDor.Shared.Websocket.WebsocketRecipe { ProductId = product.ArticulId, IsDeleted = true, RecipeItems = new List<TelviDor.Shared.Websocket.WebsocketRecipeItem>() }));
+            Assert.True(result.IsSuccess, result.Message);
+            Assert.False(await fixture.Services.Db(db => db.Recipes.AnyAsync(t => t.Id == recipe.Id)));
+        }
     }
 }
