@@ -241,6 +241,8 @@ namespace Telvidor.Web.Updater
             {
                 DirectoryInfo directoryInfo = Directory.CreateDirectory(zipPath);
                 string destinationDirectoryFullPath = directoryInfo.FullName;
+                if (!destinationDirectoryFullPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    destinationDirectoryFullPath += Path.DirectorySeparatorChar;
                 AddLog("archive found");
                 while (true)
                 {
@@ -253,7 +255,7 @@ namespace Telvidor.Web.Updater
 
                             if (!fileDestinationPath.StartsWith(destinationDirectoryFullPath, StringComparison.OrdinalIgnoreCase))
                             {
-                                throw new IOException("Trying to extract file outside of destination directory. See this link for more info: https://snyk.io/research/zip-slip-vulnerability");
+                                throw new InvalidDataException("Trying to extract file outside of destination directory. See this link for more info: https://snyk.io/research/zip-slip-vulnerability");
                             }
 
                             if (entry.Name == "")

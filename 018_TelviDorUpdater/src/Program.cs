@@ -162,6 +162,8 @@ namespace TelviDor.Updater
                 {
                     DirectoryInfo directoryInfo = Directory.CreateDirectory(path);
                     string destinationDirectoryFullPath = directoryInfo.FullName;
+                    if (!destinationDirectoryFullPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                        destinationDirectoryFullPath += Path.DirectorySeparatorChar;
 
                     while (true)
                     {
@@ -173,7 +175,7 @@ namespace TelviDor.Updater
 
                                 if (!completeFileName.StartsWith(destinationDirectoryFullPath, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    throw new IOException("Trying to extract file outside of destination directory. See this link for more info: https://snyk.io/research/zip-slip-vulnerability");
+                                    throw new InvalidDataException("Trying to extract file outside of destination directory. See this link for more info: https://snyk.io/research/zip-slip-vulnerability");
                                 }
 
                                 if (file.Name == "")
@@ -195,6 +197,7 @@ namespace TelviDor.Updater
                         catch (Exception ex)
                         {
                             Console.WriteLine("ERROR: {0}", ex.Message);
+                            throw;
                         }
 
                     }
