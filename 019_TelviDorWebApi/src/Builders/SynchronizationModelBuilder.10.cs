@@ -227,7 +227,8 @@ public partial class SynchronizationModelBuilder : ISynchronizationModelBuilder
                 }, CancellationToken.None);
 
             // The titles returned by the second report follow the status title.
-            shiftTitles.AddRange(overallResult.Data.Titles);
+            if (overallResult?.Data?.Titles != null)
+                shiftTitles.AddRange(overallResult.Data.Titles);
             workerShift.ShiftTitles = shiftTitles;
 
             worksShifts.Add(workerShift);
