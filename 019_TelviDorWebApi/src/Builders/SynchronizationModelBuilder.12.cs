@@ -29,8 +29,8 @@ namespace TelviDor.WebApi.Builders
 
             var workers = await _dbContext.Workers
                 .Where(w => workerIds.Contains(w.Id))
-                .Select(w => new { w.Id })
-                .ToDictionaryAsync(w => w.Id, w => w.Id);
+                .Select(w => new { w.Id, w.ArticulId })
+                .ToDictionaryAsync(w => w.Id, w => w.ArticulId);
 
             var products = await _dbContext.Products
                 .Where(p => productIds.Contains(p.Id))
@@ -45,8 +45,8 @@ namespace TelviDor.WebApi.Builders
                 var dto = order.MapPersonalOrder();
                 
                 
-                // A null creator id is looked up as 0. The workers lookup maps each id to itself,
-                // so this only keeps ids that still exist in Workers; unknown ones become 0.
+                // A null creator id is looked up as 0. The workers lookup maps each id to that
+                // worker's ArticulId; ids missing from Workers become 0.
                 dto.WorkerId = workers.GetValueOrDefault(order.WorkerCreatedId??0);
                 foreach (var item in dto.Items)
                 {
