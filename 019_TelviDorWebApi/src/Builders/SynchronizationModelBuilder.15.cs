@@ -94,7 +94,7 @@ namespace TelviDor.WebApi.Builders
                         Quantity = o.Quantity,
                         State = o.State,
                         SyncId = o.SyncId,
-                        WorkerId = o.WorkerId
+                        WorkerId = workers.TryGetValue(o.WorkerId, out var itemWorker) ? itemWorker : default
                     }),
                     PrePayments = order.PrePayments.Select(p => new PrePaymentDto
                     {
