@@ -45,7 +45,9 @@ namespace TelviDor.WebApi.Builders
             var workerShiftsIds = items.SelectMany(p => new[] { p.WorkerShiftId, p.FromWorkerShiftId }).Where(p => p != null).Distinct().ToList();
 
             var workersTask = _dbContext.Workers.Where(p => workerIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
+            await workersTask;
             var accountsTask = _dbContext.Accounts.Where(p => accountIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
+            await accountsTask;
             var categoriesTask = _dbContext.PaymentTransactionCategories.Where(p => categoryIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
             // These sync-store lookups run synchronously, and each is skipped when there are no
             // ids to match. A lookup that had no ids gets an empty dictionary, so every
@@ -61,8 +63,8 @@ namespace TelviDor.WebApi.Builders
                 ? _syncDbContext.OrderReturns.Where(x => orderReturnsIds.Contains(x.OrderReturnServerId)).Select(item => new { item.OrderReturnServerId, item.OrderReturnSyncId }).ToDictionary(item => item.OrderReturnServerId, item => item.OrderReturnSyncId)
                 : new Dictionary<int, Guid>();
 
-            // The three EF queries were started above and are awaited together here. The separate
-            // awaits that follow only unwrap results that are already complete.
+            // The three EF queries run one after another above, since the context allows one
+            // operation at a time. The awaits here only unwrap results that are already complete.
             await Task.WhenAll(workersTask, accountsTask, categoriesTask);
             var workers = await workersTask;
             var accounts = await accountsTask;
@@ -110,7 +112,9 @@ namespace TelviDor.WebApi.Builders
             var transactionIds = items.Select(p => p.AccountTransactionId).Where(p => p != null).Distinct().ToList();
 
             var workersTask = _dbContext.Workers.Where(p => workerIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
+            await workersTask;
             var categoriesTask = _dbContext.PaymentTransactionCategories.Where(p => categoryIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
+            await categoriesTask;
             var accountsTask = _dbContext.Accounts.Where(p => accountIds.Contains(p.Id)).Select(p => new { p.Id, p.ServerId }).ToDictionaryAsync(p => p.Id, p => p.ServerId);
             var transactions = transactionIds.Count > 0
                 ? _syncDbContext.AccountTransactions.Where(x => transactionIds.Contains(x.AccountTransactionServerId.Value)).Select(item => new { item.AccountTransactionServerId, item.AccountTransactionSyncId }).ToDictionary(item => item.AccountTransactionServerId.Value, item => item.AccountTransactionSyncId)
@@ -142,7 +146,7 @@ namespace TelviDor.WebApi.Builders
 
         public async Task<IEnumerable<IDto>> BuildPrePayment(IEnumerable<PrePayment> items)
         {
-            var workerIds = items.SelectMany(p => new[] { p.WorkerId, p.CanceledWorkerId }).Where(p => p != null).Distinct().ToList();
+            var workerIds = items.SelectMany(p => new[] { p.WorkerId, p.CanceledWorkerId }).Concat(items.SelectMany(p => p.PreOrder.PreOrderItems.Select(i => (int?)i.WorkerId))).Where(p => p != null).Distinct().ToList();
             // Every prepayment must have its PreOrder and TableOption loaded. Otherwise this
             // selector throws a NullReferenceException.
             var tablesIdList = items.Select(p => p.PreOrder.TableOption.TableCompanyId).Distinct();
@@ -172,7 +176,7 @@ namespace TelviDor.WebApi.Builders
 
             // The pre-order items come first, and the prepayments follow after the item DTOs. The
             // indexer throws KeyNotFoundException if an item's worker was not among the
-            // prepayments' workers loaded above.
+            // workers loaded above.
             return items.SelectMany(p => p.PreOrder.PreOrderItems.Select(f => new PreOrderItemDto()
                 {
                     Total = f.Total,
@@ -199,7 +203,9 @@ namespace TelviDor.WebApi.Builders
             var ingredientsIdList = items.SelectMany(p => p.IngredientLines).Select(p => p.IngredientWarehouse.Ingredient.ArticulId).Distinct().ToArray();
 
             var workersIdListTask = _dbContext.Workers.Where(p => workersId.Contains(p.Id)).ToDictionaryAsync(p => p.Id, p => (int?)p.ServerId);
+            await workersIdListTask;
             var productsIdListTask = _dbContext.Products.Where(p => productsIdList.Contains(p.ArticulId)).Select(p => new { p.ArticulId, p.Id }).ToDictionaryAsync(p => p.ArticulId, p => p.Id);
+            await productsIdListTask;
             // The whole warehouse mapping table is loaded, because both plain lines and ingredient
             // lines can reference any warehouse.
             var warehouses = await _syncDbContext.Warehouses.ToDictionaryAsync(p => p.WarehouseGuidId, p => p.WarehouseServerId);
@@ -224,7 +230,7 @@ namespace TelviDor.WebApi.Builders
                 {
                     Amount = t.Amount,
                     Price = t.Price,
-                    ProductId = productsIdList2[t.ProductId],
+                    ProductId = productsIdList2[t.Product.ArticulId],
                     Quantity = t.Quantity,
                     SyncId = t.SyncId,
                     WarehouseId = t.WarehouseId == null ? null : warehouses[t.WarehouseId.Value]
@@ -234,7 +240,7 @@ namespace TelviDor.WebApi.Builders
                     SelfPrice = t.SelfPrice,
                     SyncId = t.SyncId,
                     TotalConsumeCount = t.TotalConsumeCount,
-                    IngredientId = ingredients[t.IngredientWarehouse.IngredientId],
+                    IngredientId = ingredients[t.IngredientWarehouse.Ingredient.ArticulId],
                     WarehouseId = warehouses[t.IngredientWarehouse.WarehouseId.Value]
                 })
             });
