@@ -27,7 +27,7 @@ namespace TelviDor.WebApi.Builders
                 return Enumerable.Empty<IncomeDto>();
             // Worker ids are cast to int? so the header ids and the item ids form one sequence.
             // Nulls are dropped, and Distinct keeps the IN list short for the query below.
-            var workerIds = data.SelectMany(i => new[] {i.WorkerId, i.WorkerCanceledId}
+            var workerIds = data.SelectMany(i => new[] {i.WorkerId, i.WorkerCanceledId, i.WorkerWriteoffedId}
                     .Concat(i.IncomeItems.Select(ii => (int?)ii.WorkerId)))
                 .Where(id => id.HasValue)
                 .Select(id => id.Value) // concat и distinct не могут работать с разными типами
