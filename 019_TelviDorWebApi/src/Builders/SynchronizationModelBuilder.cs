@@ -64,7 +64,7 @@ namespace TelviDor.WebApi.Builders
             {
                 // Rows with a parent sort first and root categories last, because false orders
                 // before true. Only rows still flagged NeedSync are sent.
-                var items = await _dbContext.ProductCategories.OrderBy(t => t.ParentCategoryId == null).Where(x => x.NeedSync).ToListAsync();
+                var items = await _dbContext.ProductCategories.Include(t => t.ParentCategory).OrderBy(t => t.ParentCategoryId == null).Where(x => x.NeedSync).ToListAsync();
 
                 // Select is lazy, so GetImageBytes runs only when the result is enumerated, not
                 // when the query completes. Forward slashes in the stored path are turned into
