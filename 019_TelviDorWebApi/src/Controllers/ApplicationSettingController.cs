@@ -349,6 +349,8 @@ namespace TelviDor.WebApi.Controllers
                 // that gets stored.
                 if (dto.MobileAppBackgroundImage != null)
                     applicationSetting.MobileAppBackgroundImagePath = _imageService.SaveImage(dto.MobileAppBackgroundImage.ImagesByte, dto.MobileAppBackgroundImage.Extension ?? ".jpg").Item1;
+                else
+                    applicationSetting.MobileAppBackgroundImagePath = null;
             }
 
 

@@ -156,8 +156,8 @@ namespace TelviDor.WebApi.Controllers
 
 
             // The old header file is deleted whenever the image is flagged as changed. If the flag
-            // is set but no new image is sent, the logo is cleared on disk, while the stored path
-            // stays as it was.
+            // is set but no new image is sent, the logo is cleared on disk and the stored path is
+            // cleared too.
             if (updateKioskSettingDto.KioskUISetting.HeaderImageChanged)
             {
                 _kioskMediaService.DeleteImages(new[] { kioskSetting.HeaderImageLogo });
@@ -166,6 +166,10 @@ namespace TelviDor.WebApi.Controllers
                 {
                     (kioskSetting.HeaderImageLogo, kioskSetting.HeaderImageLogoHash) = _kioskMediaService
                         .SaveImage(updateKioskSettingDto.KioskUISetting.HeaderImage, updateKioskSettingDto.KioskUISetting.HeaderImageFormat);
+                }
+                else
+                {
+                    kioskSetting.HeaderImageLogo = null;
                 }
             }
 
@@ -176,6 +180,10 @@ namespace TelviDor.WebApi.Controllers
                 if (updateKioskSettingDto.KioskUISetting.ModalImage != null)
                 {
                     (kioskSetting.ModalImageLogo, kioskSetting.ModalImageLogoHash) = _kioskMediaService.SaveImage(updateKioskSettingDto.KioskUISetting.ModalImage, updateKioskSettingDto.KioskUISetting.ModalImageFormat);
+                }
+                else
+                {
+                    kioskSetting.ModalImageLogo = null;
                 }
             }
 
