@@ -2,6 +2,7 @@ using TelviDor.Shared.Models;
 using TelviDor.Shared.Responses;
 using TelviDor.Shared.Services;
 using TelviDor.Synchronization.Api.Contracts.Interfaces;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
@@ -36,8 +37,9 @@ namespace TelviDor.WebApi.Controllers
             catch (Exception)
             {
                 // Any failure of the remote call, including invalid paging input, produces an
-                // empty result with no error status, so callers cannot tell a failure from an
+                // empty result with an error status, so callers can tell a failure from an
                 // empty period.
+                Response.StatusCode = StatusCodes.Status500InternalServerError;
                 return new CallCenterApiParent<IEnumerable<IngredientOrSemiProductMovementResponse>>
                 {
                     Results = Enumerable.Empty<IngredientOrSemiProductMovementResponse>()
