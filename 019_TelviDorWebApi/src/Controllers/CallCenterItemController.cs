@@ -435,7 +435,7 @@ namespace TelviDor.WebApi.Controllers
                         Y = e.Y,
                         X = e.X,
                         TableId = e.TableSyncId == null ? (int?) null : hallByTableLayout.TableModels
-                            .FirstOrDefault(t => t.SyncId == e.TableSyncId.Value).Id,
+                            .FirstOrDefault(t => t.SyncId == e.TableSyncId.Value)?.Id,
                     }).ToList(),
                 });
             }
