@@ -311,6 +311,7 @@ namespace TelviDor.WebApi.Controllers
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Something went wrong");
+                return StatusCode(StatusCodes.Status500InternalServerError);
             }
             finally
             {
