@@ -376,6 +376,11 @@ namespace TelviDor.WebApi.Controllers
                 paymentAmount -= toPay;
             }
 
+            if (debtPaymentDto.Amount <= 0 || paymentAmount > 0)
+            {
+                throw new InvalidOperationException("Payment amount does not match the open debt of the customer");
+            }
+
             await _dbContext.SaveChangesAsync();
 
             var idList = debts.Select(t => t.Id).ToArray();

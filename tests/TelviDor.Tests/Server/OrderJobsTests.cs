@@ -466,5 +466,20 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(updated);
             Assert.Equal(19000m, (await Load(created.Value.OrderId)).DeliverPrice);
         }
+
+        // A customer owing 500 who hands over 600 is refused, so no part of the money goes unrecorded.
+        [Fact]
+        public async Task DebtPayment_AboveTheOpenDebt_IsRefusedAndRecordsNothing()
+        {
+            var (worker, _) = await fixture.Services.OpenShiftOfNewWorker();
+            var product = await fixture.Services.AddProduct(500m);
+            var debtOrder = new CreateDebtOrderDto { DebtAmount = 500m, CompleteOrderDto = new CompleteOrderDto { OrderType = OrderType.TakeAway, Total = 500m, ItemTotal = 500m, OrderItems = new[] { AppData.Item(product, 1) }, CustomerOrderDto = new CustomerOrderDto { CustomerName = "Debtor", CustomerPhoneNumber = "+99890" + Random.Shared.Next(1000000, 9999999) } } };
+            var order = Value<CreatedOrUpdatedOrderResult>(await fixture.Call<OrderV3Controller, IActionResult>(c => c.CreateAndThenCompleteOrderWitDebt(debtOrder), worker));
+            var debt = await fixture.Services.Db(db => db.OrderDebts.AsNoTracking().SingleAsync(t => t.OrderId == order.Value.OrderId));
+            var cash = await fixture.Services.MethodId(AppData.Cash);
+
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<DebtController, IActionResult>(c => c.MakePayment(new DebtPaymentDto { CustomerId = debt.CustomerId, Amount = 600m, PaymentMethodId = cash }), worker));
+            Assert.False(await fixture.Services.Db(db => db.PayedOrderDebts.AnyAsync(t => t.OrderDebtId == debt.Id)));
+        }
     }
 }
