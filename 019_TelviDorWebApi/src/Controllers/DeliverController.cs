@@ -50,9 +50,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok(deliver);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
         [HttpPut]
@@ -64,9 +64,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok(deliver);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
         [HttpDelete("{id}")]
@@ -81,9 +81,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
     }

@@ -61,9 +61,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok(printerPlace);
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
 
@@ -78,9 +78,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok(printerPlace);
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
 
@@ -95,9 +95,9 @@ namespace TelviDor.WebApi.Controllers
                 await _dbContext.SaveChangesAsync();
                 return Ok();
             }
-            catch(System.Exception ex)
+            catch(System.Exception)
             {
-                return BadRequest(ex);
+                return BadRequest("Could not save the record.");
             }
         }
     }
