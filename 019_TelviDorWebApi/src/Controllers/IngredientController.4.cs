@@ -26,7 +26,7 @@ namespace TelviDor.WebApi.Controllers
             var ingredients = ingredientsList.Select(ing =>
             {
                 // An ingredient whose GroupId matches no loaded group makes this null, and
-                // building Group below then throws.
+                // Group below is then left null.
                 var group = groupList.FirstOrDefault(x => x.Id == ing.GroupId);
                 // The table units are read with a separate query for each ingredient as the result
                 // is enumerated, on the same context.
@@ -45,7 +45,7 @@ namespace TelviDor.WebApi.Controllers
                     Belok = TryParse(ing.Belok),
                     Carbohydrates = TryParse(ing.Carbohydrates),
                     FatCompensationPercentage = ing.FatCompensationPercentage,
-                    Group = new IngredientGroupDto
+                    Group = group == null ? null : new IngredientGroupDto
                     {
                         Id = group.Id,
                         Title = group.Title,
