@@ -57,7 +57,7 @@ namespace TelviDor.WebApi.Controllers
                 .Where(r => !r.Income.IsDeleted)
                 .OrderBy(s => s.Income.SealingDate);
 
-            var recipeQuery = _dbContext.Recipes.Where(s => true);
+            var recipeQuery = _dbContext.Recipes.Where(s => s.ProductId.HasValue);
 
             // The search text is upper-cased once here and each column is upper-cased in the
             // query, which makes the match case-insensitive. Ingredients match on title, package
@@ -110,7 +110,7 @@ namespace TelviDor.WebApi.Controllers
                         PackageCode = s.FirstOrDefault().Ingredient.PackageCode,
                         UnitType = s.FirstOrDefault().Ingredient.UnitType.Symbol,
                         UnitTypeId = s.FirstOrDefault().Ingredient.UnitTypeId,
-                        CategoryIds = s.FirstOrDefault().Ingredient.IngredientCategoryIngredients.Select(x => x.Id),
+                        CategoryIds = s.FirstOrDefault().Ingredient.IngredientCategoryIngredients.Select(x => x.IngredientCategoryId),
                         IngredientType = s.FirstOrDefault().Ingredient.IngredientType,
                         IsDeleted = s.FirstOrDefault().Ingredient.IsDeleted,
                         Type = 0,
@@ -130,7 +130,7 @@ namespace TelviDor.WebApi.Controllers
                         PackageCode = string.Empty,
                         UnitType = s.FirstOrDefault().Product.UnitType.Symbol,
                         UnitTypeId = s.FirstOrDefault().Product.UnitTypeId,
-                        CategoryIds = s.FirstOrDefault().Product.IngredientCategoryProducts.Select(x => x.Id),
+                        CategoryIds = s.FirstOrDefault().Product.IngredientCategoryProducts.Select(x => x.IngredientCategoryId),
                         IngredientType = s.FirstOrDefault().Product.IngredientType,
                         IsDeleted = s.FirstOrDefault().Product.IsDeleted,
                         Type = 1,
@@ -147,7 +147,7 @@ namespace TelviDor.WebApi.Controllers
                         PackageCode = s.FirstOrDefault().Ingredient.PackageCode,
                         UnitType = s.FirstOrDefault().Ingredient.UnitType.Symbol,
                         UnitTypeId = s.FirstOrDefault().Ingredient.UnitTypeId,
-                        CategoryIds = s.FirstOrDefault().Ingredient.IngredientCategoryIngredients.Select(x => x.Id),
+                        CategoryIds = s.FirstOrDefault().Ingredient.IngredientCategoryIngredients.Select(x => x.IngredientCategoryId),
                         IngredientType = s.FirstOrDefault().Ingredient.IngredientType,
                         IsDeleted = s.FirstOrDefault().Ingredient.IsDeleted,
                         Type = 0,
@@ -163,7 +163,7 @@ namespace TelviDor.WebApi.Controllers
                         PackageCode = string.Empty,
                         UnitType = s.FirstOrDefault().Product.UnitType.Symbol,
                         UnitTypeId = s.FirstOrDefault().Product.UnitTypeId,
-                        CategoryIds = s.FirstOrDefault().Product.IngredientCategoryProducts.Select(x => x.Id),
+                        CategoryIds = s.FirstOrDefault().Product.IngredientCategoryProducts.Select(x => x.IngredientCategoryId),
                         IngredientType = s.FirstOrDefault().Product.IngredientType,
                         IsDeleted = s.FirstOrDefault().Product.IsDeleted,
                         Type = 1,
