@@ -187,6 +187,11 @@ namespace TelviDor.WebApi.Controllers
             var writeoff = await _dbContext.IngredientWriteoffs
                 .FirstOrDefaultAsync(x => x.Id == id);
 
+            if (writeoff == null)
+            {
+                return NotFound();
+            }
+
             // Only a write-off with some other status can be cancelled, so cancelling twice is
             // refused and stock is restored once at most.
             if (writeoff.Status == WriteoffStatus.Canceled || writeoff.Status == WriteoffStatus.Waiting)
