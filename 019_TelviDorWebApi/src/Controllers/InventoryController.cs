@@ -230,6 +230,17 @@ namespace TelviDor.WebApi.Controllers
             {
                 await AddHistoryToContext(inventory.Id);
                 inventory.WorkerId = workerId;
+                // Saving an accepted count as created takes back the stock it applied, as a
+                // cancel does.
+                if (inventoryWriteoffDto.InventoryStatus == InventoryStatus.Created)
+                {
+                    foreach (var item in await _dbContext.InventoryWriteoffItems.Where(x => x.InventoryWriteoffId == inventory.Id).ToListAsync())
+                    {
+                        var ingredientWarehouse = await _dbContext.GetOrCreateIngredientWarehouse(item.IngredientId, inventoryWriteoffDto.WarehouseId);
+                        ingredientWarehouse.Count -= item.WriteoffCount;
+                        ingredientWarehouse.LastUpdated = DateTime.Now;
+                    }
+                }
             }
 
             inventory.Comment = inventoryWriteoffDto.Comment;
@@ -325,9 +336,9 @@ namespace TelviDor.WebApi.Controllers
                     _dbContext.InventoryWriteoffItems.Remove(deletedItem);
                     if (previousStatus == InventoryStatus.Accepted)
                     {
-                        // Removing an item from an accepted count subtracts the writeoff amount
-                        // sent by the client.
-                        ingredientWarehouse.Count -= item.WriteoffCount;
+                        // Removing an item from an accepted count subtracts the stored writeoff
+                        // amount.
+                        ingredientWarehouse.Count -= deletedItem.WriteoffCount;
                     }
                 }
                 else

@@ -352,5 +352,25 @@ namespace TelviDor.Tests.Server
             Assert.True(result.IsSuccess, result.Message);
             Assert.False(await fixture.Services.Db(db => db.Recipes.AnyAsync(t => t.Id == recipe.Id)));
         }
+
+        public async Task Inventory_AcceptedCount_ItemRemovedOrSavedAsCreated_TakesBackTheStockItApplied()
+        {
+            var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
+            await fixture.Call<InventoryController, IActionResult>(c => c.CreateInventory(new CreateInventoryRequest { WarehouseId = warehouse }));
+            var id = await fixture.Services.Db(db => db.InventoryWriteoffs.Where(t => t.WarehouseId == warehouse).Select(t => t.Id).SingleAsync());
+            InventoryWriteoffDto Count(InventoryStatus status, InventoryWriteoffItemDto item) => new() { Id = id, InventoryStatus = status, Items = new[] { item } };
+            Task<int> ItemId() => fixture.Services.Db(db => db.InventoryWriteoffItems.Where(t => t.InventoryWriteoffId == id).Select(t => t.Id).SingleAsync());
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 18, WarehouseCount = 20, WriteoffCount = -2 }))));
+            var removed = new InventoryWriteoffItemDto { Id = await ItemId(), IngredientId = ingredient, IsDeleted = true };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, removed))));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 17, WarehouseCount = 20, WriteoffCount = -3 }))));
+            Assert.Equal(17m, await Stock(ingredient, warehouse));
+            var draft = new InventoryWriteoffItemDto { Id = await ItemId(), IngredientId = ingredient, ActualCount = 17, WarehouseCount = 20, WriteoffCount = -3 };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Created, draft))));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+        }
     }
 }
