@@ -173,7 +173,7 @@ namespace TelviDor.WebApi.Controllers
             {
                 return NotFound();
             }
-            if (inventoryWriteoffDto.IsDeleted)
+            if (inventoryWriteoffDto.IsDeleted || inventory.IsDeleted)
             {
                 return BadRequest();
             }

@@ -372,5 +372,21 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Created, draft))));
             Assert.Equal(20m, await Stock(ingredient, warehouse));
         }
+
+        [Fact]
+        public async Task InventorySheet_Deleted_IsNotEditedAgain()
+        {
+            var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
+            var worker = await fixture.Services.AdminId();
+            var sheet = new InventoryWriteoffDto { Comment = _tag, WorkerId = worker, Items = new[] { new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 15, WarehouseCount = 20, WriteoffCount = -5 } } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Create(sheet)));
+            var item = await fixture.Services.Db(db => db.InventoryWriteoffItems.AsNoTracking().SingleAsync(t => t.InventoryWriteoff.Comment == _tag));
+            Assert.IsType<NoContentResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.DeleteInventory(item.InventoryWriteoffId, worker)));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+
+            var edit = new InventoryWriteoffDto { Id = item.InventoryWriteoffId, Comment = _tag, WorkerId = worker, Items = new[] { new InventoryWriteoffItemDto { Id = item.Id, IngredientId = ingredient, ActualCount = 12, WarehouseCount = 20, WriteoffCount = -8 } } };
+            Assert.IsType<BadRequestResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Update(edit)));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+        }
     }
 }
