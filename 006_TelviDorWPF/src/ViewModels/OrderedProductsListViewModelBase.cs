@@ -23,7 +23,7 @@ namespace TelviDor.WPF.ViewModels;
 
 public abstract class OrderedProductsListViewModelBase : ViewModelBase
 {
-    protected IEnumerable<ProductPhoto> _productImages;
+    protected IEnumerable<ProductPhoto> _productImages = Enumerable.Empty<ProductPhoto>();
     protected readonly SignalRService _signalRService;
     protected readonly IAccountStore _accountStore;
     protected readonly IOrderApiService _orderApiService;
@@ -166,7 +166,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       string[] addresses = this._applicationSettingService.ApplicationSetting.BarCodePrinterAddress.Split(' ');
       string ipaddress = addresses[0];
       string printerName = addresses[1];
-      foreach (OrderedProduct order in this.Orders)
+      foreach (OrderedProduct order in this.Orders.ToList<OrderedProduct>())
       {
         List<TelviDor.Shared.DTO.OrderItemBarCodeModel> barCodes = new List<TelviDor.Shared.DTO.OrderItemBarCodeModel>();
         foreach (OrderedProductItem item in order.OrderItems)
@@ -209,8 +209,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       IEnumerable<OrderedProductItem> source = this.PrepareItems((IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto>) orderedProductDto.OrderItems);
       if (!source.Any<OrderedProductItem>())
         return;
-      lock (this._orderLock)
-        Application.Current.Dispatcher.Invoke((Action) (() => this.Orders.Add(new OrderedProduct()
+      Application.Current.Dispatcher.Invoke((Action) (() =>
+      {
+        lock (this._orderLock)
+          this.Orders.Add(new OrderedProduct()
         {
           Created = orderedProductDto.Created,
           OrderId = orderedProductDto.OrderId,
@@ -223,7 +225,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
           OrderType = orderedProductDto.OrderType,
           TableNumber = orderedProductDto.TableNumber,
           GroupNumber = source.First<OrderedProductItem>().GroupNumber
-        })));
+        });
+      }));
     }
 
     /// <summary>
@@ -240,8 +243,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       IEnumerable<OrderedProductItem> newCreatedOrderItems = changedItems.Where<OrderedProductItem>((Func<OrderedProductItem, bool>) (x => x.Count > 0.0)).Select<OrderedProductItem, OrderedProductItem>((Func<OrderedProductItem, OrderedProductItem>) (x => x));
       if (newCreatedOrderItems.Any<OrderedProductItem>())
       {
-        lock (this._orderLock)
-          Application.Current.Dispatcher.Invoke((Action) (() => this.Orders.Add(new OrderedProduct()
+        Application.Current.Dispatcher.Invoke((Action) (() =>
+        {
+          lock (this._orderLock)
+            this.Orders.Add(new OrderedProduct()
           {
             Created = orderedProductDto.Created,
             OrderId = orderedProductDto.OrderId,
@@ -254,7 +259,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             OrderType = orderedProductDto.OrderType,
             TableNumber = orderedProductDto.TableNumber,
             GroupNumber = newCreatedOrderItems.First<OrderedProductItem>().GroupNumber
-          })));
+          });
+        }));
       }
       // ToList is needed here. The removal loop edits the Count of these items and drops them from
       // this list, and a lazy query would rebuild them on every access.
@@ -266,10 +272,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       // up quantity before older ones.
       foreach (OrderedProduct order in source1.OrderByDescending<OrderedProduct, int>((Func<OrderedProduct, int>) (x => x.GroupNumber)))
       {
-        lock (this._orderLock)
+        List<OrderedProductItem> removedItems = new List<OrderedProductItem>();
+        Application.Current.Dispatcher.Invoke((Action) (() =>
         {
-          List<OrderedProductItem> removedItems = new List<OrderedProductItem>();
-          Application.Current.Dispatcher.Invoke((Action) (() =>
+          lock (this._orderLock)
           {
             foreach (OrderedProductItem item in order.OrderItems)
             {
@@ -301,8 +307,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             // A card left with no items is removed from Orders.
             if (!order.OrderItems.Any<OrderedProductItem>())
               this.Orders.Remove(order);
-          }));
-        }
+          }
+        }));
       }
     }
 
@@ -500,7 +506,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     /// when its group or product id is selected. It is also yielded once per inner product when its
     /// product id is a configured combo, so one DTO can produce several view items. The result is
     /// lazy: every enumeration reruns the filter and rebuilds new OrderedProductItem objects. It
-    /// reads _productImages, so LoadData must have filled that before any item matches.
+    /// reads _productImages, so items matched before LoadData fills it have no image.
     /// </summary>
     protected IEnumerable<OrderedProductItem> PrepareItems(IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto> orderItems)
     {

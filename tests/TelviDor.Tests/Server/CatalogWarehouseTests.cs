@@ -61,6 +61,10 @@ namespace TelviDor.Tests.Server
 
             var groups = await fixture.Call<MarkertPlaceController, IEnumerable<MPProductModifierGroupDto>>(c => c.GetAllModifierGroups(group.Id));
             Assert.Equal(("Size", "Cola"), groups.Select(t => (t.Title, t.MarketPlaceProduct)).Single());
+
+            // A menu product need not be linked to a base product.
+            var unlinked = Value<MPProductDto>(await fixture.Call<MarkertPlaceController, IActionResult>(c => c.CreateProduct(new MPProductDto { Title = "Water", Price = 2, CategoryId = category.Id })));
+            Assert.Equal(("Drinks", null), (unlinked.Category, unlinked.Product));
         }
 
         [Fact]
@@ -285,6 +289,104 @@ namespace TelviDor.Tests.Server
             combo.ProductComboItemsId = new[] { new IdAndCount<decimal> { Id = borscht.Id, Count = 2 }, new IdAndCount<decimal> { Id = bread.Id, Count = 1 } };
             Assert.IsType<OkObjectResult>(await fixture.Call<ProductController, IActionResult>(c => c.UpdateProduct(combo)));
             Assert.Equal(2 * borscht.SelfPrice + bread.SelfPrice, (await Combo()).SelfPrice);
+        }
+
+        [Fact]
+        public async Task SemiProduct_AcceptedAndSavedAgain_MovesTheStockOnce()
+        {
+            var (from, flour) = await WarehouseWithIngredient(10m);
+            var to = await fixture.Services.Add(new Warehouse { Title = "W2-" + _tag });
+            var dough = await fixture.Services.Add(new Ingredient { Title = "D-" + _tag });
+            await fixture.Services.Add(new Recipe { IngredientId = dough.Id, Created = DateTime.Now, PortionYield = 2, TotalYield = 2, RecipeItems = new List<RecipeItem> { new() { IngredientId = flour, QuantityInPackaging = 1.5m } } });
+            var dto = new SemiProductContainerDto
+            {
+                Accept = true, AcceptedDate = DateTime.Now, FromWarehouseId = from, ToWarehouseId = to.Id,
+                SemiProductCreations = new List<SemiProductCreationDto> { new() { IngredientId = dough.Id, ContainerQuantity = 2, SemiProductCreationItems = new List<SemiProductCreationItemDto> { new() { IngredientId = flour, TotalCount = 3, RecipeCount = 1.5m } } } }
+            };
+            Assert.IsType<OkObjectResult>(await fixture.Call<SemiProductCreationController, IActionResult>(c => c.CreateSemiProducts(dto)));
+            Assert.Equal((7m, 4m), (await Stock(flour, from), await Stock(dough.Id, to.Id)));
+
+            // Saved again with the ids of the stored container and production, still accepted.
+            var stored = await fixture.Services.Db(db => db.SemiProductCreations.Where(t => t.IngredientId == dough.Id).Select(t => new { t.SemiProductCreationContainerId, t.Id }).SingleAsync());
+            (dto.Id, dto.SemiProductCreations.Single().Id) = (stored.SemiProductCreationContainerId, stored.Id);
+            Assert.IsType<OkObjectResult>(await fixture.Call<SemiProductCreationController, IActionResult>(c => c.CreateSemiProducts(dto)));
+            Assert.Equal((7m, 4m), (await Stock(flour, from), await Stock(dough.Id, to.Id)));
+            Assert.Equal(1, await fixture.Services.Db(db => db.IngredientSelfPrices.CountAsync(t => t.ModelType == IngredientSelfPriceModelType.Creation && t.ModelId == dto.Id)));
+        }
+
+        [Fact]
+        public async Task StopListDocument_TwoItemsOfAProductWithoutARow_GiveOneActiveRow()
+        {
+            var product = await fixture.Services.AddProduct(10m);
+            var document = new CreateStopListDocumentDto { Items = new List<CreateReadyProductDocumentItemDto> { new() { ProductId = product.Id, Quantity = 3 }, new() { ProductId = product.Id, Quantity = 2 } } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<StopListController, IActionResult>(c => c.CreateAndAcceptDocument(document)));
+            Assert.Equal(new[] { 5m }, await fixture.Services.Db(db => db.ProductsStopList.Where(t => t.ProductId == product.Id && t.IsActive).Select(t => t.Remainder).ToListAsync()));
+        }
+
+        [Fact]
+        public async Task SyncedWriteoff_EditedAfterItsCancel_LeavesTheStock()
+        {
+            var articul = Random.Shared.Next(1_000_000, int.MaxValue);
+            var warehouse = await fixture.Services.Add(new Warehouse { Title = "W-" + _tag, ArticulId = articul });
+            var ingredient = await fixture.Services.Add(new Ingredient { Title = "I-" + _tag, ArticulId = articul });
+            await fixture.Services.Add(new IngredientWarehouse { IngredientId = ingredient.Id, WarehouseId = warehouse.Id, Count = 20m });
+            var worker = await fixture.Services.Db(db => db.Workers.Where(t => t.Code == "1234").Select(t => t.ArticulId).FirstAsync());
+            Task<Result<IngredientWriteoff>> Sync(Func<ISynchronizationIngredientWriteoffHandler, Task<Result<IngredientWriteoff>>> call) => fixture.Services.Use(call);
+
+            Assert.True((await Sync(s => s.CreateWriteoff(new Telvidor.Application.Contract.Models.SynchronizationIngredientWriteoff { Id = articul, IngredientId = articul, WarehouseId = articul, WorkerId = worker, Count = 3 }))).IsSuccess);
+            Assert.True((await Sync(s => s.CancelWriteoff(new Telvidor.Application.Contract.Models.SynchronizationCancel { EntityId = articul, WorkerId = worker }))).IsSuccess);
+            Assert.Equal(20m, await Stock(ingredient.Id, warehouse.Id));
+
+            await Sync(s => s.EditWriteoff(new Telvidor.Application.Contract.Models.SynchronizationIngredientWriteoffEditDto { Id = articul, Count = 5 }));
+            Assert.Equal(20m, await Stock(ingredient.Id, warehouse.Id));
+        }
+
+        [Fact]
+        public async Task Recipe_DeletedByTheSyncMessage_IsRemoved()
+        {
+            var milk = await fixture.Services.Add(new Ingredient { Title = "M-" + _tag });
+            var product = await fixture.Services.Add(new Product { Title = "P-" + _tag, Price = 10, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), ProductCategory = new ProductCategory { Title = "C-" + _tag } });
+            var recipe = await fixture.Services.Add(new Recipe { ProductId = product.Id, Created = DateTime.Now, RecipeItems = new List<RecipeItem> { new() { IngredientId = milk.Id, QuantityInPackaging = 0.3m } } });
+
+            var result = await fixture.Services.Use<IWebsocketCRUDService, Result>(s => s.HandleRecipe(new TelviDor.Shared.Websocket.WebsocketRecipe { ProductId = product.ArticulId, IsDeleted = true, RecipeItems = new List<TelviDor.Shared.Websocket.WebsocketRecipeItem>() }));
+            Assert.True(result.IsSuccess, result.Message);
+            Assert.False(await fixture.Services.Db(db => db.Recipes.AnyAsync(t => t.Id == recipe.Id)));
+        }
+
+        public async Task Inventory_AcceptedCount_ItemRemovedOrSavedAsCreated_TakesBackTheStockItApplied()
+        {
+            var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
+            await fixture.Call<InventoryController, IActionResult>(c => c.CreateInventory(new CreateInventoryRequest { WarehouseId = warehouse }));
+            var id = await fixture.Services.Db(db => db.InventoryWriteoffs.Where(t => t.WarehouseId == warehouse).Select(t => t.Id).SingleAsync());
+            InventoryWriteoffDto Count(InventoryStatus status, InventoryWriteoffItemDto item) => new() { Id = id, InventoryStatus = status, Items = new[] { item } };
+            Task<int> ItemId() => fixture.Services.Db(db => db.InventoryWriteoffItems.Where(t => t.InventoryWriteoffId == id).Select(t => t.Id).SingleAsync());
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 18, WarehouseCount = 20, WriteoffCount = -2 }))));
+            var removed = new InventoryWriteoffItemDto { Id = await ItemId(), IngredientId = ingredient, IsDeleted = true };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, removed))));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Accepted, new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 17, WarehouseCount = 20, WriteoffCount = -3 }))));
+            Assert.Equal(17m, await Stock(ingredient, warehouse));
+            var draft = new InventoryWriteoffItemDto { Id = await ItemId(), IngredientId = ingredient, ActualCount = 17, WarehouseCount = 20, WriteoffCount = -3 };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryController, IActionResult>(c => c.ManageInventory(id, Count(InventoryStatus.Created, draft))));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+        }
+
+        [Fact]
+        public async Task InventorySheet_Deleted_IsNotEditedAgain()
+        {
+            var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
+            var worker = await fixture.Services.AdminId();
+            var sheet = new InventoryWriteoffDto { Comment = _tag, WorkerId = worker, Items = new[] { new InventoryWriteoffItemDto { IngredientId = ingredient, ActualCount = 15, WarehouseCount = 20, WriteoffCount = -5 } } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Create(sheet)));
+            var item = await fixture.Services.Db(db => db.InventoryWriteoffItems.AsNoTracking().SingleAsync(t => t.InventoryWriteoff.Comment == _tag));
+            Assert.IsType<NoContentResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.DeleteInventory(item.InventoryWriteoffId, worker)));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
+
+            var edit = new InventoryWriteoffDto { Id = item.InventoryWriteoffId, Comment = _tag, WorkerId = worker, Items = new[] { new InventoryWriteoffItemDto { Id = item.Id, IngredientId = ingredient, ActualCount = 12, WarehouseCount = 20, WriteoffCount = -8 } } };
+            Assert.IsType<BadRequestResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Update(edit)));
+            Assert.Equal(20m, await Stock(ingredient, warehouse));
         }
     }
 }
