@@ -187,16 +187,13 @@ namespace Telvidor.Application.Services.Price
                 remainderOnBeginning = ingredientSelfPrice.Id == 0 ? 0 : remainderOnBeginning;
                 
                 var currentIngredientSelfPrice = ingredientSelfPrice.Price;
-                var cameIngredientItems = ingredientIncome.IngredientIncomeItems
-                    .Where(x => x.IngredientId == ingredientWarehouse.IngredientId)
-                    .ToList();
-                var cameIngredientSelfPrice = cameIngredientItems.Sum(x => x.Count) == 0 ? 0 :
-                    cameIngredientItems.Sum(x => x.Count * x.Price) / cameIngredientItems.Sum(x => x.Count);
-                
                 var currentIncomeCount = ingredientIncome
                     .IngredientIncomeItems
                     .Where(x => x.IngredientId == ingredientWarehouse.IngredientId)
                     .Sum(x => x.Count);
+                var cameIngredientSelfPrice = currentIncomeCount == 0 ? 0 : ingredientIncome.IngredientIncomeItems
+                    .Where(x => x.IngredientId == ingredientWarehouse.IngredientId)
+                    .Sum(x => x.Count * x.Price) / currentIncomeCount;
 
                 // Same weighted average as the back-dated path. Example: 5 at 80 plus 5 at 100
                 // gives 90.
