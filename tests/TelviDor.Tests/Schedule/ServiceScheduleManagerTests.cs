@@ -19,11 +19,9 @@ namespace TelviDor.Tests.Schedule
             public object Clone() => MemberwiseClone();
         }
 
-        [Fact]
-        public void ObserveSchedule_SplitsRunningIntervalAtHourWhereTariffChanges()
+        // Day tariff 13:00-15:00, Evening 15:00-16:00, Night 16:00-17:00 on Mondays; the interval starts at the clock's 13:40.
+        private static ServiceScheduleManager StartedOnMondayAt1340(Clock clock)
         {
-            var monday = new DateTime(2026, 12, 14);
-            var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
             var schedule = new Schedule
             {
                 TimingStep = TimeSpan.FromMinutes(10),
@@ -32,11 +30,21 @@ namespace TelviDor.Tests.Schedule
                     new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(13), TimeSpan.FromHours(14), 1, 1, 60, "Day"),
                     new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(14), TimeSpan.FromHours(15), 1, 1, 60, "Day"),
                     new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(15), TimeSpan.FromHours(16), 1, 2, 120, "Evening"),
+                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(16), TimeSpan.FromHours(17), 1, 3, 180, "Night"),
                 }
             };
             var manager = new ServiceScheduleManager(schedule, false, null, null, clock);
-
             manager.StartInterval();
+            return manager;
+        }
+
+        [Fact]
+        public void ObserveSchedule_SplitsRunningIntervalAtHourWhereTariffChanges()
+        {
+            var monday = new DateTime(2026, 12, 14);
+            var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
+            var manager = StartedOnMondayAt1340(clock);
+
             clock.Now = monday.AddHours(15).AddMinutes(20);
             manager.ObserveSchedule();
 
@@ -58,20 +66,8 @@ namespace TelviDor.Tests.Schedule
         {
             var monday = new DateTime(2026, 12, 14);
             var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
-            var schedule = new Schedule
-            {
-                TimingStep = TimeSpan.FromMinutes(10),
-                RateScheduleItems = new[]
-                {
-                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(13), TimeSpan.FromHours(14), 1, 1, 60, "Day"),
-                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(14), TimeSpan.FromHours(15), 1, 1, 60, "Day"),
-                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(15), TimeSpan.FromHours(16), 1, 2, 120, "Evening"),
-                    new CustomRateScheduleItem(DayOfWeek.Monday, TimeSpan.FromHours(16), TimeSpan.FromHours(17), 1, 3, 180, "Night"),
-                }
-            };
-            var manager = new ServiceScheduleManager(schedule, false, null, null, clock);
+            var manager = StartedOnMondayAt1340(clock);
 
-            manager.StartInterval();
             clock.Now = monday.AddHours(15).AddMinutes(50);
             manager.ObserveSchedule();
 
