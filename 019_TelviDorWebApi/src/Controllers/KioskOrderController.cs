@@ -56,8 +56,9 @@ namespace TelviDor.WebApi.Controllers
         public async Task<IActionResult> HandleKisokOrder(KioskOrderDto kioskOrderDto)
         {
             var result = await _kioskOrderService.CreateOrder(kioskOrderDto);
-            // The order returned by CreateOrder is used directly; its Value is assumed present, as
-            // no success check is made before reading its Id.
+            if (!result.IsSuccess)
+                return BadRequest(result);
+            // The order returned by CreateOrder is used directly once creation has succeeded.
             var createQuavonoOrderResult = await _quavonoManager.CreateQuavonoOrder(result.Value.Id);
 
             // Registration failure returns the provider result as-is, leaving the created order in
