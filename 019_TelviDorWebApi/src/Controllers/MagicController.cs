@@ -128,7 +128,9 @@ namespace TelviDor.WebApi.Controllers
             var currentType =
                 string.IsNullOrWhiteSpace(orgTypeFromRegEdit) || orgTypeFromRegEdit == "0" || orgTypeFromRegEdit == "offline"
                     ? SynchronizationType.Offline
-                    : SynchronizationType.OnlineV2;
+                    : orgTypeFromRegEdit == "online"
+                        ? SynchronizationType.Online
+                        : SynchronizationType.OnlineV2;
 
             if (currentType == changeSyncTypeDto.SynchronizationType)
             {
