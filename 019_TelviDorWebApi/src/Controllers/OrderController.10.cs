@@ -44,6 +44,8 @@ namespace TelviDor.WebApi.Controllers
                     CarTittle = t.Courier.CarTittle
                 }).FirstOrDefaultAsync(x => x.Id == request.CourierId);
 
+            if (courier == null) return BadRequest(Result.CreateFail(Constants.SomethingWentWrong));
+
             // An ArticulId of zero marks a record the call centre does not know yet, so stored
             // data is pushed first and the orders are reloaded to get their new ids. An offline
             // server has no cloud and no call centre: it attaches the courier locally only.
@@ -58,6 +60,16 @@ namespace TelviDor.WebApi.Controllers
                 orders = await _dbContext.Orders.Where(t => request.OrderIds.Contains(t.Id))
                     .Include(t => t.Customer)
                     .ToListAsync();
+
+                courier = await _dbContext.Workers.AsNoTracking()
+                    .Select(t => new
+                    {
+                        t.Id,
+                        t.ArticulId,
+                        t.Name,
+                        CarPlateNumber = t.Courier.CarPlateNumber,
+                        CarTittle = t.Courier.CarTittle
+                    }).FirstOrDefaultAsync(x => x.Id == request.CourierId);
             }
 
             // Any order whose delivery already ended rejects the whole request before anything is
