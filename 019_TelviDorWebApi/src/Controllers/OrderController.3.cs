@@ -88,7 +88,9 @@ namespace TelviDor.WebApi.Controllers
                 return NotFound();
             }
 
-            if (order.WorkerShiftId.HasValue)
+            // A shift on the order means it was already closed or canceled there; taken-by-courier
+            // also sets the shift, so an order on the way can still be paid.
+            if (order.WorkerShiftId.HasValue && order.OrderStatus != OrderStatus.OnTheWay)
             {
                 return BadRequest(Result.Fail);
             }
