@@ -138,11 +138,14 @@ namespace TelviDor.WebApi.Controllers
             return Ok(Result.Success);
         }
         [HttpGet("{id}")]
-        public async Task<Order> GetOrder(int id)
+        public async Task<ActionResult<Order>> GetOrder(int id)
         {
-            // FirstOrDefaultAsync gives null for an unknown id, and the loop below then throws
-            // instead of returning 404.
+            // An unknown id gives 404.
             Order order = await _dbContext.Orders.Include(t => t.OrderItems).ThenInclude(t => t.Product).FirstOrDefaultAsync(f => f.Id == id);
+            if (order == null)
+            {
+                return NotFound();
+            }
 
             // Clearing the back-reference breaks the Order -> OrderItem -> Order cycle, so the
             // serializer does not recurse while writing the entity.
@@ -461,11 +464,14 @@ namespace TelviDor.WebApi.Controllers
         public async Task<IActionResult> ChangeOrderReadyStatus([FromBody] ListOrderReadyStatusRequest request)
         {
             // Each notice is sent before the single SaveChangesAsync at the end, so displays can
-            // show a state that a failed save never stores. An unknown OrderId gives a null order
-            // and throws at the next line.
+            // show a state that a failed save never stores. An unknown OrderId is skipped.
             foreach (var item in request.Orders)
             {
                 var order = await _dbContext.Orders.FirstOrDefaultAsync(x => x.Id == item.OrderId);
+                if (order == null)
+                {
+                    continue;
+                }
                 order.IsOrderReady = item.IsReady;
                 // The property is marked modified explicitly so that the value is written even
                 // when it already equals the loaded one.
