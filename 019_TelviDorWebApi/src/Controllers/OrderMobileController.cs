@@ -269,7 +269,7 @@ namespace TelviDor.WebApi.Controllers
                     OrderType = OrderType.Table,
                     OrderNumber = existedOrder.OrderNumber,
                     OrderItems = new List<OrderItem>(),
-                    TableModelId = existedOrder.TableModelId.Value,
+                    TableModelId = existedOrder.TableModelId,
                 };
 
                 var existedOrderItems = await _dbContext.OrderItems.AsNoTracking()
@@ -485,7 +485,7 @@ namespace TelviDor.WebApi.Controllers
                     OrderId = existedOrder.Id,
                     OrderNumber = existedOrder.OrderNumber,
                     Total = (totalWithServicePercentage * existedOrder.ServicePercentage / 100) + existedOrder.Total,
-                    TableModelId = existedOrder.TableModelId.Value
+                    TableModelId = existedOrder.TableModelId.GetValueOrDefault()
                 };
 
                 await _hubContext.Clients.All.SendAsync("OrderCreatedOrUpdatedFromMobile", tableModelDto);
@@ -529,7 +529,7 @@ namespace TelviDor.WebApi.Controllers
             {
                 var currenShift = await _dbContext.Shifts.OrderByDescending(x => x.Id).FirstOrDefaultAsync(x => x.Closed == DateTime.MinValue);
 
-                if (order.ShiftId != null)
+                if (order.ShiftId == null)
                 {
                     order.ShiftId = currenShift?.Id;
                 }
