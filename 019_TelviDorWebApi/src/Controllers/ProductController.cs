@@ -87,9 +87,8 @@ namespace TelviDor.WebApi.Controllers
                 var imageRelativePath = item.PhotoPath.TrimStart('/');
                 // Stored photo paths are web-relative with forward slashes. The leading slash is
                 // trimmed so Path.Combine does not treat the path as rooted and drop WebRootPath.
-                // Slashes are then turned into backslashes, so this check expects Windows-style
-                // separators.
-                var imageFullPath = Path.Combine(_webHostEnvironment.WebRootPath, imageRelativePath.Replace('/', '\\'));
+                // Slashes are then turned into the host's directory separator.
+                var imageFullPath = Path.Combine(_webHostEnvironment.WebRootPath, imageRelativePath.Replace('/', Path.DirectorySeparatorChar));
 
                 var exist = System.IO.File.Exists(imageFullPath);
 
@@ -502,9 +501,10 @@ namespace TelviDor.WebApi.Controllers
                 }
                 catch (Exception e)
                 {
-                    // The exception is logged and swallowed. The transaction is disposed without a
-                    // commit, but the method still notifies terminals and returns Success.
+                    // The exception is logged. The transaction is disposed without a commit and
+                    // the request fails without notifying terminals.
                     _logger.LogError(e, "Что то пошло не так при  попытке создать товар");
+                    return BadRequest(Result.CreateFail(Constants.SomethingWentWrong));
                 }
             }
 
@@ -937,6 +937,11 @@ namespace TelviDor.WebApi.Controllers
             {
                 if (updateRangeProductDto.ChangePrice)
                 {
+                    if (_applicationStateProvider.SynchronizationType == SynchronizationType.None && !AreProductsPriceEqual(product.Price, updateRangeProductDto.Price))
+                    {
+                        await _dbContext.SetNewPriceProductGroupItems(product.Id, updateRangeProductDto.Price);
+                    }
+
                     product.Price = updateRangeProductDto.Price;
                 }
 
@@ -1042,9 +1047,12 @@ namespace TelviDor.WebApi.Controllers
                 }
             }
 
-            // Unlike the other write endpoints, a bulk update sends no ReloadMenu and does not
-            // start synchronization.
+            // Like the other write endpoints, a bulk update sends ReloadMenu and starts
+            // synchronization.
             await _dbContext.SaveChangesAsync();
+
+            await _commonHubContext.Clients.All.SendAsync("ReloadMenu");
+            _fireAndForgetSynchronizationSender.Execute();
 
             return Ok(Result.Success);
         }
