@@ -253,14 +253,15 @@ namespace TelviDor.WebApi.Controllers
             var otherTransactionsTillNow = await _dbContext.AccountTransactions.Where(f =>
                 f.TransactionModelId == providerId &&
                 f.TransactionModelType == TransactionModelType.Provider &&
-                f.TransactionDate < fromDate).SumAsync(f => f.Amount);
+                f.TransactionDate < fromDate &&
+                f.State == TransactionState.Active).SumAsync(f => f.Amount);
 
             var balanceTillNow = incomesTillNow - otherTransactionsTillNow;
 
             return new ProviderDebitCreditData()
             {
                 BalanceBefore = balanceTillNow,
-                BalanceAfter = balanceTillNow - beforeBalance,
+                BalanceAfter = balanceTillNow + beforeBalance,
 
                 Transactions = otherTransactions.Concat(incomeTransactions).OrderBy(f => f.Date),
                 Provider = await _dbContext.Providers.Select( f => new ProviderDto()
