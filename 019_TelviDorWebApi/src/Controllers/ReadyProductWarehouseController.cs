@@ -72,6 +72,8 @@ namespace TelviDor.WebApi.Controllers
                 _ => query.OrderByDescending(x => x.LastUpdated)
             };
 
+            var itemsCount = await query.CountAsync();
+
             if (!ignorePagination)
             {
                 query = query
@@ -95,8 +97,8 @@ namespace TelviDor.WebApi.Controllers
 
             var resultPage = new PaginationObject<ReadyProductWarehouseDto>()
             {
-                ItemsCount = await query.CountAsync(),
-                Items = await result.OrderBy(x => x.ProductTitle).ToListAsync()
+                ItemsCount = itemsCount,
+                Items = await result.ToListAsync()
             };
             
             return resultPage;
