@@ -194,6 +194,10 @@ namespace TelviDor.WebApi.Controllers
         public async Task<IActionResult> DeleteRecipe(int id)
         {
             var recipe = await _dbContext.Recipes.FindAsync(id);
+            if (recipe == null)
+            {
+                return NotFound();
+            }
             _dbContext.Remove(recipe);
             await _dbContext.SaveChangesAsync();
             return Ok();
