@@ -53,7 +53,7 @@ namespace TelviDor.WebApi.Controllers
 
             var res = new PaginationObjectWithTotal<ReportIngredient>
             {
-                ItemsCount = await outcomes.CountAsync(),
+                ItemsCount = await query.CountAsync(),
                 Items = items,
                 Total = await query.SumAsync(t => t.Count)
             };
