@@ -90,15 +90,14 @@ namespace TelviDor.WebApi.Controllers
             
             var payments = await paymentsQuery.ToListAsync();
 
-            // One row per order. BillAmount is the amount of that order's first matching payment,
-            // not a sum of its payments.
+            // One row per order. BillAmount is the sum of that order's matching payments.
             var orders = payments
                 .Select(x => x.OrderId)
                 .Distinct()
                 .Select(x => new
                 {
                     OrderId = x,
-                    BillAmount = payments.FirstOrDefault(p => p.OrderId == x).Amount,
+                    BillAmount = payments.Where(p => p.OrderId == x).Sum(p => p.Amount),
                     OrderType = payments.FirstOrDefault(p => p.OrderId == x).OrderType,
                     CashPaymentsAmount = payments.Where(p => p.OrderId == x && p.PaymentMethod == PaymentMethod.Cash).Sum(p => p.Amount)
                 });
@@ -135,7 +134,7 @@ namespace TelviDor.WebApi.Controllers
                     PercentageAmount = (decimal?)x.Order.Cuts.Where(c => c.Type == 2).Sum(c => (decimal?)c.Amount) ?? 0m,
                     PaymentMethod = x.PaymentMethod
                 }).ToList()
-                .Where(x => !(from w in x.OrderStoreSaleId.Split(";") select Guid.Parse(w)).Any(id => _dbContext.StoreSales.Where(x => (x.StoreSaleType == StoreSaleType.Certificate || x.StoreSaleType == StoreSaleType.PercentCertificate) && id == x.Id).Select(x => x.Id).Any()))
+                .Where(x => string.IsNullOrEmpty(x.OrderStoreSaleId) || !(from w in x.OrderStoreSaleId.Split(";") select Guid.Parse(w)).Any(id => _dbContext.StoreSales.Where(x => (x.StoreSaleType == StoreSaleType.Certificate || x.StoreSaleType == StoreSaleType.PercentCertificate) && id == x.Id).Select(x => x.Id).Any()))
                 .ToList();
             
             var payments = paymentsQuery.ToList();
@@ -158,9 +157,8 @@ namespace TelviDor.WebApi.Controllers
                     Amount = x.PercentageAmount
                 });
 
-            // Sums TotalCut over payment rows, not distinct orders, so the total is taken once per
-            // payment kept.
-            var totalDiscatAmount = payments.Select(s => s.TotalCut).Sum();
+            // Sums TotalCut over distinct orders, so the total is taken once per order kept.
+            var totalDiscatAmount = payments.GroupBy(s => s.OrderId).Select(g => g.First().TotalCut).Sum();
 
             return new DiscountsDto() { OutputReportOrderType = result, TotalDiscount = totalDiscatAmount };
         }
