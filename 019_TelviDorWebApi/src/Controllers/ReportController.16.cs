@@ -62,12 +62,13 @@ namespace TelviDor.WebApi.Controllers
                 query1 = query1.Where(x => x.WorkerCloseId == workerId);
             }
             
+            var itemsCount = await dto.CountAsync();
+
             // A nonzero skip replaces the page-based offset of (currentPage - 1) * pageSize, e.g.
             // page 3 of 20 skips 40.
             if (skip != 0)
             {
-                query = query.Skip(skip);
-                dto = dto.Skip(skip).OrderByDescending(x => x.Created);
+                dto = dto.OrderByDescending(x => x.Created).Skip(skip);
             }
             else
                 dto = dto.OrderByDescending(x => x.Created).Skip((currentPage - 1) * pageSize);
@@ -89,7 +90,7 @@ namespace TelviDor.WebApi.Controllers
                 AverageTime = TimeSpan.FromSeconds(secondReport.Any() ? secondReport.Average(x => x) : 0),
                 TotalTakeAway = sumTake,
                 TotalDeliver = sumDelivery,
-                ItemsCount = await dto.CountAsync()
+                ItemsCount = itemsCount
             };
 
             result.DeliverOrdersCount = await query.CountAsync();
