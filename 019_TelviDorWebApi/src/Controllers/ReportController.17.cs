@@ -59,7 +59,7 @@ namespace TelviDor.WebApi.Controllers
                 Summary = x.Summary
             });
 
-            var total = await orders?.CountAsync()!;
+            var total = await summary.CountAsync();
 
             // Paging comes after the newest-first ordering, so page boundaries stay stable between
             // calls.
