@@ -63,7 +63,9 @@ namespace TelviDor.WebApi.Controllers
                         OrderItemId = item.OrderItemId,
                         Date = item.Created,
                         Product = item.Title,
-                        OrderData = $"#{item.OrderNumber}/{item.WorkerShiftId ?? 45}"
+                        OrderData = item.WorkerShiftId.HasValue
+                            ? $"#{item.OrderNumber}/{item.WorkerShiftId}"
+                            : $"#{item.OrderNumber}"
                     }));
                 }
             }
