@@ -86,7 +86,7 @@ namespace TelviDor.WebApi.Controllers
             if (query.TableId != null)
             {
                 orderItems = orderItems.Where(x => x.Order.TableId == query.TableId);
-                returnLines = returnLines.Where(x => x.Return.OrderMoveType == query.OrderMoveType);
+                returnLines = returnLines.Where(x => x.Return.TableId == query.TableId);
             }
 
             if (query.CloseWorkerShiftId != null)
@@ -184,12 +184,13 @@ namespace TelviDor.WebApi.Controllers
             if (query.TableId != null)
             {
                 orders = orders.Where(x => x.TableId == query.TableId);
-                returns = returns.Where(x => x.OrderReturnShift.WorkerShift.OrderMoveType == query.OrderMoveType);
+                returns = returns.Where(x => x.TableId == query.TableId);
             }
 
             if (query.WorkerShiftId != null)
             {
                 orders = orders.Where(x => x.WorkerShiftId == query.WorkerShiftId);
+                returns = returns.Where(x => x.WorkerShiftId == query.WorkerShiftId);
             }
 
             if (query.BranchId != null)
