@@ -115,7 +115,8 @@ namespace TelviDor.WebApi.Controllers
                 .Concat(itemsReturn)
                 .Select(t =>
                 {
-                    t.WorkerName = workers.GetValueOrDefault(t.WorkerId ?? 0);
+                    if (t.WorkerId.HasValue)
+                        t.WorkerName = workers.GetValueOrDefault(t.WorkerId.Value);
                     return t;
                 })
                 .ToList();
