@@ -71,7 +71,7 @@ namespace TelviDor.WebApi.Controllers
                             OrderQuantity = p.OrderQuantity,
                             Quantity = p.Quantity,
                             ReturnQuantity = 0
-                        })?.ToList()
+                        }).ToList()
                     }
                     );
             // GroupId -1 returns every category; any other value keeps only the category whose id
@@ -132,8 +132,8 @@ namespace TelviDor.WebApi.Controllers
             if (categoryReportQuery.GroupId > 0)
             {
                 // The number of decimal digits in GroupId picks the category level: one digit
-                // matches that id, two digits take five-digit ids in the GroupId*10000 range, four
-                // digits take ids of six or more digits in the GroupId*10 range, five digits match
+                // matches that id, two digits take five-digit ids in the GroupId*1000 range, four
+                // digits take ids of six or more digits in the GroupId*100 range, five digits match
                 // that id.
                 if (categoryReportQuery.GroupId.ToString().Length == 1)
                 {
@@ -141,11 +141,10 @@ namespace TelviDor.WebApi.Controllers
                 }
                 else if (categoryReportQuery.GroupId.ToString().Length == 2)
                 {
-                    // Example: GroupId 12 keeps ids strictly between 120000 and 130000, but the
-                    // length filter then allows only four- or five-digit ids, so this range yields
-                    // none.
-                    categoriesIdList = categoriesIdList.Where(c => c > categoryReportQuery.GroupId * 10000
-                    && c < (10000 * (categoryReportQuery.GroupId + 1))
+                    // Example: GroupId 12 keeps ids strictly between 12000 and 13000, which the
+                    // length filter keeps as five-digit ids.
+                    categoriesIdList = categoriesIdList.Where(c => c > categoryReportQuery.GroupId * 1000
+                    && c < (1000 * (categoryReportQuery.GroupId + 1))
                     ).Where(c => c.ToString().Length > 3 && c.ToString().Length < 6);
                 }
                 else if (categoryReportQuery.GroupId.ToString().Length == 5)
@@ -154,10 +153,10 @@ namespace TelviDor.WebApi.Controllers
                 }
                 else if (categoryReportQuery.GroupId.ToString().Length == 4)
                 {
-                    // Example: GroupId 1234 keeps ids strictly between 12340 and 12350, then only
-                    // those longer than five digits, so this range also yields none.
-                    categoriesIdList = categoriesIdList.Where(c => c > categoryReportQuery.GroupId * 10
-                    && c < (10 * (categoryReportQuery.GroupId + 1))
+                    // Example: GroupId 1234 keeps ids strictly between 123400 and 123500, then only
+                    // those longer than five digits.
+                    categoriesIdList = categoriesIdList.Where(c => c > categoryReportQuery.GroupId * 100
+                    && c < (100 * (categoryReportQuery.GroupId + 1))
                     ).Where(c => c.ToString().Length > 5);
                 }
             }
@@ -167,6 +166,13 @@ namespace TelviDor.WebApi.Controllers
                 // and two-digit top-level categories.
                 categoriesIdList = categoriesIdList.Where(c => c < 100);
             }
+
+            DateTime allDaysFrom = new DateTime(categoryReportQuery.AllDaysFrom?.Year ?? 1900,
+                categoryReportQuery.AllDaysFrom?.Month ?? 1,
+                categoryReportQuery.AllDaysFrom?.Day ?? 1).ToUniversalTime();
+            DateTime allDaysTo = new DateTime(categoryReportQuery.AllDaysTo?.Year ?? 3000,
+                categoryReportQuery.AllDaysTo?.Month ?? 12,
+                categoryReportQuery.AllDaysTo?.Day ?? 29).ToUniversalTime();
 
             // groupedReturnProducts and groupedReturnProducts2 are in-memory lists joined against
             // the database query, and DefaultIfEmpty leaves p or p2 null when no return matches.
@@ -182,12 +188,8 @@ namespace TelviDor.WebApi.Controllers
                                                                     && l.Name != "تخفیف" && l.Name != ""
                                                                     && categoriesIdList.Contains((l.Order.WarehouseFirstLevelCategoryId))
                                                                     && categoryReportQuery.WarehousesIdList.Contains(l.Order.WarehouseId)
-                                                                    && l.Order.OrderDate >= new DateTime(categoryReportQuery.AllDaysFrom?.Year ?? 1900,
-                                                                        categoryReportQuery.AllDaysFrom?.Month ?? 1,
-                                                                        categoryReportQuery.AllDaysFrom?.Day ?? 1).ToUniversalTime()
-                                                                    && l.Order.OrderDate <= new DateTime(categoryReportQuery.AllDaysTo?.Year ?? 3000,
-                                                                        categoryReportQuery.AllDaysTo?.Month ?? 12,
-                                                                        categoryReportQuery.AllDaysTo?.Day ?? 29).ToUniversalTime()
+                                                                    && l.Order.OrderDate >= allDaysFrom
+                                                                    && l.Order.OrderDate <= allDaysTo
                                                                     select new ProductGroupedInCategory
                                                                     {
                                                                         ProductId = l.ProductId,
