@@ -291,6 +291,11 @@ namespace TelviDor.WebApi.Controllers
                 return BadRequest(Shared.Responses.Result.CreateFail(Shared.Constants.WorkerDoesntHavePermission));
             }
 
+            if (order.ExternalPaymentStatus != Domain.Enumerations.ExternalPaymentStatus.None && order.ExternalPaymentStatus != Domain.Enumerations.ExternalPaymentStatus.Failed)
+            {
+                return BadRequest(Shared.Responses.Result.CreateFail(Shared.Constants.OrderHasExternalPayment));
+            }
+
             var wasAwaiting = order.AwaitingEmptyTable;
             if (order.ExternalPaymentStatus == Domain.Enumerations.ExternalPaymentStatus.None || order.ExternalPaymentStatus == Domain.Enumerations.ExternalPaymentStatus.Failed)
             {
