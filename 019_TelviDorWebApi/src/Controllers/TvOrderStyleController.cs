@@ -38,12 +38,12 @@ namespace TelviDor.WebApi.Controllers
         [HttpPut]
         public async Task<IActionResult> SaveTvOrderStyle([FromBody] TvControlStyleDto dto)
         {
-            var lastTvControlsStyle = await _dbContext.TvControlsStyle.AsNoTracking().FirstOrDefaultAsync();
             var style = dto.Map();
-            style.SoundPath = lastTvControlsStyle.SoundPath;
+            var lastTvControlsStyle = await _dbContext.TvControlsStyle.AsNoTracking().FirstOrDefaultAsync(x => x.Id == style.Id);
+            style.SoundPath = lastTvControlsStyle?.SoundPath;
             if (dto.SoundChanged)
             {
-                if (!string.IsNullOrWhiteSpace(lastTvControlsStyle.SoundPath))
+                if (!string.IsNullOrWhiteSpace(lastTvControlsStyle?.SoundPath))
                 {
                     _tVSoundManager.DeleteSound(lastTvControlsStyle.SoundPath);
                     style.SoundPath = null;
