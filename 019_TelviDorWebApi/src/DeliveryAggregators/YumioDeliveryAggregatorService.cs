@@ -111,9 +111,12 @@ namespace TelviDor.WebApi.DeliveryAggregators
         public async Task<Result<YumioEvaluationResponse>> Evaluate(IOrderCreateDto orderCreateDto,
             CancellationToken ct = default)
         {
+            var acquired = false;
             try
             {
-                await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+                acquired = await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+                if (!acquired)
+                    return Result<YumioEvaluationResponse>.CreateFail(Constants.SomethingWentWrong);
                 var req = PrepareEvalModel(orderCreateDto);
 
                 var result = await _yumioApiService.Eval(req, ct);
@@ -132,7 +135,8 @@ namespace TelviDor.WebApi.DeliveryAggregators
             }
             finally
             {
-                _slim.Release();
+                if (acquired)
+                    _slim.Release();
             }
             
             return Result<YumioEvaluationResponse>.CreateFail(Constants.SomethingWentWrong);
@@ -144,9 +148,12 @@ namespace TelviDor.WebApi.DeliveryAggregators
         /// </summary>
         public async Task<Result<YumioEvaluationResponse>> EvaluateAsync(YumioEvaluateRequestDto request, CancellationToken ct = default)
         {
+            var acquired = false;
             try
             {
-                await _slim.WaitAsync(TimeSpan.FromSeconds(30), ct);
+                acquired = await _slim.WaitAsync(TimeSpan.FromSeconds(30), ct);
+                if (!acquired)
+                    return Result<YumioEvaluationResponse>.CreateFail(Constants.SomethingWentWrong);
 
                 YumioEvalRequest req;
 
@@ -208,7 +215,8 @@ namespace TelviDor.WebApi.DeliveryAggregators
             }
             finally
             {
-                _slim.Release();
+                if (acquired)
+                    _slim.Release();
             }
 
             return Result<YumioEvaluationResponse>.CreateFail(Constants.SomethingWentWrong);

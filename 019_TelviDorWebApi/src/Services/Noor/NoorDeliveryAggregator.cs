@@ -114,7 +114,8 @@ namespace TelviDor.WebApi.Services.Noor
         /// </summary>
         private async Task<Result> Evaluate(Func<Task<NoorEvalRequest>> prepareModel)
         {
-            await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+            if (!await _slim.WaitAsync(TimeSpan.FromSeconds(30)))
+                return Result.CreateFail(Constants.SomethingWentWrong);
 
             try
             {
@@ -258,7 +259,8 @@ namespace TelviDor.WebApi.Services.Noor
             if (order == null)
                 return Result<ReOrderNoorResponse>.CreateFail(Constants.EntityNotFound);
 
-            await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+            if (!await _slim.WaitAsync(TimeSpan.FromSeconds(30)))
+                return Result<ReOrderNoorResponse>.CreateFail(Constants.SomethingWentWrong);
             try
             {
                 var rs = await _client.NoorReOrder(order.OnlineOrderId!.Value, ct);
