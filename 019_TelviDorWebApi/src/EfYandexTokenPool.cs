@@ -54,10 +54,12 @@ public sealed class EfYandexTokenPool(TelviDorDbContext mainRepository) : IYande
                     await _dbContext.SaveChangesAsync();
                     return t.Token;
                 }
-                catch (DbUpdateConcurrencyException)
+                catch (DbUpdateConcurrencyException ex)
                 {
-                    // A concurrency conflict leaves the failed edits tracked in this context, and
+                    // A concurrency conflict reloads the failed entries from the database, and
                     // the loop moves on to the next candidate.
+                    foreach (var entry in ex.Entries)
+                        await entry.ReloadAsync(ct);
                     await Task.Delay(10, ct);
                 }
             }
