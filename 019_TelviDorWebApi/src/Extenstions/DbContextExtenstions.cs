@@ -147,10 +147,24 @@ namespace TelviDor.WebApi.Extenstions
                     // kitchen ticket. A part with several printers produces one row per printer.
                     foreach (var printerPlace in productComboItem.PrinterPlaces)
                     {
-                        // The switch reads the print setting, total and price of the combo's order
-                        // item, not of the part. So every part of one combo is printed in the same
-                        // way.
-                        var (countOrTotal, comboProductItem) = GetCountOrTotalAndTitle(productComboItem.Count, orderComboItem, productComboItem.Title);
+                        // The switch reads the part's own print setting, total and price, so each
+                        // part of one combo is printed in its own way.
+                        var countOrTotal = productComboItem.Count;
+                        var comboProductItem = productComboItem.Title;
+
+                        switch (productComboItem.PrintType)
+                        {
+                            case PrintProductPropertyItem.Total:
+                                countOrTotal = productComboItem.Total;
+                                break;
+                            case PrintProductPropertyItem.Price:
+                                countOrTotal = productComboItem.Price;
+                                break;
+                            case PrintProductPropertyItem.ProductTitleAndPrice:
+                                var partPrice = System.Math.Round(System.Math.Abs(productComboItem.Price));
+                                comboProductItem = string.Format("{0}({1})", productComboItem.Title, partPrice);
+                                break;
+                        }
 
                         comboProductItem = string.IsNullOrWhiteSpace(orderComboItem.Comment)
                             ? comboProductItem
