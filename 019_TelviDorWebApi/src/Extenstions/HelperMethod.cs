@@ -22,6 +22,7 @@ namespace TelviDor.WebApi.Extenstions
             var path = uri.GetLeftPart(UriPartial.Path);
             var fileExtension = System.IO.Path.GetExtension(path);
             var httpResponseMessage = await httpClient.GetAsync(uri);
+            httpResponseMessage.EnsureSuccessStatusCode();
             var content = await httpResponseMessage.Content.ReadAsByteArrayAsync();
             return (content, fileExtension);
         }
