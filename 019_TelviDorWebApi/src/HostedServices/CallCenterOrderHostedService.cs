@@ -51,6 +51,8 @@ namespace TelviDor.WebApi.HostedServices
                 // The DbContext and API clients are resolved from a new scope on each pass,
                 // because this service is a singleton and scoped services must not outlive a
                 // single cycle.
+                try
+                {
                 using (var scope = _serviceScopeFactory.CreateScope())
                 using (var dbContext =
                     scope.ServiceProvider.GetRequiredService<TelviDorDbContext
@@ -171,6 +173,14 @@ namespace TelviDor.WebApi.HostedServices
                             changedOrdersId.Select(t => t.OrderId)
                         );
                     }
+                }
+                }
+                catch (Exception e)
+                {
+                    _logger.LogError(
+                        e,
+                        "Unexpected error while syncing order status"
+                    );
                 }
             }
         }
