@@ -89,10 +89,9 @@ namespace TelviDor.WebApi.HostedServices
             {
                 using (var context = factory.ServiceProvider.GetRequiredService<TelviDorDbContext>())
                 {
-                    // Expects a settings row to exist; with none, settings is null and startup
-                    // throws.
+                    // With no settings row, settings is null and sync is treated as disabled.
                     var settings = await context.SynchronizationSetting.FirstOrDefaultAsync();
-                    return settings.CanSync;
+                    return settings?.CanSync ?? false;
                 }
             }
         }
