@@ -86,7 +86,7 @@ namespace TelviDor.WebApi.Job
                 ReservedAt = preOrder.ReservedAt,
                 TableTitle = tableTitle,
                 HallTitle = hallTitle,
-                CanPostpone = true,
+                CanPostpone = canPostpone,
                 Comment = preOrder.Comment,
                 Total = preOrder.Total,
                 PrePaymentAmount = await db.GetPreOrderPrepaymentsAmountByPreOrderId(preOrderId)
