@@ -43,6 +43,11 @@ namespace TelviDor.WebApi.Services.BackupService
                 var modifiedPath = $"{resultOfPath};{postgrePath}";
                 Environment.SetEnvironmentVariable(EDefaultHometIR, modifiedPath, targetEnvironment);
             }
+            var processPath = Environment.GetEnvironmentVariable(EDefaultHometIR) ?? "";
+            if (!string.IsNullOrEmpty(postgrePath) && !processPath.Contains(postgrePath))
+            {
+                Environment.SetEnvironmentVariable(EDefaultHometIR, $"{processPath}{System.IO.Path.PathSeparator}{postgrePath}");
+            }
             Environment.SetEnvironmentVariable("PGPASSWORD", _password);
             ProcessStartInfo proc = new ProcessStartInfo("pg_dump");
             proc.ArgumentList.Add("-U");
