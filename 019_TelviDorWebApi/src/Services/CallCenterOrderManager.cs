@@ -150,6 +150,7 @@ namespace TelviDor.WebApi.Services
 
                 // First we try to get from cache
                 var existedOrder = _memoryCache.Get<UpdatedOrderResponse>(completeCallCenterOrderDto.IdempotencyId);
+                bool addtoCache = existedOrder == null;
 
                 // If we do not have it in cache. It means that we have not yet updated
                 if (existedOrder == null)
@@ -173,11 +174,8 @@ namespace TelviDor.WebApi.Services
                     }
 
 
-                    // Unlike CreateOrder, the result is cached before commit, so if a later step
-                    // fails and the transaction rolls back, a retry with the same idempotency id
-                    // skips the local update and reuses the cached version.
-                    _memoryCache.Set(completeCallCenterOrderDto.IdempotencyId, updatedOrderResult.Value);
-
+                    // As in CreateOrder, the result is cached only after commit, so a retry after a
+                    // rolled-back attempt applies the local update again.
                     existedOrder = updatedOrderResult.Value;
                 }
 
@@ -208,6 +206,11 @@ namespace TelviDor.WebApi.Services
 
                 await _dbContext.SaveChangesAsync();
                 await transaction.CommitAsync();
+                if (addtoCache)
+                {
+                    _memoryCache.Set(completeCallCenterOrderDto.IdempotencyId, existedOrder);
+                }
+
                 return ResultWithError<UpdatedOrderResponse, CreatedOrUpdatedErrorResult>.CreateSuccess(existedOrder);
             }
             catch (Exception e)
