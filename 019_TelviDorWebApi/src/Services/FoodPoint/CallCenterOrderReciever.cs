@@ -91,14 +91,23 @@ namespace TelviDor.WebApi.Services.FoodPoint
 
         public async Task<Result<ExternalOrderDto>> CreateOrder(OrderFromCallCenter orderFromCallCenter)
         {
-            // Waits at most 30 seconds for the shared lock before continuing.
-            await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+            // Waits at most 30 seconds for the shared lock and fails if it is not acquired.
+            if (!await _slim.WaitAsync(TimeSpan.FromSeconds(30)))
+            {
+                return Result<ExternalOrderDto>.CreateFail("Ошибка при создании заказа");
+            }
             _logger.LogInformation("Call center create order request {Body}", JsonConvert.SerializeObject(orderFromCallCenter));
             // Order insert, stock reservation and payment transactions commit together. The hub
             // message, notifications and idempotency cache entry come only after the commit.
             using var transaction = await _dbContext.Database.BeginTransactionAsync();
             try
             {
+                var existedIdempotentResult = _memoryCache.Get<ExternalOrderDto>(orderFromCallCenter.IdempotencyId);
+                if (existedIdempotentResult is not null)
+                {
+                    return Result<ExternalOrderDto>.CreateSuccess(existedIdempotentResult);
+                }
+
                 var operationResult = await CreateOrderInner(orderFromCallCenter);
                 var dto = operationResult.IsSuccess ? operationResult.Value : new ExternalOrderDto();
 
@@ -126,12 +135,19 @@ namespace TelviDor.WebApi.Services.FoodPoint
 
                 await transaction.CommitAsync();
 
-                await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
-                await _notificationManager.NotifyNewExternalOrder(externalOrder);
                 // The result is cached only after a successful commit, keyed by the idempotency id
-                // for one hour. A repeat within that hour returns the same DTO from
-                // CreateOrderInner without touching the database.
+                // for one hour. A repeat within that hour returns the same DTO without touching
+                // the database.
                 _memoryCache.Set(orderFromCallCenter.IdempotencyId, operationResult.Value, TimeSpan.FromHours(1));
+                try
+                {
+                    await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
+                    await _notificationManager.NotifyNewExternalOrder(externalOrder);
+                }
+                catch (Exception ex)
+                {
+                    _logger.LogError(ex, "Error while sending call center order notifications");
+                }
                 return operationResult;
             }
             catch (Exception ex)
@@ -243,7 +259,10 @@ namespace TelviDor.WebApi.Services.FoodPoint
         {
             // Shares the create lock, because an update for an unknown order falls through to
             // creation.
-            await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+            if (!await _slim.WaitAsync(TimeSpan.FromSeconds(30)))
+            {
+                return Result<ExternalOrderDto>.CreateFail("Ошибка при изменении заказа");
+            }
             using var transaction = await _dbContext.Database.BeginTransactionAsync();
             try
             {
@@ -272,11 +291,18 @@ namespace TelviDor.WebApi.Services.FoodPoint
                 var externalOrder = operationResult.Value;
 
                 await transaction.CommitAsync();
-                // Cached before the hub message and notifications, so a failure in those still
-                // leaves the idempotency entry in place.
+                // Cached before the hub message and notifications; a failure in those is only
+                // logged, so the committed update is still reported as a success.
                 _memoryCache.Set(orderFromCallCenter.IdempotencyId, operationResult.Value, TimeSpan.FromHours(1));
-                await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
-                await _notificationManager.NotifyNewExternalOrder(externalOrder);
+                try
+                {
+                    await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
+                    await _notificationManager.NotifyNewExternalOrder(externalOrder);
+                }
+                catch (Exception ex)
+                {
+                    _logger.LogError(ex, "Error while sending call center order notifications");
+                }
                 return operationResult;
             }
             catch (Exception ex)
@@ -337,7 +363,8 @@ namespace TelviDor.WebApi.Services.FoodPoint
                     Id = t.Id,
                     Price = t.Price,
                     ProductId = t.ProductId,
-                    Count = t.Count
+                    Count = t.Count,
+                    GroupNumber = t.GroupNumber
                 })
                 .ToListAsync();
 
