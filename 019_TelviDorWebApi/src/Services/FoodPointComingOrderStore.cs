@@ -128,6 +128,11 @@ namespace TelviDor.WebApi.Services
                         .Take(10)
                         .Select(x => x.ArticulId)
                         .ToListAsync();
+
+                    foreach (var articulId in orders)
+                    {
+                        AddOrder(articulId);
+                    }
                 }
             }
             catch (Exception)
