@@ -52,12 +52,13 @@ namespace TelviDor.WebApi.Services.Http
             var path = $"/software/last-patch/?patch_type=server&key={key}&is_critical=1";
 
             HttpResponseMessage response = await _client.GetAsync(path);
-            // A 404 means there is no patch, not an error. Other non-success codes still go on to
-            // deserialization.
+            // A 404 means there is no patch, not an error. Other non-success codes throw and are
+            // reported as "no patch" by the caller.
             if (response.StatusCode == HttpStatusCode.NotFound)
             {
                 return new CriticalPatch();
             }
+            response.EnsureSuccessStatusCode();
 
             var content = await response.Content.ReadAsStringAsync();
             Patch patch = JsonConvert.DeserializeObject<Patch>(content);
