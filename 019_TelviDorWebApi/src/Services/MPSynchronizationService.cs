@@ -41,6 +41,11 @@ public class MPSynchronizationService : IMPSynchronizationService
     {
         var dto = await GetDto(id);
 
+        if (dto == null)
+        {
+            return;
+        }
+
         var articulIdFromSynced = await MakeRequest(dto);
 
         if (articulIdFromSynced > 0)
