@@ -81,10 +81,11 @@ namespace TelviDor.WebApi.Services
 
 		public async Task<Result<OrderDtoResponse>> CompleteOrder(int orderId, int workerId)
 		{
-			// This waits at most 30 seconds. If the wait times out, the work still runs without
-			// the lock, and `acquired` stays false so the finally block does not release a slot it
-			// never took.
+			// This waits at most 30 seconds. If the wait times out, a failure is returned and the
+			// work does not run.
 			var acquired = await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+			if (!acquired)
+				return Result<OrderDtoResponse>.CreateFail(Constants.SomethingWentWrong);
 			// The service call, the table check, the fiscal sale and the stock write-off all run
 			// in this one transaction, so any failure before commit undoes them together.
 			using var transaction = await _dbContext.Database.BeginTransactionAsync();
@@ -181,6 +182,8 @@ namespace TelviDor.WebApi.Services
 		public async Task<Result<OrderDtoResponse>> CancelOrder(CancelOrderDto cancelOrderDto)
 		{
 			var acquired = await _slim.WaitAsync(TimeSpan.FromSeconds(30));
+			if (!acquired)
+				return Result<OrderDtoResponse>.CreateFail(Constants.SomethingWentWrong);
 			using var transaction = await _dbContext.Database.BeginTransactionAsync();
 			try
 			{
