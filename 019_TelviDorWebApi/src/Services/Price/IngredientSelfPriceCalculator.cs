@@ -92,7 +92,7 @@ namespace TelviDor.WebApi.Services.Price
                         IngredientId = warehouse.IngredientId,
                     };
                     ingredientSelfPrices.Add(currentSelfPrice);
-                    if (remainderOnBeginning != 0)
+                    if (remainderOnBeginning != 0 && Debugger.IsAttached)
                     {
                         Debugger.Break();
                     }
@@ -218,6 +218,7 @@ namespace TelviDor.WebApi.Services.Price
             var ingredientSelfPrices = await _dbContext.IngredientSelfPrices
                 .Where(x => x.Date > fromDate)
                 .Where(x => x.ModelType == ModelType.Root)
+                .OrderBy(x => x.Date)
                 .ToListAsync();
 
 
@@ -246,8 +247,8 @@ namespace TelviDor.WebApi.Services.Price
                     .Where(x => x.IngredientId == ingredientSelfPrice.IngredientId)
                     .SumAsync(x => x.Count);
 
-                // If there is no earlier record for the ingredient, this is null and reading its
-                // Price throws.
+                // If there is no earlier record for the ingredient, this is null and the earlier
+                // price is taken as zero.
                 var ingredientSelfPriceOnFromDate = await _dbContext.IngredientSelfPrices
                     .Where(x => x.Date < ingredientSelfPrice.Date)
                     .Where(x => x.Id != ingredientSelfPrice.Id)
@@ -267,7 +268,7 @@ namespace TelviDor.WebApi.Services.Price
                 if (countOnFromDate < 0)
                     countOnFromDate = 0;
                 
-                ingredientSelfPrice.Price = (countOnFromDate * ingredientSelfPriceOnFromDate.Price + countOnToDate * selfPriceOnToDate) /
+                ingredientSelfPrice.Price = (countOnFromDate * (ingredientSelfPriceOnFromDate?.Price ?? 0) + countOnToDate * selfPriceOnToDate) /
                                             (countOnFromDate + countOnToDate);
                 // Marked as modified so the recomputed prices are written in one SaveChanges call
                 // after the loop.
