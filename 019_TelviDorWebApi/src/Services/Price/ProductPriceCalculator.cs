@@ -95,15 +95,14 @@ namespace TelviDor.WebApi.Services.Price
 
         /// <summary>
         /// Success is false when the snapshot contains none of the related ingredients, letting the
-        /// caller skip the item. Only related ingredients are summed, so the price covers those
-        /// ingredients alone.
+        /// caller skip the item. All ingredients of the snapshot are summed, so the price covers
+        /// the whole recipe.
         /// </summary>
         private async Task<(bool Success, decimal Price)> CalculateProductSelfPriceByOrderItem(OrderItemSelfPrice orderItemSelfPrice, IEnumerable<int> relatedIngredeints)
         {
             var recipeItems = await _dbContext.RecipeItemSnapshoots
-                .Where(x => x.RecipeSnapshootId == orderItemSelfPrice.RecipeSnapshootId)
-                .Where(x => relatedIngredeints.Any(f => f == x.IngredientId)).ToListAsync();
-            if (recipeItems.Any())
+                .Where(x => x.RecipeSnapshootId == orderItemSelfPrice.RecipeSnapshootId).ToListAsync();
+            if (recipeItems.Any(x => relatedIngredeints.Any(f => f == x.IngredientId)))
             {
                 decimal selfPrice = 0;
                 foreach (var item in recipeItems)
