@@ -58,6 +58,10 @@ namespace TelviDor.WebApi.Services
                 {
                     await _settingsService.SetBoolAsync("PrintersSynced", true);
                 }
+                else
+                {
+                    return Result.CreateFail(Constants.SomethingWentWrong);
+                }
             }
 
             return Result.Success;
