@@ -61,6 +61,7 @@ namespace TelviDor.WebApi.Services.Regos
                 var orderDto = regosModel.Order;
                 var orderPayments = orderDto.OrderPayments;
                 var payments = new List<Payment>();
+                var cashbackApplied = false;
 
                 foreach (OrderPayment orderPayment in orderPayments)
                 {
@@ -69,10 +70,11 @@ namespace TelviDor.WebApi.Services.Regos
                         orderPayment.PaymentMethod == PaymentMethod.Kaspi)
                         paymentType = VcrPaymentType.Card;
 
-                    // Cashback is added to every payment line, not split between them: with two
-                    // payments and a cashback of 50, each grows by 50.
-                    if(orderDto.Cashback > 0)
+                    // Cashback is added once, to the first payment line only: with two
+                    // payments and a cashback of 50, only the first grows by 50.
+                    if(orderDto.Cashback > 0 && !cashbackApplied)
                     {
+                        cashbackApplied = true;
                         // This changes the order's own payment objects, so the caller sees the
                         // raised amounts after the call.
                         orderPayment.PaymentAmount += orderDto.Cashback;
