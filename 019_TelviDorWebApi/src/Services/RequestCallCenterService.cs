@@ -1151,19 +1151,17 @@ namespace TelviDor.WebApi.Services
             foreach (var p in ops)
             {
                 // Old payments are deleted and their removal is queued for sync. The new payment
-                // is added only when the navigation is null, which is the case for an order loaded
-                // without Include.
+                // is added below through the context.
                 db.Entry(p).State = EntityState.Deleted;
                 synchronizationModelCreator.Builder.Delete(MapperHelper.Map(p));
             }
-            existedOrder.OrderPayments ??= new List<OrderPayment>()
-            {
+            db.OrderPayments.Add(
                 new OrderPayment()
                 {
+                    OrderId = existedOrder.Id,
                     PaymentAmount = existedOrder.PayedTotal,
                     PaymentMethod = callCenterOrder.PaymentMethod
-                }
-            };
+                });
 
             if (AutoCompleteOrder)
             {
