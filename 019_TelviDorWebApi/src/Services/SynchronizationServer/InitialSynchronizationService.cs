@@ -48,6 +48,7 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
         /// </summary>
         public async Task StartSync()
         {
+            bool ownsFlag = false;
             try
             {
                 // The TryGetValue and the Set that follows are separate calls, so two callers
@@ -60,11 +61,12 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
                     var cacheEntryOptions = new MemoryCacheEntryOptions()
                         .SetSlidingExpiration(TimeSpan.MaxValue);
                     _memoryCache.Set<bool>("InitialSync", true, cacheEntryOptions);
+                    ownsFlag = true;
                 }
                 else
                 {
-                    // A second caller returns at once without waiting. The finally block still
-                    // runs afterwards and removes the flag that the running call set.
+                    // A second caller returns at once without waiting. The finally block leaves
+                    // the flag that the running call set in place.
                     _logger.LogWarning("Syncing is running");
                     return;
                 }
@@ -76,7 +78,8 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
             }
             finally
             {
-                _memoryCache.Remove("InitialSync");
+                if (ownsFlag)
+                    _memoryCache.Remove("InitialSync");
             }
         }
 
@@ -153,16 +156,15 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
             // Build returns every record added to the builder, including those added through
             // _synchronizationMapperProvider. The constructor gave the provider this same creator.
             var builded = _synchronizationModelCreator.Builder.Build();
-            // Records are saved once per Url group, so each SaveChangesAsync call writes one
-            // group. If a later group fails, the earlier groups stay stored, and the next run
-            // skips collecting because the table is no longer empty.
+            // Records are added once per Url group and saved together in one SaveChangesAsync
+            // call, so a failure leaves none of the groups stored and the next run collects again.
             foreach (var x in builded.GroupBy(x=>x.Url))
             {
                  // Logs each Url with the number of records stored for it.
                  _logger.LogInformation($"{x.Key}-{x.LongCount()}");
                 await _dbContext.AddRangeAsync(x);
-                await _dbContext.SaveChangesAsync();
             }
+            await _dbContext.SaveChangesAsync();
 
             return builded;
         }
@@ -199,7 +201,7 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
 
         /// <summary>
         /// Categories and products are loaded without AsNoTracking, so the context tracks them. The
-        /// SaveChangesAsync calls in ReadAndSaveData will also save any changes made to these
+        /// SaveChangesAsync call in ReadAndSaveData will also save any changes made to these
         /// entities.
         /// </summary>
         private async Task HandleCategoriesAndProducts(SynchronizationSetting setting)
