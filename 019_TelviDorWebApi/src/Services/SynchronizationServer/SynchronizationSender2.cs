@@ -105,6 +105,8 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
             // (ProductCategoryId), customers before addresses (CustomerId), halls before tables
             // (HallId), shifts before worker shifts, orders before debts, and removed entities
             // last.
+            try
+            {
             await GetCategories();
 
             await GetProducts();
@@ -151,8 +153,6 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
 
             await GetRemovedEntities();
 
-            try
-            {
                 // Connectivity is checked again because loading and mapping all the groups can
                 // take a while after the first check.
                 if (HasInternet() == false)
@@ -381,9 +381,16 @@ namespace TelviDor.WebApi.Services.SynchronizationServer
             // Ping.Send blocks the calling thread until a reply or a timeout. It throws
             // PingException instead of returning a status when the request itself fails, for
             // example when the host name cannot be resolved.
-            PingReply pr = ping.Send("www.google.com.mx");
+            try
+            {
+                PingReply pr = ping.Send("www.google.com.mx");
 
-            return pr.Status == IPStatus.Success;
+                return pr.Status == IPStatus.Success;
+            }
+            catch (PingException)
+            {
+                return false;
+            }
         }
 
         private bool ISyncingNow()
