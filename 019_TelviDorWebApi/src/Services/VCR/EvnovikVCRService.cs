@@ -107,7 +107,7 @@ namespace TelviDor.WebApi.Services.VCR
 
             return zReportInfoResult.IsSuccess
                 ? Result<ZReportCount>.CreateSuccess(new ZReportCount { Count = zReportInfoResult.Value.Number })
-                : Result<ZReportCount>.CreateFail(FromEvnovikVCRErrorCodeToDesktop(zReportInfoResult.ErrorCode), zReportInfoResult.Message);
+                : Result<ZReportCount>.CreateFail(zReportInfoResult.ErrorCode, zReportInfoResult.Message);
         }
         
         
