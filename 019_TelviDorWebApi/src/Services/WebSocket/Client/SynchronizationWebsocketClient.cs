@@ -56,7 +56,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Client
             // cached.
             var setting = _db.SynchronizationSetting.FirstOrDefault();
 
-            return setting.Url;
+            return setting?.Url;
         }
     }
 }
