@@ -60,7 +60,8 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                 await _semaphoreSlim.WaitAsync();
                 // Routing matches substrings in the action name, and order matters. Any action
                 // containing "recipe" goes to the recipe handler before the "category" check.
-                // Every other action, whatever it names, goes to the product handler.
+                // Ingredient actions go to the ingredient handler, and every other action goes to
+                // the product handler.
                 if (root.Action.Contains("recipe"))
                 {
                     await CRUDRecipeInner(root);
@@ -69,6 +70,13 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                 else if (root.Action.Contains("category"))
                 {
                     await CRUDCategoryInner(root);
+                    return;
+                }
+                else if (root.Action == CallCenterConstants.CreateIngredientAction
+                    || root.Action == CallCenterConstants.UpdateIngredientAction
+                    || root.Action == CallCenterConstants.DeleteIngredientAction)
+                {
+                    await CRUDIngredientInner(root);
                     return;
                 }
                 else
@@ -178,6 +186,8 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                     if (int.TryParse(root.DeletedIdOrIds?.ToString(), out int id))
                     {
                         var existed = await db.Products.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == id);
+                        if (existed == null)
+                            return;
                         existed.IsDeleted = true;
                         // Soft delete: only the IsDeleted column is written, and the row stays in
                         // place.
@@ -194,6 +204,8 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                     foreach (var id in ids)
                     {
                         var x = await db.Products.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == id);
+                        if (x is null)
+                            continue;
                         x.IsDeleted = true;
                         db.Entry(x).Property(x => x.IsDeleted).IsModified = true;
                         // Sync models are queued before the save below. All the IsDeleted flags
@@ -403,10 +415,9 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                             });
                         }
                         db.Recipes.Add(newRecipe);
+                        await db.SaveChangesAsync();
                         await synchronizationModelCreator.CreateModelAsPost(newRecipe.Map(), 363);
                         await synchronizationModelCreator.CreateModelAsPost(newRecipe.RecipeItems.Select(r => r.Map()), 364);
-
-                        await db.SaveChangesAsync();
                     }
                     if (root.Action == CallCenterConstants.UpdateRecipeAction)
                     {
@@ -417,6 +428,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                         if (exitedRecipe == null)
                             return;
                         exitedRecipe.ProductId = product.Id;
+                        db.Recipes.Update(exitedRecipe);
                       
                         // Reconciles the stored items with the incoming ones by ArticulId. Matched
                         // items are updated and removed from this list, unmatched incoming items
@@ -455,7 +467,7 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                         await db.SaveChangesAsync();
                         // Reloads the saved recipe so the queued sync model reflects what was
                         // written.
-                        var newRecipe = await db.Recipes.AsNoTracking().FirstOrDefaultAsync(x => x.Id == exitedRecipe.Id);
+                        var newRecipe = await db.Recipes.AsNoTracking().Include(x => x.RecipeItems).FirstOrDefaultAsync(x => x.Id == exitedRecipe.Id);
                         await synchronizationModelCreator.CreateModelAsPost(newRecipe.Map(), 418);
                         await synchronizationModelCreator.CreateModelAsPost(newRecipe.RecipeItems.Select(r => r.Map()), 419);
                     }
@@ -463,11 +475,14 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                     {
                         if (int.TryParse(root.DeletedIdOrIds?.ToString(), out int id))
                         {
-                            // Removes through a stub entity that carries only the key, so no row
-                            // is loaded first.
-                            db.Recipes.Remove(new Recipe() { Id = id });
+                            // Looks up the recipe by its call-centre id and removes it by its
+                            // local key.
+                            var existedRecipe = await db.Recipes.AsNoTracking().FirstOrDefaultAsync(x => x.ArticulId == id);
+                            if (existedRecipe == null)
+                                return;
+                            db.Recipes.Remove(new Recipe() { Id = existedRecipe.Id });
                             await db.SaveChangesAsync();
-                            await synchronizationModelCreator.CreateModelAsDelete(new Recipe() { Id = id }.Map(), 427);
+                            await synchronizationModelCreator.CreateModelAsDelete(new Recipe() { Id = existedRecipe.Id }.Map(), 427);
                         }
                     }
                 }
