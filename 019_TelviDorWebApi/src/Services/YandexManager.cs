@@ -68,6 +68,7 @@ namespace TelviDor.WebApi.Services
             // If the gate is not obtained within 20 seconds the order is still processed, just not
             // serialized with the others.
             var entered = await _slim.WaitAsync(TimeSpan.FromSeconds(20));
+            var created = false;
             // Errors after creation are logged and swallowed, so the caller gets success even if
             // stock, printing or notification failed.
             try
@@ -80,6 +81,7 @@ namespace TelviDor.WebApi.Services
                     return createdOrderResult;
                 }
 
+                created = true;
                 // Stock is deducted only after the order is created successfully.
                 await _stockService.MakeOutcomeByOrderId(createdOrderResult.Value.OrderId);
 
@@ -92,6 +94,8 @@ namespace TelviDor.WebApi.Services
             catch (Exception e)
             {
                 _logger.LogError(e.ToString());
+                if (!created)
+                    return Result.CreateFail("Unable create order");
             }
             finally
             {
