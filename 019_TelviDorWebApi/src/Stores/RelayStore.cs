@@ -16,6 +16,7 @@ public class RelayStore : IDisposable, IHostedService
     private string? _response;
     private readonly object _portLock = new();
     private readonly object _responseLock = new();
+    private readonly SemaphoreSlim _sendLock = new(1, 1);
     private bool _isConnecting;
 
     public bool IsOpen => _port is { IsOpen: true };
@@ -216,49 +217,57 @@ public class RelayStore : IDisposable, IHostedService
             return string.Empty;
         }
 
-        lock (_responseLock)
-        {
-            // Clearing before the write means a reply left from an earlier command is not returned
-            // for this one.
-            _response = null;
-        }
-
+        await _sendLock.WaitAsync();
         try
-        {
-            // Drops unread bytes so the next line read belongs to this command.
-            _port.DiscardInBuffer();
-            _port.WriteLine(command);
-            _logger.LogDebug("Sent command: {Command}", command);
-        }
-        catch (Exception ex)
-        {
-            _logger.LogError(ex, "Error writing to port");
-            // Write failures are rethrown, whereas a closed port returns an empty string.
-            throw;
-        }
-
-        var timeout = TimeSpan.FromSeconds(3);
-        var start = DateTime.UtcNow;
-
-        // Polls every 50 ms for up to three seconds; no reply ends in a TimeoutException.
-        while (DateTime.UtcNow - start < timeout)
         {
             lock (_responseLock)
             {
-                if (_response != null)
-                {
-                    var result = _response;
-                    _response = null;
-                    _logger.LogDebug("Got response: {Response}", result);
-                    return result;
-                }
+                // Clearing before the write means a reply left from an earlier command is not
+                // returned for this one.
+                _response = null;
             }
 
-            await Task.Delay(50);
-        }
+            try
+            {
+                // Drops unread bytes so the next line read belongs to this command.
+                _port.DiscardInBuffer();
+                _port.WriteLine(command);
+                _logger.LogDebug("Sent command: {Command}", command);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Error writing to port");
+                // Write failures are rethrown, whereas a closed port returns an empty string.
+                throw;
+            }
 
-        _logger.LogWarning("Timeout waiting for response to command: {Command}", command);
-        throw new TimeoutException($"No response from Arduino for command: {command}");
+            var timeout = TimeSpan.FromSeconds(3);
+            var start = DateTime.UtcNow;
+
+            // Polls every 50 ms for up to three seconds; no reply ends in a TimeoutException.
+            while (DateTime.UtcNow - start < timeout)
+            {
+                lock (_responseLock)
+                {
+                    if (_response != null)
+                    {
+                        var result = _response;
+                        _response = null;
+                        _logger.LogDebug("Got response: {Response}", result);
+                        return result;
+                    }
+                }
+
+                await Task.Delay(50);
+            }
+
+            _logger.LogWarning("Timeout waiting for response to command: {Command}", command);
+            throw new TimeoutException($"No response from Arduino for command: {command}");
+        }
+        finally
+        {
+            _sendLock.Release();
+        }
     }
 
     public void Dispose()

@@ -106,8 +106,8 @@ public class RelayService : IRelayService
     }
 
     /// <summary>
-    /// This call does not take the semaphore, so a ping can run while an on or off command is in
-    /// progress.
+    /// This call does not take the semaphore, so a ping can run between the retries of an on or off
+    /// command.
     /// </summary>
     public async Task<bool> PingAsync()
     {
