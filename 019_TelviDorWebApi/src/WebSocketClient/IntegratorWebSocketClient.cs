@@ -29,6 +29,7 @@ public class IntegratorWebSocketClient : IDisposable
     /// </summary>
     private Websocket.Client.WebsocketClient? _client;
     private bool _disposed;
+    private Task _messageChain = Task.CompletedTask;
     /// <summary>
     /// Overwritten by each LoadSettingsAsync call; the socket factory closure reads this field, so
     /// headers follow the latest loaded settings.
@@ -123,10 +124,9 @@ public class IntegratorWebSocketClient : IDisposable
             // Обработка входящих сообщений
             _client.MessageReceived.Subscribe(msg =>
             {
-                // Each message is handled on the thread pool without awaiting, so several messages
-                // may be processed at once and their order is not kept. A payment and a close for
-                // the same order can race.
-                _ = Task.Run(() => HandleMessageAsync(msg.Text));
+                // Each message is queued on the thread pool behind the previous one without
+                // awaiting, so messages are processed one at a time in arrival order.
+                _messageChain = _messageChain.ContinueWith(_ => HandleMessageAsync(msg.Text), TaskScheduler.Default).Unwrap();
             });
 
             await _client.Start();
@@ -193,8 +193,7 @@ public class IntegratorWebSocketClient : IDisposable
                 return;
             }
 
-            // A new scope per message gives each handler its own scoped services, since messages
-            // run concurrently.
+            // A new scope per message gives each handler its own scoped services.
             using var scope = _serviceScopeFactory.CreateScope();
             var orderHandler = scope.ServiceProvider.GetRequiredService<IIntegratorOrderHandler>();
 
