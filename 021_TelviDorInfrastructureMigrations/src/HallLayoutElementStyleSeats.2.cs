@@ -4,8 +4,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace TelviDor.Infrastructure.Migrations
 {
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20261021065403_HallLayoutElementStyleSeats")]
     public partial class HallLayoutElementStyleSeats : Migration
     {
         /// <summary>
