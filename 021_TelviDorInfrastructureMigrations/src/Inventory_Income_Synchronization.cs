@@ -8,8 +8,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace TelviDor.Infrastructure.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20231121091820_Inventory_Income_Synchronization")]
     public partial class Inventory_Income_Synchronization : Migration
     {
         /// <inheritdoc />
