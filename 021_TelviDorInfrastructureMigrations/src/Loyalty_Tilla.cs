@@ -8,8 +8,6 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 namespace TelviDor.Infrastructure.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20260615082914_Loyalty_Tilla")]
     public partial class Loyalty_Tilla : Migration
     {
     }
