@@ -7,9 +7,7 @@ using TelviDor.Infrastructure.Context;
 namespace TelviDor.Infrastructure.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20250909060141_OrderItem_LabelArray")]
-    public class OrderItem_LabelArray : Migration
+    public partial class OrderItem_LabelArray : Migration
     {
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
