@@ -7,8 +7,6 @@ using TelviDor.Infrastructure.Context;
 
 namespace TelviDor.Infrastructure.Migrations
 {
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20261010115313_OrderNumberMode")]
     public partial class OrderNumberMode : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)
