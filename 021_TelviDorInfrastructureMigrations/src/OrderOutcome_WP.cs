@@ -7,9 +7,7 @@ using TelviDor.Infrastructure.Context;
 
 namespace TelviDor.Infrastructure.Migrations
 {
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20241210062532_OrderOutcome_WP")]
-    public class OrderOutcome_WP : Migration
+    public partial class OrderOutcome_WP : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
