@@ -41,10 +41,6 @@ namespace TelviDor.Infrastructure.Migrations
                 table: "ProductGroupItems");
 
             migrationBuilder.DropColumn(
-                name: "TitleUz",
-                table: "ProductGroupItems");
-
-            migrationBuilder.DropColumn(
                 name: "CartListBoxLineColor",
                 table: "KioskUISetting");
 
