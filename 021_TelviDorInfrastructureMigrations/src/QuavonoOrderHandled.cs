@@ -9,7 +9,7 @@ namespace TelviDor.Infrastructure.Migrations
 {
     [DbContext(typeof(Context.TelviDorDbContext))]
     [Migration("20240307090452_QuavonoOrderHandled")]
-    public class QuavonoOrderHandled : Migration
+    public partial class QuavonoOrderHandled : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
