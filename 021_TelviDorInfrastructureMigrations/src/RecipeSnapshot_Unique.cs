@@ -41,7 +41,7 @@ WHERE ""Id"" IN(
         HAVING COUNT(*) > 1
     ) m ON rs.""ProductId"" = m.""ProductId""
 
-    WHERE rs.""Id"" <> m.""MainId""
+    WHERE rs.""Id"" <> m.""MainId"" AND rs.""ToDate"" IS NULL
 );");
 
             migrationBuilder.DropIndex(
