@@ -8,8 +8,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 namespace TelviDor.Infrastructure.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20240601090952_Remove_KioskSettingSomeProperties")]
     public partial class Remove_KioskSettingSomeProperties : Migration
     {
         /// <inheritdoc />
