@@ -6,8 +6,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace TelviDor.Infrastructure.Migrations
 {
-    [DbContext(typeof(Context.TelviDorDbContext))]
-    [Migration("20260514121425_Remove__CancelReason_CountAsExpense")]
     public partial class Remove__CancelReason_CountAsExpense : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)
