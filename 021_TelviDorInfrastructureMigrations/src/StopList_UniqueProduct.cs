@@ -11,7 +11,7 @@ namespace TelviDor.Infrastructure.Migrations
     {
         /// <summary>
         /// Among rows with equal LastUpdatedAt, ROW_NUMBER keeps an arbitrary one. In PostgreSQL,
-        /// DESC puts NULLs first, so a row with null LastUpdatedAt wins over dated ones.
+        /// NULLS LAST makes dated rows win over a row with null LastUpdatedAt.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
@@ -21,7 +21,7 @@ namespace TelviDor.Infrastructure.Migrations
         ""Id"",
         ""ProductId"",
         ""LastUpdatedAt"",
-        ROW_NUMBER() OVER (PARTITION BY ""ProductId"" ORDER BY ""LastUpdatedAt"" DESC) AS rn
+        ROW_NUMBER() OVER (PARTITION BY ""ProductId"" ORDER BY ""LastUpdatedAt"" DESC NULLS LAST) AS rn
     FROM ""ProductsStopList""
 )
 DELETE FROM ""ProductsStopList""
