@@ -139,11 +139,11 @@ namespace TelviDor.Infrastructure.Service
                 return Enumerable.Empty<ReadyProductWarehouseDtos>();
             }
 
-            // The order id is read only from removed items, and only when no current item carries
-            // a non-zero OrderId. Otherwise it stays 0.
-            var orderId = 0;
+            // The order id is read from the current items, or from removed items when no current
+            // item carries a non-zero OrderId. Otherwise it stays 0.
+            var orderId = orderItems.FirstOrDefault(x => x.OrderId != 0)?.OrderId ?? 0;
 
-            if (orderItems.FirstOrDefault(x => x.OrderId != 0) == null)
+            if (orderId == 0)
             {
                 var removedItem = removedOrderItems.FirstOrDefault(x => x.OrderId != 0);
                 if (removedItem != null)
@@ -291,8 +291,9 @@ namespace TelviDor.Infrastructure.Service
             }
             else if (outCome != null && outCome.ReadyProductOutComeItems != null)
             {
-                // Loaded without tracking, so Entry and Remove attach each row. Rows whose product
+                // Loaded without tracking, so the record is attached first. Rows whose product
                 // is no longer among the updated lines are deleted.
+                _dbContext.Attach(outCome);
                 foreach (var item in outCome.ReadyProductOutComeItems)
                 {
                     if (shouldUpdatedOutcomeItems.TryGetValue(item.ProductId, out decimal value))
@@ -303,6 +304,23 @@ namespace TelviDor.Infrastructure.Service
                     else
                     {
                         _dbContext.Remove(item);
+                    }
+                }
+
+                foreach (var item in newOutComeItems)
+                {
+                    var row = outCome.ReadyProductOutComeItems.FirstOrDefault(x => x.ProductId == item.Key && shouldUpdatedOutcomeItems.ContainsKey(x.ProductId));
+                    if (row != null)
+                    {
+                        row.Count += item.Value;
+                    }
+                    else
+                    {
+                        outCome.ReadyProductOutComeItems.Add(new ReadyProductOutComeItem
+                        {
+                            ProductId = item.Key,
+                            Count = item.Value,
+                        });
                     }
                 }
             }
@@ -488,7 +506,7 @@ namespace TelviDor.Infrastructure.Service
 
             // Unlike the other methods, this rejects any negative remainder, whether or not the
             // warehouse is active, and throws before anything is saved.
-            var outOfStocks = wareHouses.Where(x => x.Remainder < 0).Select(x => x.Id);
+            var outOfStocks = wareHouses.Where(x => x.Remainder < 0).Select(x => x.ProductId);
             if (outOfStocks.Any())
             {
                 var id = outOfStocks.FirstOrDefault();
@@ -514,6 +532,7 @@ namespace TelviDor.Infrastructure.Service
             }
             else if (outCome != null && outCome.ReadyProductOutComeItems != null)
             {
+                _dbContext.Attach(outCome);
                 foreach (var item in outCome.ReadyProductOutComeItems)
                 {
                     if (shouldUpdatedOutcomeItems.TryGetValue(item.ProductId, out decimal value))
@@ -525,6 +544,15 @@ namespace TelviDor.Infrastructure.Service
                     {
                         _dbContext.Remove(item);
                     }
+                }
+
+                foreach (var item in newOutComeItems)
+                {
+                    outCome.ReadyProductOutComeItems.Add(new ReadyProductOutComeItem
+                    {
+                        ProductId = item.Key,
+                        Count = item.Value,
+                    });
                 }
             }
 
