@@ -40,13 +40,27 @@ public class TerminalAuditInterceptor : SaveChangesInterceptor
         return base.SavingChangesAsync(eventData, result, cancellationToken);
     }
     
+    public override InterceptionResult<int> SavingChanges(
+        DbContextEventData eventData,
+        InterceptionResult<int> result)
+    {
+        var context = eventData.Context;
+        var terminalId = _terminalContext.TerminalId;
+        if (context is not null && terminalId.HasValue)
+        {
+            ApplyTerminalAudit(context, terminalId.Value);
+        }
+        
+        return base.SavingChanges(eventData, result);
+    }
+    
     private void ApplyTerminalAudit(Microsoft.EntityFrameworkCore.DbContext context, int terminalId)
     {
         foreach (var entry in context.ChangeTracker.Entries())
         {
-            // Every tracked ITrackTerminal entry is stamped, whatever its state, not only Added or
-            // Modified ones.
-            if (entry.Entity is Domain.Entities.ITrackTerminal trackable)
+            // Only Added or Modified ITrackTerminal entries are stamped.
+            if (entry.Entity is Domain.Entities.ITrackTerminal trackable
+                && (entry.State == EntityState.Added || entry.State == EntityState.Modified))
             {
                 // Added entries get both fields set to the same id; other states keep their
                 // existing CreatedTerminalId.
