@@ -19,13 +19,13 @@ namespace TelviDor.Infrastructure.Migrations
             // stored.
             migrationBuilder.AddColumn<string>(
                 name: "LocalSettings",
-                table: "Terminal",
+                table: "Terminals",
                 type: "text",
                 nullable: true);
 
             migrationBuilder.AddColumn<string>(
                 name: "Settings",
-                table: "Terminal",
+                table: "Terminals",
                 type: "text",
                 nullable: true);
         }
@@ -37,11 +37,11 @@ namespace TelviDor.Infrastructure.Migrations
             // columns empty, not their data.
             migrationBuilder.DropColumn(
                 name: "LocalSettings",
-                table: "Terminal");
+                table: "Terminals");
 
             migrationBuilder.DropColumn(
                 name: "Settings",
-                table: "Terminal");
+                table: "Terminals");
         }
     }
 }
