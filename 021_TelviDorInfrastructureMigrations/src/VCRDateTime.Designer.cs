@@ -8,8 +8,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace TelviDor.Infrastructure.Migrations
 {
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20240726085252_VCRDateTime")]
     public partial class VCRDateTime : Migration
     {
         /// <inheritdoc />
