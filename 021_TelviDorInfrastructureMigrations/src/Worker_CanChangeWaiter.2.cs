@@ -9,8 +9,6 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 namespace TelviDor.Infrastructure.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(TelviDorDbContext))]
-    [Migration("20250407095433_Worker_CanChangeWaiter")]
     public partial class Worker_CanChangeWaiter : Migration
     {
         /// <inheritdoc />
