@@ -22,9 +22,10 @@ namespace TelviDor.Infrastructure.Migrations
                 nullable: false,
                 defaultValue: 0L);
 
-            // Every existing row gets SyncId 0 from the column default, so this unique index can
-            // only be created when the Workers table holds at most one row. Otherwise the
-            // migration fails at this step.
+            // Every existing row gets SyncId 0 from the column default, so existing rows are
+            // numbered with distinct values before the unique index is created.
+            migrationBuilder.Sql(@"UPDATE ""Workers"" AS w SET ""SyncId"" = s.rn FROM (SELECT ctid, row_number() OVER () AS rn FROM ""Workers"") AS s WHERE w.ctid = s.ctid;");
+
             migrationBuilder.CreateIndex(
                 name: "IX_Workers_SyncId",
                 table: "Workers",
