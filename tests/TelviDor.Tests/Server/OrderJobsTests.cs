@@ -481,5 +481,21 @@ namespace TelviDor.Tests.Server
             Assert.IsType<BadRequestObjectResult>(await fixture.Call<DebtController, IActionResult>(c => c.MakePayment(new DebtPaymentDto { CustomerId = debt.CustomerId, Amount = 600m, PaymentMethodId = cash }), worker));
             Assert.False(await fixture.Services.Db(db => db.PayedOrderDebts.AnyAsync(t => t.OrderDebtId == debt.Id)));
         }
+
+        // Taken by the courier (which puts the order into the worker's shift), a delivery order is then paid and
+        // closed; a canceled one is refused.
+        [Fact]
+        public async Task PayDeliverOrder_AfterTheCourierTookIt_ClosesTheOrder_ButNotACanceledOne()
+        {
+            var menu = await NewMenu();
+            var (worker, shift) = await fixture.Services.OpenShiftOfNewWorker();
+            var order = await NewOrder(OrderType.Delivery, menu.Tea, 1);
+            var canceled = await NewOrder(OrderType.Delivery, menu.Tea, 1, more: o => { o.Cancel(worker); o.WorkerShiftId = shift; });
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderController, IActionResult>(c => c.OrderTakenByCourier(order.Id), worker));
+            Assert.IsType<OkObjectResult>(await fixture.Call<OrderController, IActionResult>(c => c.PayDeliverOrder(new CompleteOrderRequest(order.Id)), worker));
+            Assert.Equal(OrderStatus.Closed, (await Load(order.Id)).OrderStatus);
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<OrderController, IActionResult>(c => c.PayDeliverOrder(new CompleteOrderRequest(canceled.Id)), worker));
+        }
     }
 }
