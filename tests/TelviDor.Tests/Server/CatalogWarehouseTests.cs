@@ -388,5 +388,68 @@ namespace TelviDor.Tests.Server
             Assert.IsType<BadRequestResult>(await fixture.Call<InventoryWriteoffController, IActionResult>(c => c.Update(edit)));
             Assert.Equal(20m, await Stock(ingredient, warehouse));
         }
+
+        [Fact]
+        public async Task EmptyImageCleanup_KeepsThePhotoWhoseFileIsOnDisk_AndRemovesTheOneWithout()
+        {
+            var product = await fixture.Services.AddProduct(10m);
+            var webRoot = fixture.Services.GetRequiredService<Microsoft.AspNetCore.Hosting.IWebHostEnvironment>().WebRootPath;
+            await File.WriteAllBytesAsync(Path.Combine(webRoot, "img", _tag + ".png"), new byte[] { 1 });
+            var kept = await fixture.Services.Add(new ProductPhoto { ProductId = product.Id, PhotoPath = "/img/" + _tag + ".png" });
+            var missing = await fixture.Services.Add(new ProductPhoto { ProductId = product.Id, PhotoPath = "/img/gone-" + _tag + ".png" });
+
+            await fixture.Call<ProductController, bool>(async c => { await c.ClearEmptyImages(); return true; });
+            Assert.Equal(new[] { kept.Id }, await fixture.Services.Db(db => db.ProductPhotos.Where(t => t.Id == kept.Id || t.Id == missing.Id).Select(t => t.Id).ToListAsync()));
+        }
+
+        [Fact]
+        public async Task CreateProduct_WhoseSaveFails_IsRefusedAndNotStored()
+        {
+            var product = new ProductDto { Title = "Bad-" + _tag, ProductCategoryId = int.MaxValue, PrintersIds = new int[0], ProductComboItemsId = new IdAndCount<decimal>[0] };
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<ProductController, IActionResult>(c => c.CreateProduct(product)));
+            Assert.False(await fixture.Services.Db(db => db.Products.AnyAsync(t => t.Title == "Bad-" + _tag)));
+        }
+
+        [Fact]
+        public async Task BulkPriceChange_GivesTheNewPriceToTheGroupItemsThatFollowTheProduct()
+        {
+            var product = await fixture.Services.AddProduct(10m);
+            var group = await fixture.Services.Add(new ProductGroup { Title = "G-" + _tag, IsActive = true });
+            var item = await fixture.Services.Add(new ProductGroupItem { ProductGroupId = group.Id, ProductId = product.Id, Price = 10m, IsActive = true, SynchronizeWithCurrentProduct = true });
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<ProductController, IActionResult>(c => c.UpdateRangeProduct(new UpdateRangeProductDto { ProductsId = new[] { product.Id }, ChangePrice = true, Price = 15m })));
+            Assert.Equal(15m, await fixture.Services.Db(db => db.ProductGroupItems.Where(t => t.Id == item.Id).Select(t => t.Price).SingleAsync()));
+        }
+
+        [Fact]
+        public async Task ProviderStatement_OpensWithTheActivePaymentsBefore_AndClosesWithThePaymentsOfThePeriod()
+        {
+            var provider = await fixture.Services.Add(new Provider { Name = "Farm-" + _tag, Balance = 0m });
+            var account = await fixture.Services.Add(new Account { Title = "A-" + _tag, Balance = 500m });
+            Task<IActionResult> Pay(decimal amount, DateTime date) => fixture.Call<ProviderController, IActionResult>(c => c.MakePayment(new ProviderPaymentDto { ProviderId = provider.Id, AccountId = account.Id, Amount = amount, Date = date }));
+            await Pay(40m, DateTime.Today.AddDays(-10));
+            await Pay(25m, DateTime.Today.AddDays(-10));
+            await Pay(10m, DateTime.Today);
+            var cancelled = await fixture.Services.Db(db => db.AccountTransactions.Where(t => t.TransactionModelId == provider.Id && t.Amount == 25m).Select(t => t.Id).SingleAsync());
+            Assert.IsType<OkObjectResult>(await fixture.Call<ProviderController, IActionResult>(c => c.CancelTransaction(cancelled)));
+
+            var statement = await fixture.Call<ProviderController, ProviderDebitCreditData>(c => c.GenerateProviderDebitCredit(provider.Id, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1)));
+            Assert.Equal((-40m, 10m, -50m), (statement.BalanceBefore, statement.Credit, statement.BalanceAfter));
+        }
+
+        [Fact]
+        public async Task ReadyProducts_ByPage_CountEveryRow_AndKeepTheRequestedOrder()
+        {
+            var category = await fixture.Services.Add(new ProductCategory { Title = "Ready-" + _tag, InSale = true });
+            foreach (var (title, days) in new[] { ("A", -1), ("B", -3), ("C", -2) })
+            {
+                var product = await fixture.Services.Add(new Product { Title = title + "-" + _tag, ProductCategoryId = category.Id });
+                await fixture.Services.Add(new ReadyProductWarehouse { ProductId = product.Id, Remainder = 1, IsActive = true, LastUpdated = DateTime.Now.AddDays(days) });
+            }
+
+            var page = await fixture.Call<ReadyProductWarehouseController, TelviDor.Domain.Entities.DTO.PaginationObject<TelviDor.Shared.DTO.Warehouse.ReadyProductWarehouseDto>>(c => c.GetReadyProducts(1, 2, category.Id, null, "date_asc"));
+            Assert.Equal(3, page.ItemsCount);
+            Assert.Equal(new[] { "B-" + _tag, "C-" + _tag }, page.Items.Select(t => t.ProductTitle));
+        }
     }
 }
