@@ -242,5 +242,37 @@ namespace TelviDor.Tests.Server
             var report = await Call(c => c.GenerateWorkerReport(new WorkerReportQuery { From = day.Date, To = day.Date.AddDays(1).AddTicks(-1), OrderType = -1 }));
             Assert.Equal(WorkerType.Cashier, report.Items.Single(t => t.WorkerId == creator.Id).WorkerType);
         }
+
+        // report/couriers with a skip: the skip pages the rows only; the sums, counts and ItemsCount cover every order in the range.
+        [Fact]
+        public async Task CourierReport_WithASkip_SumsEveryOrder_AndPagesTheNewest()
+        {
+            var day = new DateTime(1930 + Random.Shared.Next(0, 30), Random.Shared.Next(1, 13), Random.Shared.Next(1, 29), 12, 0, 0);
+            var worker = await Services.Add(new Worker { Name = "Closer " + day.Ticks, Code = Random.Shared.Next(100000, 999999).ToString(), WorkerType = WorkerType.Cashier });
+            var ids = new List<int>();
+            foreach (var total in new[] { 100m, 200m, 300m })
+                ids.Add((await Services.Add(new Order { OrderType = OrderType.External, Created = day.AddMinutes((int)total), Closed = day.AddHours(5), WorkerCreateId = worker.Id, WorkerCloseId = worker.Id,
+                    OrderNumber = "C" + Random.Shared.Next(100000), Total = total, ItemTotal = total })).Id);
+
+            var report = await Call(c => c.GenerateCourierReport(day.Date, day.Date.AddDays(1).AddTicks(-1), 1, 10, 0, worker.Id, 1));
+            Assert.Equal((3, 600m, 3), (report.DeliverOrdersCount, report.TotalDeliver, report.ItemsCount));
+            Assert.Equal(new[] { ids[1], ids[0] }, report.Items.Select(t => t.OrderId));
+        }
+
+        // report/labels: an item of an order without a shift shows the order number alone, not a made-up shift.
+        [Fact]
+        public async Task Labels_OfAnOrderWithoutShift_GiveTheOrderNumberAlone()
+        {
+            var product = await Services.AddProduct(100m);
+            var label = "NS-" + Guid.NewGuid().ToString("N");
+            var order = await Services.Add(new Order
+            {
+                OrderType = OrderType.TakeAway, Created = DateTime.Now, Closed = DateTime.Now, WorkerCreateId = await Services.AdminId(), OrderNumber = "N" + Random.Shared.Next(100000), Total = 100, ItemTotal = 100,
+                OrderItems = new List<OrderItem> { new() { ProductId = product.Id, Count = 1, Price = 100, Total = 100, Created = DateTime.Now, GroupNumber = 1, Labels = new[] { label } } }
+            });
+
+            var labels = await Call(c => c.GetOrderRelatedLabels(new OrderLabelGetQuery { CurrentPage = 1, PageSize = 10, SearchingString = label }));
+            Assert.Equal("#" + order.OrderNumber, Assert.Single(labels.Items).OrderData);
+        }
     }
 }
