@@ -199,5 +199,71 @@ namespace TelviDor.Tests.Server
             }
             Assert.False(await Services.Db(db => db.Terminals.Where(t => t.Token == token).Select(t => t.NeedSync).SingleAsync()));
         }
+
+        // A call-centre update of an order whose line is in group 1 (2 x 5000 sent again as two lines of 1) puts the
+        // lines it adds into group 2.
+        [Fact]
+        public async Task FoodPointUpdate_PutsTheAddedLinesIntoTheNextGroup()
+        {
+            var product = await Services.AddProduct(5000m);
+            var articul = Random.Shared.Next(100000, 900000);
+            await Services.Db(db => db.Products.Where(t => t.Id == product.Id).ExecuteUpdateAsync(t => t.SetProperty(p => p.ArticulId, articul)));
+            var id = Random.Shared.Next(100000, 900000);
+            TelviDor.WebApi.Models.OrderFromCallCenter Sent(int lines) => new()
+            {
+                Id = id, IdempotencyId = Guid.NewGuid().ToString(), OrderType = OrderType.Delivery, PhoneNumber = "+99891" + id, Total = 10000, PayedTotal = 10000,
+                OrderItems = Enumerable.Range(0, lines).Select(_ => new TelviDor.Synchronization.Api.Contracts.Models.CallCenterOrderItem { ProductId = articul, Price = 5000, Count = 2 / lines, Total = 10000 / lines }).ToList(),
+                OrderPayments = new List<TelviDor.Synchronization.Api.Contracts.Models.CallCenterOrderPayment>()
+            };
+
+            foreach (var (lines, update) in new[] { (1, false), (2, true) })
+            {
+                using var scope = fixture.CreateScope();
+                var handler = scope.ServiceProvider.GetRequiredService<TelviDor.WebApi.Services.FoodPoint.ICallCenterOrderHandler>();
+                var result = update ? await handler.UpdateOrder(Sent(lines)) : await handler.CreateOrder(Sent(lines));
+                Assert.True(result.IsSuccess, $"{result.ErrorCode} {result.Message}");
+            }
+
+            var groups = await Services.Db(db => db.OrderItems.Where(t => t.Order.OnlineOrderId == id).Select(t => t.GroupNumber).ToListAsync());
+            Assert.Equal(new[] { 2, 2 }, groups);
+        }
+
+        // An update the cloud refuses is rolled back; sent again under the same idempotency id once the cloud takes it,
+        // the order carries the added line.
+        [Fact]
+        public async Task UpdateCallCenterOrder_RetriedAfterTheCloudRefusedIt_KeepsTheUpdate()
+        {
+            var (workerId, _) = await Services.OpenShiftOfNewWorker();
+            var product = await Services.AddProduct(100m);
+            var articul = Random.Shared.Next(100000, 900000);
+            await Services.Db(db => db.Products.Where(t => t.Id == product.Id).ExecuteUpdateAsync(t => t.SetProperty(p => p.ArticulId, articul)));
+            var refuse = true;
+            await using var cloud = new Cloud(Services, (path, _) => !path.StartsWith("/api/v2/call-center-order") ? null
+                : refuse && path != "/api/v2/call-center-order" ? new { Success = false } : new { Success = true, Value = new { OrderId = 80000 + Random.Shared.Next(10000) } });
+            var created = await fixture.Call<CallCenterOrderController, IActionResult>(c => c.CreateCallCenterOrder(new CompleteCallCenterOrderDto
+            {
+                IdempotencyId = Guid.NewGuid().ToString(), FoodPointId = 5, OrderType = OrderType.CallCenter, DeliveryPriceIncluded = true,
+                CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770002", CustomerAddress = "Mirobod 2" },
+                OrderItems = new[] { AppData.Item(product, 1) }
+            }), workerId);
+            var orderId = Value<Result<OrderDtoResponse>>(Assert.IsType<OkObjectResult>(created)).Value.OrderId;
+            var stored = await Services.Db(db => db.OrderItems.AsNoTracking().SingleAsync(t => t.OrderId == orderId));
+            var kept = AppData.Item(product, 1);
+            kept.OrderItemId = stored.Id;
+            var update = new CompleteCallCenterOrderDto
+            {
+                IdempotencyId = Guid.NewGuid().ToString(), OrderId = orderId, FoodPointId = 5, OrderType = OrderType.CallCenter, DeliveryPriceIncluded = true,
+                CustomerOrderDto = new CustomerOrderDto { CustomerPhoneNumber = "+998907770002", CustomerAddress = "Mirobod 2" },
+                OrderItems = new[] { kept, AppData.Item(product, 2) }
+            };
+
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<CallCenterOrderController, IActionResult>(c => c.UpdateCallCenterOrder(update), workerId));
+            Assert.Single(await Services.Db(db => db.OrderItems.Where(t => t.OrderId == orderId).ToListAsync()));
+            refuse = false;
+            Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterOrderController, IActionResult>(c => c.UpdateCallCenterOrder(update), workerId));
+
+            var order = await Services.Db(db => db.Orders.AsNoTracking().Include(t => t.OrderItems).FirstAsync(t => t.Id == orderId));
+            Assert.Equal((3m, 300m), (order.OrderItems.Sum(t => t.Count), order.ItemTotal));
+        }
     }
 }
