@@ -497,5 +497,37 @@ namespace TelviDor.Tests.Server
             Assert.Equal(OrderStatus.Closed, (await Load(order.Id)).OrderStatus);
             Assert.IsType<BadRequestObjectResult>(await fixture.Call<OrderController, IActionResult>(c => c.PayDeliverOrder(new CompleteOrderRequest(canceled.Id)), worker));
         }
+
+        // The kitchen printer; it keeps the tickets it is sent.
+        private class Kitchen : Telvidor.Printing.Services.IKitchenPrintService
+        {
+            public List<Telvidor.Printing.Models.KitchenPrintModel> Printed { get; } = new();
+            public void Print(Telvidor.Printing.Models.KitchenPrintModel model) => Printed.Add(model);
+        }
+
+        // A combo printed by its total, of 2 soups printed by count: under the combo the soup line shows 2, not the combo's total.
+        [Fact]
+        public async Task KitchenTicket_OfACombo_ShowsEachPartByItsOwnPrintSetting()
+        {
+            var menu = await NewMenu();
+            var combo = await fixture.Services.Db(async db =>
+            {
+                var soup = await db.Products.FindAsync(menu.Soup);
+                soup.PrintProductPropertyItem = PrintProductPropertyItem.Count;
+                db.Add(new ProductPrinterPlace { ProductId = soup.Id, PrinterPlace = new PrinterPlace { Title = "Hot", PrinterName = "Hot-" + soup.Id } });
+                var combo = new Product { Title = "Lunch " + soup.Id, Price = 250, InSale = true, IsCombo = true, PrintProductPropertyItem = PrintProductPropertyItem.Total, ProductCategoryId = soup.ProductCategoryId, WarehouseId = soup.WarehouseId };
+                db.Add(new ProductComboItem { Product = combo, ComboItemId = soup.Id, Count = 2 });
+                await db.SaveChangesAsync();
+                return combo;
+            });
+            var kitchen = new Kitchen();
+            var order = new CreateUpdateWorkerPersonalOrderDto { Total = 250, WorkerArticulId = 7, Items = new[] { new CreateWorkerPersonalOrderItemDto { ProductId = combo.Id, Price = 250, Count = 1 } } };
+            Assert.IsType<OkObjectResult>(await fixture.Call<WorkerPersonalOrderController, IActionResult>(c => c.CreateOrder(new CreateWorkerPersonalOrderRequest { Order = order }), 1, null, new DorroRa(), kitchen));
+
+            var block = Assert.Single(Assert.Single(kitchen.Printed).Models);
+            Assert.Equal((combo.Title, 1m), (block.Title, block.CountOrTotal));
+            var part = Assert.Single(block.ComboItems);
+            Assert.Equal(2m, part.CountOrTotal);
+        }
     }
 }
