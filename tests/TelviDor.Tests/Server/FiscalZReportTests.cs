@@ -177,5 +177,18 @@ namespace TelviDor.Tests.Server
             Assert.True(await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.Closed != DateTime.MinValue && t.SendedToTax).FirstAsync()));
             Assert.Equal(new[] { (1, 0L, 90000L) }, _receipts);
         }
+
+        // A register that cannot give its Z-report as it is not synced: tying the shift to its Z-report is refused with that
+        // reason, not a generic error.
+        [Fact]
+        public async Task ConfigureShift_WhenTheRegisterCannotGiveItsZReport_AnswersItsReason()
+        {
+            var (workerId, shiftId) = await fixture.Services.OpenShiftOfNewWorker();
+            using var register = new LocalHost((request, body) => LocalHost.Json(new { Code = 10202, Description = "Z-report is not synced", Success = false }));
+            var device = await fixture.Services.Add(new VCRDevice { Title = "Kassa", Token = Guid.NewGuid().ToString(), IpAddress = "10.0.0.12", Url = register.Url });
+
+            var answer = Assert.IsType<BadRequestObjectResult>(await Controller<ShiftController>(workerId, device, c => c.ConfigureShift(shiftId)));
+            Assert.Equal(TelviDor.Shared.Constants.SyncZReport, ((Result)answer.Value!).ErrorCode);
+        }
     }
 }
