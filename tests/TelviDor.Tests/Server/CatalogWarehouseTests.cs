@@ -451,5 +451,45 @@ namespace TelviDor.Tests.Server
             Assert.Equal(3, page.ItemsCount);
             Assert.Equal(new[] { "B-" + _tag, "C-" + _tag }, page.Items.Select(t => t.ProductTitle));
         }
+
+        /// <summary>A call-centre catalogue message as it comes over the websocket.</summary>
+        private Task CallCenterMessage(object message) => fixture.Services.GetRequiredService<TelviDor.WebApi.Services.WebSocket.Handlers.IWebsocketCRUDMessageHandler>()
+            .CRUD(Newtonsoft.Json.JsonConvert.DeserializeObject<RootFromCallCenterModel>(Newtonsoft.Json.JsonConvert.SerializeObject(message)));
+
+        [Fact]
+        public async Task CallCenterIngredientMessages_CreateRenameAndRemoveTheIngredient()
+        {
+            var articul = Random.Shared.Next(1_000_000, int.MaxValue);
+            Task<List<string>> Titles() => fixture.Services.Db(db => db.Ingredients.Where(t => t.ArticulId == articul).Select(t => t.Title).ToListAsync());
+
+            await CallCenterMessage(new { action = "ingredient_create", ingredient = new[] { new { id = articul, title = "I-" + _tag } } });
+            Assert.Equal(new[] { "I-" + _tag }, await Titles());
+            await CallCenterMessage(new { action = "ingredient_update", ingredient = new[] { new { id = articul, title = "J-" + _tag } } });
+            Assert.Equal(new[] { "J-" + _tag }, await Titles());
+            await CallCenterMessage(new { action = "ingredient_delete", pk = articul });
+            Assert.Empty(await Titles());
+        }
+
+        [Fact]
+        public async Task CallCenterRecipeMessages_FindTheRecipeByItsCallCenterId_ToMoveItToAnotherProductAndToRemoveIt()
+        {
+            Task<Product> Product(string title) => fixture.Services.Add(new Product { Title = title + _tag, Price = 10, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), ProductCategory = new ProductCategory { Title = "C-" + _tag } });
+            var (first, second) = (await Product("P-"), await Product("Q-"));
+            var recipe = await fixture.Services.Add(new Recipe { ProductId = first.Id, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), Created = DateTime.Now });
+
+            await CallCenterMessage(new { action = "recipe_update", recipe = new[] { new { id = recipe.ArticulId, product = second.ArticulId } }, recipe_items = Array.Empty<object>() });
+            Assert.Equal(second.Id, await fixture.Services.Db(db => db.Recipes.Where(t => t.Id == recipe.Id).Select(t => t.ProductId).SingleAsync()));
+            await CallCenterMessage(new { action = "recipe_delete", pk = recipe.ArticulId });
+            Assert.False(await fixture.Services.Db(db => db.Recipes.AnyAsync(t => t.Id == recipe.Id)));
+        }
+
+        [Fact]
+        public async Task CallCenterProductDeletes_SkipAnUnknownId_AndDeleteTheListedProducts()
+        {
+            var product = await fixture.Services.Add(new Product { Title = "P-" + _tag, Price = 10, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), ProductCategory = new ProductCategory { Title = "C-" + _tag } });
+
+            await CallCenterMessage(new { action = "bulk_delete", pk = new[] { int.MaxValue, product.ArticulId } });
+            Assert.True(await fixture.Services.Db(db => db.Products.Where(t => t.Id == product.Id).Select(t => t.IsDeleted).SingleAsync()));
+        }
     }
 }
