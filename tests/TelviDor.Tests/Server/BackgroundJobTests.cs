@@ -3,6 +3,8 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Enumerations;
+using TelviDor.Infrastructure.Context;
 using TelviDor.Tests.Application;
 using TelviDor.WebApi;
 using TelviDor.WebApi.HostedServices;
@@ -53,6 +55,45 @@ namespace TelviDor.Tests.Server
             await job.StopAsync(default);
 
             Assert.Equal(new[] { recent.Id, undelivered.Id }, await Left());
+        }
+
+        // The call-centre status poll outlives a pass whose database is out of reach (here a database that does not
+        // exist): the next pass, 15 seconds on, takes the cloud's status of the order.
+        [Fact]
+        public async Task CallCenterOrderStatusPoll_GoesOn_AfterAPassWithTheDatabaseOutOfReach()
+        {
+            var order = await fixture.Services.Add(new Order { OrderType = OrderType.CallCenter, Created = DateTime.Now, OrderNumber = "cc-poll" });
+            var cloudId = Random.Shared.Next(100000, 900000);
+            var outbox = await fixture.Services.Add(new CallCenterOrderOutbox { OrderId = order.Id, WebEvnovikOrderId = cloudId, Version = 1, CreatedAt = DateTime.Now });
+            await using var cloud = new Cloud(fixture.Services, (path, _) => path == $"/api/v2/call-center-order/{cloudId}/status"
+                ? new { Success = true, Value = new { Status = 4, OrderNumber = "cc-77" } } : null);
+
+            var job = ActivatorUtilities.CreateInstance<CallCenterOrderHostedService>(fixture.Services, (IServiceScopeFactory)new DatabaseOutOfReachOnce(fixture.Services));
+            Task<CallCenterOrderOutbox> Row() => fixture.Services.Db(db => db.CallCenterOrdersOutbox.AsNoTracking().SingleAsync(t => t.Id == outbox.Id));
+            await job.StartAsync(default);
+            for (var i = 0; i < 90 && !(await Row()).Handled; i++)
+                await Task.Delay(500);
+            await job.StopAsync(default);
+
+            Assert.Equal((true, CallCenterOrderOutboxStatus.OK), ((await Row()).Handled, (await Row()).Status));
+            Assert.Equal("cc-77", await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.Id).Select(t => t.OrderNumber).SingleAsync()));
+        }
+
+        private sealed class DatabaseOutOfReachOnce(IServiceProvider services) : IServiceScopeFactory
+        {
+            private bool _outOfReach = true;
+
+            public IServiceScope CreateScope()
+            {
+                var scope = services.CreateScope();
+                if (_outOfReach)
+                {
+                    _outOfReach = false;
+                    var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>().Database;
+                    db.SetConnectionString(db.GetConnectionString()!.Replace("telvidor_test_", "telvidor_absent_"));
+                }
+                return scope;
+            }
         }
     }
 }
