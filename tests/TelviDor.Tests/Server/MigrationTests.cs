@@ -3,8 +3,10 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Npgsql;
 using TelviDor.Domain.Entities;
+using TelviDor.Infrastructure;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Services;
+using TelviDor.Tests.Application;
 using TelviDor.WebApi.HostedServices;
 using Xunit;
 
@@ -78,6 +80,33 @@ namespace TelviDor.Tests.Server
                 counts[table] = (long)await command.ExecuteScalarAsync();
             }
             return counts;
+        }
+
+        // The saves of a terminal's scope stamp that terminal on the rows they add or change, a synchronous save
+        // too; a row the context only loaded is left as it was.
+        [Fact]
+        public async Task TerminalStamp_GoesOnAddedAndChangedRowsOnly_AlsoOnASynchronousSave()
+        {
+            var terminal = await fixture.Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
+            var changed = await fixture.Services.Add(new Order { OrderType = OrderType.TakeAway, Created = DateTime.Now, OrderNumber = "stamp-1" });
+            var loaded = await fixture.Services.Add(new Order { OrderType = OrderType.TakeAway, Created = DateTime.Now, OrderNumber = "stamp-2" });
+            var added = new Order { OrderType = OrderType.TakeAway, Created = DateTime.Now, OrderNumber = "stamp-3" };
+            using (var scope = fixture.CreateScope())
+            {
+                scope.ServiceProvider.GetRequiredService<ITerminalContext>().SetTerminalId(terminal.Id);
+                var db = scope.ServiceProvider.GetRequiredService<TelviDorDbContext>();
+                var orders = await db.Orders.Where(t => t.Id == changed.Id || t.Id == loaded.Id).ToListAsync();
+                orders.Single(t => t.Id == changed.Id).Comment = "changed";
+                await db.SaveChangesAsync();
+                db.Add(added);
+                db.SaveChanges();
+            }
+
+            var ids = new[] { changed.Id, loaded.Id, added.Id };
+            var stamps = await fixture.Services.Db(db => db.Orders.Where(t => ids.Contains(t.Id)).ToDictionaryAsync(t => t.Id, t => (t.CreatedTerminalId, t.LastUpdatedTerminalId)));
+            Assert.Equal(((int?)null, (int?)terminal.Id), stamps[changed.Id]);
+            Assert.Equal(((int?)null, (int?)null), stamps[loaded.Id]);
+            Assert.Equal(((int?)terminal.Id, (int?)terminal.Id), stamps[added.Id]);
         }
     }
 }
