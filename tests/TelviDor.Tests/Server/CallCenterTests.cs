@@ -11,6 +11,8 @@ using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Services;
+using TelviDor.Infrastructure.Exceptions;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Models;
@@ -264,6 +266,28 @@ namespace TelviDor.Tests.Server
 
             var order = await Services.Db(db => db.Orders.AsNoTracking().Include(t => t.OrderItems).FirstAsync(t => t.Id == orderId));
             Assert.Equal((3m, 300m), (order.OrderItems.Sum(t => t.Count), order.ItemTotal));
+        }
+
+        // A call-centre edit of a held order with ready stock: a product new to the order joins the order's ready-stock
+        // record beside the product it held; an edit taking more than the stock is refused, naming the short product.
+        [Fact]
+        public async Task CallCenterEdit_ReadyStock_ANewProductJoinsTheRecord_AndAShortageNamesTheProduct()
+        {
+            var (held, added) = (await Services.AddProduct(10m), await Services.AddProduct(20m));
+            foreach (var product in new[] { added, held })
+                await Services.Add(new ReadyProductWarehouse { ProductId = product.Id, Remainder = 5m, IsActive = true, LastUpdated = DateTime.Now });
+            var order = await Services.CreateOrder(new CreateOrderDto { WorkerId = await Services.AdminId(), OrderType = OrderType.TakeAway, OrderItems = new[] { AppData.Item(held, 2) } });
+            await Services.Add(new ReadyProductOutCome { OrderId = order.OrderId, Created = DateTime.Now, ReadyProductOutComeItems = new List<ReadyProductOutComeItem> { new() { ProductId = held.Id, Count = 2m } } });
+            Task<IEnumerable<ReadyProductWarehouse>> Edit(decimal addedCount) => Services.Use<IReadyProductConsumptionDataService, IEnumerable<ReadyProductWarehouse>>(s => s.ConsumeReadyProductsWhenUpdateOrderComingFromCallCenter(
+                new[] { new OrderItem { OrderId = order.OrderId, ProductId = held.Id, Count = 2m }, new OrderItem { OrderId = order.OrderId, ProductId = added.Id, Count = addedCount } }, new List<OrderItem>(), order.OrderId));
+
+            await Edit(1m);
+            var record = await Services.Db(db => db.ReadyProductOutComes.Where(t => t.OrderId == order.OrderId).SelectMany(t => t.ReadyProductOutComeItems)
+                .OrderBy(t => t.ProductId).Select(t => new { t.ProductId, t.Count }).ToListAsync());
+            Assert.Equal(new[] { (held.Id, 2m), (added.Id, 1m) }, record.Select(t => (t.ProductId, t.Count)));
+
+            var shortage = await Assert.ThrowsAsync<NotEnoughReadyProductInWarehouseException>(() => Edit(10m));
+            Assert.Equal(added.Id, shortage.ProductId);
         }
     }
 }
