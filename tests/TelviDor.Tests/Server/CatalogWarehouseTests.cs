@@ -353,6 +353,7 @@ namespace TelviDor.Tests.Server
             Assert.False(await fixture.Services.Db(db => db.Recipes.AnyAsync(t => t.Id == recipe.Id)));
         }
 
+        [Fact]
         public async Task Inventory_AcceptedCount_ItemRemovedOrSavedAsCreated_TakesBackTheStockItApplied()
         {
             var (warehouse, ingredient) = await WarehouseWithIngredient(20m);
