@@ -45,13 +45,14 @@ namespace TelviDor.WebApi.Controllers
                 }).FirstOrDefaultAsync(x => x.Id == request.CourierId);
 
             if (courier == null) return BadRequest(Result.CreateFail(Constants.SomethingWentWrong));
+            var courierArticulId = courier.ArticulId;
 
             // An ArticulId of zero marks a record the call centre does not know yet, so stored
             // data is pushed first and the orders are reloaded to get their new ids. An offline
             // server has no cloud and no call centre: it attaches the courier locally only.
             var offline = _applicationStateProvider.SynchronizationType == TelviDor.Shared.Enumerations.SynchronizationType.Offline;
             if (!offline && (orders.Any(t => t.ArticulId == 0) ||
-                courier.ArticulId == 0 ))
+                courierArticulId == 0 ))
             {
                 var response = await _synchronizationSender.SendAllStoredData();
                 if (response is not {IsSuccess: true}) return BadRequest(response ?? Result.CreateFail(Constants.SomethingWentWrong));
@@ -61,15 +62,7 @@ namespace TelviDor.WebApi.Controllers
                     .Include(t => t.Customer)
                     .ToListAsync();
 
-                courier = await _dbContext.Workers.AsNoTracking()
-                    .Select(t => new
-                    {
-                        t.Id,
-                        t.ArticulId,
-                        t.Name,
-                        CarPlateNumber = t.Courier.CarPlateNumber,
-                        CarTittle = t.Courier.CarTittle
-                    }).FirstOrDefaultAsync(x => x.Id == request.CourierId);
+                courierArticulId = await _dbContext.Workers.Where(t => t.Id == courier.Id).Select(t => t.ArticulId).FirstAsync();
             }
 
             // Any order whose delivery already ended rejects the whole request before anything is
@@ -93,7 +86,7 @@ namespace TelviDor.WebApi.Controllers
             {
                 var assignOrderResult = await _callCenterOrderHandler.AssignOrder(
                     orders.Select(t => t.ArticulId),
-                    courier.ArticulId, Now);
+                    courierArticulId, Now);
 
                 if (!assignOrderResult.IsSuccess) return BadRequest(assignOrderResult);
             }
