@@ -147,24 +147,10 @@ namespace TelviDor.WebApi.Extenstions
                     // kitchen ticket. A part with several printers produces one row per printer.
                     foreach (var printerPlace in productComboItem.PrinterPlaces)
                     {
-                        // The switch reads the part's own print setting, total and price, so each
-                        // part of one combo is printed in its own way.
-                        var countOrTotal = productComboItem.Count;
-                        var comboProductItem = productComboItem.Title;
-
-                        switch (productComboItem.PrintType)
-                        {
-                            case PrintProductPropertyItem.Total:
-                                countOrTotal = productComboItem.Total;
-                                break;
-                            case PrintProductPropertyItem.Price:
-                                countOrTotal = productComboItem.Price;
-                                break;
-                            case PrintProductPropertyItem.ProductTitleAndPrice:
-                                var partPrice = System.Math.Round(System.Math.Abs(productComboItem.Price));
-                                comboProductItem = string.Format("{0}({1})", productComboItem.Title, partPrice);
-                                break;
-                        }
+                        // The part's own print setting, total and price are read, so each part of
+                        // one combo is printed in its own way.
+                        var (countOrTotal, comboProductItem) = GetCountOrTotalAndTitle(productComboItem.Count,
+                            productComboItem.PrintType, productComboItem.Total, productComboItem.Price, productComboItem.Title);
 
                         comboProductItem = string.IsNullOrWhiteSpace(orderComboItem.Comment)
                             ? comboProductItem
@@ -185,27 +171,26 @@ namespace TelviDor.WebApi.Extenstions
         }
 
         /// <summary>
-        /// By default the count is printed. Total or Price replace it with the order item's value.
-        /// ProductTitleAndPrice keeps the count but replaces the title with the order item's
-        /// product title and its whole-number price. For example, a price of -149.6 prints as
-        /// "Title(150)". Math.Round uses banker's rounding here, so 2.5 becomes 2.
+        /// By default the count is printed. Total or Price replace it with the given value.
+        /// ProductTitleAndPrice keeps the count but adds the whole-number price to the title.
+        /// For example, a price of -149.6 prints as "Title(150)". Math.Round uses banker's
+        /// rounding here, so 2.5 becomes 2.
         /// </summary>
         private static (decimal countOrTotal, string comboProductItem) GetCountOrTotalAndTitle(decimal comboCount,
-            IOrderItemKitchenData oItem, string comboProductItem)
+            PrintProductPropertyItem printType, decimal total, decimal price, string comboProductItem)
         {
             var countOrTotal = comboCount;
 
-            switch (oItem.ProductPropertyItem)
+            switch (printType)
             {
                 case PrintProductPropertyItem.Total:
-                    countOrTotal = oItem.Total;
+                    countOrTotal = total;
                     break;
                 case PrintProductPropertyItem.Price:
-                    countOrTotal = oItem.Price;
+                    countOrTotal = price;
                     break;
                 case PrintProductPropertyItem.ProductTitleAndPrice:
-                    var price = System.Math.Round(System.Math.Abs(oItem.Price));
-                    comboProductItem = string.Format("{0}({1})", oItem.ProductTitle, price);
+                    comboProductItem = string.Format("{0}({1})", comboProductItem, System.Math.Round(System.Math.Abs(price)));
                     break;
             }
 
@@ -251,7 +236,7 @@ namespace TelviDor.WebApi.Extenstions
                 .Select(
                     printerPlace =>
                     {
-                        var (countOrTotal, productItem) = GetCountOrTotalAndTitle(oItem.Count, oItem, oItem.ProductTitle);
+                        var (countOrTotal, productItem) = GetCountOrTotalAndTitle(oItem.Count, oItem.ProductPropertyItem, oItem.Total, oItem.Price, oItem.ProductTitle);
 
                         productItem = string.IsNullOrWhiteSpace(oItem.Comment)
                             ? productItem
