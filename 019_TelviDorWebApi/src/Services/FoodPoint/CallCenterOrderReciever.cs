@@ -102,6 +102,9 @@ namespace TelviDor.WebApi.Services.FoodPoint
             using var transaction = await _dbContext.Database.BeginTransactionAsync();
             try
             {
+                // The cache is checked before the database, so a repeated request returns its
+                // earlier result instead of failing on the duplicate OnlineOrderId, and is not
+                // printed or notified again.
                 var existedIdempotentResult = _memoryCache.Get<ExternalOrderDto>(orderFromCallCenter.IdempotencyId);
                 if (existedIdempotentResult is not null)
                 {
@@ -139,15 +142,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
                 // for one hour. A repeat within that hour returns the same DTO without touching
                 // the database.
                 _memoryCache.Set(orderFromCallCenter.IdempotencyId, operationResult.Value, TimeSpan.FromHours(1));
-                try
-                {
-                    await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
-                    await _notificationManager.NotifyNewExternalOrder(externalOrder);
-                }
-                catch (Exception ex)
-                {
-                    _logger.LogError(ex, "Error while sending call center order notifications");
-                }
+                await NotifyOrderCommitted(externalOrder);
                 return operationResult;
             }
             catch (Exception ex)
@@ -162,16 +157,25 @@ namespace TelviDor.WebApi.Services.FoodPoint
             }
         }
 
+        /// <summary>
+        /// Sends the print message and the notification of a committed order; a failure in those
+        /// is only logged.
+        /// </summary>
+        private async Task NotifyOrderCommitted(ExternalOrderDto externalOrder)
+        {
+            try
+            {
+                await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
+                await _notificationManager.NotifyNewExternalOrder(externalOrder);
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Error while sending call center order notifications");
+            }
+        }
+
         private async Task<Result<ExternalOrderDto>> CreateOrderInner(OrderFromCallCenter orderFromCallCenter)
         {
-            // The cache is checked before the database, so a repeated request returns its earlier
-            // result instead of failing on the duplicate OnlineOrderId below.
-            var existedIdempotent = _memoryCache.Get<ExternalOrderDto>(orderFromCallCenter.IdempotencyId);
-            if (existedIdempotent is not null)
-            {
-                return Result<ExternalOrderDto>.CreateSuccess(existedIdempotent);
-            }
-
             // A second create for an OnlineOrderId that already exists is refused rather than
             // treated as an update.
             var orderIsExist = await _dbContext.Orders.AnyAsync(x => x.OnlineOrderId == orderFromCallCenter.Id);
@@ -294,15 +298,7 @@ namespace TelviDor.WebApi.Services.FoodPoint
                 // Cached before the hub message and notifications; a failure in those is only
                 // logged, so the committed update is still reported as a success.
                 _memoryCache.Set(orderFromCallCenter.IdempotencyId, operationResult.Value, TimeSpan.FromHours(1));
-                try
-                {
-                    await _hubContext.Clients.Group("ExternalOrderGroup").SendAsync("PrintOrder", new PrintOrderRequest(externalOrder.Id));
-                    await _notificationManager.NotifyNewExternalOrder(externalOrder);
-                }
-                catch (Exception ex)
-                {
-                    _logger.LogError(ex, "Error while sending call center order notifications");
-                }
+                await NotifyOrderCommitted(externalOrder);
                 return operationResult;
             }
             catch (Exception ex)
