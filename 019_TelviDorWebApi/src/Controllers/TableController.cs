@@ -291,11 +291,6 @@ namespace TelviDor.WebApi.Controllers
                 return BadRequest(Shared.Responses.Result.CreateFail(Shared.Constants.WorkerDoesntHavePermission));
             }
 
-            if (order.ExternalPaymentStatus != Domain.Enumerations.ExternalPaymentStatus.None && order.ExternalPaymentStatus != Domain.Enumerations.ExternalPaymentStatus.Failed)
-            {
-                return BadRequest(Shared.Responses.Result.CreateFail(Shared.Constants.OrderHasExternalPayment));
-            }
-
             var wasAwaiting = order.AwaitingEmptyTable;
             if (order.ExternalPaymentStatus == Domain.Enumerations.ExternalPaymentStatus.None || order.ExternalPaymentStatus == Domain.Enumerations.ExternalPaymentStatus.Failed)
             {
@@ -312,6 +307,10 @@ namespace TelviDor.WebApi.Controllers
                 _dbContext.Entry(order).Property(x => x.ItemTotal).IsModified = true;
                 _dbContext.Entry(order).Property(x => x.Total).IsModified = true;
                 _dbContext.Entry(order).Property(x => x.TotalDiscount).IsModified = true;
+            }
+            else
+            {
+                return BadRequest(Shared.Responses.Result.CreateFail(Shared.Constants.OrderHasExternalPayment));
             }
 
             order.AwaitingEmptyTable = false;
