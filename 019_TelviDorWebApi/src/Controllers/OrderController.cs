@@ -157,7 +157,7 @@ namespace TelviDor.WebApi.Controllers
             return order;
         }
 
-#if false // other version (TableModel.ParentId, DbSet TableModels); OrderController.4.cs GetActiveTablesForWorkerAll serves the route
+#if false // other version (TableModel.ParentId, DbSet TableModels); OrderController.TableChildOrders.cs GetActiveTablesForWorkerAll serves the route
         [HttpGet("table/{tableId}/child")]
         public async Task<IEnumerable<TableModelDTO>> GetTableChildOrder(int tableId)
         {
@@ -165,7 +165,7 @@ namespace TelviDor.WebApi.Controllers
             return childs;
         }
 #endif
-#if false // other version (Order.UIColor/DebtStatus, TakeAwayOrderDTO/DeliverOrderDTO fields); OrderController.5.cs GetTakeAwayOrders/GetDeliverOrders serve these routes
+#if false // other version (Order.UIColor/DebtStatus, TakeAwayOrderDTO/DeliverOrderDTO fields); OrderController.TakeAwayAndDeliverLists.cs GetTakeAwayOrders/GetDeliverOrders serve these routes
         [HttpGet("active-take-away-orders")]
         public async Task<List<TakeAwayOrderDTO>> GetActiveTakeAwayOrders()
         {
@@ -272,7 +272,7 @@ namespace TelviDor.WebApi.Controllers
             }).OrderBy(x => x.CreatedAt).Take(200).ToListAsync();
             return orders;
         }
-#if false // ICallCenterOrderHandler.GetAllOrderedCreatedInCallCenter is not written in either ICallCenterOrderHandler; OrderController.7.cs GetCallCenterOrders serves the route
+#if false // ICallCenterOrderHandler.GetAllOrderedCreatedInCallCenter is not written in either ICallCenterOrderHandler; OrderController.CallCenterOrders.cs GetCallCenterOrders serves the route
         /// <summary>
         /// Заказы с коул-центра за сегодняшний день
         /// </summary>
@@ -286,7 +286,7 @@ namespace TelviDor.WebApi.Controllers
         }
 #endif
 
-#if false // other version (Order.DebtStatus, HallOrderDTO fields); OrderController.8.cs GetHallOrdersAsync serves the route
+#if false // other version (Order.DebtStatus, HallOrderDTO fields); OrderController.HallOrders.cs GetHallOrdersAsync serves the route
         [HttpGet("active-hall-orders")]
         public async Task<IEnumerable<HallOrderDTO>> GetHallOrders()
         {

@@ -62,7 +62,7 @@ namespace TelviDor.WebApi.Controllers
             return orders;
         }
 
-#if false // another program (ApplicationSetting.CurrentHall, WorkerInHallModels, TakeAwaySettings, OrderTypes); OrderController.5.cs serves GetTakeAwayOrders
+#if false // another program (ApplicationSetting.CurrentHall, WorkerInHallModels, TakeAwaySettings, OrderTypes); OrderController.TakeAwayAndDeliverLists.cs serves GetTakeAwayOrders
         [NonAction]
         public async Task<List<TakeAwayOrderDTO>> GetTakeAwayOrders(OrderTypes orderType)
         {
