@@ -60,7 +60,7 @@ namespace TelviDor.WebApi.Controllers
         }
 
 
-#if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); GET report/categories/shift/{shiftId} is served by CategoryReportForShift in ReportController.4.cs
+#if false // other version (OrderItem.Discount/Commission, ProductCategory.IsPersonalConsumption, CategoryReportModel fields); GET report/categories/shift/{shiftId} is served by CategoryReportForShift in ReportController.ShiftCategories.cs
         [HttpGet("categories/shift/{shiftId}")]
         public async Task<List<CategoryReportModel>> GetCategoriesReportByShiftId(int shiftId)
         {
@@ -314,7 +314,7 @@ namespace TelviDor.WebApi.Controllers
             return new ReportCategoryRoot(query, groupedProducts);
         }
 
-#if false // other version (OrderItem.Discount, ProductCategory.IsPersonalConsumption/IsWeightCategory); GET report/category-grouped is served by GetGroupedCategoriesNew in ReportController.7.cs
+#if false // other version (OrderItem.Discount, ProductCategory.IsPersonalConsumption/IsWeightCategory); GET report/category-grouped is served by GetGroupedCategoriesNew in ReportController.GroupedCategories.cs
         [HttpGet("category-grouped")]
         public async Task<CategoryGroupedRoot> GenerateGroupedCategory([FromQuery] CategoryReportQuery categoryReportQuery)
         {
@@ -469,7 +469,7 @@ namespace TelviDor.WebApi.Controllers
             return aggregate;
         }
         
-#if false // other version (WorkerShift.End/Metadata holding a serialized WorkerReportModel); GET report/worker/{workerId}/detail and /grouped are served by WorkerReports and WorkerReportsGrouped in ReportController.8.cs
+#if false // other version (WorkerShift.End/Metadata holding a serialized WorkerReportModel); GET report/worker/{workerId}/detail and /grouped are served by WorkerReports and WorkerReportsGrouped in ReportController.WorkerDetail.cs
         [HttpGet("worker/{workerId}/detail")]
         public async Task<IActionResult> GenerateWorkerDetailReport([FromRoute] int workerId, [FromQuery] WorkerReportQuery request)
         {

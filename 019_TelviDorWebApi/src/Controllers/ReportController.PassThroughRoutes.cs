@@ -55,7 +55,7 @@ namespace TelviDor.WebApi.Controllers
         public async Task<ReportOverall> GenerateOverallReport([FromQuery] ReportOverallQuery reportOverallQuery)
             => await _reportService.GenerateOverallReport(reportOverallQuery);
 
-#if false // other version (ReportDebt.TotalPrice/Full/Cashier/Status, OrderState/OrderChannel); GET report/debt is served below by GetReportGridDebt (ReportController.19.cs)
+#if false // other version (ReportDebt.TotalPrice/Full/Cashier/Status, OrderState/OrderChannel); GET report/debt is served below by GetReportGridDebt (ReportController.DebtGrids.cs)
         [HttpGet("debt")]
         public async Task<PaginationDebtObject<ReportDebt>> GenerateDebtReport([FromQuery]ReportOrderDebtQuery requestQuery)
         {

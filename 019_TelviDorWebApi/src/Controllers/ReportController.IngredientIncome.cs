@@ -15,7 +15,7 @@ namespace TelviDor.WebApi.Controllers
 {
     public partial class ReportController : BaseController
     {
-#if false // other version (Dapper LocalDbTransactionParameter/QueryResultAsync, ProductsByDayOfWeekInfo); GET report/by-products-per-day-of-week is served by GetProductsSoldInPeriodReport in ReportController.22.cs
+#if false // other version (Dapper LocalDbTransactionParameter/QueryResultAsync, ProductsByDayOfWeekInfo); GET report/by-products-per-day-of-week is served by GetProductsSoldInPeriodReport in ReportController.ProductsByDayOfWeek.cs
         [HttpGet("ProductsByDayOfWeek")]
         public async Task<IEnumerable<ReportProductsByDayOfWeek>> GetProductsByDayOfWeek(DateTime fromDate,
             DayOfWeek dayOfWeek, int categoryId = 0)
