@@ -34,7 +34,7 @@ namespace TelviDor.WebApi.Controllers
             _dbContext = dbContext;
         }
 
-#if false // other version (IngredientDto.BarCode/ArticulCode/CategoryIds, Product.Recipes/UnitType); GET ingredient/ is served by GetPagedInstances in IngredientController.2.cs
+#if false // other version (IngredientDto.BarCode/ArticulCode/CategoryIds, Product.Recipes/UnitType); GET ingredient/ is served by GetPagedInstances in IngredientController.PagedList.cs
         [HttpGet]
         public async Task<PaginationObject<IngredientDto>> GetIngredients(
             int currentPage,
@@ -214,7 +214,7 @@ namespace TelviDor.WebApi.Controllers
             return entities.Where(f => !string.IsNullOrWhiteSpace(f.EntityName));
         }
 
-#if false // other version (IngredientDto.BarCode/ArticulCode, Product.IngredientType/UnitType); GET ingredient/all is served by Get in IngredientController.3.cs
+#if false // other version (IngredientDto.BarCode/ArticulCode, Product.IngredientType/UnitType); GET ingredient/all is served by Get in IngredientController.FullList.cs
         [HttpGet("all")]
         public async Task<IEnumerable<IngredientDto>> GetAllIngredients()
         {
