@@ -184,7 +184,7 @@ namespace Telvidor.Application.Services
                 TotalLoyaltyDiscountAmount = await payed.SumAsync(t => t.LoyaltyDiscount)
             };
         }
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.6.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.PaymentMethodReport.cs
         public async Task<IEnumerable<ReportByPaymentMethod>> GenerateByPaymentMethod
             (ReportPaymentTypeQuery reportPaymentTypeQuery)
         {
@@ -228,7 +228,7 @@ namespace Telvidor.Application.Services
             });
         }
 #endif
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.7.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.PaymentsReport.cs
         public async Task<PaymentsPagination> GenerateReportByPayments
             (ReportByPaymentsQuery reportByPaymentsQuery)
         {
@@ -255,7 +255,7 @@ namespace Telvidor.Application.Services
 #endif
 
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.8.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.OrdersPerDay.cs
         /// <summary>
         /// Each day comes from the payment aggregation; a day with debts or personal orders but no
         /// payments is left out of the result.
@@ -522,7 +522,7 @@ namespace Telvidor.Application.Services
         #endregion
 
         #region PreOrder Report
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.9.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.PreOrderOverall.cs
         public async Task<PreOrderOverallDto> GeneratePreOrderOverall(ReportPreOrderQuery reportPreOrderQuery)
         {
             // order payments
@@ -577,7 +577,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.10.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.PreOrderPerTime.cs
         public async Task<IEnumerable<ReportPreOrderPerTimeInterval>> GeneratePreorderOverallPerTime
         (ReportPreOrderPerTimeQuery reportPreOrderPerTimeQuery)
         {
@@ -652,7 +652,7 @@ namespace Telvidor.Application.Services
         #endregion
 
         #region Ingredient History
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.11.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.IngredientMovement.cs
         public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GenerateIngredientMovement(ReportIngredientHistoryQuery reportIngredientHistoryQuery)
         {
             RawSqlPagedQuery _ingredientsPagedQuery;
@@ -863,7 +863,7 @@ namespace Telvidor.Application.Services
 
         #region OrderSummary
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.12.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.DebtReport.cs
         public async Task<PaginationDebtObject<DebtDto>> GenerateDebtReport(ReportDebtQuery reportDebtQuery)
         {
             // The debt filters run in the database, and paging is then done in memory so that the

@@ -17,7 +17,7 @@ namespace Telvidor.Application.Services
 {
     public partial class ReportService : IReportService
     {
-#if false // another version (payment transaction histories, item types of another program); ReportService.18.cs holds GetPrePayments
+#if false // another version (payment transaction histories, item types of another program); ReportService.OverallPayments.cs holds GetPrePayments
         private async Task<(List<PaymentAmountAndType> net, List<PaymentAmountAndType> gross)> GetPrePayments(ReportScope scope)
         {
             var prePaymentsQ = _dbContext.PaymentTransactionHistories
@@ -108,7 +108,7 @@ namespace Telvidor.Application.Services
             return (count, canceledOrders, total);
         }
 
-#if false // another version (payment transaction histories, item types of another program); ReportService.19.cs holds GetTop5SoldProducts
+#if false // another version (payment transaction histories, item types of another program); ReportService.TopSoldProducts.cs holds GetTop5SoldProducts
         private async Task<IEnumerable<ProductCountDto>> GetTop5SoldProducts(ReportScope scope)
         {
             // Counts order lines, not quantities: a product on three lines is counted 3 whatever

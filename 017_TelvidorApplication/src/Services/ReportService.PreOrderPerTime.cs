@@ -84,7 +84,7 @@ namespace Telvidor.Application.Services
 
         #region GetIngredientHistory
 
-#if false // another version of the ingredient history (unit-type table and movement-history function of another program); ReportService.3.cs holds IngredientWarehouseQuery
+#if false // another version of the ingredient history (unit-type table and movement-history function of another program); ReportService.OverallStatsAndCanceledReport.cs holds IngredientWarehouseQuery
         /// <summary>
         /// Each instance is one ingredient and warehouse pair, with the ids of its categories.
         /// </summary>
@@ -99,7 +99,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version of the ingredient history; the contract method is served by ReportService.11.cs
+#if false // another version of the ingredient history; the contract method is served by ReportService.IngredientMovement.cs
         public async Task<PaginationIngredientMovementObject<ReportIngredientHistoryDto>> GetIngredientHistory(ReportIngredientHistoryQuery reportIngredientHistoryQuery)
         {
             // The second from has no join condition, so every ingredient is paired with every

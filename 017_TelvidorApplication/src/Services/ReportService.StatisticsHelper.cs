@@ -17,7 +17,7 @@ namespace Telvidor.Application.Services
 
     public partial class ReportService : IReportService
     {
-#if false // another version of the canceled report (waste report types of another program); see GenerateCanceledReport in ReportService.3.cs
+#if false // another version of the canceled report (waste report types of another program); see GenerateCanceledReport in ReportService.OverallStatsAndCanceledReport.cs
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GetCanceledItemsReportAsync(WasteReportType wasteReportType,
             string searchKeyWord, DateTime beginDate, DateTime? endDate, ApplicationType? applicationType, int take, int skip)
         {

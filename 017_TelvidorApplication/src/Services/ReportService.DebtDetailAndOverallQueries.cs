@@ -65,7 +65,7 @@ namespace Telvidor.Application.Services
             return customers;
         }
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.13.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.AbcXyzReport.cs
         public async Task<IEnumerable<ABCXYZResult>> GenerateABCXYZByProducts(ABCZYZQuery aBCZYZQuery)
         {
             var query = _dbContext.OrderItems.AsQueryable();
@@ -192,7 +192,7 @@ namespace Telvidor.Application.Services
             return "Z";
         }
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.15.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.WorkerReport.cs
         public async Task<WorkerReportModelData> GenerateWorkerReport(WorkerReportQuery request)
         {
             var q = _dbContext.WorkerShifts
@@ -299,7 +299,7 @@ namespace Telvidor.Application.Services
 
         public bool FilterByCreatedDate { get; set; } = false;
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.16.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.OverallReport.cs
         public async Task<ReportOverall> GenerateOverallReport(ReportOverallQuery query)
         {
             var scope = await ResolveScopeAsync(query);
@@ -355,7 +355,7 @@ namespace Telvidor.Application.Services
         
         // ======== SCOPE ========
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.17.cs (GetReportScope)
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.OverallScopeAndTransactions.cs (GetReportScope)
         private async Task<ReportScope> ResolveScopeAsync(ReportOverallQuery q)
         {
             WorkerShift shift = null;
@@ -544,7 +544,7 @@ namespace Telvidor.Application.Services
                                : 0;
         }
 
-#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.17.cs
+#if false // another version of this report (tables/types not in this program); the contract method is served by ReportService.OverallScopeAndTransactions.cs
         private async Task<IEnumerable<TransactionInOverallReport>> GetTransactions(ReportScope scope)
         {
             var allPayments = await BuildOrderPaymentsQuery(scope)
@@ -617,7 +617,7 @@ namespace Telvidor.Application.Services
                        .ToListAsync();
         }
 
-#if false // another version (automatic payment commission of another program); ReportService.18.cs holds CalculateServicePercentage
+#if false // another version (automatic payment commission of another program); ReportService.OverallPayments.cs holds CalculateServicePercentage
         private async Task<decimal> CalculateServicePercentage(ReportScope scope)
         {
             var payments = await BuildOrderPaymentsQuery(scope)
@@ -661,7 +661,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version; ReportService.18.cs holds GetReturnOrderPayments
+#if false // another version; ReportService.OverallPayments.cs holds GetReturnOrderPayments
         private async Task<List<PaymentAmountAndType>> GetReturnOrderPayments(ReportScope scope)
         {
             var q = _dbContext.OrderPayments.AsNoTracking().Where(t => t.Amount < 0);

@@ -33,7 +33,7 @@ namespace Telvidor.Application.Services
             return await result.ToListAsync();
         }
 
-#if false // another version of the canceled report (repositories and order/user fields of another program); see GenerateCanceledReport in ReportService.3.cs
+#if false // another version of the canceled report (repositories and order/user fields of another program); see GenerateCanceledReport in ReportService.OverallStatsAndCanceledReport.cs
         public async Task<PaginationCanceledObject<CanceledItemReportModel>> GetCanceledItemReportPaginated(ReportCanceledQuery query)
         {
             var scope = (ReportScope) query.ScopeFilter;
