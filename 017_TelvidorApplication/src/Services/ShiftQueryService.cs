@@ -28,7 +28,7 @@ namespace Telvidor.Application.Services
             _dbContext = dbContext;
         }
 
-#if false // another version (order-type transactions, state history, shift fields of another program); the contract method is served by ShiftQueryService.3.cs
+#if false // another version (order-type transactions, state history, shift fields of another program); the contract method is served by ShiftQueryService.WorkerShiftList.cs
         public async Task<PaginationWorkerShiftObject<GetWorkerShiftDto>> GetWorkerShifts(DateTime fromDate, DateTime toDate,
             int currentPage, int pageSize)
         {
@@ -199,7 +199,7 @@ namespace Telvidor.Application.Services
         }
 
         // Метод для заполнения статистики по заказам
-#if false // another version (order-type transactions, state history, shift fields of another program); PopulateDebtsPayments in ShiftQueryService.4.cs fills the order figures
+#if false // another version (order-type transactions, state history, shift fields of another program); PopulateDebtsPayments in ShiftQueryService.ShiftTotals.cs fills the order figures
         private async Task PopulateOrderStatsAsync(WorkerShiftDto workerShiftDto)
         {
             // This uses the link by TransactionModelId and WorkerShift model type, not the
@@ -239,7 +239,7 @@ namespace Telvidor.Application.Services
 #endif
 
         // Метод для обработки транзакций и сумм
-#if false // another version (order-type transactions, state history, shift fields of another program); see FetchTotalIncomesAndOutcomesIfNeedAsync in ShiftQueryService.5.cs
+#if false // another version (order-type transactions, state history, shift fields of another program); see FetchTotalIncomesAndOutcomesIfNeedAsync in ShiftQueryService.IncomesAndPayments.cs
         private async Task PopulateTransactionTotalsAsync(WorkerShiftDto workerShiftDto)
         {
             // Сначала получаем все данные и обрабатываем их в памяти
@@ -362,7 +362,7 @@ namespace Telvidor.Application.Services
         }
 
 
-#if false // another version (nullable payment-method type of another program); ShiftQueryService.5.cs FetchAdditionalPaymentDataAsync builds the list
+#if false // another version (nullable payment-method type of another program); ShiftQueryService.IncomesAndPayments.cs FetchAdditionalPaymentDataAsync builds the list
         private async Task<List<PaymentAmountAndType>> CreatePaymentsList(ShiftPaymentRoot paymentRoot)
         {
             // Every group starts as NonCash with an empty title; the real title and type are
@@ -398,7 +398,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version (order-type transactions, state history, shift fields of another program); see FetchCorrectionTransactionsIfNeedAsync in ShiftQueryService.5.cs
+#if false // another version (order-type transactions, state history, shift fields of another program); see FetchCorrectionTransactionsIfNeedAsync in ShiftQueryService.IncomesAndPayments.cs
         private async Task PupulateCorrectionTransactions(WorkerShiftDto workerShiftDto)
         {
             var orderQuery = BuildShiftTransactionQuery(workerShiftDto.Id, false);
@@ -460,7 +460,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version of the shift view (branches, split shift payments, order-type transactions of another program); the contract method is served by ShiftQueryService.7.cs
+#if false // another version of the shift view (branches, split shift payments, order-type transactions of another program); the contract method is served by ShiftQueryService.DetailedShiftData.cs
         public async Task<Result<ShiftOverallResponse>> GetDetailedWorkerShiftData(int shiftId, bool generateItems,
             int currentWorkerId)
         {
@@ -615,7 +615,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version, see above; ShiftQueryService.7.cs has GetShiftServiceItems
+#if false // another version, see above; ShiftQueryService.DetailedShiftData.cs has GetShiftServiceItems
         private async Task<IEnumerable<ShiftServiceItemDto>> GetShiftServiceItems(int shiftId)
         {
             var allItems = new List<ShiftServiceItemDto>();
@@ -679,7 +679,7 @@ namespace Telvidor.Application.Services
         }
 
 
-#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.8.cs holds it
+#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.ServiceAndRemovedItems.cs holds it
         private async Task<IEnumerable<CategoryMin>> GenerateRemovedAndCanceledOrderItemsWorkerShift(int shiftId)
         {
             var groupedTransactions = await _dbContext
@@ -783,7 +783,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.9.cs holds it
+#if false // another version (order-type transactions, state history, shift fields of another program); ShiftQueryService.CancelAmount.cs holds it
         /// <summary>
         /// Rejected order amounts are negated and added to the amounts of non-rejected paged-out
         /// orders. Prepayments and deleted rows are excluded from both sums.

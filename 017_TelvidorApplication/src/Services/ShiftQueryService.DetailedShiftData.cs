@@ -146,7 +146,7 @@ namespace Telvidor.Application.Services
             return Result<ShiftOverallResponse>.CreateSuccess(response);
         }
 
-#if false // another version (service percentage types of another program); ShiftQueryService.8.cs holds GetShiftServiceItems
+#if false // another version (service percentage types of another program); ShiftQueryService.ServiceAndRemovedItems.cs holds GetShiftServiceItems
         public async Task<IEnumerable<ShiftServiceItemDto>> GetShiftServiceItems(int shiftId)
         {
             var data = await _dbContext.Orders

@@ -84,7 +84,7 @@ namespace Telvidor.Application.Services
             return payments;
         }
 
-#if false // another version (per-order correction sums of another program); ShiftQueryService.6.cs LoadWorkerShiftTransactions reads the corrections
+#if false // another version (per-order correction sums of another program); ShiftQueryService.CorrectionTransactions.cs LoadWorkerShiftTransactions reads the corrections
         private async Task FetchCorrectionTransactionsIfNeedAsync(WorkerShiftDto workerShiftDto)
         {
             var ordersIdList = workerShiftDto.Orders.ToArray();
