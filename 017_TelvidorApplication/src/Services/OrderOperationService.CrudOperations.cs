@@ -96,7 +96,7 @@ namespace Telvidor.Application.Services
             return payments;
         }
 
-#if false // another version of the guest move (hall configuration, kitchen printer, print packer, discount provider of another program); nothing calls it, the contract method is served by OrderOperationService.6.cs
+#if false // another version of the guest move (hall configuration, kitchen printer, print packer, discount provider of another program); nothing calls it, the contract method is served by OrderOperationService.GuestMove.cs
         /// <summary>
         /// Moves the dishes of one guest (GuestId) or of several guests (GuestIds) from the source
         /// order to an existing order, to the first live order on the table, or to a newly created

@@ -335,7 +335,7 @@ namespace Telvidor.Application.Services
             return createOrderDto;
         }
 
-#if false // another version of this method (OrderMovingResult, MoveToExistingOrder/MoveToNewOrder are not in this program); the contract is served by OrderOperationService.6.cs
+#if false // another version of this method (OrderMovingResult, MoveToExistingOrder/MoveToNewOrder are not in this program); the contract is served by OrderOperationService.GuestMove.cs
         public async Task<Result<MovingGuestItemsResult>> MoveGuestItemsToAnotherTable(MoveGuestToAnotherTableRequest moveGuestToExistingOrderRequest)
         {
             OrderMovingResult orderMovingResult;

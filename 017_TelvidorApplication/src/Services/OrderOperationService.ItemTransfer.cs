@@ -133,7 +133,7 @@ namespace Telvidor.Application.Services
             return Result.Success;
         }
 
-#if false // second copy of this check (cheque lock only, Result API of another version); OrderOperationService.4.cs holds the one used
+#if false // second copy of this check (cheque lock only, Result API of another version); OrderOperationService.TableSeparationAndHelpers.cs holds the one used
         /// <summary>
         /// Loads an order and fails only when its cheque is printed, the application setting locks
         /// printed orders, and the worker lacks the override permission. An active worker is needed
@@ -164,7 +164,7 @@ namespace Telvidor.Application.Services
         }
 #endif
 
-#if false // another version of the order return (return items, write-off reasons, product cards and kitchen hub of another program); the contract ReturnOrder is served by OrderOperationService.9.cs
+#if false // another version of the order return (return items, write-off reasons, product cards and kitchen hub of another program); the contract ReturnOrder is served by OrderOperationService.OrderReturn.cs
         /// <summary>
         /// Creates a return order from items of an existing order. It reduces or closes the
         /// original lines, adjusts stock when this is a sale, and recalculates both orders.
