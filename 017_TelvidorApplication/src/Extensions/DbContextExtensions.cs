@@ -286,7 +286,7 @@ GROUP BY t.""IngredientId"";", new { ingredientIds = idList });
             return rows.ToDictionary(x => x.IngredientId, x => x.AvgPrice);
         }
 
-#if false // another version of this query (fields of another program) (semi-product ingredient table); DbContextExtensions.4.cs holds it
+#if false // another version of this query (fields of another program) (semi-product ingredient table); DbContextExtensions.RecipePricesAndPrepayments.cs holds it
         public static async Task<IEnumerable<Contract.Models.SemiProductIngredient>> GetEntityRecipeWithAverageSelfPrices(this TelviDorDbContext dbContext, int ingredientId)
         {
             var recipeItems = await dbContext.SemiProductIngredients

@@ -64,7 +64,7 @@ namespace Telvidor.Application.Extensions
             }
         }
 
-#if false // another version of this query (fields of another program) (prepayment data type of another program); DbContextExtensions.5.cs has ToPaymentData
+#if false // another version of this query (fields of another program) (prepayment data type of another program); DbContextExtensions.PaymentData.cs has ToPaymentData
         public static async Task<IEnumerable<IPaymentData>> WithPaymentAsync(this TelviDorDbContext dbContext, IEnumerable<OrderPayment> orderPayments)
         {
             // The orderPayments sequence is enumerated three times here, so it should be a

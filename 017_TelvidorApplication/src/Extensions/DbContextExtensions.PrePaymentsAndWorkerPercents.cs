@@ -24,7 +24,7 @@ namespace Telvidor.Application.Extensions
             return closingShiftCat;
         }
 
-#if false // another version of this query (fields of another program); DbContextExtensions.4.cs holds it
+#if false // another version of this query (fields of another program); DbContextExtensions.RecipePricesAndPrepayments.cs holds it
         public static async ValueTask<List<PreOrderPrePaymentGetDto>> GetOrderPreorderPrepayments(this TelviDorDbContext dbContext, int orderId)
         {
             // Throws when the order has no undeleted pre-order.
@@ -126,7 +126,7 @@ namespace Telvidor.Application.Extensions
             }
         }
 
-#if false // another version of this query (fields of another program); DbContextExtensions.5.cs holds it
+#if false // another version of this query (fields of another program); DbContextExtensions.PaymentData.cs holds it
         public static async Task<IEnumerable<IPaymentData>> ToPaymentData(this TelviDorDbContext dbContext, IEnumerable<OrderPayment> orderPayments)
         {
             var paymentMethodIds = orderPayments
@@ -225,7 +225,7 @@ namespace Telvidor.Application.Extensions
                     && !z.AwaitingEmptyTable);
         }
 
-#if false // another version of this query (fields of another program); DbContextExtensions.6.cs holds it
+#if false // another version of this query (fields of another program); DbContextExtensions.ShiftPaymentTotals.cs holds it
         public static async Task<ShiftPaymentRoot> GetShiftPaymentTotals(
             this TelviDorDbContext dbContext,
             int shiftId

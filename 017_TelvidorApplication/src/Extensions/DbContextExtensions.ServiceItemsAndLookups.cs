@@ -59,7 +59,7 @@ namespace Telvidor.Application.Extensions
                 }).FirstOrDefaultAsync();
         }
 
-#if false // another version (schedule services and time-span schedules of another program); DbContextExtensions.7.cs holds GetRateSchedule
+#if false // another version (schedule services and time-span schedules of another program); DbContextExtensions.WorkerBonusAndRateSchedule.cs holds GetRateSchedule
         public static async Task<IRateSchedule> GetRateSchedule(this TelviDorDbContext dbContext, int serviceId)
         {
             var schedule = await dbContext.ScheduleServices.Where(service => service.ServicesId == serviceId)

@@ -54,7 +54,7 @@ namespace Telvidor.Application.Extensions
             return result;
         }
 
-#if false // another version of this query (fields of another program); DbContextExtensions.6.cs has GetShiftPaymentTotals
+#if false // another version of this query (fields of another program); DbContextExtensions.ShiftPaymentTotals.cs has GetShiftPaymentTotals
         /// <summary>
         /// Получение остатка денег в кассе для смены
         /// </summary>
