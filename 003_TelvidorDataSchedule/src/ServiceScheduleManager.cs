@@ -224,10 +224,10 @@ namespace Telvidor.Data.Schedule
                             DateTime endedAt = new DateTime(lastStartedAt.Year, lastStartedAt.Month, lastStartedAt.Day, lastStartedAt.Hour, 0, 0);
                             CurrentInterval.EndedAt = endedAt;
 
-                            CustomOrderServiceItemIntervalData mall =
+                            CustomOrderServiceItemIntervalData newInterval =
                                 new CustomOrderServiceItemIntervalData(0, endedAt, null,
                                     rateSchedule.Price, rateSchedule.TariffTitle, rateSchedule.TariffId, RateSchedule.TimingStep, null);
-                            AddIntervalInner(mall);
+                            AddIntervalInner(newInterval);
                         }
 
                     }
@@ -311,15 +311,15 @@ namespace Telvidor.Data.Schedule
 
             TimeSpan totalElapsedFromEnded = TimeSpan.FromTicks(Intervals.Where(t => t.EndedAt.HasValue).Sum(t => t.ElapsedTime.Ticks));
             // Time of the limit still left after closed intervals.
-            TimeSpan tallaBlind = timeLimit - totalElapsedFromEnded;
+            TimeSpan timeLeft = timeLimit - totalElapsedFromEnded;
 
             if (CurrentInterval == null || CurrentInterval.StartedAt == DateTime.MinValue)
             {
                 // Not started yet: the remainder counts from now.
-                return _scheduleDateTime.Now.AddMinutes(tallaBlind.TotalMinutes);
+                return _scheduleDateTime.Now.AddMinutes(timeLeft.TotalMinutes);
             }
 
-            if (tallaBlind < TimeSpan.Zero)
+            if (timeLeft < TimeSpan.Zero)
             {
                 throw new ArgumentException("Timelimit меньше чем пройденное законченное время");
             }
@@ -333,7 +333,7 @@ namespace Telvidor.Data.Schedule
             {
                 // Running: the remainder counts from the open interval's start, e.g. 60 min left,
                 // started 14:10 gives 15:10.
-                return CurrentInterval.StartedAt.AddMinutes(tallaBlind.TotalMinutes);
+                return CurrentInterval.StartedAt.AddMinutes(timeLeft.TotalMinutes);
             }
             throw new ArgumentException($"Невозможно посчитать время окончания timilit так как не существует текущего интервала CurrentInterval={CurrentInterval.Id}");
 
