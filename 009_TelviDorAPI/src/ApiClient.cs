@@ -322,9 +322,7 @@ namespace TelviDor.API
 
         public Task<bool> DeleteUnitType(UnitType model)
         {
-            // The cast to BaseEntity selects the Id declared there, which matters if UnitType
-            // hides Id with its own member.
-            return base.DeleteRequestAsync($"UnitType/{((BaseEntity)model).Id}/");
+            return base.DeleteRequestAsync($"UnitType/{model.Id}/");
         }
 
         public Task<Result> UpdateUnitType(UnitType model)
@@ -791,9 +789,8 @@ namespace TelviDor.API
 
         public Task<Result> UpdateWarehouse(Warehouse warehouse)
         {
-            // The warehouse id comes from the cast to BaseEntity and is placed in the route as
-            // well as the body.
-            return PutRequestAsync<Result, Warehouse>($"warehouse/{((BaseEntity)warehouse).Id}", warehouse);
+            // The warehouse id is placed in the route as well as the body.
+            return PutRequestAsync<Result, Warehouse>($"warehouse/{warehouse.Id}", warehouse);
         }
 
         public Task<Result> DeleteWarehouse(int id)

@@ -63,7 +63,7 @@ namespace TelviDor.WPF.ViewModels
         protected override async Task Initialize()
         {
             // With no selection the report is requested with worker id 0.
-            var workerId = SelectedWorker is null ? 0 : ((BaseEntity)SelectedWorker).Id;
+            var workerId = SelectedWorker is null ? 0 : SelectedWorker.Id;
             // This report has no paging, so the whole result set is loaded at once.
             var dto = await _reportApiService.GetProductCoefficientReport(DateTimeFilter.FromDate, DateTimeFilter.ToDate, workerId);
 
