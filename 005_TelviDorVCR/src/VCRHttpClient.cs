@@ -65,19 +65,19 @@ namespace TelviDor.VCR
             catch (HttpRequestException e)
             {
                 return EvnovikVCRResult<T>.Fail(
-                    1000,
+                    EvnovikVCRError.HttpError,
                     $"Ошибка сети: {e.Message}");
             }
             catch (TaskCanceledException)
             {
                 return EvnovikVCRResult<T>.Fail(
-                    1000,
+                    EvnovikVCRError.HttpError,
                     "Превышено время ожидания ответа от ФМ");
             }
             catch (Exception e)
             {
                 return EvnovikVCRResult<T>.Fail(
-                    1004,
+                    EvnovikVCRError.UnknownError,
                     $"Неизвестная ошибка: {e.Message}");
             }
         }
@@ -89,7 +89,7 @@ namespace TelviDor.VCR
             if (response.StatusCode == HttpStatusCode.InternalServerError)
             {
                 return EvnovikVCRResult<T>.Fail(
-                    1004,
+                    EvnovikVCRError.UnknownError,
                     $"Что то пошло не так");
             }
             
@@ -105,7 +105,7 @@ namespace TelviDor.VCR
             catch (JsonException e)
             {
                 return EvnovikVCRResult<T>.Fail(
-                    1001,
+                    EvnovikVCRError.JsonError,
                     $"Ошибка парсинга JSON: {e.Message}");
             }
         }
