@@ -147,9 +147,9 @@ namespace TelviDor.WPF.ViewModels
                     .Sum(x => x.Count);
 
                 var price = product.Price;
-                // decimal(-1,-1,-1,true,0) is decimal.MinValue. Here it acts as a marker for
-                // "remainder not tracked", and other code compares against exactly this value.
-                var remainder = new decimal(-1, -1, -1, true, 0);
+                // decimal.MinValue here acts as a marker for "remainder not tracked", and other
+                // code compares against exactly this value.
+                var remainder = decimal.MinValue;
                 var prod = new ProductViewModel(product.Id, product.Title, price, 0,
                     string.Empty, string.Empty, string.Empty, product.UseLabel)
                 {
@@ -277,13 +277,13 @@ namespace TelviDor.WPF.ViewModels
                    .Where(x => x.Id == _selectedProductForChangeCount.Id)
                        .Sum(x => x.Count);
 
-                    var remainder = new decimal(-1, -1, -1, true, 0);
+                    var remainder = decimal.MinValue;
                     var totalInPopup = (double)model.Value.Total;
                     var countFromGrid = _selectedProductForChangeCount.Count;
                     // The new order-wide quantity for this product. For example, 5 already
                     // ordered, 2 in the edited row and 4 typed in the popup give 5 - 2 + 4 = 7.
                     var totalOrders = totalAlreadyOrders - countFromGrid + totalInPopup;
-                    if (remainder != new decimal(-1, -1, -1, true, 0) && totalOrders > (double)remainder)
+                    if (remainder != decimal.MinValue && totalOrders > (double)remainder)
                     {
                         return;
                     }
@@ -339,7 +339,7 @@ namespace TelviDor.WPF.ViewModels
                             product.Count = (double)totalCurrentOrders;
                             // The remainder is updated only when stock is tracked, that is, when
                             // it is not the MinValue marker.
-                            if (product.InitialRemainder != new decimal(-1, -1, -1, true, 0))
+                            if (product.InitialRemainder != decimal.MinValue)
                             {
                                 product.RemainderInWarehouse = product.InitialRemainder - totalCurrentOrders;
                             }
