@@ -66,10 +66,9 @@ namespace TelviDor.WPF.ViewModels
         {
             // The last argument is false here and true for export, so the page view and the
             // spreadsheet ask the same endpoint in two modes.
-            var response = await _reportApiService.GetCanceledOrderItemsAndOrders(DateTimeFilter.FromDate, DateTimeFilter.ToDate, PaginationHelper.CurrentPage, PaginationHelper.ItemsPerPage, SearchingString, false);
+            var paginationObject = await _reportApiService.GetCanceledOrderItemsAndOrders(DateTimeFilter.FromDate, DateTimeFilter.ToDate, PaginationHelper.CurrentPage, PaginationHelper.ItemsPerPage, SearchingString, false);
 
 
-            var paginationObject = response;
             // With no response the totals, rows and page count from the previous load stay on
             // screen.
             if (paginationObject == null)

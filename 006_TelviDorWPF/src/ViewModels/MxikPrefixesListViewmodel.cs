@@ -47,8 +47,7 @@ namespace TelviDor.WPF.ViewModels
         }
         public async Task Load()
         {
-            var prefixs = await _apiClient.GetMxikPrefix();
-            var data = prefixs;
+            var data = await _apiClient.GetMxikPrefix();
             // A null result leaves the current list unchanged rather than emptying it.
             if (data != null)
             {

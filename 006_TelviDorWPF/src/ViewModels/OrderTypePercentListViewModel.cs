@@ -56,11 +56,10 @@ namespace TelviDor.WPF.ViewModels
         public async Task Initialize()
         {
             var result = await _orderTypePercentApiService.GetList();
-            var _Collection = result;
             // Marshals to the UI thread because the await may resume elsewhere.
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                Collection = new ObservableCollection<Domain.Entities.OrderTypePercent>(_Collection);
+                Collection = new ObservableCollection<Domain.Entities.OrderTypePercent>(result);
             });
         }
     }
