@@ -102,13 +102,13 @@ namespace Telvidor.Printing.Services
             {
                 // Take-away and eat-in lines for the same printer go on separate tickets, so the
                 // take-away mark in the header applies to every line.
-                var todayInGroup = g.ToList().GroupBy(f => f.IsTakeAway);
-                foreach (var ae in todayInGroup)
+                var takeAwayGroups = g.ToList().GroupBy(f => f.IsTakeAway);
+                foreach (var takeAwayGroup in takeAwayGroups)
                 {
                     var kitchenPrintModel = new KitchenPrintModel()
                     {
                         WorkerMadeOperationName = model.WorkerMadeOperationName,
-                        Models = ae.ToList(),
+                        Models = takeAwayGroup.ToList(),
                         Created = model.Created,
                         OrderNumber = model.OrderNumber,
                         OrderType = model.OrderType,
@@ -121,13 +121,13 @@ namespace Telvidor.Printing.Services
                     // zero quantity therefore lands with the cancelled group.
                     if (SplitCanceledCheque)
                     {
-                        var todayInDecimal = kitchenPrintModel.Models.ToList().GroupBy(x => x.CountOrTotal > decimal.Zero);
-                        foreach (var ah in todayInDecimal)
+                        var canceledSplitGroups = kitchenPrintModel.Models.ToList().GroupBy(x => x.CountOrTotal > decimal.Zero);
+                        foreach (var canceledSplitGroup in canceledSplitGroups)
                         {
                             // The same model instance is reused and Models is replaced before each
                             // PrintInner, which is safe only because printing finishes
                             // synchronously inside PrintInner.
-                            kitchenPrintModel.Models = ah.ToList();
+                            kitchenPrintModel.Models = canceledSplitGroup.ToList();
                             PrintInner(kitchenPrintModel);
                         }
 
