@@ -40,20 +40,20 @@ namespace TelviDor.WPF.ViewModels
         {
             try
             {
-                var numberStyles = CultureInfo.InvariantCulture;
+                var cultureInfo = CultureInfo.InvariantCulture;
                 // Commas as group separators with dot decimals pick en-US; the reverse pattern
                 // picks de-DE; anything else stays invariant.
                 if (Regex.IsMatch(PhoneNumber, @"^(:?[\d,]+\.)*\d+$"))
                 {
-                    numberStyles = new CultureInfo("en-US");
+                    cultureInfo = new CultureInfo("en-US");
                 }
                 else if (Regex.IsMatch(PhoneNumber, @"^(:?[\d.]+,)*\d+$"))
                 {
-                    numberStyles = new CultureInfo("de-DE");
+                    cultureInfo = new CultureInfo("de-DE");
                 }
                 // The parse result is discarded, so confirmation never depends on the text being
                 // numeric; only an exception leads to cancel.
-                decimal.TryParse(PhoneNumber?.Replace(" ", ""), NumberStyles.Number, numberStyles, out var _);
+                decimal.TryParse(PhoneNumber?.Replace(" ", ""), NumberStyles.Number, cultureInfo, out var _);
                 // Returns the raw text, spaces included.
                 CloseDialogOnSuccess(PhoneNumber);
             }
