@@ -306,8 +306,8 @@ namespace TelviDor.WPF.ViewModels
 
                 if (exited == null)
                 {
-                    var newOrder = NumerationModel<MovementItemViewModel>.Create(m, Items.Count + 1);
-                    Items.Add(newOrder);
+                    var numerationModel = NumerationModel<MovementItemViewModel>.Create(m, Items.Count + 1);
+                    Items.Add(numerationModel);
                 }
                 else exited.Entity.Count += EditableCount;
                 #endregion
