@@ -51,13 +51,13 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
         }
     }
 
-    public IEnumerable<int> ProductGroupIds => (IEnumerable<int>) this._productGroupIds;
+    public IEnumerable<int> ProductGroupIds => this._productGroupIds;
 
-    public IEnumerable<int> ProductIds => (IEnumerable<int>) this._productIds;
+    public IEnumerable<int> ProductIds => this._productIds;
 
-    public IEnumerable<int> PrintedProductIds => (IEnumerable<int>) this._printedProductIds;
+    public IEnumerable<int> PrintedProductIds => this._printedProductIds;
 
-    public IEnumerable<ComboProduct> ComboProducts => (IEnumerable<ComboProduct>) this._comboProducts;
+    public IEnumerable<ComboProduct> ComboProducts => this._comboProducts;
 
     public DelegateCommand SelectProductGroupCommand { get; set; }
 
@@ -106,13 +106,13 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       IEnumerable<int> source = this._applicationSettingService.ApplicationSetting.PrintedProductIds;
       IEnumerable<ComboProduct> comboProducts = this._applicationSettingService.ApplicationSetting.ComboProducts;
       if (enumerable1 == null)
-        enumerable1 = (IEnumerable<int>) Enumerable.Empty<int>();
+        enumerable1 = Enumerable.Empty<int>();
       if (enumerable2 == null)
-        enumerable2 = (IEnumerable<int>) Enumerable.Empty<int>();
+        enumerable2 = Enumerable.Empty<int>();
       if (source == null)
-        source = (IEnumerable<int>) Enumerable.Empty<int>();
+        source = Enumerable.Empty<int>();
       if (comboProducts == null)
-        comboProducts = (IEnumerable<ComboProduct>) Enumerable.Empty<ComboProduct>();
+        comboProducts = Enumerable.Empty<ComboProduct>();
       this._productGroupIds = new List<int>(enumerable1);
       this._productIds = new List<int>(enumerable2);
       this._printedProductIds = new List<int>(source);
@@ -134,8 +134,8 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       if (!request.IsCanceled)
         return;
-      OrderedProduct existed = this.Orders.FirstOrDefault<OrderedProduct>((Func<OrderedProduct, bool>) (x => x.OrderId == request.OrderId));
-      Application.Current.Dispatcher.Invoke((Action) (() =>
+      OrderedProduct existed = this.Orders.FirstOrDefault<OrderedProduct>(x => x.OrderId == request.OrderId);
+      Application.Current.Dispatcher.Invoke(() =>
       {
         lock (this._orderLock)
         {
@@ -143,7 +143,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             return;
           this.Orders.Remove(existed);
         }
-      }));
+      });
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
         return;
       IEnumerable<int> print = this._applicationSettingService.ApplicationSetting.PrintedProductIds;
       if (print == null)
-        print = (IEnumerable<int>) Enumerable.Empty<int>();
+        print = Enumerable.Empty<int>();
       string[] addresses = this._applicationSettingService.ApplicationSetting.BarCodePrinterAddress.Split(' ');
       string ipaddress = addresses[0];
       string printerName = addresses[1];
@@ -171,7 +171,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
         List<TelviDor.Shared.DTO.OrderItemBarCodeModel> barCodes = new List<TelviDor.Shared.DTO.OrderItemBarCodeModel>();
         foreach (OrderedProductItem item in order.OrderItems)
         {
-          if (print.Any<int>((Func<int, bool>) (z => z == item.ProductId)))
+          if (print.Any<int>(z => z == item.ProductId))
             barCodes.Add(new TelviDor.Shared.DTO.OrderItemBarCodeModel()
             {
               Count = item.Count,
@@ -181,11 +181,11 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             });
         }
         if (ModelExtensions.GetLocalIpAddress() == ipaddress)
-          this._printService.PrintBarCodes(printerName, (IEnumerable<TelviDor.Shared.DTO.OrderItemBarCodeModel>) barCodes);
+          this._printService.PrintBarCodes(printerName, barCodes);
         else
           await this._printApiService.PrintBarCode(new TelviDor.Shared.Request.BarCodeRequest()
           {
-            Items = (IEnumerable<TelviDor.Shared.DTO.OrderItemBarCodeModel>) barCodes,
+            Items = barCodes,
             BarCodeAddress = this._applicationSettingService.ApplicationSetting.BarCodePrinterAddress,
             OrderNumber = order.OrderNumber
           });
@@ -206,10 +206,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     /// </summary>
     private void HandleWhenOrderCreated(TelviDor.Shared.DTO.OrderedProductDto orderedProductDto)
     {
-      IEnumerable<OrderedProductItem> source = this.PrepareItems((IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto>) orderedProductDto.OrderItems);
+      IEnumerable<OrderedProductItem> source = this.PrepareItems(orderedProductDto.OrderItems);
       if (!source.Any<OrderedProductItem>())
         return;
-      Application.Current.Dispatcher.Invoke((Action) (() =>
+      Application.Current.Dispatcher.Invoke(() =>
       {
         lock (this._orderLock)
           this.Orders.Add(new OrderedProduct()
@@ -226,7 +226,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
           TableNumber = orderedProductDto.TableNumber,
           GroupNumber = source.First<OrderedProductItem>().GroupNumber
         });
-      }));
+      });
     }
 
     /// <summary>
@@ -240,10 +240,10 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
       // newCreatedOrderItems is lazy over the lazy PrepareItems. Any, the collection constructor
       // and First each re-enumerate it, so GroupNumber comes from a freshly built item and not
       // from one placed in the card.
-      IEnumerable<OrderedProductItem> newCreatedOrderItems = changedItems.Where<OrderedProductItem>((Func<OrderedProductItem, bool>) (x => x.Count > 0.0)).Select<OrderedProductItem, OrderedProductItem>((Func<OrderedProductItem, OrderedProductItem>) (x => x));
+      IEnumerable<OrderedProductItem> newCreatedOrderItems = changedItems.Where<OrderedProductItem>(x => x.Count > 0.0).Select<OrderedProductItem, OrderedProductItem>(x => x);
       if (newCreatedOrderItems.Any<OrderedProductItem>())
       {
-        Application.Current.Dispatcher.Invoke((Action) (() =>
+        Application.Current.Dispatcher.Invoke(() =>
         {
           lock (this._orderLock)
             this.Orders.Add(new OrderedProduct()
@@ -260,26 +260,26 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             TableNumber = orderedProductDto.TableNumber,
             GroupNumber = newCreatedOrderItems.First<OrderedProductItem>().GroupNumber
           });
-        }));
+        });
       }
       // ToList is needed here. The removal loop edits the Count of these items and drops them from
       // this list, and a lazy query would rebuild them on every access.
-      List<OrderedProductItem> removedOrderItems = changedItems.Where<OrderedProductItem>((Func<OrderedProductItem, bool>) (x => x.Count < 0.0)).Select<OrderedProductItem, OrderedProductItem>((Func<OrderedProductItem, OrderedProductItem>) (x => x)).ToList<OrderedProductItem>();
+      List<OrderedProductItem> removedOrderItems = changedItems.Where<OrderedProductItem>(x => x.Count < 0.0).Select<OrderedProductItem, OrderedProductItem>(x => x).ToList<OrderedProductItem>();
       if (!removedOrderItems.Any<OrderedProductItem>())
         return;
-      IEnumerable<OrderedProduct> source1 = this.Orders.Where<OrderedProduct>((Func<OrderedProduct, bool>) (x => x.OrderId == orderedProductDto.OrderId));
+      IEnumerable<OrderedProduct> source1 = this.Orders.Where<OrderedProduct>(x => x.OrderId == orderedProductDto.OrderId);
       // Cards with the highest group number are handled first. The newest additions therefore give
       // up quantity before older ones.
-      foreach (OrderedProduct order in source1.OrderByDescending<OrderedProduct, int>((Func<OrderedProduct, int>) (x => x.GroupNumber)))
+      foreach (OrderedProduct order in source1.OrderByDescending<OrderedProduct, int>(x => x.GroupNumber))
       {
         List<OrderedProductItem> removedItems = new List<OrderedProductItem>();
-        Application.Current.Dispatcher.Invoke((Action) (() =>
+        Application.Current.Dispatcher.Invoke(() =>
         {
           lock (this._orderLock)
           {
             foreach (OrderedProductItem item in order.OrderItems)
             {
-              OrderedProductItem removedOrderItem = removedOrderItems.FirstOrDefault<OrderedProductItem>((Func<OrderedProductItem, bool>) (x => x.ProductId == item.ProductId));
+              OrderedProductItem removedOrderItem = removedOrderItems.FirstOrDefault<OrderedProductItem>(x => x.ProductId == item.ProductId);
               if (removedOrderItem == null)
                 continue;
               double removedCount = Math.Abs(removedOrderItem.Count);
@@ -308,7 +308,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
             if (!order.OrderItems.Any<OrderedProductItem>())
               this.Orders.Remove(order);
           }
-        }));
+        });
       }
     }
 
@@ -319,17 +319,17 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     /// </summary>
     private void ExecuteMakeReadyCommand(OrderedProduct order)
     {
-      Task.Run<TelviDor.Shared.Responses.Result>((Func<Task<TelviDor.Shared.Responses.Result>>) (async () =>
+      Task.Run<TelviDor.Shared.Responses.Result>(async () =>
       {
         if (!order.IsPersonalWorkerOrder)
-          return await this._orderApiService.MakeOrderItemsReadyStatus(order.OrderItems.Select<OrderedProductItem, int>((Func<OrderedProductItem, int>) (x => x.OrderItemId)).Distinct<int>());
-        return await this._personalOrderApiService.MakeOrderItemsReadyStatus(order.OrderItems.Select<OrderedProductItem, int>((Func<OrderedProductItem, int>) (x => x.OrderItemId)).Distinct<int>());
-      })).ContinueWith((Action<Task<TelviDor.Shared.Responses.Result>>) (t =>
+          return await this._orderApiService.MakeOrderItemsReadyStatus(order.OrderItems.Select<OrderedProductItem, int>(x => x.OrderItemId).Distinct<int>());
+        return await this._personalOrderApiService.MakeOrderItemsReadyStatus(order.OrderItems.Select<OrderedProductItem, int>(x => x.OrderItemId).Distinct<int>());
+      }).ContinueWith(t =>
       {
         if (!t.Result.IsSuccess)
           return;
         Application.Current.Dispatcher.Invoke((Action) (() => this.Orders.Remove(order)));
-      }));
+      });
     }
 
     private void ExecuteSelectProductGroupsCommand()
@@ -339,19 +339,19 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
 
     private void ExecuteSelectProductGroupCommand()
     {
-      IEnumerable<Product> list = this.ProductIds.Select<int, Product>((Func<int, Product>) (x => new Product()
+      IEnumerable<Product> list = this.ProductIds.Select<int, Product>(x => new Product()
       {
         Id = x
-      }));
+      });
       this._dialogNavigationService.ShowDialog<SelectMultipleProductsListViewModel, IEnumerable<Product>>(list, new Action<ModelDialogParameter<IEnumerable<Product>>>(this.ProductSelected));
     }
 
     private void ExecuteSelectNonPrintProductCommand()
     {
-      IEnumerable<Product> list = this.PrintedProductIds.Select<int, Product>((Func<int, Product>) (x => new Product()
+      IEnumerable<Product> list = this.PrintedProductIds.Select<int, Product>(x => new Product()
       {
         Id = x
-      }));
+      });
       this._dialogNavigationService.ShowDialog<SelectMultipleProductsListViewModel, IEnumerable<Product>>(list, new Action<ModelDialogParameter<IEnumerable<Product>>>(this.PrintedProductSelected));
     }
 
@@ -368,22 +368,22 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       if (!model.IsSuccess)
         return;
-      Task.Run((Func<Task>) (async () =>
+      Task.Run(async () =>
       {
         ComboProduct combo = model.Value.FirstOrDefault<ComboProduct>();
-        ComboProduct comboProduct = this._comboProducts.FirstOrDefault<ComboProduct>((Func<ComboProduct, bool>) (x => x.ComboProductId == combo.ComboProductId));
+        ComboProduct comboProduct = this._comboProducts.FirstOrDefault<ComboProduct>(x => x.ComboProductId == combo.ComboProductId);
         if (comboProduct != null)
           this._comboProducts.Remove(comboProduct);
         if (!combo.InnerProducts.Any<CountableProduct>())
         {
-          ComboProduct toRemove = this._comboProducts.FirstOrDefault<ComboProduct>((Func<ComboProduct, bool>) (x => x.ComboProductId == combo.ComboProductId));
+          ComboProduct toRemove = this._comboProducts.FirstOrDefault<ComboProduct>(x => x.ComboProductId == combo.ComboProductId);
           this._comboProducts.Remove(toRemove);
         }
         else
           this._comboProducts.Add(combo);
         this._applicationSettingService.ApplicationSetting.ComboProducts = this._comboProducts;
         await this._applicationSettingService.UpdateApplicationSetting();
-      }));
+      });
     }
 
     /// <summary>
@@ -394,14 +394,14 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       if (!model.IsSuccess)
         return;
-      Task.Run((Func<Task>) (async () =>
+      Task.Run(async () =>
       {
-        List<int> printedProductsIds = new List<int>(model.Value.Select<Product, int>((Func<Product, int>) (z => z.Id)));
+        List<int> printedProductsIds = new List<int>(model.Value.Select<Product, int>(z => z.Id));
         this._printedProductIds = printedProductsIds;
         await this.LoadData();
         this._applicationSettingService.ApplicationSetting.PrintedProductIds = printedProductsIds;
         await this._applicationSettingService.UpdateApplicationSetting();
-      }));
+      });
     }
 
     /// <summary>
@@ -412,14 +412,14 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       if (!model.IsSuccess)
         return;
-      Task.Run((Func<Task>) (async () =>
+      Task.Run(async () =>
       {
-        List<int> productIds = new List<int>(model.Value.Select<Product, int>((Func<Product, int>) (z => z.Id)));
+        List<int> productIds = new List<int>(model.Value.Select<Product, int>(z => z.Id));
         this._productIds = productIds;
         await this.LoadData();
         this._applicationSettingService.ApplicationSetting.ProductIds = productIds;
         await this._applicationSettingService.UpdateApplicationSetting();
-      }));
+      });
     }
 
     /// <summary>
@@ -429,14 +429,14 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       if (!model.IsSuccess)
         return;
-      Task.Run((Func<Task>) (async () =>
+      Task.Run(async () =>
       {
         List<int> productGroupIds = new List<int>(model.Value);
         this._productGroupIds = productGroupIds;
         await this.LoadData();
         this._applicationSettingService.ApplicationSetting.ProductGroupIds = productGroupIds;
         await this._applicationSettingService.UpdateApplicationSetting();
-      }));
+      });
     }
 
     /// <summary>
@@ -446,7 +446,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     public async Task LoadData()
     {
       OrderedProductsListViewModelBase productsListViewModelBase = this;
-      IEnumerable<TelviDor.Shared.DTO.OrderedProductDto> result = await productsListViewModelBase._orderApiService.GetOrderedProductDtos(productsListViewModelBase.ProductGroupIds, productsListViewModelBase.ProductIds.Concat<int>(productsListViewModelBase.ComboProducts.Select<ComboProduct, int>((Func<ComboProduct, int>) (z => z.ComboProductId))));
+      IEnumerable<TelviDor.Shared.DTO.OrderedProductDto> result = await productsListViewModelBase._orderApiService.GetOrderedProductDtos(productsListViewModelBase.ProductGroupIds, productsListViewModelBase.ProductIds.Concat<int>(productsListViewModelBase.ComboProducts.Select<ComboProduct, int>(z => z.ComboProductId)));
       productsListViewModelBase._productImages = await productsListViewModelBase._productApiService.GetProductImages();
       productsListViewModelBase.IntializeData(result);
     }
@@ -458,7 +458,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     /// </summary>
     public void IntializeData(IEnumerable<TelviDor.Shared.DTO.OrderedProductDto> orders)
     {
-      Application.Current.Dispatcher.Invoke((Action) (() =>
+      Application.Current.Dispatcher.Invoke(() =>
       {
         OrderedProductsListViewModelBase productsListViewModelBase = this;
         ObservableCollection<OrderedProduct> orders1 = productsListViewModelBase.Orders;
@@ -466,12 +466,12 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
           orders1.Clear();
         foreach (TelviDor.Shared.DTO.OrderedProductDto order in orders)
         {
-          foreach (IGrouping<int, OrderedProductItem> grouping in this.PrepareItems((IEnumerable<TelviDor.Shared.DTO.OrderedProductItemDto>) order.OrderItems).GroupBy<OrderedProductItem, int>((Func<OrderedProductItem, int>) (x => x.GroupNumber)))
+          foreach (IGrouping<int, OrderedProductItem> grouping in this.PrepareItems(order.OrderItems).GroupBy<OrderedProductItem, int>(x => x.GroupNumber))
           {
             OrderedProductItem first = grouping.First<OrderedProductItem>();
             // For a combo, first.OrderItemId is the combo's own item id, so the lookup still finds
             // a DTO.
-            TelviDor.Shared.DTO.OrderedProductItemDto itemDto = order.OrderItems.First<TelviDor.Shared.DTO.OrderedProductItemDto>((Func<TelviDor.Shared.DTO.OrderedProductItemDto, bool>) (x => x.OrderItemId == first.OrderItemId));
+            TelviDor.Shared.DTO.OrderedProductItemDto itemDto = order.OrderItems.First<TelviDor.Shared.DTO.OrderedProductItemDto>(x => x.OrderItemId == first.OrderItemId);
             OrderedProduct orderedProduct = new OrderedProduct()
             {
               Created = itemDto.Created,
@@ -483,7 +483,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
               OrderType = order.OrderType,
               TableNumber = order.TableNumber,
               GroupNumber = grouping.Key,
-              OrderItems = grouping.Select<OrderedProductItem, OrderedProductItem>((Func<OrderedProductItem, OrderedProductItem>) (x => new OrderedProductItem()
+              OrderItems = grouping.Select<OrderedProductItem, OrderedProductItem>(x => new OrderedProductItem()
               {
                 Count = x.Count,
                 ProductId = x.ProductId,
@@ -492,13 +492,13 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
                 IsReady = x.IsReady,
                 OrderItemId = x.OrderItemId,
                 ProductTitle = x.ProductTitle
-              })).ToObservableCollection<OrderedProductItem>()
+              }).ToObservableCollection<OrderedProductItem>()
             };
             if (orderedProduct.OrderItems.Any<OrderedProductItem>())
               productsListViewModelBase.Orders.Add(orderedProduct);
           }
         }
-      }));
+      });
     }
 
     /// <summary>
@@ -512,16 +512,16 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
     {
       foreach (TelviDor.Shared.DTO.OrderedProductItemDto item in orderItems)
       {
-        bool inProductGroups = this._productGroupIds.Any<int>((Func<int, bool>) (z =>
+        bool inProductGroups = this._productGroupIds.Any<int>(z =>
         {
           int? productGroupId = item.ProductGroupId;
           return productGroupId.HasValue && z == productGroupId.GetValueOrDefault();
-        }));
-        bool inProducts = this._productIds.Any<int>((Func<int, bool>) (z => z == item.ProductId));
-        ComboProduct comboProduct = this._comboProducts.FirstOrDefault<ComboProduct>((Func<ComboProduct, bool>) (z => z.ComboProductId == item.ProductId));
+        });
+        bool inProducts = this._productIds.Any<int>(z => z == item.ProductId);
+        ComboProduct comboProduct = this._comboProducts.FirstOrDefault<ComboProduct>(z => z.ComboProductId == item.ProductId);
         if (inProductGroups || inProducts)
         {
-          ProductPhoto productPhoto1 = this._productImages.FirstOrDefault<ProductPhoto>((Func<ProductPhoto, bool>) (x => x.ProductId == item.ProductId));
+          ProductPhoto productPhoto1 = this._productImages.FirstOrDefault<ProductPhoto>(x => x.ProductId == item.ProductId);
           item.HasImage = productPhoto1 != null;
           item.Image = productPhoto1?.PhotoPath;
           yield return new OrderedProductItem()
@@ -543,7 +543,7 @@ public abstract class OrderedProductsListViewModelBase : ViewModelBase
         {
           foreach (CountableProduct innerProduct in comboProduct.InnerProducts)
           {
-            ProductPhoto productPhoto = this._productImages.FirstOrDefault<ProductPhoto>((Func<ProductPhoto, bool>) (x => x.ProductId == innerProduct.Id));
+            ProductPhoto productPhoto = this._productImages.FirstOrDefault<ProductPhoto>(x => x.ProductId == innerProduct.Id);
             // This overwrites HasImage and Image on the incoming DTO for each inner product. After
             // the loop the DTO holds the last inner product's photo.
             item.HasImage = productPhoto != null;
