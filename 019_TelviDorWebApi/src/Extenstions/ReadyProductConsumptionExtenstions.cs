@@ -61,7 +61,7 @@ namespace TelviDor.WebApi.Extenstions
                         wareHouses.Add(warehouse);
                     }
 
-                    var decimalCount = (decimal)item.Count;
+                    var decimalCount = item.Count;
 
                     warehouse.Remainder -= decimalCount;
 
@@ -159,7 +159,7 @@ namespace TelviDor.WebApi.Extenstions
                         wareHouses.Add(warehouse);
                     }
 
-                    var decimalCount = (decimal)removed.Count;
+                    var decimalCount = removed.Count;
 
                     warehouse.Remainder += decimalCount;
 
@@ -182,7 +182,7 @@ namespace TelviDor.WebApi.Extenstions
 
                         wareHouses.Add(warehouse);
                     }
-                    var decimalCount = (decimal)item.Count;
+                    var decimalCount = item.Count;
                     if (item.Id == 0)
                     {
                         if (!newOutComeItems.ContainsKey(item.ProductId))
@@ -215,7 +215,7 @@ namespace TelviDor.WebApi.Extenstions
                             continue;
                         }
 
-                        warehouse.Remainder += (decimal)oldOrderItem.Count;
+                        warehouse.Remainder += oldOrderItem.Count;
                         warehouse.Remainder -= decimalCount;
 
                     }
@@ -326,7 +326,7 @@ namespace TelviDor.WebApi.Extenstions
                     wareHouses.Add(warehouse);
                 }
 
-                var decimalCount = (decimal)item.Count;
+                var decimalCount = item.Count;
 
                 warehouse.Remainder += decimalCount;
 
@@ -373,7 +373,7 @@ namespace TelviDor.WebApi.Extenstions
             foreach (var item in grouped)
             {
                 var first = item.FirstOrDefault();
-                var newCount = item.Sum(x => (decimal)x.Count);
+                var newCount = item.Sum(x => x.Count);
 
                 var totalUsedCount = allOrderItems.Where(x => x.ProductId == first.ProductId).Sum(z => z.Count);
 
@@ -417,7 +417,7 @@ namespace TelviDor.WebApi.Extenstions
                 // Every existing line of this product in the order is given back first, then the
                 // whole new total is taken. Example: stored 3 and 2, new total 4, remainder 10
                 // becomes 10 + 5 - 4 = 11.
-                warehouse.Remainder += (decimal)totalUsedCount;
+                warehouse.Remainder += totalUsedCount;
                 warehouse.Remainder -= newCount;
                 
             }
@@ -440,7 +440,7 @@ namespace TelviDor.WebApi.Extenstions
                         wareHouses.Add(warehouse);
                         var totalValue = await context.OrderItems.AsNoTracking().Where(x => x.OrderId == orderId && x.ProductId == first.ProductId).SumAsync(z => z.Count);
 
-                        var sum = gr.Sum(x => (decimal)x.Count);
+                        var sum = gr.Sum(x => x.Count);
 
                         // Add throws if a product shows up twice here, but grouping by product id
                         // keeps each key unique.

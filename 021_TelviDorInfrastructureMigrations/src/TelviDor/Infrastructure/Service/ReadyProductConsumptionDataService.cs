@@ -70,7 +70,7 @@ namespace TelviDor.Infrastructure.Service
                     continue;
                 }
 
-                decimal decimalCount = (decimal)item.Count;
+                decimal decimalCount = item.Count;
                 // Repeated lines for one product hit the same tracked warehouse entity, so
                 // deductions add up. For example, 10 in stock with lines of 4 and 3 leaves 3.
                 warehouse.Remainder -= decimalCount;
@@ -170,7 +170,7 @@ namespace TelviDor.Infrastructure.Service
                     continue;
                 }
 
-                var decimalCount = (decimal)removed.Count;
+                var decimalCount = removed.Count;
 
                 warehouse.Remainder += decimalCount;
 
@@ -205,7 +205,7 @@ namespace TelviDor.Infrastructure.Service
                     continue;
                 }
 
-                decimal decimalCount = (decimal)item.Count;
+                decimal decimalCount = item.Count;
 
                 // Id 0 marks a line not yet stored. Its full count is consumed.
                 if (item.Id == 0)
@@ -241,7 +241,7 @@ namespace TelviDor.Infrastructure.Service
 
                     // Undoes the stored count and applies the new one. For example, stored 3 and
                     // new 5 change the remainder by +3 - 5 = -2.
-                    warehouse.Remainder += (decimal)dbEntity.Count;
+                    warehouse.Remainder += dbEntity.Count;
                     warehouse.Remainder -= decimalCount;
                 }
 
@@ -361,7 +361,7 @@ namespace TelviDor.Infrastructure.Service
                     continue;
                 }
 
-                var decimalCount = (decimal)item.Count;
+                var decimalCount = item.Count;
                 // Cancellation adds the stored counts back, with no check against the consumption
                 // record.
                 warehouse.Remainder += decimalCount;
@@ -428,7 +428,7 @@ namespace TelviDor.Infrastructure.Service
 
                 // Lines of the same product are summed, so splitting a product over several lines
                 // consumes the same total.
-                var newCount = by.Sum(x => (decimal)x.Count);
+                var newCount = by.Sum(x => x.Count);
 
                 var orderItemsByProductWithoutNewItems = allOrderItems
                     .Where(x => x.ProductId == item.ProductId);
@@ -471,7 +471,7 @@ namespace TelviDor.Infrastructure.Service
                 }
 
                 // For example, stored 2, new 5 and remainder 10 give 10 + 2 - 5 = 7.
-                warehouse.Remainder += (decimal)totalUsedCount;
+                warehouse.Remainder += totalUsedCount;
                 warehouse.Remainder -= newCount;
             }
 
@@ -496,7 +496,7 @@ namespace TelviDor.Infrastructure.Service
                         .Where(x => x.OrderId == orderId && x.ProductId == item.ProductId)
                         .SumAsync(z => z.Count);
 
-                    var newCount = gr.Sum(x => (decimal)x.Count);
+                    var newCount = gr.Sum(x => x.Count);
 
                     shouldFullyRemoved.Add(item.ProductId, newCount);
                     warehouse.Remainder += newCount;
