@@ -78,7 +78,7 @@ namespace Telvidor.Application.Services
             // lists.
             var workerIds =
                 await allOrderItems.Where(x => x.WorkerId.HasValue)
-                    .Select(x => (int)x.WorkerId.Value).Distinct().ToListAsync();
+                    .Select(x => x.WorkerId.Value).Distinct().ToListAsync();
 
             IEnumerable<int> workerIdsFromItems = workerIds;
             // These are staff linked to an order as creator, closer or waiter in the period who
@@ -141,7 +141,7 @@ namespace Telvidor.Application.Services
             var waiterOrders = await _dbContext.Orders
                 .Where(x => x.Closed >= from && x.Closed <= to)
                 .OnlyPayed()
-                .Where(x => x.WaiterId.HasValue && workersIdLit.Contains((int)x.WaiterId.Value))
+                .Where(x => x.WaiterId.HasValue && workersIdLit.Contains(x.WaiterId.Value))
                 .Where(x => (int)x.OrderType == 0)
                 .WhereIf(request.ExcludeTableWithoutServicePercentage,
                     x => x.ServicePercentage > 0)

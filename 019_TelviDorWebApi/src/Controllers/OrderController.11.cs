@@ -24,7 +24,7 @@ namespace TelviDor.WebApi.Controllers
             // The query stays unexecuted here, so the courier filter below still translates to
             // SQL. Only online, paid orders with an item, a courier and no worker shift qualify.
             var orders = _dbContext.Orders
-                .Where(x => (OrderType)x.OrderType == OrderType.Online)
+                .Where(x => x.OrderType == OrderType.Online)
                 .Where(x => x.ArticulId > 0)
                 .Where(x => x.CourierId != null)
                 .Where(x => !x.WorkerShiftId.HasValue)

@@ -32,7 +32,7 @@ namespace TelviDor.WebApi.Controllers
                     Date = x.Created,
                     Total = x.Total,
                     OrderType = x.Order.OrderType,
-                    Price = (decimal)x.Price,
+                    Price = x.Price,
                     ProductTitle = x.Product!.Title,
                     GaveTotal = x.Total * x.WorkerPercent / 100M,
                 })

@@ -357,7 +357,7 @@ namespace TelviDor.WebApi.DeliveryAggregators
             if (order.DeliveryDetail.Stage == deliveryStatusChangedDto.Stage)
             {                
                 _logger.LogWarning("Not notified stage equals Stage:{Stage} OrderNumber:{OrderNumber}",
-                    (int)deliveryStatusChangedDto.Stage, order.OrderNumber);
+                    deliveryStatusChangedDto.Stage, order.OrderNumber);
                 
                 _store.AddEvent(order.Id, order.OnlineOrderId!.Value, order.OrderNumber, DeliveryAggregatorEventType.StatusChanged);
                 return;
@@ -421,7 +421,7 @@ namespace TelviDor.WebApi.DeliveryAggregators
             try
             {
                 _logger.LogWarning("Notify to terminals stage equals Stage:{Stage} OrderNumber:{OrderNumber}",
-                    (int)deliveryStatusChangedDto.Stage, order.OrderNumber);
+                    deliveryStatusChangedDto.Stage, order.OrderNumber);
                 
                 // Only terminals that opted in and have a non-blank connection id get the direct
                 // message.

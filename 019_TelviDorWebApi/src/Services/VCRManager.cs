@@ -91,9 +91,9 @@ public class VCRManager : IVCRManager
             };
             // CalculatedVatValue is in minor units, so dividing by 100 stores VATTotal in major
             // units; when VAT is off, VATTotal is 0.
-            order.VATTotal = (decimal)(vcrModelResult.Value.VATPercent > 0
+            order.VATTotal = vcrModelResult.Value.VATPercent > 0
                 ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)
-                : 0);
+                : 0;
             order.SendedToTax = true;
             // Only SendedToTax and VATTotal are marked as changed on the order.
             _dbContext.Entry(order).Property(x => x.SendedToTax).IsModified = true;
@@ -156,9 +156,9 @@ public class VCRManager : IVCRManager
                 TerminalId = result.SuccessResponse.TerminalId,
                 DateTime = result.SuccessResponse.DateTime
             };
-            order.VATTotal = (decimal)(vcrModelResult.Value.VATPercent > 0
+            order.VATTotal = vcrModelResult.Value.VATPercent > 0
                 ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)
-                : 0);
+                : 0;
             order.SendedToTax = true;
             _dbContext.Entry(order).Property(x => x.SendedToTax).IsModified = true;
             _dbContext.Entry(order).Property(x => x.VATTotal).IsModified = true;
@@ -434,7 +434,7 @@ public class VCRManager : IVCRManager
             .Select(g => new
             {
                 Type = g.Key,
-                Amount = (decimal)g.Sum(x => x.Amount),
+                Amount = g.Sum(x => x.Amount),
                 UIds = g.Select(x => x.GuidId).ToList()
             })
             .ToList();
