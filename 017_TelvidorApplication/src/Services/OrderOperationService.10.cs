@@ -72,10 +72,9 @@ namespace Telvidor.Application.Services
     {
         /// <summary>
         /// When OrderCreatedResponse is set it wins; otherwise the id comes from
-        /// OrderUpdatedResponse cast to IOrderResponse, which throws if that object does not
-        /// implement it.
+        /// OrderUpdatedResponse.
         /// </summary>
-        public int OrderId => OrderCreatedResponse == null ? ((IOrderResponse)OrderUpdatedResponse).OrderId : OrderCreatedResponse.OrderId;
+        public int OrderId => OrderCreatedResponse == null ? OrderUpdatedResponse.OrderId : OrderCreatedResponse.OrderId;
         public IOrderUpdateResponse OrderUpdatedResponse { get; set; }
         public IOrderResponse OrderCreatedResponse { get; set; }
     }

@@ -85,19 +85,16 @@ namespace TelviDor.WebApi.Services
                 string vCRSaleRequestJson = JsonConvert.SerializeObject(receiptRefund);
                 _logger.LogInformation("Response from Regos {0}\n{1}", json, vCRSaleRequestJson);
 
-                // The success branch and the error branch both assume the response is really a
-                // ResponseRoot<SaleRecipeResponseModel>. If it is any other type, the cast throws
-                // and the outer catch returns ExternalServerError.
                 if (res.IsSuccess)
                 {
                     return VCRResponse.CreateSuccess(new VCRSuccessResponse(
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.TerminalId,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.FiscalSign,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.RegosVCRId,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.RecipeNumber,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.QrCodeURL,
+                        res.Result.TerminalId,
+                        res.Result.FiscalSign,
+                        res.Result.RegosVCRId,
+                        res.Result.RecipeNumber,
+                        res.Result.QrCodeURL,
                         "",
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.DateTime
+                        res.Result.DateTime
                     ));
                 }
 
@@ -106,7 +103,7 @@ namespace TelviDor.WebApi.Services
                 return new VCRResponse
                 {
                     ErrorCode = Constants.VCRError,
-                    Error = ((ResponseRoot<SaleRecipeResponseModel>)res).Result.Error + "(" + ((ResponseRoot<SaleRecipeResponseModel>)res).Result.Description + ")"
+                    Error = res.Result.Error + "(" + res.Result.Description + ")"
                 };
             }
             catch (HttpRequestException e)
@@ -155,20 +152,20 @@ namespace TelviDor.WebApi.Services
                 if (res.IsSuccess)
                 {
                     return VCRResponse.CreateSuccess(new VCRSuccessResponse(
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.TerminalId,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.FiscalSign,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.RegosVCRId,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.RecipeNumber,
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.QrCodeURL,
+                        res.Result.TerminalId,
+                        res.Result.FiscalSign,
+                        res.Result.RegosVCRId,
+                        res.Result.RecipeNumber,
+                        res.Result.QrCodeURL,
                         "",
-                        ((ResponseRoot<SaleRecipeResponseModel>)res).Result.DateTime
+                        res.Result.DateTime
                     ));
                 }
 
                 return new VCRResponse
                 {
                     ErrorCode = Constants.VCRError,
-                    Error = ((ResponseRoot<SaleRecipeResponseModel>)res).Result.Error + "(" + ((ResponseRoot<SaleRecipeResponseModel>)res).Result.Description + ")"
+                    Error = res.Result.Error + "(" + res.Result.Description + ")"
                 };
             }
             catch (HttpRequestException e)
