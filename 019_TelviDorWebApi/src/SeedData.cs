@@ -607,10 +607,7 @@ namespace TelviDor.WebApi
         {
             #region OpenAndClose Transaction category
 
-            // The type is compared as an int, so the numbers in these checks must stay in line
-            // with the enum values used for the items. If not, the category is added again on
-            // every run.
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 1))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.OpenShift))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
@@ -650,7 +647,7 @@ namespace TelviDor.WebApi
             #region Transfer Transaction category
 
             // If any item of this type exists, the whole category with its item is skipped.
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 4))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.AccountTransfer))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
@@ -675,7 +672,7 @@ namespace TelviDor.WebApi
 
             #region ExternalPaymentSource Transaction category
 
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 6))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.ExternalPaymentSource))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
@@ -701,7 +698,7 @@ namespace TelviDor.WebApi
 
             #region Debts Transaction category
 
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 7))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.Debts))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
@@ -726,7 +723,7 @@ namespace TelviDor.WebApi
 
             #region PostponedOrder Transaction category
 
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 8))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.PostponedOrder))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
@@ -751,7 +748,7 @@ namespace TelviDor.WebApi
 
             #region OrderCancelReasons Transaction category
 
-            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => (int)f.TransactionCategoryType == 9))
+            if (!await _dbContext.PaymentTransactionCategoryItems.AnyAsync(f => f.TransactionCategoryType == PaymentTransactionCategoryType.OrderCancelReasons))
             {
                 var defaultCategory = new PaymentTransactionCategory()
                 {
