@@ -142,7 +142,7 @@ namespace Telvidor.Application.Services
                 .Where(x => x.Closed >= from && x.Closed <= to)
                 .OnlyPayed()
                 .Where(x => x.WaiterId.HasValue && workersIdLit.Contains(x.WaiterId.Value))
-                .Where(x => (int)x.OrderType == 0)
+                .Where(x => x.OrderType == OrderType.Table)
                 .WhereIf(request.ExcludeTableWithoutServicePercentage,
                     x => x.ServicePercentage > 0)
                 .Select(x => new

@@ -2,6 +2,7 @@ using Telvidor.Application.Common.Services;
 using Telvidor.Application.Contract.Model;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities.DTO;
+using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Models;
 using Microsoft.EntityFrameworkCore;
@@ -121,7 +122,7 @@ namespace Telvidor.Application.Services
         public async Task<PreOrderOverallDto> GeneratePreOrderOverall(ReportPreOrderQuery reportPreOrderQuery)
         {
             var query = this._dbContext.PreOrders
-                .Where(x => x.ReservedAt >= reportPreOrderQuery.From && x.ReservedAt <= reportPreOrderQuery.To).Where(x => (int)x.State != 2);
+                .Where(x => x.ReservedAt >= reportPreOrderQuery.From && x.ReservedAt <= reportPreOrderQuery.To).Where(x => x.State != PreOrderState.Canceled);
         
             // Items are grouped by product id and title together. Price is the plain average of
             // the item rows, not weighted by Count.

@@ -97,7 +97,7 @@ namespace TelviDor.WebApi.HostedServices
                 var redit = new OrderItemChangingEntityModel(item.Id, item.TableModelId, item.OrderNumber, item.Total,
                     item.CreatedAt,
                     item.OrderType, item.WorkerId, true, item.Comment,
-                    item.ExternalType == (ExternalOrderType) 3);
+                    item.ExternalType == ExternalOrderType.Yandex);
 
                 var editEntity = new OrderItemChangingEntity(redit);
 
