@@ -157,7 +157,7 @@ namespace TelviDor.WebApi.Services
             {
                 // A failed fiscalisation aborts the whole creation, so the order is not committed
                 // even though the order create service has already built it.
-                var tryFiscalizeResult = await TryFisсalizeOrder(createdOrder);
+                var tryFiscalizeResult = await TryFiscalizeOrder(createdOrder);
 
                 if (!tryFiscalizeResult.Success)
                 {
@@ -342,7 +342,7 @@ namespace TelviDor.WebApi.Services
             if (updatedOrder.CompletedAt != DateTime.MinValue && updatedOrder.SendTax &&
                 !updateOrderDto.IsDebt)
             {
-                var tryFiscalizeResult = await TryFisсalizeOrder(updatedOrder);
+                var tryFiscalizeResult = await TryFiscalizeOrder(updatedOrder);
 
                 if (!tryFiscalizeResult.Success)
                 {
@@ -355,13 +355,13 @@ namespace TelviDor.WebApi.Services
 
             // The delivery step runs after fiscalisation. A failure here therefore aborts an order
             // that the till has already fiscalised.
-            var delverySuccematted = await HandleDeliveryAggregatorWhenUpdateOrder(updatedOrder, updateOrderDto);
+            var deliveryResult = await HandleDeliveryAggregatorWhenUpdateOrder(updatedOrder, updateOrderDto);
 
-            if (!delverySuccematted.IsSuccess)
+            if (!deliveryResult.IsSuccess)
             {
                 return CreatedOrUpdatedOrderResult.CreateFail(
-                    delverySuccematted.ErrorCode,
-                    delverySuccematted.Message);
+                    deliveryResult.ErrorCode,
+                    deliveryResult.Message);
             }
 
             // The kitchen ticket is stamped with the current server time, not the order's creation
@@ -668,7 +668,7 @@ namespace TelviDor.WebApi.Services
         /// <summary>
         /// Turns the till response into a tuple. ErrorCode 0 and an empty message mean success.
         /// </summary>
-        private async Task<(bool Success, int ErrorCode, string ErrorMessage, FiskalDto FiskalDto)> TryFisсalizeOrder(IOrderResponse orderResponse)
+        private async Task<(bool Success, int ErrorCode, string ErrorMessage, FiskalDto FiskalDto)> TryFiscalizeOrder(IOrderResponse orderResponse)
         {
             var vscResult = await HandleVCRRequest(orderResponse);
 
