@@ -52,7 +52,7 @@ namespace TelviDor.WebApi.Builders
                     {
                         var shiftOverallQuery =
                             new ReportOverallQuery { ShiftId = shift.Id, Strategy = ReportOverallQuery.ShiftStratey };
-                        var resultImprequal = await _reportService.GenerateOverallReport(shiftOverallQuery);
+                        var reportOverall = await _reportService.GenerateOverallReport(shiftOverallQuery);
                         // Totals are grouped by category id and title so two categories with the
                         // same title stay separate.
                         var categories = await _dbContext.OrderItems
@@ -68,7 +68,7 @@ namespace TelviDor.WebApi.Builders
                         // data or categories.
                         if (resultShift.IsSuccess)
                         {
-                            dtoShift.WorkerShiftOverallData = this.ToOverallData(resultShift.Value, resultImprequal);
+                            dtoShift.WorkerShiftOverallData = this.ToOverallData(resultShift.Value, reportOverall);
                             dtoShift.WorkerShiftOverallData.Categories = categories;
                         }
                     }
