@@ -188,18 +188,17 @@ namespace TelviDor.WebApi.Controllers
                    .ToListAsync()
             };
 
-            var applicationMainSettingDto = resultDto;
             // The SMS checkbox needs an active SMS config and an active, non-empty template of
             // type OnOrderComplete. Either missing gives false.
-            applicationMainSettingDto.CanUseSmsCheckbox = await _dbContext.SmsConfig.AnyAsync(t => t.IsActive) && await _dbContext.SmsTemplates.AnyAsync(t => t.Type == SmsTemplateType.InformationOfOrderIsCompleted && !string.IsNullOrEmpty(t.Template) && t.IsActive);
+            resultDto.CanUseSmsCheckbox = await _dbContext.SmsConfig.AnyAsync(t => t.IsActive) && await _dbContext.SmsTemplates.AnyAsync(t => t.Type == SmsTemplateType.InformationOfOrderIsCompleted && !string.IsNullOrEmpty(t.Template) && t.IsActive);
 
             // Sent as null unless Tilla is enabled; a missing settings row and a disabled one look
             // the same to clients.
-            applicationMainSettingDto.TillaConfig = tillaSetting?.IsEnabled == true ? new TillaConfig { IsEnabled = tillaSetting.IsEnabled } : null;
+            resultDto.TillaConfig = tillaSetting?.IsEnabled == true ? new TillaConfig { IsEnabled = tillaSetting.IsEnabled } : null;
 
             // Printers are attached from the web side only when they were synced there and a
             // non-default synchronization type is configured.
-            applicationMainSettingDto.ShouldAttachPrinterFromWebEvnovik = webEvnovikSetting != null && webEvnovikSetting.PrintersSynced && globalApplicationSetting.SynchronizationType != default(SynchronizationType);
+            resultDto.ShouldAttachPrinterFromWebEvnovik = webEvnovikSetting != null && webEvnovikSetting.PrintersSynced && globalApplicationSetting.SynchronizationType != default(SynchronizationType);
 
             var result = new InitialData
             {
@@ -209,7 +208,7 @@ namespace TelviDor.WebApi.Controllers
                 PaymentMethods = paymentMethods,
                 ApplicationType = globalApplicationSetting.ApplicationType,
                 SynchronizationType = globalApplicationSetting.SynchronizationType,
-                ApplicationSetting = applicationMainSettingDto,
+                ApplicationSetting = resultDto,
                 Services = services,
                 HallLayoutSetting = hallLayoutSetting,
                 Terminal = terminalData,

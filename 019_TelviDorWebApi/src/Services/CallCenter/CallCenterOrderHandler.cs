@@ -150,8 +150,6 @@ namespace TelviDor.WebApi.Services.CallCenter
                 ArticulId = item.ArticulId
             }).ToListAsync();
 
-            var orderItemsArr = orderItems;
-
 
             fromCallCenterOrder.OrderPayments = await _dbContext.OrderPayments.Where(t => t.OrderId == orderId)
                                                           .Select(x => new CallCenterOrderPayment()
@@ -165,7 +163,7 @@ namespace TelviDor.WebApi.Services.CallCenter
 
                 
 
-            fromCallCenterOrder.OrderItems = orderItemsArr;
+            fromCallCenterOrder.OrderItems = orderItems;
             // The full outgoing payload, including customer phone and name, is written to the log
             // at information level.
             _logger.LogInformation(JsonConvert.SerializeObject(fromCallCenterOrder));
