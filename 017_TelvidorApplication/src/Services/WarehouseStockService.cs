@@ -36,9 +36,9 @@ namespace Telvidor.Application.Services
         {
             // When no application setting enables the stop list, nothing is reserved and the call
             // always reports success.
-            var isUsePoster = await _dbContext.ApplicationSetting
+            var useStopList = await _dbContext.ApplicationSetting
                 .AnyAsync(t => t.UseStopList);
-            if (!isUsePoster)
+            if (!useStopList)
             {
                 return new ReserveResult { Success = true };
 
