@@ -792,9 +792,9 @@ namespace Telvidor.Application.Services
         /// Batch form of HandleFavouriteProduct with a single save at the end. An unknown product
         /// aborts the batch before saving, so no item of the batch is written.
         /// </summary>
-        public async Task<Result> HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketPaymentMethod)
+        public async Task<Result> HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketFavouriteProducts)
         {
-            foreach (var item in websocketPaymentMethod)
+            foreach (var item in websocketFavouriteProducts)
             {
                 var fp = await _dbContext.FavoriteProducts.FirstOrDefaultAsync(t => t.ArticulId == item.Id);
 

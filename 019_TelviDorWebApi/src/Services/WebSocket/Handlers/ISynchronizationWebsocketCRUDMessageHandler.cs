@@ -28,6 +28,6 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
         /// handler.
         /// </summary>
         Task HandleFavouriteProduct(WebsocketFavouriteProduct websocketFavouriteProduct);
-        Task HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketPaymentMethod);
+        Task HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketFavouriteProducts);
     }
 }
