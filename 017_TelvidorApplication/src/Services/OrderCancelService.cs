@@ -21,7 +21,7 @@ namespace Telvidor.Application.Services
     {
         private readonly TelviDorDbContext _dbContext;
         private readonly IShiftQueryService _shiftService;
-        private readonly IOrderServiceService _orderOperationService;
+        private readonly IOrderServiceService _orderServiceService;
         private readonly IWarehouseStockService _warehouseStockService;
         private readonly IPaymentTransactionService _paymentTransactionService;
         private readonly ILoyaltyManager _loyaltyManager;
@@ -30,7 +30,7 @@ namespace Telvidor.Application.Services
         public OrderCancelService(
             TelviDorDbContext dbContext, 
             IShiftQueryService shiftService, 
-            IOrderServiceService orderOperationService, 
+            IOrderServiceService orderServiceService, 
             IWarehouseStockService warehouseStockService,
             IPaymentTransactionService paymentTransactionService,
             ILoyaltyManager loyaltyManager,
@@ -39,7 +39,7 @@ namespace Telvidor.Application.Services
         {
             _dbContext = dbContext;
             _shiftService = shiftService;
-            _orderOperationService = orderOperationService;
+            _orderServiceService = orderServiceService;
             _warehouseStockService = warehouseStockService;
             _paymentTransactionService = paymentTransactionService;
             _loyaltyManager = loyaltyManager;
@@ -115,8 +115,8 @@ namespace Telvidor.Application.Services
 
             if (order.HasService)
             {
-                await _orderOperationService.StopService(order.Id, DateTime.Now, cancelOrderDto.WorkerId);
-                await _orderOperationService.CancelService(order.Id, cancelOrderDto.WorkerId);
+                await _orderServiceService.StopService(order.Id, DateTime.Now, cancelOrderDto.WorkerId);
+                await _orderServiceService.CancelService(order.Id, cancelOrderDto.WorkerId);
             }
             
             return Result<OrderCancelResponse>.CreateSuccess(new OrderCancelResponse
