@@ -23,7 +23,7 @@ namespace Telvidor.Application.Contract.Services
         /// <summary>
         /// The batch form replaces favourites as a set; the single form above changes one item.
         /// </summary>
-        Task<Result> HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketPaymentMethod);
+        Task<Result> HandleFavouriteProducts(IEnumerable<WebsocketFavouriteProduct> websocketFavouriteProducts);
         /// <summary>
         /// Cancel reasons only arrive as a batch.
         /// </summary>
