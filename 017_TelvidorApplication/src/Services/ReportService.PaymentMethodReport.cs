@@ -47,7 +47,7 @@ namespace Telvidor.Application.Services
                 .Where(t => t.CreatedAt >= reportPaymentTypeQuery.From)
                 .Where(t => t.CreatedAt <= reportPaymentTypeQuery.To)
                 .Where(t => t.PreOrder.State != PreOrderState.Canceled)
-                .Where(t => t.State != PrePaymentState.Payed || t.State != PrePaymentState.Refund)
+                .Where(t => t.State == PrePaymentState.Payed)
                 .Select(t => new ReportByPaymentMethod(
                     t.PaymentMethodId,
                     t.PaymentMethod.Title,

@@ -231,6 +231,27 @@ namespace TelviDor.Tests.Server
             Assert.Equal(100m, report.Items.Single(t => t.Date.Date == day.Date).TotalCash);
         }
 
+        // report/payment-method: of a pre-order's two cash prepayments, the one given back is left out.
+        [Fact]
+        public async Task PaymentMethodReport_LeavesOutAReturnedPrepayment()
+        {
+            var day = new DateTime(1900 + Random.Shared.Next(0, 30), Random.Shared.Next(1, 13), Random.Shared.Next(1, 29), 12, 0, 0);
+            var (workerId, shiftId) = await Services.OpenShiftOfNewWorker();
+            var cash = await Services.MethodId(AppData.Cash);
+            await Services.Add(new PreOrder
+            {
+                CreatedAt = day, ReservedAt = day.AddDays(1), WorkerId = workerId, WorkerShiftId = shiftId, OrderType = OrderType.Table,
+                PrePayments = new List<PrePayment>
+                {
+                    new() { CreatedAt = day, PaymentAmount = 300m, PaymentMethodId = cash, WorkerId = workerId, WorkerShiftId = shiftId },
+                    new() { CreatedAt = day, PaymentAmount = 200m, PaymentMethodId = cash, WorkerId = workerId, WorkerShiftId = shiftId, State = PrePaymentState.Cancel }
+                }
+            });
+
+            var report = await Call(c => c.GenerateReportByPaymentMethods(new ReportPaymentTypeQuery { From = day.Date, To = day.Date.AddDays(1).AddTicks(-1) }));
+            Assert.Equal(300m, Assert.Single(report).Amount);
+        }
+
         // An order with no waiter and no closer still gives the worker report; its creator is listed with his own type.
         [Fact]
         public async Task WorkerReport_OfAnOrderWithoutWaiter_ListsTheCreator()
