@@ -679,7 +679,6 @@ namespace Telvidor.Application.Services
                 // This assignment comes last, so IsDeleted ends up with the incoming IsDeleted
                 // value.
                 account.IsDeleted = websocketAccount.IsDeleted;
-                account.IsMain = true;
             }
 
             await _dbContext.SaveChangesAsync();

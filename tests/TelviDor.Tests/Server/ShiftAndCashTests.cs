@@ -145,6 +145,18 @@ namespace TelviDor.Tests.Server
             Assert.DoesNotContain(await fixture.Call<AccountController, List<AccountDto>>(c => c.GetAllAccounts(), 0), t => t.Id == created.Id);
         }
 
+        // The cloud's AccountChanged message for a stored account updates it and keeps it a plain (not main) account.
+        [Fact]
+        public async Task AccountChangedMessage_ForAStoredAccount_KeepsItNotMain()
+        {
+            var account = await Services.Add(new Account { Title = "Synced " + Guid.NewGuid().ToString("N")[..6], Type = AccountType.Cash, ArticulId = Random.Shared.Next(1_000_000, int.MaxValue) });
+            var message = new TelviDor.Shared.Websocket.WebsocketAccount { Id = account.ArticulId, Title = account.Title + "-2", Type = AccountType.Cash };
+            Assert.True((await Services.Use<IWebsocketCRUDService, Result>(s => s.HandleAccount(message))).IsSuccess);
+
+            var stored = await Services.Db(db => db.Accounts.AsNoTracking().SingleAsync(t => t.Id == account.Id));
+            Assert.Equal((message.Title, false), (stored.Title, stored.IsMain));
+        }
+
         // A cash-box income of 20000 and an outcome of 7000 that is then cancelled: the X report leaves the
         // cancelled outcome out, as the close does, so 20000 is in the box.
         [Fact]
