@@ -86,9 +86,9 @@ namespace TelviDor.WebApi.Controllers
         [HttpDelete("{id}")]
         public async Task<IActionResult> DeleteIngredientCategory(int id)
         {
-            // This runs before the lookup, so an id still used by a semi-product creation item
-            // gets 400 whether or not the category exists.
-            var isIncreationItem = await _dbContext.SemiProductCreationItems.AnyAsync(x => x.IngredientId == id);
+            // This runs before the lookup, so a category with an ingredient still used by a
+            // semi-product creation item gets 400, deleted or not.
+            var isIncreationItem = await _dbContext.SemiProductCreationItems.AnyAsync(x => x.Ingredient.IngredientCategoryIngredients.Any(c => c.IngredientCategoryId == id));
             if (isIncreationItem)
             {
                 return BadRequest();

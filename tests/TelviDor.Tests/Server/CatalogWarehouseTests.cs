@@ -314,6 +314,23 @@ namespace TelviDor.Tests.Server
             Assert.Equal(1, await fixture.Services.Db(db => db.IngredientSelfPrices.CountAsync(t => t.ModelType == IngredientSelfPriceModelType.Creation && t.ModelId == dto.Id)));
         }
 
+        // A category is kept while an ingredient in it is used by a semi-product creation.
+        [Fact]
+        public async Task IngredientCategory_WithAnIngredientUsedInASemiProductCreation_IsNotDeleted()
+        {
+            var dough = await fixture.Services.Add(new Ingredient { Title = "D-" + _tag });
+            var category = await fixture.Services.Add(new IngredientCategory { Title = "K-" + _tag });
+            var flour = await fixture.Services.Add(new Ingredient { Title = "F-" + _tag, IngredientCategoryIngredients = new List<IngredientCategoryIngredient> { new() { IngredientCategoryId = category.Id } } });
+            await fixture.Services.Add(new SemiProductCreationContainer
+            {
+                CreatedAt = DateTime.Now, WorkerId = await fixture.Services.AdminId(),
+                SemiProductCreationItems = new List<SemiProductCreation> { new() { IngredientId = dough.Id, SemiProductCreationItems = new List<SemiProductCreationItem> { new() { IngredientId = flour.Id } } } }
+            });
+
+            Assert.IsType<BadRequestResult>(await fixture.Call<IngredientCategoryController, IActionResult>(c => c.DeleteIngredientCategory(category.Id)));
+            Assert.False(await fixture.Services.Db(db => db.IngredientCategories.Where(t => t.Id == category.Id).Select(t => t.IsDeleted).SingleAsync()));
+        }
+
         [Fact]
         public async Task StopListDocument_TwoItemsOfAProductWithoutARow_GiveOneActiveRow()
         {
