@@ -8,5 +8,9 @@ namespace TelviDor.VCR.Options
         public const string Key = "Vcr";
         public int Timeout { get; set; }
         public string FillEmptyBarcodesWith { get; set; }
+        /// <summary>
+        /// Key under which VCRDevice.HashedPassword, a register's stored password, is encrypted.
+        /// </summary>
+        public string PasswordKey { get; set; }
     }
 }

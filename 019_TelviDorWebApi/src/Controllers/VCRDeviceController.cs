@@ -4,9 +4,11 @@ using TelviDor.Domain.Entities;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Responses;
 using TelviDor.Shared.Services;
+using TelviDor.VCR.Options;
 using TelviDor.WebApi.Services;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Options;
 
 namespace TelviDor.WebApi.Controllers
 {
@@ -14,11 +16,13 @@ namespace TelviDor.WebApi.Controllers
     {
         private readonly TelviDorDbContext _dbContext;
         private readonly IVCRManager _vCRManager;
+        private readonly string _passwordKey;
 
-        public VCRDeviceController(TelviDorDbContext dbContext, IVCRManager vCRManager)
+        public VCRDeviceController(TelviDorDbContext dbContext, IVCRManager vCRManager, IOptions<VCROption> options)
         {
             _dbContext = dbContext;
             _vCRManager = vCRManager;
+            _passwordKey = options.Value.PasswordKey;
         }
 
         [HttpGet]
@@ -61,7 +65,7 @@ namespace TelviDor.WebApi.Controllers
             string autorizationToken = null;
             if (!string.IsNullOrEmpty(device.HashedPassword) && !string.IsNullOrEmpty(device.Login)) 
             {
-                var decryptedPassword = HashDecryptor.DecryptCipherTextToPlainText(device.HashedPassword, "YOUR_ENCRYPTION_KEY");
+                var decryptedPassword = HashDecryptor.DecryptCipherTextToPlainText(device.HashedPassword, _passwordKey);
                 var plainTextBytes = System.Text.Encoding.UTF8.GetBytes($"{device.Login}:{decryptedPassword}");
                 autorizationToken = System.Convert.ToBase64String(plainTextBytes);
             }

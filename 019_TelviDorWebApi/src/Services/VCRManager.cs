@@ -35,6 +35,7 @@ public class VCRManager : IVCRManager
     private readonly VCRFactory _vCRFactory;
     private readonly TelviDorDbContext _dbContext;
     public string FillEmptyBarcodeWith { get; set; }
+    private readonly string _passwordKey;
 
 
     public VCRManager(ILogger<VCRManager> logger, ITasnifProductValidator tasnifProductValidator,
@@ -46,6 +47,7 @@ public class VCRManager : IVCRManager
         _vCRFactory = vCRFactory;
         _dbContext = dbContext;
         FillEmptyBarcodeWith = options.Value.FillEmptyBarcodesWith;
+        _passwordKey = options.Value.PasswordKey;
     }
 
     public async Task<bool> CheckStatus(ZReportParam zReportParam)
@@ -366,7 +368,7 @@ public class VCRManager : IVCRManager
         if (!string.IsNullOrWhiteSpace(vCRDevice.Login) && !string.IsNullOrWhiteSpace(vCRDevice.HashedPassword))
         {
             var decryptedPassword =
-                HashDecryptor.DecryptCipherTextToPlainText(vCRDevice.HashedPassword, "<encryption-key>");
+                HashDecryptor.DecryptCipherTextToPlainText(vCRDevice.HashedPassword, _passwordKey);
             var byteArray = Encoding.UTF8.GetBytes($"{vCRDevice.Login}:{decryptedPassword}");
             auth = Convert.ToBase64String(byteArray);
         }

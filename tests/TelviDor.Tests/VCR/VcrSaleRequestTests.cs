@@ -1,6 +1,7 @@
 using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Telvidor.Application.Contract.Models;
@@ -8,6 +9,7 @@ using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Shared.DTO;
+using TelviDor.Shared.Services;
 using TelviDor.Tests.Application;
 using TelviDor.Tests.Server;
 using TelviDor.VCR.Services;
@@ -147,12 +149,31 @@ namespace TelviDor.Tests.VCR
             Assert.Single(_requests);
         }
 
+        // A register with a login keeps its password encrypted under the configured key; the sale reads it and goes through.
+        [Fact]
+        public async Task SaleFromDesktop_DeviceWithLoginAndStoredPassword_Sells()
+        {
+            var workerId = await _services.AdminId();
+            var tea = await _services.AddProduct(20m);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway,
+                OrderItems = new[] { AppData.Item(tea, 1) }, OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Cash), 20m) }
+            });
+            var password = HashDecryptor.EncryptPlainTextToCipherText("secret", _services.GetRequiredService<IConfiguration>()["Vcr:PasswordKey"]);
+
+            var response = await Sell(order.OrderId, workerId, password: password);
+
+            Assert.True(response.Success, response.Error);
+            Assert.Single(_requests);
+        }
+
         // As OrderCompleteManager does: complete the order, then fiscalise it in the same scope.
-        private async Task<VCRResponse> Sell(int orderId, int workerId, VCRType type = VCRType.Evnovik)
+        private async Task<VCRResponse> Sell(int orderId, int workerId, VCRType type = VCRType.Evnovik, string password = null)
         {
             _setting.VCR = type;
             await _services.Db(async db => { (await db.VCRSettings.FindAsync(_setting.Id))!.VCR = type; return await db.SaveChangesAsync(); });
-            var device = await _services.Add(new VCRDevice { Title = "Register", Url = _register.Url, Token = Guid.NewGuid().ToString() });
+            var device = await _services.Add(new VCRDevice { Title = "Register", Url = _register.Url, Token = Guid.NewGuid().ToString(), Login = password == null ? null : "kassa", HashedPassword = password });
             using var scope = _services.CreateScope();
             var completed = await scope.ServiceProvider.GetRequiredService<IOrderCompleteService>().CompleteOrder(orderId, workerId);
             Assert.True(completed.IsSuccess, completed.Message);
