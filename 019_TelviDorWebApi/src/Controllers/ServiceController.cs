@@ -103,12 +103,14 @@ namespace TelviDor.WebApi.Controllers
         public async Task<IActionResult> Update(ServiceRequestDto serviceDto)
         {
             var service = await _serviceService.GetById(serviceDto.Id);
-            string packageRu = null;
-            string packageUz = null;
+            string packageRu = service.PackageCodeRu;
+            string packageUz = service.PackageCodeUz;
             // The registry is consulted only when the classification code or the package code
-            // differs from the stored one. Otherwise both names passed to the update stay null.
+            // differs from the stored one. Otherwise the stored names are passed to the update.
             if (service.Icps != serviceDto.Icps || service.PackageCode != serviceDto.PackageCode)
             {
+                packageRu = null;
+                packageUz = null;
                 // Both codes must be non-blank for a lookup. If either is blank, the lookup is
                 // skipped and the names stay null.
                 if (!string.IsNullOrWhiteSpace(serviceDto.Icps) && !string.IsNullOrWhiteSpace(serviceDto.PackageCode))

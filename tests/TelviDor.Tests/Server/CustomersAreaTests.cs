@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
@@ -177,6 +178,22 @@ namespace TelviDor.Tests.Server
 
             var schedule = await fixture.Call<ServiceController, RateScheduleDto>(c => c.GetServiceRateSchedule(service.Id));
             Assert.Equal(new[] { (TimeSpan.Zero, 60m), (TimeSpan.FromHours(18), 90m) }, schedule.RateScheduleItems.OrderBy(t => t.Start).Select(t => (t.Start, t.TariffPrice)));
+        }
+
+        // A service renamed with its classification and package codes as they were keeps the package names stored for them.
+        [Fact]
+        public async Task Service_RenamedWithTheSameCodes_KeepsItsPackageNames()
+        {
+            var service = await fixture.Services.Add(new Service { Title = "Sauna " + _tag, Icps = "10899001001000000", PackageCode = "1500", PackageCodeRu = "штука", PackageCodeUz = "dona",
+                IsActive = true, RateSchedule = new RateSchedule { TimingStep = TimeSpan.FromMinutes(1) } });
+            await fixture.Call<ServiceController, IActionResult>(c => c.Update(new ServiceRequestDto
+            {
+                Id = service.Id, Title = "Spa " + _tag, Icps = service.Icps, PackageCode = service.PackageCode, IsActive = true,
+                RateSchedule = new RateScheduleDto { Id = service.RateSchedule.Id, TimingStep = TimeSpan.FromMinutes(1), RateScheduleItems = Array.Empty<RateScheduleItemDto>() }
+            }));
+
+            var stored = await fixture.Services.Db(db => db.Services.SingleAsync(t => t.Id == service.Id));
+            Assert.Equal(("Spa " + _tag, "штука", "dona"), (stored.Title, stored.PackageCodeRu, stored.PackageCodeUz));
         }
     }
 }
