@@ -209,11 +209,12 @@ namespace TelviDor.WebApi.Controllers
             }
 
             // This pass updates every existing id, including rows already marked for removal
-            // above. It copies only ProductId and the id list, so a change to IsActive on an
-            // existing suggestion is never saved.
+            // above. It copies IsActive, ProductId and the id list.
             foreach (var item in updateKioskSettingDto.SuggestionProducts.Where(t => t.Id > 0))
             {
                 var suggestionEntity = await _dbContext.KioskSuggestionProducts.FirstAsync(t => t.Id == item.Id);
+
+                suggestionEntity.IsActive = item.IsActive;
 
                 suggestionEntity.ProductId = item.ProductId;
 
@@ -307,7 +308,7 @@ namespace TelviDor.WebApi.Controllers
                 },
                 KioskUISetting = Map(kioskSetting),
                 MediaList = mediaList,
-                KisokSuggestionProducts = updateKioskSettingDto.SuggestionProducts.Where(t => t.IsActive).Select(x => new KisokSuggestionProductDto()
+                KisokSuggestionProducts = updateKioskSettingDto.SuggestionProducts.Where(t => t.IsActive && !t.IsDeleted).Select(x => new KisokSuggestionProductDto()
                 {
                     ProductId = x.ProductId,
                     Product = x.Product,

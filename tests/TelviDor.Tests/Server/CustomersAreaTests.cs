@@ -1,6 +1,9 @@
+using System.Reflection;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
 using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
@@ -9,6 +12,7 @@ using TelviDor.Shared.DTO;
 using TelviDor.Shared.Responses;
 using TelviDor.Tests.Application;
 using TelviDor.WebApi.Controllers;
+using TelviDor.WebApi.Hubs;
 using TelviDor.WebApi.Services;
 using Xunit;
 
@@ -194,6 +198,44 @@ namespace TelviDor.Tests.Server
 
             var stored = await fixture.Services.Db(db => db.Services.SingleAsync(t => t.Id == service.Id));
             Assert.Equal(("Spa " + _tag, "штука", "dona"), (stored.Title, stored.PackageCodeRu, stored.PackageCodeUz));
+        }
+
+        /// <summary>The kiosk hub: keeps what was last sent to all kiosks.</summary>
+        public class KioskPush : DispatchProxy
+        {
+            public static object Sent;
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == "get_Clients") return Create<IHubClients, KioskPush>();
+                if (method.Name == "get_All") return Create<IClientProxy, KioskPush>();
+                Sent = ((object[])args[1])[0];
+                return Task.CompletedTask;
+            }
+        }
+
+        // Kiosk suggestions saved with the settings: one switched off is stored switched off, one deleted is removed,
+        // and the kiosks are sent neither.
+        [Fact]
+        public async Task KioskSuggestions_SwitchedOffAndDeleted_AreStoredSo_AndNotSentToTheKiosks()
+        {
+            var product = await fixture.Services.AddProduct(10m);
+            var (off, deleted) = (await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }),
+                await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }));
+            var setting = (KioskSettingDto)((OkObjectResult)await fixture.Call<KioskSettingController, IActionResult>(c => c.GetKioskSetting())).Value;
+            await fixture.Call<KioskSettingController, IActionResult>(c => c.UpdateKioskSetting(new UpdateKioskSettingDto
+            {
+                KioskUISetting = JsonConvert.DeserializeObject<KioskUISettingUpdateDto>(JsonConvert.SerializeObject(setting.KioskUISetting)),
+                KioskPackgeSetting = setting.PackageSetting, DeletedMediaIdList = Array.Empty<int>(), MediaList = Array.Empty<KioskMediaUpdatedDto>(),
+                SuggestionProducts = new[]
+                {
+                    new KisokSuggestionProductUpdatedDto { Id = off.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = false },
+                    new KisokSuggestionProductUpdatedDto { Id = deleted.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = true, IsDeleted = true }
+                }
+            }), 1, null, DispatchProxy.Create<IHubContext<KioskHub>, KioskPush>());
+
+            var stored = await fixture.Services.Db(db => db.KioskSuggestionProducts.Where(t => t.Id == off.Id || t.Id == deleted.Id).Select(t => new { t.Id, t.IsActive }).ToListAsync());
+            Assert.Equal(new[] { (off.Id, false) }, stored.Select(t => (t.Id, t.IsActive)));
+            Assert.Empty(((KioskSettingDto)KioskPush.Sent).KisokSuggestionProducts);
         }
     }
 }
