@@ -106,8 +106,8 @@ namespace TelviDor.WebApi.Extenstions
 
         /// <summary>
         /// Handles an edited order: removed lines return stock, new lines (Id 0) take stock, and
-        /// lines that already existed take only growth beyond their stored count. Then the order's
-        /// outgoing record is brought in line.
+        /// lines that already existed take or return the change from their stored count. Then the
+        /// order's outgoing record is brought in line.
         /// </summary>
         public static async Task<IEnumerable<ReadyProductWarehouse>> ConsumeReadyProductsWhenUpdateOrder(this TelviDorDbContext context, IEnumerable<OrderItem> orderItems,
             IEnumerable<OrderItemBase> removedOrderItems, bool throwException = true)
@@ -205,12 +205,12 @@ namespace TelviDor.WebApi.Extenstions
                             shouldUpdatedOutcomeItems.Add(item.ProductId, decimal.Zero);
                         }
                         shouldUpdatedOutcomeItems[item.ProductId] += decimalCount;
-                        // Only growth in an existing line's count is taken from stock here; an
-                        // unchanged or smaller count skips the stock change, the negative check
-                        // and marking the warehouse modified, though the count still goes into the
-                        // outgoing record above. Example: old 5, new 3 leaves stock as it was; old
-                        // 3, new 5 takes 2 more.
-                        if (oldOrderItem.Count == item.Count || oldOrderItem.Count > item.Count)
+                        // Only the change in an existing line's count moves stock here; an
+                        // unchanged count skips the stock change, the negative check and marking
+                        // the warehouse modified, though the count still goes into the outgoing
+                        // record above. Example: old 5, new 3 gives 2 back; old 3, new 5 takes 2
+                        // more.
+                        if (oldOrderItem.Count == item.Count)
                         {
                             continue;
                         }

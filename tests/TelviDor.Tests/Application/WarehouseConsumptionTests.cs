@@ -1,9 +1,13 @@
 using Microsoft.EntityFrameworkCore;
 using Telvidor.Application.Contract.Services;
+using TelviDor.Domain.Dtos;
 using TelviDor.Domain.Entities;
+using TelviDor.Domain.Entities.Common;
 using TelviDor.Domain.Enumerations;
+using TelviDor.Domain.Services;
 using TelviDor.Shared.DTO;
 using TelviDor.Tests.Server;
+using TelviDor.WebApi.Extenstions;
 using Xunit;
 
 namespace TelviDor.Tests.Application
@@ -76,6 +80,30 @@ namespace TelviDor.Tests.Application
 
             // 2 pies of a recipe for 4: dough 2 * 0.8 / 4 = 0.4 -> water 0.4 * 0.5 / 2 = 0.1.
             Assert.Equal(-0.1m, (await Counts(warehouse.Id))[water.Id]);
+        }
+
+        // An order edit lowering a stored line from 5 to 3 gives the 2 back to the product's ready stock, through the
+        // data service and through the server's extension alike.
+        [Fact]
+        public async Task ReadyStock_EditLoweringAStoredLine_GivesTheDifferenceBack()
+        {
+            foreach (var edit in new Func<OrderItem, Task>[]
+            {
+                item => _services.Use<IReadyProductConsumptionDataService, IEnumerable<ReadyProductWarehouseDtos>>(s => s.ConsumeReadyProductsWhenUpdateOrder(new[] { item }, new List<OrderItemBase>())),
+                item => _services.Db(db => db.ConsumeReadyProductsWhenUpdateOrder(new[] { item }, new List<OrderItemBase>()))
+            })
+            {
+                var product = await _services.AddProduct(10m);
+                await _services.Add(new ReadyProductWarehouse { ProductId = product.Id, Remainder = 10m, IsActive = true, LastUpdated = DateTime.Now });
+                var order = await _services.CreateOrder(new CreateOrderDto { WorkerId = await _services.AdminId(), OrderType = OrderType.TakeAway, OrderItems = new[] { AppData.Item(product, 5) } });
+                var stored = await _services.Db(db => db.OrderItems.SingleAsync(t => t.OrderId == order.OrderId));
+                Task<decimal> Remainder() => _services.Db(db => db.ReadyProductWarehouses.Where(t => t.ProductId == product.Id).Select(t => t.Remainder).SingleAsync());
+                var before = await Remainder();
+
+                await edit(new OrderItem { Id = stored.Id, OrderId = order.OrderId, ProductId = product.Id, Count = 3m });
+
+                Assert.Equal(before + 2m, await Remainder());
+            }
         }
 
         private Task<Dictionary<int, decimal>> Counts(int warehouseId) =>

@@ -232,9 +232,9 @@ namespace TelviDor.Infrastructure.Service
 
                     shouldUpdatedOutcomeItems[item.ProductId] += decimalCount;
 
-                    // When the count is unchanged or lowered, the warehouse is left as is and no
-                    // stock check runs. Only an increase is consumed.
-                    if (dbEntity.Count == item.Count || dbEntity.Count > item.Count )
+                    // When the count is unchanged, the warehouse is left as is and no stock check
+                    // runs. An increase is consumed and a decrease is given back.
+                    if (dbEntity.Count == item.Count)
                     {
                         continue;
                     }
