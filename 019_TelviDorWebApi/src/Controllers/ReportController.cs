@@ -400,10 +400,6 @@ namespace TelviDor.WebApi.Controllers
             foreach (var item in returnForCategories)
             {
                 item.GroupedProductCount *= -1;
-                // Return lines are grouped by category and their count sum is negated here, then
-                // halved. The halving rests on a rule this code does not enforce, so it needs
-                // re-checking against the return data before any change to the grouping.
-                item.GroupedProductCount /= 2;
                 item.GroupedProductPrice = Math.Abs(item.GroupedProductPrice);
             }
 
