@@ -193,9 +193,9 @@ namespace TelviDor.WPF.ViewModels
 
         private void OrderToFoodPointEvent(CallCenterOrderDTO model)
         {
-            lock (_lockObject)
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                Application.Current.Dispatcher.Invoke(() =>
+                lock (_lockObject)
                 {
                     // A repeated event for the same OrderId is ignored, so duplicate notifications
                     // add nothing.
@@ -238,8 +238,8 @@ namespace TelviDor.WPF.ViewModels
                             }
                         }
                     }
-                });
-            }
+                }
+            });
         }
 
         private async void ExecuteTakenByCustomerCommand(CallCenterOrder order)
