@@ -126,19 +126,22 @@ namespace TelviDor.WPF.ViewModels
             // Only cancellations remove an order; a completion leaves it in the list.
             if (orderRequest.IsCanceled)
             {
-                lock (_lockObject)
+                Application.Current.Dispatcher.Invoke(() =>
                 {
-                    // Match by OrderId, so a cancellation for an order not shown here is ignored.
-                    CallCenterOrder order = _allOrders.FirstOrDefault(x => x.OrderId == orderRequest.OrderId);
-
-                    if (order != null)
+                    lock (_lockObject)
                     {
-                        _allOrders.Remove(order);
-                        // Orders may not contain the order under the current filter; Remove then
-                        // simply returns false.
-                        Orders.Remove(order);
+                        // Match by OrderId, so a cancellation for an order not shown here is ignored.
+                        CallCenterOrder order = _allOrders.FirstOrDefault(x => x.OrderId == orderRequest.OrderId);
+
+                        if (order != null)
+                        {
+                            _allOrders.Remove(order);
+                            // Orders may not contain the order under the current filter; Remove then
+                            // simply returns false.
+                            Orders.Remove(order);
+                        }
                     }
-                }
+                });
             }
         }
         private async void ExecutePrintCommand(CallCenterOrder callCenterOrder)
