@@ -77,11 +77,6 @@ namespace TelviDor.WPF.ViewModels
                 SetProperty(ref _selectedModification, value, 
                     ()=> 
                     {
-                        // Clearing the modification does not raise a Cost change, so the shown
-                        // cost keeps the old modification price until another property refreshes
-                        // it.
-                        if (value is null)
-                            return;
                         OnPropertyChanged(nameof(Cost));
                     });
             }
