@@ -14,11 +14,22 @@ namespace Evnovik.Integration.Yumio
         public async Task<ApiResult> CancelOrder(int onlineOrderId, CancellationToken ct = default)
         {
             // The id goes in the query string and the body is JSON null.
-            return await PostAsync<object>(
+            var apiResult = await PostAsync<YumioApiResult, object>(
                 endpoint: $"api/v1/desktop/yumio/cancel?onlineOrderId={onlineOrderId}",
                 body: null,
                 ct: ct
             );
+
+            if (!apiResult.IsSuccess)
+                return apiResult;
+
+            // An error in the envelope is a refused cancellation.
+            if (!apiResult.Value!.Success)
+            {
+                return ApiResult.Fail(ApiErrorCode.BadRequest, apiResult.Value.ErrorCode, apiResult.Value.Error);
+            }
+
+            return ApiResult.Success();
         }
 
         public async Task<ApiResult<YumioCreatedOrderResponse>> CreateOrder(YumioCreateOrderRequest request, CancellationToken ct = default)

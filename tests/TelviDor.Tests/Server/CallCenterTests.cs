@@ -171,6 +171,22 @@ namespace TelviDor.Tests.Server
             Assert.Equal(("Yunusobod 4", 69.3, "door 2", true), ((string)sent["DeliveryAddress"]!["Address"], (double)sent["DeliveryAddress"]!["Longitude"], (string)sent["CommentToDestination"], (bool)sent["DeliveryOption"]!["ProductPaid"]));
         }
 
+        // A Yumio cancel (what ApiClient.CancelYumio sends) that the courier service refuses in its reply is refused,
+        // and the order keeps its delivery.
+        [Fact]
+        public async Task YumioCancel_RefusedInTheReply_KeepsTheDelivery()
+        {
+            await using var cloud = new Cloud(Services, (path, _) => path == "/api/v1/desktop/yumio/cancel" ? new { Error = "courier on the way", ErrorCode = 7 } : null);
+            var order = await Services.Add(new Order
+            {
+                OrderType = OrderType.Delivery, Created = DateTime.Now, OrderNumber = "yumio-cancel", OnlineOrderId = Random.Shared.Next(100000, 900000),
+                DeliveryDetail = new DeliveryDetail { AggregatorType = TelviDor.Domain.Enumerations.DeliveryAggregatorType.Yumio, Stage = 2 }
+            });
+
+            Assert.IsType<BadRequestObjectResult>(await fixture.Call<YumioController, IActionResult>(c => c.Cancel(order.Id, default), 0));
+            Assert.True(await Services.Db(db => db.DeliveryDetails.AnyAsync(t => t.OrderId == order.Id)));
+        }
+
         // The desktop registers a Regos device by token and IP address, changes it, and reads it back.
         [Fact]
         public async Task RegosDevice_CreateOrUpdate_ThenGet()
