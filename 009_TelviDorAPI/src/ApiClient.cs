@@ -1108,9 +1108,8 @@ namespace TelviDor.API
 
         public Task<PaginationObject<CallCenterFilteredOrderDto>> FilterCallCenterOrders(string orderNumber, string customerPhoneNumber, int currentPage, int pageSize)
         {
-            // Neither filter is escaped; a phone number starting with '+' may be read as a space
-            // by the server.
-            return GetRequestAsync<PaginationObject<CallCenterFilteredOrderDto>>($"callcenterorder/filter?orderNumber={orderNumber}&customerPhoneNumber={customerPhoneNumber}&currentPage={currentPage}&pageSize={pageSize}");
+            // The phone number is escaped, so a leading '+' reaches the server as a '+'.
+            return GetRequestAsync<PaginationObject<CallCenterFilteredOrderDto>>($"callcenterorder/filter?orderNumber={orderNumber}&customerPhoneNumber={Uri.EscapeDataString(customerPhoneNumber ?? string.Empty)}&currentPage={currentPage}&pageSize={pageSize}");
         }
 
         public async Task<CreatedOrUpdatedOrderResult> CreateCallCenterOrder(ICompleteOrderDto order)

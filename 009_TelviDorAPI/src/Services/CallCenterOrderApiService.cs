@@ -1,6 +1,7 @@
 using TelviDor.API.Interfaces;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Shared.DTO;
+using System;
 using System.Threading.Tasks;
 
 namespace TelviDor.API.Services
@@ -26,9 +27,9 @@ namespace TelviDor.API.Services
 
         public async Task<PaginationObject<CallCenterFilteredOrderDto>> FilterOrder(string orderNumber, string customerPhoneNumber, int currentPage, int pageSize)
         {
-            // Empty filters are still sent as empty parameters; values are not escaped, so a '+'
-            // in a phone number can reach the server as a space.
-            var url = $"callcenterorder/filter-order?orderNumber={orderNumber}&customerPhoneNumber={customerPhoneNumber}&currentPage={currentPage}&pageSize={pageSize}";
+            // Empty filters are still sent as empty parameters; the phone number is escaped, so a
+            // '+' in it reaches the server as a '+'.
+            var url = $"callcenterorder/filter-order?orderNumber={orderNumber}&customerPhoneNumber={Uri.EscapeDataString(customerPhoneNumber ?? string.Empty)}&currentPage={currentPage}&pageSize={pageSize}";
             return await _client.GetAsync<PaginationObject<CallCenterFilteredOrderDto>>(url);
         }
     }
