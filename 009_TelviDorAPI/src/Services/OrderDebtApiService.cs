@@ -29,9 +29,9 @@ namespace TelviDor.API.Services
             int currentPage, int pageSize)
         {
             // Unlike the write-off list, both bounds keep hours and minutes. The phone number is
-            // inserted without URL encoding, so a "+" or space in it reaches the server altered.
+            // URL-encoded, so a "+" or space in it reaches the server unchanged.
             string url = $"debt/payed-debt-list/?from={from:yyyy'/'MM'/'dd HH':'mm}&to={to:yyyy'/'MM'/'dd HH':'mm}" +
-                $"&currentPage={currentPage}&pageSize={pageSize}&customerPhone={customerPhone}&workerId={workerId}";
+                $"&currentPage={currentPage}&pageSize={pageSize}&customerPhone={Uri.EscapeDataString(customerPhone ?? string.Empty)}&workerId={workerId}";
 
             return await _client.GetAsync<PaginationObject<PayedDebtOpeartion>>(url);
         }
@@ -66,8 +66,8 @@ namespace TelviDor.API.Services
 
         public async Task<IEnumerable<OrderDebtDto>> GetUnpayedOrderDebts(string customerPhonenumber)
         {
-            // The phone number is put in the query without encoding.
-            string url = $"debt/unpayed-debt/?phoneNumber={customerPhonenumber}";
+            // The phone number is URL-encoded in the query.
+            string url = $"debt/unpayed-debt/?phoneNumber={Uri.EscapeDataString(customerPhonenumber ?? string.Empty)}";
             return await _client.GetAsync<IEnumerable<OrderDebtDto>>(url);
         }
     }

@@ -230,7 +230,7 @@ namespace TelviDor.API.Services
             // The three pieces are joined with "+". Each "&" has to sit at a piece boundary
             // exactly once. Moving one would merge two pairs or leave an empty pair.
             var query = $"report/debt/?from={reportOrderDebtQuery.From:yyyy'/'MM'/'dd HH':'mm':'ss}&to={reportOrderDebtQuery.To:yyyy'/'MM'/'dd HH':'mm':'ss}&" +
-                        $"currentPage={reportOrderDebtQuery.CurrentPage}&pageSize={reportOrderDebtQuery.PageSize}&phoneNumber={reportOrderDebtQuery.PhoneNumber}" +
+                        $"currentPage={reportOrderDebtQuery.CurrentPage}&pageSize={reportOrderDebtQuery.PageSize}&phoneNumber={Uri.EscapeDataString(reportOrderDebtQuery.PhoneNumber ?? string.Empty)}" +
                         $"&workerId={reportOrderDebtQuery.WorkerId}&shiftNumber={reportOrderDebtQuery.ShiftNumber}&ignoreDate={reportOrderDebtQuery.IgnoreDate}&orderType={reportOrderDebtQuery.OrderType}";
 
             return await _client.GetAsync<PaginationDebtObject<ReportDebt>>(query);
@@ -488,7 +488,7 @@ namespace TelviDor.API.Services
             // The due filter is cast to int, so it is sent as its number. Enums elsewhere in this
             // class are sent as their names. A null name or phone interpolates as an empty value,
             // not the text "null".
-            var query = $"report/debts?name={customerName}&phone={customerPhoneNumber}&onlyDebt={onlyDebt}&currentPage={currentPage}&pageSize={pageSize}&dueFilter={(int)dueFilter}";
+            var query = $"report/debts?name={customerName}&phone={Uri.EscapeDataString(customerPhoneNumber ?? string.Empty)}&onlyDebt={onlyDebt}&currentPage={currentPage}&pageSize={pageSize}&dueFilter={(int)dueFilter}";
             return _client.GetAsync<PaginationDebtObject<DebtDto>>(query);
         }
 
