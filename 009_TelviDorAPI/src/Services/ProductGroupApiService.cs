@@ -143,9 +143,7 @@ namespace TelviDor.API.Services
 
         public async Task<Result> UpdateProductGroupCategoryPrice(UpdateProductGroupCategoryPriceDto updateProductGroupCategoryPriceDto)
         {
-            // ProductGroupCategoryId fills both route segments, so the product group segment
-            // carries the category id, not a group id.
-            string url = $"productGroup/{updateProductGroupCategoryPriceDto.ProductGroupCategoryId}/category/{updateProductGroupCategoryPriceDto.ProductGroupCategoryId}/update-price";
+            string url = $"productGroup/{updateProductGroupCategoryPriceDto.ProductGroupId}/category/{updateProductGroupCategoryPriceDto.ProductGroupCategoryId}/update-price";
 
             StringContent content = new StringContent(JsonConvert.SerializeObject(updateProductGroupCategoryPriceDto), Encoding.UTF8, "application/json");
             HttpResponseMessage response = await _client.PutAsync(url, content);
