@@ -99,6 +99,8 @@ namespace Telvidor.Application.Services
             order.AddKitchenComment(kioskOrderDto.Comment);
 
             await HandleItems(kioskOrderDto.Items, order);
+            // The totals and the payment are those of the items, which carry the catalog prices.
+            order.ItemTotal = order.Total = order.OrderPayments.First().PaymentAmount = order.OrderItems.Sum(t => t.Total);
 
             _dbContext.Add(order);
             _dbContext.KioskOrders.Add(new KioskOrder
@@ -134,8 +136,8 @@ namespace Telvidor.Application.Services
                 {
                     ProductId = dbProduct.Id,
                     Count = item.Quantity,
-                    Price = item.Price,
-                    Total = item.Price * item.Quantity,
+                    Price = dbProduct.Price,
+                    Total = dbProduct.Price * item.Quantity,
                     Created = DateTime.Now,
                     GroupNumber = 1,
                     SelfPrice = dbProduct.SelfPrice,

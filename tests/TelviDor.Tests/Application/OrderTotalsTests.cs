@@ -86,5 +86,22 @@ namespace TelviDor.Tests.Application
             var order = await _services.Db(db => db.Orders.Include(t => t.OrderPayments).FirstAsync(t => t.Id == created.OrderId));
             Assert.Equal((145m, 40m), (order.OrderPayments.Single().PaymentAmount, order.Change));
         }
+
+        // A kiosk order is charged the catalog price of its products, whatever unit price the kiosk sends.
+        [Fact]
+        public async Task KioskOrder_ItemsTotalAndPayment_TakeTheCatalogPrice()
+        {
+            var product = await _services.AddProduct(40m);
+            var created = await _services.Use<IKioskOrderService, Result<KioskOrderCreatedDto>>(s => s.CreateOrder(new KioskOrderDto
+            {
+                IdempotencyId = Guid.NewGuid().ToString(), OrderType = (int)OrderType.KioskTakeAway,
+                Items = new[] { new KioskOrderItemDto { ProductId = product.Id, Price = 1m, Quantity = 3 } }
+            }));
+
+            Assert.True(created.IsSuccess, created.Message);
+            var order = await _services.Db(db => db.Orders.Include(t => t.OrderItems).Include(t => t.OrderPayments).FirstAsync(t => t.Id == created.Value.Id));
+            Assert.Equal((40m, 120m), (order.OrderItems.Single().Price, order.OrderItems.Single().Total));
+            Assert.Equal((120m, 120m, 120m), (order.ItemTotal, order.Total, order.OrderPayments.Single().PaymentAmount));
+        }
     }
 }
