@@ -65,13 +65,13 @@ namespace Telvidor.Application.Services
             {
                 // These payments are copied into new objects before FillPaymentsDefaultValue
                 // changes amounts on the tracked entities. The correction transaction needs the
-                // amounts as they were before this completion.
+                // amounts as they were before this completion, the first cash one net of the change.
                 copiedBeforeUpdateOrderPayments = order.OrderPayments.Select(p => new OrderPayment
                 {
                     Id = p.Id,
                     IsPrepay = p.IsPrepay,
                     OrderId = p.OrderId,
-                    PaymentAmount = p.PaymentAmount,
+                    PaymentAmount = p.PaymentAmount - (p == order.OrderPayments.FirstOrDefault(t => t.PaymentMethod.Type == PaymentType.Cash) ? order.Change : 0),
                     PaymentMethodId = p.PaymentMethodId
                 }).ToList();
             }

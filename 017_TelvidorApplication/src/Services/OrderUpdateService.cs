@@ -54,7 +54,7 @@ namespace Telvidor.Application.Services
                 .FirstOrDefaultAsync(t => t.Token == terminalToken);
 
             var existedOrder = await _dbContext.Orders
-                .Include(t => t.OrderPayments)
+                .Include(t => t.OrderPayments).ThenInclude(t => t.PaymentMethod)
                 .FirstOrDefaultAsync(t => t.Id == updateOrderDto.OrderId);
             if (existedOrder == null) return ResultWithError<UpdatedOrderResponse, CreatedOrUpdatedErrorResult>.CreateFail(Constants.EntityNotFound);
             var validationResult = await _orderValidator.Validate(updateOrderDto);
@@ -130,7 +130,8 @@ namespace Telvidor.Application.Services
                     .AnyAsync(t => t.Id == existedOrder.WorkerShiftId.Value && t.Closed != DateTime.MinValue);
             }
             // Payments are copied before HandlePayments changes the tracked entities, so the
-            // correction transaction can compare old and new amounts.
+            // correction transaction can compare old and new amounts; the first cash one is copied
+            // net of the change the order had.
             List<OrderPayment> oldOrderPayment = null;
             if (haveToSendVkOrder)
             {
@@ -139,7 +140,7 @@ namespace Telvidor.Application.Services
                     Id = p.Id,
                     IsPrepay = p.IsPrepay,
                     OrderId = p.OrderId,
-                    PaymentAmount = p.PaymentAmount,
+                    PaymentAmount = p.PaymentAmount - (p == existedOrder.OrderPayments.FirstOrDefault(t => t.PaymentMethod.Type == PaymentType.Cash) ? existedOrder.Change : 0),
                     PaymentMethodId = p.PaymentMethodId
                 }).ToList();
             }

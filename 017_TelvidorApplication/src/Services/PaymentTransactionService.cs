@@ -161,15 +161,16 @@ namespace Telvidor.Application.Services
                 }
 
                 // The sign of the difference picks the entry type, and its absolute value is
-                // booked. Example: before 50, after 30 books a Refund of 20; before 30, after 50
-                // books a Correction of 20. Methods with no change in total book nothing.
+                // booked. Example: before 50, after 30 books an order correction outcome of 20;
+                // before 30, after 50 an order correction income of 20. Methods with no change in
+                // total book nothing.
                 var differenceAmount = orderUpdatedPaymentMethodPaymentAmount - copiedBeforeUpdatePaymentAmount;
 
                 if (differenceAmount != 0)
                 {
                     var paymentTransactionType = differenceAmount < 0
-                        ? PaymentTransactionType.Refund
-                        : PaymentTransactionType.Correction;
+                        ? TransactionType.CorrelationNegativeDiff
+                        : TransactionType.CorrelationPositiveDiff;
 
                     // Each entry is saved on its own, so a failure partway leaves earlier
                     // corrections stored.

@@ -87,6 +87,38 @@ namespace TelviDor.Tests.Application
             Assert.Equal((145m, 40m), (order.OrderPayments.Single().PaymentAmount, order.Change));
         }
 
+        // Completed in a new shift, an order of a closed shift books the difference of its cash net
+        // of change: nothing when cash and change stay, an income when the payment is raised.
+        [Fact]
+        public async Task CompleteOrder_OfAClosedShift_BooksTheDifferenceNetOfTheChange()
+        {
+            var (workerId, closedShift) = await _services.OpenShiftOfNewWorker();
+            var product = await _services.AddProduct(40m);
+            var cash = await _services.MethodId(AppData.Cash);
+            Task<IOrderResponse> Create(decimal paid, decimal change) => _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, Change = change,
+                OrderItems = new[] { AppData.Item(product, 3) }, OrderPayments = new[] { AppData.Pay(cash, paid) }
+            });
+            var withChange = await Create(150m, 30m);
+            var underpaid = await Create(100m, 0m);
+            await _services.Db(db => db.Orders.Where(t => t.Id == withChange.OrderId || t.Id == underpaid.OrderId).ExecuteUpdateAsync(s => s.SetProperty(t => t.WorkerShiftId, closedShift)));
+            await _services.Db(db => db.WorkerShifts.Where(t => t.Id == closedShift).ExecuteUpdateAsync(s => s.SetProperty(t => t.Closed, DateTime.Now)));
+            var terminal = await _services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
+            var newShift = (await _services.Use<IShiftService, Result<ActiveShiftDto>>(s => s.OpenWorkerShift(workerId, terminal.Token, 0m))).Value.Id;
+
+            foreach (var id in new[] { withChange.OrderId, underpaid.OrderId })
+            {
+                var completed = await _services.Use<IOrderCompleteService, Result<CompleteOrderResponse>>(s => s.CompleteOrder(id, workerId));
+                Assert.True(completed.IsSuccess, completed.Message);
+            }
+
+            var corrections = await _services.Db(db => db.AccountTransactions.Where(t => t.FromWorkerShiftId == closedShift)
+                .Select(t => new { t.TransactionModelId, t.TransactionType, t.Amount, t.WorkerShiftId }).ToListAsync());
+            var raised = Assert.Single(corrections);
+            Assert.Equal((underpaid.OrderId, PaymentTransactionType.OrderCorrectionIncome, 20m, newShift), (raised.TransactionModelId, raised.TransactionType, raised.Amount, raised.WorkerShiftId));
+        }
+
         // A kiosk order is charged the catalog price of its products, whatever unit price the kiosk sends.
         [Fact]
         public async Task KioskOrder_ItemsTotalAndPayment_TakeTheCatalogPrice()
