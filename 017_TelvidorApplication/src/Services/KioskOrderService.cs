@@ -159,6 +159,7 @@ namespace Telvidor.Application.Services
                 orderQuavono = new QuavonoOrder();
             }
             orderQuavono.EvnovikOrderId = evnovikOrderId;
+            orderQuavono.QuavonoOrderId = quavonoOrderId;
             orderQuavono.OrderId = order.Id;
             orderQuavono.CheckoutUrl = checkoutUrl;
             orderQuavono.ShortLink = shortLink;

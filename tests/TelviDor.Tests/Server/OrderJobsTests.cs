@@ -376,6 +376,19 @@ namespace TelviDor.Tests.Server
             Assert.Equal(5000 + id, (await Load(id)).ArticulId);
         }
 
+        // A kiosk order registered with Quavono keeps the provider's order id with the rest of its Quavono data.
+        [Fact]
+        public async Task KioskQuavonoOrder_KeepsTheProviderOrderId()
+        {
+            var menu = await NewMenu();
+            var order = await NewOrder(OrderType.KioskTakeAway, menu.Soup, 1);
+
+            await fixture.Services.Use<IKioskOrderService, bool>(async s => { await s.InitializeOrderWithQuavono("e-1", "q-1", "https://pay/1", "https://s/1", "123456", 77, order.Id); return true; });
+
+            var stored = await fixture.Services.Db(db => db.QuavonoOrders.AsNoTracking().SingleAsync(t => t.OrderId == order.Id));
+            Assert.Equal(("e-1", "q-1", "123456"), (stored.EvnovikOrderId, stored.QuavonoOrderId, stored.OTP));
+        }
+
         // Qrchik (a host here that answers a link of the table number and amount it is sent) is
         // active: the pre-cheque of a table order carries that link. Qrchik is turned off again at the end.
         [Fact]
