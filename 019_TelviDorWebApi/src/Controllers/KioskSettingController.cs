@@ -310,6 +310,7 @@ namespace TelviDor.WebApi.Controllers
                 MediaList = mediaList,
                 KisokSuggestionProducts = updateKioskSettingDto.SuggestionProducts.Where(t => t.IsActive && !t.IsDeleted).Select(x => new KisokSuggestionProductDto()
                 {
+                    Id = x.Id,
                     ProductId = x.ProductId,
                     Product = x.Product,
                     SuggestionProductsIdList = x.SuggestionProductsIdList,

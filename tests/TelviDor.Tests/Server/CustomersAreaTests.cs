@@ -214,12 +214,13 @@ namespace TelviDor.Tests.Server
         }
 
         // Kiosk suggestions saved with the settings: one switched off is stored switched off, one deleted is removed,
-        // and the kiosks are sent neither.
+        // and the kiosks are sent neither, but the one kept on, with its id.
         [Fact]
-        public async Task KioskSuggestions_SwitchedOffAndDeleted_AreStoredSo_AndNotSentToTheKiosks()
+        public async Task KioskSuggestions_SwitchedOffAndDeleted_AreStoredSo_AndOnlyTheKeptOneIsSentWithItsId()
         {
             var product = await fixture.Services.AddProduct(10m);
-            var (off, deleted) = (await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }),
+            var (off, deleted, kept) = (await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }),
+                await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }),
                 await fixture.Services.Add(new KioskSuggestionProduct { ProductId = product.Id, IsActive = true, SuggestionProductsIdList = new List<int> { product.Id } }));
             var setting = (KioskSettingDto)((OkObjectResult)await fixture.Call<KioskSettingController, IActionResult>(c => c.GetKioskSetting())).Value;
             await fixture.Call<KioskSettingController, IActionResult>(c => c.UpdateKioskSetting(new UpdateKioskSettingDto
@@ -229,13 +230,14 @@ namespace TelviDor.Tests.Server
                 SuggestionProducts = new[]
                 {
                     new KisokSuggestionProductUpdatedDto { Id = off.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = false },
-                    new KisokSuggestionProductUpdatedDto { Id = deleted.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = true, IsDeleted = true }
+                    new KisokSuggestionProductUpdatedDto { Id = deleted.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = true, IsDeleted = true },
+                    new KisokSuggestionProductUpdatedDto { Id = kept.Id, ProductId = product.Id, SuggestionProductsIdList = new List<int> { product.Id }, IsActive = true }
                 }
             }), 1, null, DispatchProxy.Create<IHubContext<KioskHub>, KioskPush>());
 
             var stored = await fixture.Services.Db(db => db.KioskSuggestionProducts.Where(t => t.Id == off.Id || t.Id == deleted.Id).Select(t => new { t.Id, t.IsActive }).ToListAsync());
             Assert.Equal(new[] { (off.Id, false) }, stored.Select(t => (t.Id, t.IsActive)));
-            Assert.Empty(((KioskSettingDto)KioskPush.Sent).KisokSuggestionProducts);
+            Assert.Equal(new[] { kept.Id }, ((KioskSettingDto)KioskPush.Sent).KisokSuggestionProducts.Select(t => t.Id));
         }
     }
 }
