@@ -315,12 +315,12 @@ namespace TelviDor.WPF.ViewModels
 
                     if (totalInPopup < countFromGrid)
                     {
-                        // When lowering, the row keeps the difference between the grid count and
-                        // the popup value. For example, 5 in the grid and 2 entered leaves 3, so
-                        // the popup value is the amount taken away.
+                        // When lowering, the popup value is the row's new count and the cart takes
+                        // away the difference. For example, 5 in the grid and 2 entered leaves 2,
+                        // and 3 is taken away.
                         var restCount = ((decimal)countFromGrid) - model.Value.Total;
-                        Cart.ProductCountChangeWhenRemoveCount(_selectedProductForChangeCount, (decimal)countFromGrid, model.Value.Total);
-                        _selectedProductForChangeCount.Count = (double)restCount;
+                        Cart.ProductCountChangeWhenRemoveCount(_selectedProductForChangeCount, (decimal)countFromGrid, restCount);
+                        _selectedProductForChangeCount.Count = totalInPopup;
                     }
 
                     if (Products != null)
