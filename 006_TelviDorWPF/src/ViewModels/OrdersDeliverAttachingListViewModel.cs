@@ -137,8 +137,8 @@ namespace TelviDor.WPF.ViewModels
                         {
                             _allOrders.Remove(order);
                             // Orders may not contain the order under the current filter; Remove then
-                            // simply returns false.
-                            Orders.Remove(order);
+                            // simply returns false. Before the first load Orders is still null.
+                            Orders?.Remove(order);
                         }
                     }
                 });
