@@ -182,8 +182,16 @@ namespace TelviDor.WPF.ViewModels
                     Orders = new ObservableCollection<CallCenterOrder>(mapped);
 
                     // Setting the filter runs SelectedOrderTypeChanged, which rebuilds Orders from
-                    // _allOrders, sorted by type then creation time.
-                    SelectedOrderType = OrderTypes[1];
+                    // _allOrders, sorted by type then creation time. On a reload the filter may
+                    // already be set, which raises no change, so the rebuild is called directly.
+                    if (SelectedOrderType == OrderTypes[1])
+                    {
+                        SelectedOrderTypeChanged();
+                    }
+                    else
+                    {
+                        SelectedOrderType = OrderTypes[1];
+                    }
                 });
 
                 if (_allOrders is null)
