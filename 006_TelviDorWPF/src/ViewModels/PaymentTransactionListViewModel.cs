@@ -111,9 +111,8 @@ namespace TelviDor.WPF.ViewModels
             {
                 PaginationHelper.ItemsCount = result.ItemsCount;
                 Collection = new ObservableCollection<PaymentTransactionsDto>(result.Items);
-                // Total has no change notification, so a new value shows only if the view reads it
-                // again for some other reason.
                 Total = result.Total;
+                OnPropertyChanged(nameof(Total));
             });
         }
 
