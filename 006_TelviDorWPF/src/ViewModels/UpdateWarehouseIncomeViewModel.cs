@@ -115,6 +115,8 @@ namespace TelviDor.WPF.ViewModels
 
             NavigateBackCommand = new DelegateCommand(ExecuteNavigateBackCommand);
             ResetCommand = new DelegateCommand(ExecuteResetCommand);
+            // Edits of an existing delivery are saved by posting it to stock again.
+            SaveIncomeCommand = new DelegateCommand(ExecuteCapitalizeToWarehouseCommand);
             CapitalizeToWarehouseCommand = new DelegateCommand(ExecuteCapitalizeToWarehouseCommand);
             SelectMultpipleProductCommand = new DelegateCommand(ExecuteSelectMultpipleProductCommand);
 
