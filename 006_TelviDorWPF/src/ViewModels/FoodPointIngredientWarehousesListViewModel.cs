@@ -112,6 +112,10 @@ namespace TelviDor.WPF.ViewModels
                     {
                         _ingredients.Add(IngredientAndSemiProductCustom.Build(item));
                     }
+
+                    // The view may have read the lists before the fields were assigned above.
+                    OnPropertyChanged(nameof(FoodPoints));
+                    OnPropertyChanged(nameof(Ingredients));
                 });
                 // The first page loads only after both lookup requests succeed; if either throws,
                 // the list stays empty and the fault stays inside the unobserved task.
