@@ -137,8 +137,8 @@ namespace TelviDor.WPF.ViewModels
                         {
                             _allOrders.Remove(order);
                             // Orders may not contain the order under the current filter; Remove then
-                            // simply returns false.
-                            Orders.Remove(order);
+                            // simply returns false. Before the first load Orders is still null.
+                            Orders?.Remove(order);
                         }
                     }
                 });
@@ -182,8 +182,16 @@ namespace TelviDor.WPF.ViewModels
                     Orders = new ObservableCollection<CallCenterOrder>(mapped);
 
                     // Setting the filter runs SelectedOrderTypeChanged, which rebuilds Orders from
-                    // _allOrders, sorted by type then creation time.
-                    SelectedOrderType = OrderTypes[1];
+                    // _allOrders, sorted by type then creation time. On a reload the filter may
+                    // already be set, which raises no change, so the rebuild is called directly.
+                    if (SelectedOrderType == OrderTypes[1])
+                    {
+                        SelectedOrderTypeChanged();
+                    }
+                    else
+                    {
+                        SelectedOrderType = OrderTypes[1];
+                    }
                 });
 
                 if (_allOrders is null)
