@@ -184,13 +184,13 @@ namespace Telvidor.Application.Services
 
             int totalItems = await fullQuery.CountAsync();
 
-            // Rows are ordered by Id first, so the requested column only breaks ties between equal
-            // Ids. Enum.Parse throws when the direction string is not a SortDirection name. With
+            // Rows are ordered by the requested column, and Id only breaks ties between equal
+            // values. Enum.Parse throws when the direction string is not a SortDirection name. With
             // no sort column the page order is left to the database.
             if (query.Sort?.Column is not null)
             {
-                fullQuery = fullQuery.OrderByDynamic(t => t.Id, SortDirection.Ascending)
-                                     .ThenByDynamic(query.Sort.Column, (SortDirection)Enum.Parse(typeof(SortDirection), query.Sort.Direction));
+                fullQuery = fullQuery.OrderByDynamic(query.Sort.Column, (SortDirection)Enum.Parse(typeof(SortDirection), query.Sort.Direction))
+                                     .ThenByDynamic(t => t.Id, SortDirection.Ascending);
             }
 
             // PageInfo is given the page number as requested, before the clamping below.
