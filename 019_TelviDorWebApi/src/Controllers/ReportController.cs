@@ -425,8 +425,7 @@ namespace TelviDor.WebApi.Controllers
             queryWithReturns.AddRange(forNotSelectedCategories.Except(queryWithReturns, new CategoryGroupedModelComparer()));
             // Returns are matched to order rows by category title, not by id. Two categories with
             // the same title would both absorb the same return rows. DifferenceForPer,
-            // DifferenceType and ProductCategoryId are not copied over, so they come out at their
-            // defaults after this step.
+            // DifferenceType and ProductCategoryId are carried over from the order row.
             queryWithReturns = queryWithReturns.GroupJoin(returnForCategories, t => t.GroupedProductCategoryName, t => t.GroupedProductCategoryName, (item, categories) => new CategoryGroupedModel()
             {
                 IgnoreFromReports = item.IgnoreFromReports,
@@ -435,6 +434,9 @@ namespace TelviDor.WebApi.Controllers
                 GroupedProductCategoryName = item.GroupedProductCategoryName,
                 GroupedProductCount = item.GroupedProductCount + categories.Sum(t => t.GroupedProductCount),
                 GroupedProductTotal = item.GroupedProductTotal + categories.Sum(t => t.GroupedProductTotal),
+                DifferenceForPer = item.DifferenceForPer,
+                DifferenceType = item.DifferenceType,
+                ProductCategoryId = item.ProductCategoryId,
             }).ToList();
 
             //Значения которых не было в выборочных для категорий
