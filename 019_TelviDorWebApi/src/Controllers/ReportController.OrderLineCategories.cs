@@ -174,27 +174,28 @@ namespace TelviDor.WebApi.Controllers
                 categoryReportQuery.AllDaysTo?.Month ?? 12,
                 categoryReportQuery.AllDaysTo?.Day ?? 29).ToUniversalTime();
 
-            // groupedReturnProducts and groupedReturnProducts2 are in-memory lists joined against
-            // the database query, and DefaultIfEmpty leaves p or p2 null when no return matches.
-            List<ProductGroupedInCategory> groupedProducts = await (from l in dbContext.OrderLines
+            // The filtered order lines are read from the database first, then joined in memory to
+            // groupedReturnProducts and groupedReturnProducts2; DefaultIfEmpty leaves p or p2 null
+            // when no return matches, and that line counts 0 returned.
+            List<ProductGroupedInCategory> groupedProducts = (from l in await dbContext.OrderLines
                         .AsNoTracking()
                         .Include(l => l.Order)
                         .Include(l => l.Product)
+                        .Where(l => l.Order.IsTemporary == false
+                        && l.Name != "تخفیف" && l.Name != ""
+                        && categoriesIdList.Contains((l.Order.WarehouseFirstLevelCategoryId))
+                        && categoryReportQuery.WarehousesIdList.Contains(l.Order.WarehouseId)
+                        && l.Order.OrderDate >= allDaysFrom
+                        && l.Order.OrderDate <= allDaysTo).ToListAsync()
                                                                     from p in groupedReturnProducts
                                                                         .Where(p => p.WarehouseFirstLevelCategoryId == l.Order.WarehouseFirstLevelCategoryId && p.Product.Id == l.ProductId).DefaultIfEmpty()
                                                                     from p2 in groupedReturnProducts2
                         .Where(p2 => p2.FirstLevelCategoryId == l.Order.FirstLevelCategoryId && p2.Product.Id == l.ProductId).DefaultIfEmpty()
-                                                                    where l.Order.IsTemporary == false
-                                                                    && l.Name != "تخفیف" && l.Name != ""
-                                                                    && categoriesIdList.Contains((l.Order.WarehouseFirstLevelCategoryId))
-                                                                    && categoryReportQuery.WarehousesIdList.Contains(l.Order.WarehouseId)
-                                                                    && l.Order.OrderDate >= allDaysFrom
-                                                                    && l.Order.OrderDate <= allDaysTo
                                                                     select new ProductGroupedInCategory
                                                                     {
                                                                         ProductId = l.ProductId,
                                                                         OrderQuantity = l.Quantity,
-                                                                        ReturnQuantity = l.Order.WarehouseFirstLevelCategoryId == categoryReportQuery.GroupId ? p.ReturnQuantity : p2.ReturnQuantity
+                                                                        ReturnQuantity = l.Order.WarehouseFirstLevelCategoryId == categoryReportQuery.GroupId ? p?.ReturnQuantity ?? 0 : p2?.ReturnQuantity ?? 0
                                                                     })
               .GroupBy(k => k.ProductId, gl => gl, (k, g) => new ProductGroupedInCategory()
               {
@@ -202,7 +203,7 @@ namespace TelviDor.WebApi.Controllers
                   Quantity = g.Sum(l => l.OrderQuantity),
                   OrderQuantity = g.Sum(l => l.OrderQuantity),
                   ReturnQuantity = g.Sum(p => p.ReturnQuantity)
-              }).ToListAsync();
+              }).ToList();
 
 
 
