@@ -334,10 +334,10 @@ namespace TelviDor.WebApi.Controllers
                     IgnoreFromReport = x.Product.Category.IgnoreFromReports })
                 .Select(x => new { x.Key.ProductCategoryId, x.Key.IgnoreFromReport, x.Key.IsPersonalConsumption, count = x.Sum(t => t.Count), total = x.Sum(t => t.Total), DifferenceType = x.Sum(t => t.Discount) });
             
-            // The let/FirstOrDefault runs over an in-memory sequence inside the database query.
-            // Each category row re-runs the grouping of allQueryable, so cost grows with
+            // The categories are read from the database first; the let/FirstOrDefault then runs in
+            // memory. Each category row re-runs the grouping of allQueryable, so cost grows with
             // categories times order items.
-            var resultQuery = from t in _dbContext.ProductCategories
+            var resultQuery = from t in await _dbContext.ProductCategories.ToListAsync()
                 where t.IsWeightCategory == false
                               let checkIfCategoryExistsInOrders = queryForCategories.FirstOrDefault(x => x.ProductCategoryId == t.Id)
                               where checkIfCategoryExistsInOrders != null
