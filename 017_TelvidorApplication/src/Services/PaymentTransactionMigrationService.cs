@@ -81,6 +81,7 @@ namespace Telvidor.Application.Services
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Migration failed");
+                return Result.CreateFail(ex.Message);
             }
             finally
             {

@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Npgsql;
 using TelviDor.Domain.Entities;
+using Telvidor.Application.Services;
 using TelviDor.Infrastructure;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Shared.Services;
@@ -107,6 +108,16 @@ namespace TelviDor.Tests.Server
             Assert.Equal(((int?)null, (int?)terminal.Id), stamps[changed.Id]);
             Assert.Equal(((int?)null, (int?)null), stamps[loaded.Id]);
             Assert.Equal(((int?)terminal.Id, (int?)terminal.Id), stamps[added.Id]);
+        }
+
+        // The move of old payments into account transactions, when the database cannot be reached, answers a failure.
+        [Fact]
+        public async Task PaymentTransactionMigration_WhenTheDatabaseFails_AnswersAFailure()
+        {
+            using var scope = fixture.CreateScope();
+            scope.ServiceProvider.GetRequiredService<TelviDorDbContext>().Database.SetConnectionString(fixture.ConnectionString.Replace("Database=", "Database=missing_"));
+            var result = await scope.ServiceProvider.GetRequiredService<IPaymentTransactionMigrationService>().MigrateHistoricalData();
+            Assert.False(result.IsSuccess);
         }
     }
 }
