@@ -100,7 +100,7 @@ namespace TelviDor.Infrastructure.Migrations
                 table: "Movements");
 
             migrationBuilder.DropIndex(
-                name: "IX_Movements_FromWarehouseId",
+                name: "IX_Movements_ToWarehouseId",
                 table: "Movements");
 
             migrationBuilder.DropColumn(
@@ -116,16 +116,17 @@ namespace TelviDor.Infrastructure.Migrations
                 table: "Warehouses");
 
             migrationBuilder.DropColumn(
-                name: "FromWarehouseId",
+                name: "ToWarehouseId",
                 table: "Movements");
 
+            // The source column is renamed back, so every movement keeps its warehouse.
             migrationBuilder.RenameColumn(
-                name: "ToWarehouseId",
+                name: "FromWarehouseId",
                 table: "Movements",
                 newName: "WarehouseId");
 
             migrationBuilder.RenameIndex(
-                name: "IX_Movements_ToWarehouseId",
+                name: "IX_Movements_FromWarehouseId",
                 table: "Movements",
                 newName: "IX_Movements_WarehouseId");
 
