@@ -334,10 +334,10 @@ namespace TelviDor.WebApi.Controllers
                     IgnoreFromReport = x.Product.Category.IgnoreFromReports })
                 .Select(x => new { x.Key.ProductCategoryId, x.Key.IgnoreFromReport, x.Key.IsPersonalConsumption, count = x.Sum(t => t.Count), total = x.Sum(t => t.Total), DifferenceType = x.Sum(t => t.Discount) });
             
-            // The let/FirstOrDefault runs over an in-memory sequence inside the database query.
-            // Each category row re-runs the grouping of allQueryable, so cost grows with
+            // The categories are read from the database first; the let/FirstOrDefault then runs in
+            // memory. Each category row re-runs the grouping of allQueryable, so cost grows with
             // categories times order items.
-            var resultQuery = from t in _dbContext.ProductCategories
+            var resultQuery = from t in await _dbContext.ProductCategories.ToListAsync()
                 where t.IsWeightCategory == false
                               let checkIfCategoryExistsInOrders = queryForCategories.FirstOrDefault(x => x.ProductCategoryId == t.Id)
                               where checkIfCategoryExistsInOrders != null
@@ -425,8 +425,7 @@ namespace TelviDor.WebApi.Controllers
             queryWithReturns.AddRange(forNotSelectedCategories.Except(queryWithReturns, new CategoryGroupedModelComparer()));
             // Returns are matched to order rows by category title, not by id. Two categories with
             // the same title would both absorb the same return rows. DifferenceForPer,
-            // DifferenceType and ProductCategoryId are not copied over, so they come out at their
-            // defaults after this step.
+            // DifferenceType and ProductCategoryId are carried over from the order row.
             queryWithReturns = queryWithReturns.GroupJoin(returnForCategories, t => t.GroupedProductCategoryName, t => t.GroupedProductCategoryName, (item, categories) => new CategoryGroupedModel()
             {
                 IgnoreFromReports = item.IgnoreFromReports,
@@ -435,6 +434,9 @@ namespace TelviDor.WebApi.Controllers
                 GroupedProductCategoryName = item.GroupedProductCategoryName,
                 GroupedProductCount = item.GroupedProductCount + categories.Sum(t => t.GroupedProductCount),
                 GroupedProductTotal = item.GroupedProductTotal + categories.Sum(t => t.GroupedProductTotal),
+                DifferenceForPer = item.DifferenceForPer,
+                DifferenceType = item.DifferenceType,
+                ProductCategoryId = item.ProductCategoryId,
             }).ToList();
 
             //Значения которых не было в выборочных для категорий
