@@ -251,7 +251,7 @@ namespace TelviDor.WebApi.Services
 					continue;
 				}
 
-				printer ??= new PrinterPlace();
+				printer ??= _dbContext.PrinterPlaces.Add(new PrinterPlace()).Entity;
 				printer.SyncId = webEvnovikPrinter.SyncId;
 				printer.Title = webEvnovikPrinter.Title;
 				printer.PrinterName = webEvnovikPrinter.PrinterName;

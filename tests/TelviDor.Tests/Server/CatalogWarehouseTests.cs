@@ -509,5 +509,20 @@ namespace TelviDor.Tests.Server
             await CallCenterMessage(new { action = "bulk_delete", pk = new[] { int.MaxValue, product.ArticulId } });
             Assert.True(await fixture.Services.Db(db => db.Products.Where(t => t.Id == product.Id).Select(t => t.IsDeleted).SingleAsync()));
         }
+
+        // A printer new in the cloud's menu is stored even when no product of the menu prints on it.
+        [Fact]
+        public async Task CloudMenu_StoresANewPrinterThatNoProductUses()
+        {
+            var printer = Guid.NewGuid();
+            await using var cloud = new Cloud(fixture.Services, (path, _) => path == "/api/v1/category/v2" ? new
+            {
+                Categories = Array.Empty<object>(), Products = Array.Empty<object>(), FavouriteProducts = Array.Empty<object>(),
+                Printers = new[] { new { SyncId = printer, Title = "Bar-" + _tag, PrinterName = "P-" + _tag } }
+            } : null);
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()), 0));
+            Assert.Equal("Bar-" + _tag, await fixture.Services.Db(db => db.PrinterPlaces.Where(t => t.SyncId == printer).Select(t => t.Title).SingleOrDefaultAsync()));
+        }
     }
 }
