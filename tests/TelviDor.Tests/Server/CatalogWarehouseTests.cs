@@ -291,6 +291,25 @@ namespace TelviDor.Tests.Server
             Assert.Equal(2 * borscht.SelfPrice + bread.SelfPrice, (await Combo()).SelfPrice);
         }
 
+        // The sync cloud's product message naming a combo component the server does not hold is refused, and the
+        // combo keeps the items it had.
+        [Fact]
+        public async Task ComboMessage_WithAnUnknownComponent_KeepsTheComboItems()
+        {
+            var category = await fixture.Services.Add(new ProductCategory { Title = "Combo-" + _tag, InSale = true });
+            var bread = await fixture.Services.Add(new Product { Title = "Bread-" + _tag, SyncId = Guid.NewGuid(), ProductCategoryId = category.Id });
+            var combo = await fixture.Services.Add(new Product { Title = "Combo-" + _tag, SyncId = Guid.NewGuid(), IsCombo = true, ProductCategoryId = category.Id, ProductComboItems = new List<ProductComboItem> { new() { ComboItemId = bread.Id, Count = 2 } } });
+
+            var handler = fixture.Services.GetRequiredService<TelviDor.WebApi.Services.WebSocket.Handlers.ISynchronizationWebsocketCRUDMessageHandler>();
+            await Assert.ThrowsAsync<ArgumentException>(() => handler.HandleProduct(new TelviDor.Shared.Websocket.WebsocketProduct
+            {
+                SyncId = combo.SyncId, ProductCategorySyncId = category.SyncId, Title = "Combo-" + _tag, IsCombo = true,
+                ComboItems = new[] { new TelviDor.Shared.Websocket.WebsocketComboItem { ComboProductSyncId = Guid.NewGuid(), Count = 1 } }
+            }));
+            var items = await fixture.Services.Db(db => db.ProductComboItems.Where(t => t.ProductId == combo.Id).Select(t => new { t.ComboItemId, t.Count }).ToListAsync());
+            Assert.Equal(new[] { (bread.Id, 2m) }, items.Select(t => (t.ComboItemId, t.Count)));
+        }
+
         [Fact]
         public async Task SemiProduct_AcceptedAndSavedAgain_MovesTheStockOnce()
         {

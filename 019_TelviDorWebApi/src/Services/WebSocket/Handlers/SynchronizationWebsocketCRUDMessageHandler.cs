@@ -129,6 +129,10 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
             }
             else
             {
+                // The combo components are resolved before the old photo and combo rows are
+                // deleted, so a missing component aborts the message with both kept.
+                var helperItems = await HandleComboItem(context, websocketProduct);
+
                 // Product-group item prices follow the product price only when it actually
                 // changed. For example, 150 to 150 does nothing, and 150 to 170 pushes 170.
                 if (websocketProduct.Price != oldPrice)
@@ -140,12 +144,11 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
                 foundProduct.ImageHash = await HandleProductPhoto(context, imageService, foundProduct.Id,
                     websocketProduct.Image);
 
-                // Existing combo rows are deleted before the new set is built. An empty or missing
+                // Existing combo rows are deleted before the new set is added. An empty or missing
                 // ComboItems list therefore leaves the product with no combo items.
                 await context.ProductComboItems.Where(x => x.ProductId == foundProduct.Id)
                     .ExecuteDeleteAsync();
                 
-                var helperItems = await HandleComboItem(context, websocketProduct);
                 comboItems = helperItems;
                 context.ProductComboItems.AddRange(helperItems.Select(x =>
                 {
