@@ -291,6 +291,25 @@ namespace TelviDor.Tests.Server
             Assert.Equal(2 * borscht.SelfPrice + bread.SelfPrice, (await Combo()).SelfPrice);
         }
 
+        // The sync cloud's product message naming a combo component the server does not hold is refused, and the
+        // combo keeps the items it had.
+        [Fact]
+        public async Task ComboMessage_WithAnUnknownComponent_KeepsTheComboItems()
+        {
+            var category = await fixture.Services.Add(new ProductCategory { Title = "Combo-" + _tag, InSale = true });
+            var bread = await fixture.Services.Add(new Product { Title = "Bread-" + _tag, SyncId = Guid.NewGuid(), ProductCategoryId = category.Id });
+            var combo = await fixture.Services.Add(new Product { Title = "Combo-" + _tag, SyncId = Guid.NewGuid(), IsCombo = true, ProductCategoryId = category.Id, ProductComboItems = new List<ProductComboItem> { new() { ComboItemId = bread.Id, Count = 2 } } });
+
+            var handler = fixture.Services.GetRequiredService<TelviDor.WebApi.Services.WebSocket.Handlers.ISynchronizationWebsocketCRUDMessageHandler>();
+            await Assert.ThrowsAsync<ArgumentException>(() => handler.HandleProduct(new TelviDor.Shared.Websocket.WebsocketProduct
+            {
+                SyncId = combo.SyncId, ProductCategorySyncId = category.SyncId, Title = "Combo-" + _tag, IsCombo = true,
+                ComboItems = new[] { new TelviDor.Shared.Websocket.WebsocketComboItem { ComboProductSyncId = Guid.NewGuid(), Count = 1 } }
+            }));
+            var items = await fixture.Services.Db(db => db.ProductComboItems.Where(t => t.ProductId == combo.Id).Select(t => new { t.ComboItemId, t.Count }).ToListAsync());
+            Assert.Equal(new[] { (bread.Id, 2m) }, items.Select(t => (t.ComboItemId, t.Count)));
+        }
+
         [Fact]
         public async Task SemiProduct_AcceptedAndSavedAgain_MovesTheStockOnce()
         {
@@ -508,6 +527,21 @@ namespace TelviDor.Tests.Server
 
             await CallCenterMessage(new { action = "bulk_delete", pk = new[] { int.MaxValue, product.ArticulId } });
             Assert.True(await fixture.Services.Db(db => db.Products.Where(t => t.Id == product.Id).Select(t => t.IsDeleted).SingleAsync()));
+        }
+
+        // A printer new in the cloud's menu is stored even when no product of the menu prints on it.
+        [Fact]
+        public async Task CloudMenu_StoresANewPrinterThatNoProductUses()
+        {
+            var printer = Guid.NewGuid();
+            await using var cloud = new Cloud(fixture.Services, (path, _) => path == "/api/v1/category/v2" ? new
+            {
+                Categories = Array.Empty<object>(), Products = Array.Empty<object>(), FavouriteProducts = Array.Empty<object>(),
+                Printers = new[] { new { SyncId = printer, Title = "Bar-" + _tag, PrinterName = "P-" + _tag } }
+            } : null);
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()), 0));
+            Assert.Equal("Bar-" + _tag, await fixture.Services.Db(db => db.PrinterPlaces.Where(t => t.SyncId == printer).Select(t => t.Title).SingleOrDefaultAsync()));
         }
     }
 }
