@@ -103,7 +103,12 @@ namespace TelviDor.WebApi.HostedServices
 
                 // Each order is registered under its own id, so two orders never share one holder
                 // entry.
-                kitchenItemHolder.Add(item.Id, new KitchenItemDataHolder());
+                kitchenItemHolder.Add(item.Id, new KitchenItemDataHolder
+                {
+                    KitchenPrintModel = printModel,
+                    OrderItemChangingEntity = editEntity,
+                    OrderItemContainer = container
+                });
             }
         }
     }
