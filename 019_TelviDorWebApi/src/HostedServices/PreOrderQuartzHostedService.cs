@@ -47,18 +47,18 @@ namespace TelviDor.WebApi.HostedServices
                    
                 var preOrders = await db.PreOrders.Where(t => t.State == PreOrderState.Active).ToListAsync();
                 
-                // A single try wraps the loop, so the first failed registration logs the error and
-                // skips every remaining pre-order.
-                try
+                // Each registration has its own try, so a failed one logs the error and the
+                // remaining pre-orders are still registered.
+                foreach (var preOrder in preOrders)
                 {
-                    foreach (var preOrder in preOrders)
+                    try
                     {
                         await preOrderNotificationManager.RegisterNotification(preOrder.Id);
                     }
-                }
-                catch (Exception e)
-                {
-                   logger.LogError($"{e.ToString()}");
+                    catch (Exception e)
+                    {
+                       logger.LogError($"{e.ToString()}");
+                    }
                 }
             }
         }
