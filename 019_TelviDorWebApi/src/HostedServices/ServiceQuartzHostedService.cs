@@ -51,11 +51,11 @@ namespace TelviDor.WebApi.HostedServices
                         .ThenInclude(t => t.TariffModification)
                         .ToListAsync();
 
-                    // A single try wraps the whole loop, so one failing item stops the restore for
-                    // every item after it; the error is only logged and start-up continues.
-                    try
+                    // Each item has its own try, so a failing item's error is only logged and the
+                    // items after it are still restored; start-up continues.
+                    foreach (var serviceItem in serviceItems)
                     {
-                        foreach (var serviceItem in serviceItems)
+                        try
                         {
                             // Restore relay state
                             if (serviceItem.Order?.TableModel?.ChannelId > 0 && !serviceItem.Order.TableModel.IsDeleted)
@@ -77,14 +77,14 @@ namespace TelviDor.WebApi.HostedServices
                                 
                                 // ExpectedClosedAt is assumed to be set whenever a time limit
                                 // exists; if it is null, the forced Value throws and the catch
-                                // below ends the remaining restores.
+                                // below ends this item's restore.
                                 await serviceJobScheduler.RegisterServiceTimeLimitJob(serviceItem.OrderId, schedule.ExpectedClosedAt!.Value);
                             }
                         }
-                    }
-                    catch (Exception ex)
-                    {
-                        logger.LogError(ex.ToString());
+                        catch (Exception ex)
+                        {
+                            logger.LogError(ex.ToString());
+                        }
                     }
                 }
             }
