@@ -2,12 +2,14 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Quartz;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Enumerations;
 using TelviDor.Infrastructure.Context;
 using TelviDor.Tests.Application;
 using TelviDor.WebApi;
 using TelviDor.WebApi.HostedServices;
+using TelviDor.WebApi.Services;
 using TelviDor.WebApi.Stores;
 using Xunit;
 
@@ -77,6 +79,49 @@ namespace TelviDor.Tests.Server
 
             Assert.Equal((true, CallCenterOrderOutboxStatus.OK), ((await Row()).Handled, (await Row()).Status));
             Assert.Equal("cc-77", await fixture.Services.Db(db => db.Orders.Where(t => t.Id == order.Id).Select(t => t.OrderNumber).SingleAsync()));
+        }
+
+        // On start the kitchen holder takes each open order awaiting its external payment with what its payment prints
+        // and sends to the kitchen: the ticket of its items, the items and the order.
+        [Fact]
+        public async Task KitchenItemHolder_OnStart_HoldsTheKitchenTicketOfAnOrderAwaitingPayment()
+        {
+            var product = await fixture.Services.AddProduct(15000m);
+            var order = await fixture.Services.Add(new Order
+            {
+                OrderType = OrderType.TakeAway, Created = DateTime.Now, OrderNumber = "kh-" + Random.Shared.Next(1000, 9999), Total = 30000m,
+                ExternalPaymentStatus = ExternalPaymentStatus.NotPayed,
+                OrderItems = new List<OrderItem> { new() { ProductId = product.Id, Price = 15000m, Count = 2, Total = 30000m, Created = DateTime.Now } }
+            });
+
+            var job = ActivatorUtilities.CreateInstance<KitchenItemHolderHostedService>(fixture.Services);
+            await job.StartAsync(default);
+            await job.ExecuteTask!;
+
+            var held = fixture.Services.GetRequiredService<IKitchenItemHolder>().OrderIdToKitchenModel[order.Id];
+            Assert.Equal((order.OrderNumber, true, true), (held.KitchenPrintModel?.OrderNumber, held.OrderItemContainer != null, held.OrderItemChangingEntity != null));
+        }
+
+        // On start the running time-limited services get their time-limit jobs again, also those stored after one
+        // whose service has no schedule (an untimed service).
+        [Fact]
+        public async Task ServiceRestore_OnStart_RegistersTheTimeLimitJobs_PastAnItemWhoseServiceHasNoSchedule()
+        {
+            var workerId = await fixture.Services.AdminId();
+            var tariff = await fixture.Services.Add(new Tariff { Title = "Hour", Price = 60000m });
+            Task<OrderServiceItem> Running(Service service) => fixture.Services.Add(new OrderServiceItem
+            {
+                Order = new Order { OrderType = OrderType.Table, Created = DateTime.Now, OrderNumber = "svc-" + Random.Shared.Next(1000, 9999) },
+                Service = service, IsStarted = true, TimeLimit = TimeSpan.FromHours(1), CreatedAt = DateTime.Now, WorkerStartedId = workerId,
+                Intervals = new List<OrderServiceItemInterval> { new() { StartedAt = DateTime.Now, TariffId = tariff.Id, Price = tariff.Price } }
+            });
+            await Running(new Service { Title = "Untimed", IsActive = true });
+            var timed = await Running(new Service { Title = "Billiard", IsActive = true, RateSchedule = new RateSchedule { TimingStep = TimeSpan.FromMinutes(1) } });
+
+            await ActivatorUtilities.CreateInstance<ServiceQuartzHostedService>(fixture.Services).StartAsync(default);
+
+            var scheduler = await fixture.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+            Assert.True(await scheduler.CheckExists(new JobKey($"{timed.OrderId}-order-service")));
         }
 
         private sealed class DatabaseOutOfReachOnce(IServiceProvider services) : IServiceScopeFactory
