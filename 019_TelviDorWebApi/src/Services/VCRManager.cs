@@ -783,7 +783,7 @@ public class VCRManager : IVCRManager
             {
                 // VAT is taken out of the discounted gross price as net * p / (100 + p). Example:
                 // net 112.00 at 12 percent gives 12.00, stored as 1200.
-                var vatAmountMajor = Round2(net * vatPercent / (100m + vatPercent));
+                var vatAmountMajor = Round2(net * effectiveVatPct / (100m + effectiveVatPct));
 
                 calculatedVatValue = ToMinor(vatAmountMajor);
             }
