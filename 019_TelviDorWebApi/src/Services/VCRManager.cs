@@ -847,7 +847,7 @@ public class VCRManager : IVCRManager
 
             var deliverCalculated = effectiveVatPct == -1M
                 ? -1M
-                : Round2(deliverPrice * vatPercent / (100m + vatPercent));
+                : Round2(deliverPrice * effectiveVatPct / (100m + effectiveVatPct));
 
             lines.Add(new VCRPosition
             {

@@ -115,6 +115,29 @@ namespace TelviDor.Tests.VCR
             Assert.Equal((9.64m, "FS-1", "7"), (stored.VATTotal, stored.VCRSale.FiscalSign, stored.VCRSale.ResponseId));
         }
 
+        // VAT switched off in the settings (12% still configured): a non-default register gets rate 0 on every line,
+        // delivery included, and so no VAT amount on any line.
+        [Fact]
+        public async Task SaleFromDesktop_Epos_VatOff_LinesAndDeliveryCarryNoVatAmount()
+        {
+            var workerId = await _services.AdminId();
+            var steak = await _services.AddProduct(80m);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway, DeliverPrice = 20, DeliveryPriceIncluded = true,
+                OrderItems = new[] { AppData.Item(steak, 1) }, OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Card), 100m) }
+            });
+            _setting.UseVAT = false;
+
+            var response = await Sell(order.OrderId, workerId, VCRType.EPOS);
+
+            Assert.True(response.Success, response.Error);
+            var (_, sale) = Assert.Single(_requests);
+            Assert.Equal(new[] { $"{steak.Title} 8000 0 0", "Доставка 2000 0 0" },
+                sale["params"]!["items"]!.Select(i => $"{i["name"]} {i["price"]} {i["vat"]} {i["vatPercent"]}"));
+            Assert.Equal(0m, await _services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.VATTotal).FirstAsync()));
+        }
+
         // Cancelling a fiscalised (completed) order from outside sends the sale's lines back as a refund that names the
         // stored receipt; a refunded sale is not refunded again.
         [Fact]
