@@ -165,11 +165,15 @@ namespace TelviDor.WebApi.Controllers
                 return BadRequest(Result.CreateFail(Constants.EntityNotFound));
             }
 
-            var prevBalance = await _dbContext.Terminals.Where(t=> t.Id == shift.TerminalId).Select(t=> t.Balance).FirstOrDefaultAsync();
+            TelviDor.Domain.Entities.Terminal prevTerminal = await _dbContext.Terminals.FirstOrDefaultAsync(t=> t.Id == shift.TerminalId);
 
             shift.TerminalId = updateWorkerShiftTerminalDto.TerminalId;
 
-            terminal.Balance = prevBalance + terminal.Balance;
+            if (prevTerminal is not null && prevTerminal.Id != terminal.Id)
+            {
+                terminal.Balance = prevTerminal.Balance + terminal.Balance;
+                prevTerminal.Balance = 0;
+            }
             
             await _dbContext.SaveChangesAsync();
 
