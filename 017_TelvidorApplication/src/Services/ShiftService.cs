@@ -53,7 +53,7 @@ namespace Telvidor.Application.Services
                 var appType = await _dbContext.ApplicationSetting.Select(t => t.ApplicationCashboxType).FirstOrDefaultAsync().ConfigureAwait(false);
 
 
-                var terminal = await _dbContext.Terminals.AsNoTracking().FirstOrDefaultAsync(f => f.Token == terminalToken);
+                var terminal = await _dbContext.Terminals.FirstOrDefaultAsync(f => f.Token == terminalToken);
 
                 if (terminal is null)
                 {

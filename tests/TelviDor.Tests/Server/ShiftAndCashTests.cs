@@ -87,6 +87,33 @@ namespace TelviDor.Tests.Server
             }
         }
 
+        // Opening a shift with a float of 100 puts 100 on its terminal; moving the shift to a terminal holding 50
+        // carries the 100 over (150) and leaves the old terminal at 0; moving it to the terminal it is on changes nothing.
+        [Fact]
+        public async Task OpenWorkerShift_SetsTheTerminalBalance_MovingTheShiftCarriesItToTheNewTerminal()
+        {
+            var worker = await Services.Add(new Worker
+            {
+                Name = "Moving cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
+                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
+            });
+            var first = await Services.Add(new Terminal { Title = "A", Token = Guid.NewGuid().ToString(), IsActive = true });
+            var second = await Services.Add(new Terminal { Title = "B", Token = Guid.NewGuid().ToString(), IsActive = true, Balance = 50m });
+            Task<(decimal, decimal)> Balances() => Services.Db(async db => (
+                await db.Terminals.Where(t => t.Id == first.Id).Select(t => t.Balance).SingleAsync(),
+                await db.Terminals.Where(t => t.Id == second.Id).Select(t => t.Balance).SingleAsync()));
+
+            var opened = await fixture.Call<ShiftController, IActionResult>(c => c.OpenWorkerShift(new WorkerShiftRequest(100m, "start")), worker.Id, first.Token);
+            var shiftId = Value<Result<ActiveShiftExDto>>(opened).Value.Shift.Id;
+            Assert.Equal((100m, 50m), await Balances());
+
+            for (var i = 0; i < 2; i++)
+            {
+                Assert.IsType<OkObjectResult>(await fixture.Call<ShiftController, IActionResult>(c => c.UpdateWorkerShiftTerminalId(shiftId, new UpdateWorkerShiftTerminalDto(second.Id)), worker.Id));
+                Assert.Equal((0m, 150m), await Balances());
+            }
+        }
+
         [Fact]
         public async Task CloseZReport_WithNoFiscalDevice_IsRefused()
         {
