@@ -156,7 +156,8 @@ public class VCRManager : IVCRManager
                 State = OrderVCRState.Sale,
                 VCRDeviceId = vcrDevice.Id,
                 TerminalId = result.SuccessResponse.TerminalId,
-                DateTime = result.SuccessResponse.DateTime
+                DateTime = result.SuccessResponse.DateTime,
+                DataJson = result.SuccessResponse.DataJson
             };
             order.VATTotal = vcrModelResult.Value.VATPercent > 0
                 ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)

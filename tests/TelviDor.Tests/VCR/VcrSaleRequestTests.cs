@@ -138,6 +138,42 @@ namespace TelviDor.Tests.VCR
             Assert.Equal(0m, await _services.Db(db => db.Orders.Where(t => t.Id == order.OrderId).Select(t => t.VATTotal).FirstAsync()));
         }
 
+        // An order closed from outside is sold on the register set for such orders, and its receipt keeps the
+        // register's reply, which a later refund on that register reads.
+        [Fact]
+        public async Task SaleFromExternal_Smartone_KeepsTheRegistersReplyWithTheReceipt()
+        {
+            var workerId = await _services.AdminId();
+            var tea = await _services.AddProduct(20m);
+            var order = await _services.CreateOrder(new CreateOrderDto
+            {
+                WorkerId = workerId, OrderType = OrderType.TakeAway,
+                OrderItems = new[] { AppData.Item(tea, 1) }, OrderPayments = new[] { AppData.Pay(await _services.MethodId(AppData.Cash), 20m) }
+            });
+            using var register = new LocalHost((request, body) => (200, "application/json",
+                Encoding.UTF8.GetBytes("{\"status\":\"success\",\"code\":0,\"documentID\":5,\"fiscalID\":\"FS-9\",\"fiscalNum\":\"9\",\"rrn\":\"RRN-1\"}")));
+            await _services.Db(async db => { (await db.VCRSettings.FindAsync(_setting.Id))!.VCR = VCRType.SmartOneOne; return await db.SaveChangesAsync(); });
+            var device = await _services.Add(new VCRDevice { Title = "External register", Url = register.Url, Token = Guid.NewGuid().ToString(), MerchantId = "M-1" });
+            var external = await _services.Db(async db => { var s = await db.ApplicationSetting.FirstAsync(); var was = s.ExternalVCRDeviceId; s.ExternalVCRDeviceId = device.Id; await db.SaveChangesAsync(); return was; });
+            try
+            {
+                using var scope = _services.CreateScope();
+                var completed = await scope.ServiceProvider.GetRequiredService<IOrderCompleteService>().CompleteOrder(order.OrderId, workerId);
+                Assert.True(completed.IsSuccess, completed.Message);
+
+                var response = await scope.ServiceProvider.GetRequiredService<IVCRManager>().SaleFromExternal(order.OrderId);
+
+                Assert.True(response.Success, response.Error);
+                var sale = await _services.Db(db => db.OrderVCRSales.FirstAsync(t => t.OrderId == order.OrderId));
+                Assert.Equal("FS-9", sale.FiscalSign);
+                Assert.Equal("RRN-1", (string)JObject.Parse(sale.DataJson ?? "{}")["rrn"]);
+            }
+            finally
+            {
+                await _services.Db(async db => { (await db.ApplicationSetting.FirstAsync()).ExternalVCRDeviceId = external; return await db.SaveChangesAsync(); });
+            }
+        }
+
         // Cancelling a fiscalised (completed) order from outside sends the sale's lines back as a refund that names the
         // stored receipt; a refunded sale is not refunded again.
         [Fact]
