@@ -156,7 +156,8 @@ public class VCRManager : IVCRManager
                 State = OrderVCRState.Sale,
                 VCRDeviceId = vcrDevice.Id,
                 TerminalId = result.SuccessResponse.TerminalId,
-                DateTime = result.SuccessResponse.DateTime
+                DateTime = result.SuccessResponse.DateTime,
+                DataJson = result.SuccessResponse.DataJson
             };
             order.VATTotal = vcrModelResult.Value.VATPercent > 0
                 ? vcrModelResult.Value.Positions.Sum(t => t.CalculatedVatValue / 100m)
@@ -783,7 +784,7 @@ public class VCRManager : IVCRManager
             {
                 // VAT is taken out of the discounted gross price as net * p / (100 + p). Example:
                 // net 112.00 at 12 percent gives 12.00, stored as 1200.
-                var vatAmountMajor = Round2(net * vatPercent / (100m + vatPercent));
+                var vatAmountMajor = Round2(net * effectiveVatPct / (100m + effectiveVatPct));
 
                 calculatedVatValue = ToMinor(vatAmountMajor);
             }
@@ -847,7 +848,7 @@ public class VCRManager : IVCRManager
 
             var deliverCalculated = effectiveVatPct == -1M
                 ? -1M
-                : Round2(deliverPrice * vatPercent / (100m + vatPercent));
+                : Round2(deliverPrice * effectiveVatPct / (100m + effectiveVatPct));
 
             lines.Add(new VCRPosition
             {
