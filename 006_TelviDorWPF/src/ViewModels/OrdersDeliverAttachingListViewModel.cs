@@ -154,8 +154,8 @@ namespace TelviDor.WPF.ViewModels
         {
             IEnumerable<CallCenterOrderDTO> data = await _orderApiService.GetOrdersWithoutCouriers();
 
-            // This query is lazy, so each enumeration below creates fresh CallCenterOrder objects
-            // from the same DTOs.
+            // Mapped once, so the master list and the displayed list hold the same CallCenterOrder
+            // objects and removals by instance reach both.
             IEnumerable<CallCenterOrder> mapped = data.Select(x => new CallCenterOrder()
             {
                 Created = x.Created,
@@ -167,7 +167,7 @@ namespace TelviDor.WPF.ViewModels
                 ArticulId = x.ArticulId,
                 OrderStatus = x.OrderStatus,
                 OrderType = x.OrderType
-            });
+            }).ToList();
 
             lock (_lockObject)
             {
