@@ -69,9 +69,9 @@ namespace Telvidor.Application.Services
             // in a single query. Ids that appear in both lists are kept only once.
             var allProductsId = order.OrderItems.Select(x => x.ProductId).Concat(removedItems.Select(x => x.ProductId)).ToHashSet();
 
-            // A prepaid line is included only if at least one of its payments reached Success. The
-            // sum, however, adds up every payment on the line, whatever its state. Receipt fields
-            // come from the earliest payment by MakedAt.
+            // A prepaid line is included only if at least one of its payments reached Success, and
+            // only those successful payments count: the sum adds them up, and receipt fields come
+            // from the earliest of them by MakedAt.
             var prePaymentProducts = await _dbContext.PreOrderPrePaymentOrderItems
                 .Where(x => x.OrderId == id
                     && x.PreOrderPayments.Any(xx => xx.State == Domain.Enumerations.PreOrderPrePaymentState.Success))
@@ -80,11 +80,11 @@ namespace Telvidor.Application.Services
                     ProductId = x.ProductId,
                     Count = x.Count,
                     PreOrderPrePaymentId = x.PreOrderId,
-                    PrePaymentSum = x.PreOrderPayments.Sum(xx => xx.Sum),
-                    PrePaymentAt = x.PreOrderPayments.OrderBy(t => t.MakedAt).FirstOrDefault().MakedAt,
-                    RecieptFn = x.PreOrderPayments.OrderBy(t => t.MakedAt).FirstOrDefault().RecieptFN,
-                    RecieptLink = x.PreOrderPayments.OrderBy(t => t.MakedAt).FirstOrDefault().RecieptLink,
-                    RecieptFDSeq = x.PreOrderPayments.OrderBy(t => t.MakedAt).FirstOrDefault().RecieptFDSeq,
+                    PrePaymentSum = x.PreOrderPayments.Where(xx => xx.State == Domain.Enumerations.PreOrderPrePaymentState.Success).Sum(xx => xx.Sum),
+                    PrePaymentAt = x.PreOrderPayments.Where(t => t.State == Domain.Enumerations.PreOrderPrePaymentState.Success).OrderBy(t => t.MakedAt).FirstOrDefault().MakedAt,
+                    RecieptFn = x.PreOrderPayments.Where(t => t.State == Domain.Enumerations.PreOrderPrePaymentState.Success).OrderBy(t => t.MakedAt).FirstOrDefault().RecieptFN,
+                    RecieptLink = x.PreOrderPayments.Where(t => t.State == Domain.Enumerations.PreOrderPrePaymentState.Success).OrderBy(t => t.MakedAt).FirstOrDefault().RecieptLink,
+                    RecieptFDSeq = x.PreOrderPayments.Where(t => t.State == Domain.Enumerations.PreOrderPrePaymentState.Success).OrderBy(t => t.MakedAt).FirstOrDefault().RecieptFDSeq,
                     RemovedState = 2,
                 })
                 .ToListAsync();
