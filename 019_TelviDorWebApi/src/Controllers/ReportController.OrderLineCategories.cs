@@ -176,7 +176,9 @@ namespace TelviDor.WebApi.Controllers
 
             // The filtered order lines are read from the database first, then joined in memory to
             // groupedReturnProducts and groupedReturnProducts2; DefaultIfEmpty leaves p or p2 null
-            // when no return matches, and that line counts 0 returned.
+            // when no return matches, and that line counts 0 returned. Each line carries the matched
+            // return row's Product, so a product's returns count each matched row once, however
+            // many of its lines match it; Product is replaced by the stored product below.
             List<ProductGroupedInCategory> groupedProducts = (from l in await dbContext.OrderLines
                         .AsNoTracking()
                         .Include(l => l.Order)
@@ -184,7 +186,7 @@ namespace TelviDor.WebApi.Controllers
                         .Where(l => l.Order.IsTemporary == false
                         && l.Name != "تخفیف" && l.Name != ""
                         && categoriesIdList.Contains((l.Order.WarehouseFirstLevelCategoryId))
-                        && categoryReportQuery.WarehousesIdList.Contains(l.Order.WarehouseId)
+                        && (categoryReportQuery.WarehousesIdList == null || categoryReportQuery.WarehousesIdList.Contains(l.Order.WarehouseId))
                         && l.Order.OrderDate >= allDaysFrom
                         && l.Order.OrderDate <= allDaysTo).ToListAsync()
                                                                     from p in groupedReturnProducts
@@ -195,14 +197,15 @@ namespace TelviDor.WebApi.Controllers
                                                                     {
                                                                         ProductId = l.ProductId,
                                                                         OrderQuantity = l.Quantity,
-                                                                        ReturnQuantity = l.Order.WarehouseFirstLevelCategoryId == categoryReportQuery.GroupId ? p?.ReturnQuantity ?? 0 : p2?.ReturnQuantity ?? 0
+                                                                        ReturnQuantity = l.Order.WarehouseFirstLevelCategoryId == categoryReportQuery.GroupId ? p?.ReturnQuantity ?? 0 : p2?.ReturnQuantity ?? 0,
+                                                                        Product = l.Order.WarehouseFirstLevelCategoryId == categoryReportQuery.GroupId ? p?.Product : p2?.Product
                                                                     })
               .GroupBy(k => k.ProductId, gl => gl, (k, g) => new ProductGroupedInCategory()
               {
                   ProductId = k,
                   Quantity = g.Sum(l => l.OrderQuantity),
                   OrderQuantity = g.Sum(l => l.OrderQuantity),
-                  ReturnQuantity = g.Sum(p => p.ReturnQuantity)
+                  ReturnQuantity = g.Where(p => p.Product != null).GroupBy(p => p.Product).Sum(r => r.First().ReturnQuantity)
               }).ToList();
 
 
