@@ -15,7 +15,7 @@ namespace TelviDor.Infrastructure.Migrations
             // would fail.
             migrationBuilder.AddColumn<bool>(
                 name: "CanCloseApplication",
-                table: "Worker",
+                table: "Workers",
                 type: "boolean",
                 nullable: false,
                 defaultValue: false);
@@ -26,7 +26,7 @@ namespace TelviDor.Infrastructure.Migrations
             // Rolling back discards every stored CanCloseApplication value.
             migrationBuilder.DropColumn(
                 name: "CanCloseApplication",
-                table: "Worker");
+                table: "Workers");
         }
     }
 }
