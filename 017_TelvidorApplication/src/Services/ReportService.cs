@@ -542,8 +542,8 @@ namespace Telvidor.Application.Services
 
             // self prices of items
             string sqlSelfPrices = $@"select SUM(c.required_quantity * c.self_price) as ""SelfPrice""
-                        from(select b.id as order_id, CASE WHEN a.count > b.approved_count
-                        THEN a.count ELSE b.approved_count END as required_quantity, (m.self_price / m.quantity) as self_price
+                        from(select b.id as order_id, CASE WHEN a.count > a.approved_count
+                        THEN a.count ELSE a.approved_count END as required_quantity, (m.self_price / m.quantity) as self_price
                         from order_item a
                         join order_info b on b.id = a.order_id
                         JOIN order_item_modification g ON g.order_item_id = a.id
@@ -608,8 +608,8 @@ namespace Telvidor.Application.Services
 
                 // self prices
                 string sqlSelfPrices = $@"select SUM(c.required_quantity * c.self_price) as ""SelfPrice""
-                        from(select b.id as order_id, CASE WHEN a.count > b.approved_count
-                        THEN a.count ELSE b.approved_count END as required_quantity, (m.self_price / m.quantity) as self_price
+                        from(select b.id as order_id, CASE WHEN a.count > a.approved_count
+                        THEN a.count ELSE a.approved_count END as required_quantity, (m.self_price / m.quantity) as self_price
                         from order_item a
                         join order_info b on b.id = a.order_id
                         JOIN order_item_modification g ON g.order_item_id = a.id
