@@ -262,8 +262,8 @@ namespace TelviDor.WPF.ViewModels
                 await LoadIngredients();
             }
 
-            // Set even when no recipe is loaded, so GetRecipe returns a DTO from then on instead
-            // of null.
+            // Set even when the product or ingredient has no recipe yet, so GetRecipe returns a
+            // DTO from then on instead of null; LoadRecipe clears it when the load fails otherwise.
             _initialized = true;
 
             // An ingredient id must be positive to load, while any product id loads; an ingredient
@@ -300,7 +300,9 @@ namespace TelviDor.WPF.ViewModels
             {
                 result = await _recipeApiService.GetRecipeByIngredientId(ingredientId.Value);
             }
-            // On failure the current lines, recipe id and yield stay as they were.
+            // On failure the current lines, recipe id and yield stay as they were. A failure other
+            // than a missing recipe also leaves GetRecipe returning null, so no empty recipe is
+            // saved over the stored one.
             if (result.IsSuccess)
             {
                 RecipeItems.Clear();
@@ -320,6 +322,10 @@ namespace TelviDor.WPF.ViewModels
                 {
                     d.Entity.PropertyChanged += Item_PropertyChanged;
                 }
+            }
+            else if (result.ErrorCode != Shared.Constants.EntityNotFound)
+            {
+                _initialized = false;
             }
         }
 
@@ -375,8 +381,8 @@ namespace TelviDor.WPF.ViewModels
         }
 
         /// <summary>
-        /// Returns null until Initialize has run with an id. Deleted lines are included so their
-        /// deletion reaches the server.
+        /// Returns null until Initialize has run with an id, and after a failed load. Deleted lines
+        /// are included so their deletion reaches the server.
         /// </summary>
         public EntityRecipeDto GetRecipe()
         {
