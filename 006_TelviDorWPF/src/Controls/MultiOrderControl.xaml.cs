@@ -243,16 +243,15 @@ namespace TelviDor.WPF.Controls
         }
 
         /// <summary>
-        /// The command is bound by name to this control, so later changes to the command property
-        /// reach the button. The command parameter is the MultiOrder value at the time the button
-        /// is added, so it does not follow later changes to MultiOrder.
+        /// The command and its parameter are bound by name to this control, so later changes to the
+        /// command property and to MultiOrder reach the button.
         /// </summary>
         private void AddCommand(Button button, string bindingCommand)
         {
             var comamndBinding = new System.Windows.Data.Binding(bindingCommand);
             comamndBinding.Source = this;
             button.SetBinding(Button.CommandProperty, comamndBinding);
-            button.CommandParameter = MultiOrder;
+            button.SetBinding(Button.CommandParameterProperty, new System.Windows.Data.Binding(nameof(MultiOrder)) { Source = this });
             // The 5-unit right margin spaces the buttons in the horizontal container.
             button.Margin = new Thickness(0, 0, 5, 0);
             button.Background = Brushes.Transparent;
