@@ -279,19 +279,19 @@ namespace Telvidor.Data.Schedule
 
         public void SetTimeLimit(TimeSpan timeLimit)
         {
-            // Checks only apply while the old limit is not used up; after that any new limit is
-            // accepted.
+            // The minimum duration is checked only while the old limit is not used up; the new
+            // limit may never be below the time already elapsed.
             if (!TimeLimitEnded())
             {
                 if (RateSchedule.MinimumDuration.HasValue && (timeLimit < RateSchedule.MinimumDuration.GetValueOrDefault()))
                 {
                     throw new TimeLimitMinimumDurationException();
                 }
+            }
 
-                if (timeLimit.Ticks < Intervals.Sum(t => t.ElapsedTime.Ticks))
-                {
-                    throw new TimeLimitException("Установленное время меньше итогового пройденного времени");
-                }
+            if (timeLimit.Ticks < Intervals.Sum(t => t.ElapsedTime.Ticks))
+            {
+                throw new TimeLimitException("Установленное время меньше итогового пройденного времени");
             }
             
             // Ensures an open interval exists so the new limit has something to run against.

@@ -1,4 +1,5 @@
 using Telvidor.Data.Schedule;
+using Telvidor.Data.Schedule.Exceptions;
 using Xunit;
 
 namespace TelviDor.Tests.Schedule
@@ -75,6 +76,22 @@ namespace TelviDor.Tests.Schedule
             Assert.Equal(2, manager.CurrentInterval.TariffId);
             Assert.Null(manager.CurrentInterval.EndedAt);
             Assert.Equal(TimeSpan.FromMinutes(130), manager.ElapsedTimeSpan);
+        }
+
+        [Fact]
+        public void SetTimeLimit_AfterTheLimitRanOut_RejectsALimitBelowTheElapsedTime()
+        {
+            var monday = new DateTime(2026, 12, 14);
+            var clock = new Clock { Now = monday.AddHours(13).AddMinutes(40) };
+            var manager = StartedOnMondayAt1340(clock);
+            manager.SetTimeLimit(TimeSpan.FromMinutes(30));
+
+            // The 30 min limit runs out at 14:10, where the interval is closed.
+            clock.Now = monday.AddHours(14).AddMinutes(20);
+            manager.ObserveSchedule();
+
+            Assert.Throws<TimeLimitException>(() => manager.SetTimeLimit(TimeSpan.FromMinutes(20)));
+            Assert.Equal(TimeSpan.FromMinutes(30), manager.TimeLimit);
         }
     }
 }
