@@ -310,6 +310,18 @@ namespace TelviDor.Tests.Server
             Assert.Equal(new[] { (bread.Id, 2m) }, items.Select(t => (t.ComboItemId, t.Count)));
         }
 
+        // The sync cloud's category message without an image deletes the category's image file, and the category
+        // no longer names it.
+        [Fact]
+        public async Task CategoryMessage_WithNoImage_LeavesTheCategoryWithoutItsDeletedImage()
+        {
+            var category = await fixture.Services.Add(new ProductCategory { Title = "Cat-" + _tag, SyncId = Guid.NewGuid(), InSale = true, Image = "/img/cat-" + _tag + ".png" });
+
+            var handler = fixture.Services.GetRequiredService<TelviDor.WebApi.Services.WebSocket.Handlers.ISynchronizationWebsocketCRUDMessageHandler>();
+            await handler.HandleCategory(new TelviDor.Shared.Websocket.WebsocketCategory { SyncId = category.SyncId, Title = "Cat-" + _tag, InSale = true, Image = null });
+            Assert.Null(await fixture.Services.Db(db => db.ProductCategories.Where(t => t.Id == category.Id).Select(t => t.Image).SingleAsync()));
+        }
+
         [Fact]
         public async Task SemiProduct_AcceptedAndSavedAgain_MovesTheStockOnce()
         {

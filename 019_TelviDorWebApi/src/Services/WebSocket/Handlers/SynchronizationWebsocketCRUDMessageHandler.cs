@@ -326,9 +326,10 @@ namespace TelviDor.WebApi.Services.WebSocket.Handlers
 
             // The current image file is removed before the new one is downloaded.
             imageService.DeleteImages(new[] {category.Image});
+            category.Image = null;
 
             var (newImagePath, imageHash) = await imageService.SaveImageFromUrl(websocketCategory.Image);
-            // When the download yields no path, Image and ImageHash are not reassigned.
+            // When the download yields no path, the category is left with no image.
             if (newImagePath is not null)
             {
                 category.Image = newImagePath;
