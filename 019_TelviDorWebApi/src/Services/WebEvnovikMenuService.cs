@@ -155,6 +155,11 @@ namespace TelviDor.WebApi.Services
 			_dbContext.Products.AddRange(newProducts);
 			await _dbContext.SaveChangesAsync();
 
+			// Combo contents are written after the products are saved, because every product, including
+			// combo parts new in this snapshot, must already have an Id in the lookup; and before the
+			// combos are recalculated and clients are told to reload.
+			await HandleComboItems(menu.Products);
+
 			// Only combo products get their combos recalculated here; the Id values are read after
 			// SaveChangesAsync, so new products already carry database-generated keys.
 			var comboMainProductsIds = newProducts.Concat(oldProducts).Where(t => t.IsCombo).Select(t => t.Id);
@@ -169,11 +174,6 @@ namespace TelviDor.WebApi.Services
 			}
 
 			await _hubContext.Clients.All.SendAsync("ReloadMenu");
-
-			// Combo contents are written after the menu is saved and clients are told to reload,
-			// because every product, including combo parts new in this snapshot, must already have
-			// an Id in the lookup.
-			await HandleComboItems(menu.Products);
 		}
 
 		private async Task HandleCategories(List<WebsocketCategory> websocketCategories, bool updateImage)

@@ -543,5 +543,27 @@ namespace TelviDor.Tests.Server
             Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()), 0));
             Assert.Equal("Bar-" + _tag, await fixture.Services.Db(db => db.PrinterPlaces.Where(t => t.SyncId == printer).Select(t => t.Title).SingleOrDefaultAsync()));
         }
+
+        // A combo new in the cloud's menu is stored with its parts, and its self price is the parts' self prices times their counts.
+        [Fact]
+        public async Task CloudMenu_NewCombo_IsStoredWithItsPartsAndTheirSelfPrice()
+        {
+            Task<Product> Part(string title, decimal selfPrice) => fixture.Services.Add(new Product { Title = title + _tag, Price = 10, SelfPrice = selfPrice, SyncId = Guid.NewGuid(), ArticulId = Random.Shared.Next(1_000_000, int.MaxValue), ProductCategory = new ProductCategory { Title = "C-" + _tag } });
+            var (first, second) = (await Part("P-", 3m), await Part("Q-", 5m));
+            var (category, combo) = (Guid.NewGuid(), Guid.NewGuid());
+            object Product(string title, int id, Guid? syncId, bool isCombo, params object[] comboItems) => new { Id = id, SyncId = syncId, Title = title + _tag, InSale = true, ProductCategorySyncId = category, IsCombo = isCombo, PrintersId = Array.Empty<Guid>(), ComboItems = comboItems };
+            await using var cloud = new Cloud(fixture.Services, (path, _) => path == "/api/v1/category/v2" ? new
+            {
+                Categories = new[] { new { Id = Random.Shared.Next(1_000_000, int.MaxValue), SyncId = category, Title = "M-" + _tag, InSale = true } },
+                Products = new[] { Product("P-", first.ArticulId, first.SyncId, false), Product("Q-", second.ArticulId, second.SyncId, false),
+                    Product("Combo-", Random.Shared.Next(1_000_000, int.MaxValue), combo, true, new { ComboProductSyncId = first.SyncId, Count = 2 }, new { ComboProductSyncId = second.SyncId, Count = 1 }) },
+                Printers = Array.Empty<object>(), FavouriteProducts = Array.Empty<object>()
+            } : null);
+
+            Assert.IsType<OkObjectResult>(await fixture.Call<CallCenterItemController, IActionResult>(c => c.UpdateCallCenterCategoriesAndProducts(new CategoryAndProductSync()), 0));
+            var stored = await fixture.Services.Db(db => db.Products.Include(t => t.ProductComboItems).AsNoTracking().SingleAsync(t => t.SyncId == combo));
+            Assert.Equal(new[] { (first.Id, 2m), (second.Id, 1m) }, stored.ProductComboItems.OrderBy(t => t.ComboItemId).Select(t => (t.ComboItemId, t.Count)));
+            Assert.Equal(2 * 3m + 5m, stored.SelfPrice);
+        }
     }
 }
