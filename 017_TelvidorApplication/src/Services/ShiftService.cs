@@ -194,10 +194,10 @@ namespace Telvidor.Application.Services
             // This waits on the same semaphore as opening, so a shift cannot be opened while
             // another is closing.
             await _semaphor.WaitAsync().ConfigureAwait(false);
-            var setting = await _dbContext.ApplicationSetting.FirstOrDefaultAsync();
 
             try
             {
+                var setting = await _dbContext.ApplicationSetting.FirstOrDefaultAsync();
                 var res = await ValidateCompletingWorkerShift(workerId, terminalToken);
 
                 if (!res.IsSuccess)

@@ -6,6 +6,7 @@ using Telvidor.Application.Contract.Services;
 using TelviDor.Domain.Entities;
 using TelviDor.Domain.Entities.DTO;
 using TelviDor.Domain.Enumerations;
+using TelviDor.Infrastructure.Context;
 using TelviDor.Shared;
 using TelviDor.Shared.DTO;
 using TelviDor.Shared.Request;
@@ -112,6 +113,28 @@ namespace TelviDor.Tests.Server
                 Assert.IsType<OkObjectResult>(await fixture.Call<ShiftController, IActionResult>(c => c.UpdateWorkerShiftTerminalId(shiftId, new UpdateWorkerShiftTerminalDto(second.Id)), worker.Id));
                 Assert.Equal((0m, 150m), await Balances());
             }
+        }
+
+        // A close whose settings read fails (its database cannot be reached) leaves opening and closing free:
+        // the next shift open goes through.
+        [Fact]
+        public async Task CloseWorkerShift_WhenTheDatabaseFails_LetsTheNextShiftOpen()
+        {
+            var worker = await Services.Add(new Worker
+            {
+                Name = "Failing cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
+                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
+            });
+            var terminal = await Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
+            await Record.ExceptionAsync(() => fixture.Call<ShiftController, IActionResult>(c =>
+            {
+                c.HttpContext.RequestServices.GetRequiredService<TelviDorDbContext>().Database.SetConnectionString(fixture.ConnectionString.Replace("Database=", "Database=missing_"));
+                return c.CloseWorkerShift(new WorkerShiftRequest(0m, "end"));
+            }, worker.Id, terminal.Token));
+
+            var opening = fixture.Call<ShiftController, IActionResult>(c => c.OpenWorkerShift(new WorkerShiftRequest(0m, "start")), worker.Id, terminal.Token);
+            Assert.Same(opening, await Task.WhenAny(opening, Task.Delay(TimeSpan.FromSeconds(20))));
+            Assert.IsType<OkObjectResult>(await opening);
         }
 
         [Fact]
