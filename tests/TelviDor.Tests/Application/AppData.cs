@@ -40,14 +40,17 @@ namespace TelviDor.Tests.Application
         public static Task<int> AdminId(this IServiceProvider services) =>
             services.Db(db => db.Workers.Where(t => t.Code == "1234").Select(t => t.Id).FirstAsync());
 
+        /// <summary>A new worker with every permission.</summary>
+        public static Task<Worker> AddWorker(this IServiceProvider services, string name) => services.Add(new Worker
+        {
+            Name = name, Code = Random.Shared.Next(100000, 999999).ToString(),
+            Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
+        });
+
         /// <summary>A new worker with every permission and a shift of his own opened through IShiftService.</summary>
         public static async Task<(int WorkerId, int ShiftId)> OpenShiftOfNewWorker(this IServiceProvider services)
         {
-            var worker = await services.Add(new Worker
-            {
-                Name = "Cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
-                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
-            });
+            var worker = await services.AddWorker("Cashier");
             var terminal = await services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
             var shift = await services.Use<IShiftService, TelviDor.Shared.Responses.Result<ActiveShiftDto>>(s => s.OpenWorkerShift(worker.Id, terminal.Token, 0m));
             Assert.True(shift.IsSuccess, shift.Message);

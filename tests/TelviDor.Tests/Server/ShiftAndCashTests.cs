@@ -35,11 +35,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task CloseWorkerShift_TotalsAgreeWithTheXReport_AndKeepTheCountedCash()
         {
-            var worker = await Services.Add(new Worker
-            {
-                Name = "Shift cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
-                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
-            });
+            var worker = await Services.AddWorker("Shift cashier");
             var terminal = await Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
             var category = await Services.Add(new PaymentTransactionCategory
             {
@@ -93,11 +89,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task OpenWorkerShift_SetsTheTerminalBalance_MovingTheShiftCarriesItToTheNewTerminal()
         {
-            var worker = await Services.Add(new Worker
-            {
-                Name = "Moving cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
-                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
-            });
+            var worker = await Services.AddWorker("Moving cashier");
             var first = await Services.Add(new Terminal { Title = "A", Token = Guid.NewGuid().ToString(), IsActive = true });
             var second = await Services.Add(new Terminal { Title = "B", Token = Guid.NewGuid().ToString(), IsActive = true, Balance = 50m });
             Task<(decimal, decimal)> Balances() => Services.Db(async db => (
@@ -120,11 +112,7 @@ namespace TelviDor.Tests.Server
         [Fact]
         public async Task CloseWorkerShift_WhenTheDatabaseFails_LetsTheNextShiftOpen()
         {
-            var worker = await Services.Add(new Worker
-            {
-                Name = "Failing cashier", Code = Random.Shared.Next(100000, 999999).ToString(),
-                Permissions = Permissions.All().Select(t => new WorkerPermission { Name = t }).ToList()
-            });
+            var worker = await Services.AddWorker("Failing cashier");
             var terminal = await Services.Add(new Terminal { Title = "T", Token = Guid.NewGuid().ToString(), IsActive = true });
             await Record.ExceptionAsync(() => fixture.Call<ShiftController, IActionResult>(c =>
             {
